@@ -1,0 +1,15 @@
+using System.Data.SqlClient;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace Zaltator
+{
+    public partial class bundles : System.Web.UI.Page
+    {
+       
+    }
+}

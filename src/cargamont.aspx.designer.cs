@@ -1,0 +1,7 @@
+namespace Zaltator
+{
+    public partial class cargamont
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,175 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Data.SqlClient;
+using System.Configuration;
+using System.Web.Script.Serialization;
+using System.Data;
+using Zaltator.classes;
+using Zaltator.servicereference;
+using Sofint.Lib;
+using System.Runtime.Remoting.Messaging;
+
+namespace Zaltator
+{
+    public partial class cbsinteticslabs : System.Web.UI.Page
+    {
+
+        string globalcoligada = "";
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (Session["codcoligada"] == null)
+            {
+                Response.Write("Sua sessão expirou. Efetue o login novamente.");
+                Response.End();
+                return;
+            }
+
+            globalcoligada = Session["codcoligada"].ToString();
+
+            GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
+            Title = "Ordem de Produção " + HttpUtility.HtmlEncode(Request.QueryString["order"]) + " - Geração de Chapas Sintéticas";
+                
+
+        }
+
+        protected void dsMovEstoque_Selecting(object sender, SqlDataSourceSelectingEventArgs e)
+        {
+
+            e.Command.Parameters[0].Value = Request.QueryString["order"];
+            e.Command.Parameters[1].Value = DropDownList1.SelectedValue;
+
+        }
+
+        protected void gerachapas(object sender, EventArgs e)
+        {
+
+            if (dataentrada.Text == "")
+            {
+                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('Informe a Data de Entrada das Chapas !')", true);
+                return;
+            }
+
+            DAO dao = new DAO();
+            string username = Session["user"].ToString();
+            string order = Request.QueryString["order"];
+
+            SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
+            conn.Open();
+
+
+            SqlCommand command = new SqlCommand("select  TOP 1 '1'  from kmovestoque(nolock) where codordem =@order and QTDE < 0 AND codcoligada =" + Session["codcoligada"].ToString(), conn);
+            command.Parameters.AddWithValue("@order", order ?? "");
+            string debitpar = (string)command.ExecuteScalar();
+            if (debitpar == "1")
+            {
+                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('As Chapas já estão no Estoque !')", true);
+                conn.Close();
+                return;
+            }
+
+            command.Parameters.AddWithValue("@numblorigem", DropDownList1.SelectedValue);
+            command.CommandText = "DELETE FROM TLOTEPRD WHERE CODCOLIGADA=" + globalcoligada + " AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE IDMOV IS NULL AND  CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND NUMBLORIGEM=@numblorigem)";
+            command.ExecuteNonQuery();
+
+            command.CommandText = "DELETE FROM ZLOTEPRDCOMPL WHERE IDMOV IS NULL AND  CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND NUMBLORIGEM=@numblorigem";
+            command.ExecuteNonQuery();
+
+            SqlCommand command2 = new SqlCommand("SELECT ZKITEMMP.*," +
+                "            (SELECT ESPESSURA FROM TPRD(NOLOCK) WHERE CODCOLIGADA=ZKITEMMP.CODCOLIGADA AND IDPRD=ZKITEMMP.IDPRD) ESPESSURA," +
+                "    (SELECT NOMEFANTASIA FROM TPRD(NOLOCK) WHERE CODCOLIGADA = ZKITEMMP.CODCOLIGADA AND IDPRD = ZKITEMMP.IDPRD) NOMEFANTASIA " +
+                "          FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND NUMEROFIO=@numerofio", conn);
+            command2.Parameters.AddWithValue("@order", Request.QueryString["order"] ?? "");
+            command2.Parameters.AddWithValue("@numerofio", DropDownList1.SelectedValue);
+            SqlDataReader rdr = command2.ExecuteReader();
+            DataTable dt = new DataTable();
+            dt.Load(rdr);
+            var seqbloco = 1;
+            foreach (DataRow item in dt.Rows)
+            {
+
+                for (var i = 1; i <= System.Convert.ToInt32(item["QTDUND"]); i++)
+                {
+
+                    string idchapa = dao.NewKey("IDLOTEPRD", globalcoligada, "K").ToString();
+                    string rg = item["NUMEROFIO"] + "." + seqbloco.ToString().PadLeft(2, '0');
+                    string guid = Guid.NewGuid().ToString();
+
+                    var command1 = new SqlCommand("INSERT INTO TLOTEPRD(CODCOLIGADA, IDLOTE, IDPRD, IDSTATUS, NUMLOTE, RECCREATEDBY, RECCREATEDON, CAMPOLIVRE1, RECMODIFIEDON, RECMODIFIEDBY, DATAFABRICACAO, DATAENTRADA) VALUES(" + globalcoligada + "," + idchapa + "," + item["IDPRD"] + ",1,@rg,@username,GETDATE(),'ZaltaTor - Ordem[' + @order + ']',GETDATE(),@username,GETDATE(),@dataentrada)", conn);
+                    command1.Parameters.AddWithValue("@rg", rg);
+                    command1.Parameters.AddWithValue("@username", username);
+                    command1.Parameters.AddWithValue("@order", order ?? "");
+                    command1.Parameters.AddWithValue("@dataentrada", Convert.ToDateTime(dataentrada.Text).ToString("yyyyMMdd"));
+
+                    try
+                    {
+                        command1.ExecuteNonQuery();
+                    }
+                    catch (Exception f)
+                    {
+                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + f.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        conn.Close();
+                        return;
+                    }
+
+                    command1.Parameters.AddWithValue("@codestrutura", item["CODESTRUTURA"].ToString());
+                    command1.Parameters.AddWithValue("@guid", guid);
+                    command1.Parameters.AddWithValue("@numerofio", item["NUMEROFIO"].ToString());
+                    command1.Parameters.AddWithValue("@descricaolote", item["NOMEFANTASIA"].ToString());
+                    command1.CommandText = "INSERT INTO ZLOTEPRDCOMPL (CODESTRUTURA, ULTIMOUSUARIO, GUID, IDAPONTAPRODUCAO," +
+                        "SEQUENCIALCHAPA, TIPOPRD,       ULTIMAALTERACAO, NUMBLORIGEM, CODORDEM, CODCOLIGADA, IDLOTE," +
+                        "IDLOTEORIGEM, IDPRD, RGLOTE, DESCRICAOLOTE, USERNAME,       COMPRIMENTOBRUTO,ALTURABRUTA, QUANTIDADEBRUTA, ESPESSURABRUTA, COMPRIMENTOLIQUIDO, ALTURALIQUIDA," +
+                        "ESPESSURALIQUIDA, QUANTIDADELIQUIDA) VALUES(@codestrutura,@username" +
+                        ",@guid," + seqbloco.ToString() + "," + i.ToString() + ", 2, GETDATE(),@numerofio,@order, "+globalcoligada+" , " +
+                        "" +idchapa+", null, "+item["IDPRD"]+",@rg,@descricaolote,@username" +
+                        "," + item["COMPRIMENTO"].ToString().Replace(",",".") + "," + item["ALTURA"].ToString().Replace(",", ".") + "," + item["QTDE"].ToString().Replace(",", ".") + "," + item["ESPESSURA"].ToString().Replace(",", ".") + "," + item["COMPRIMENTO"].ToString().Replace(",", ".") + "," + item["ALTURA"].ToString().Replace(",", ".") + "," + item["ESPESSURA"].ToString().Replace(",", ".") + "," + item["QTDE"].ToString().Replace(",", ".") + ")";
+                     
+
+                    try {
+                        command1.ExecuteNonQuery();
+
+                    } catch (Exception f) 
+                    { 
+                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + f.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        conn.Close();
+                        return;
+                    }
+                    
+
+                    seqbloco ++;
+                }
+
+            }
+
+            conn.Close();
+            Response.Redirect(Request.Url.ToString());
+            
+
+        }
+
+    
+        protected void dsBlocos_Selecting(object sender, SqlDataSourceSelectingEventArgs e)
+        {
+            e.Command.Parameters[0].Value = Request.QueryString["order"];
+
+        }
+
+        protected void DropDownList1_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            dsMovEstoque.DataBind();
+            GridView1.DataBind();
+
+            GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
+
+        }
+
+        protected void dsLocal_Selecting(object sender, SqlDataSourceSelectingEventArgs e)
+        {
+            e.Command.Parameters[0].Value = Session["codcoligada"].ToString();
+
+        }
+
+    }
+}

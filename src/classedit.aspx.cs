@@ -1,0 +1,20 @@
+using Zaltator.classes;
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace Zaltator
+{
+    public partial class classedit : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+            
+
+        }
+
+
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Data.SqlClient;
+using Zaltator.classes;
+using System.Net.Security;
+
+namespace Zaltator
+{
+    public partial class cntvar : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+
+
+            GridView1.HeaderRow.TableSection = TableRowSection.TableHeader; 
+        }
+
+
+
+
+    }
+}

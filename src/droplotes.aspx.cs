@@ -1,0 +1,19 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Data.SqlClient;
+using System.Web.Security;
+using System.Web.Configuration;
+
+
+namespace Zaltator
+{
+    public partial class droplotes : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            this.GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
+        }
+    }
+}

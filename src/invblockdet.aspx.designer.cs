@@ -1,0 +1,16 @@
+namespace Zaltator
+{
+    public partial class invblockdet
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlInputFile File1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputButton Submit1;
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl titleblock;
+        protected global::System.Web.UI.WebControls.Label lbl;
+        protected global::System.Web.UI.WebControls.FormView FormView1;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl divimgcarac;
+        protected global::System.Web.UI.WebControls.SqlDataSource dsBlockDetail;
+        protected global::System.Web.UI.WebControls.FileUpload FileUpload1;
+        protected global::System.Web.UI.WebControls.Button UploadButton;
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Web.UI;
+
+namespace Zaltator
+{
+    public partial class itmcargame : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            
+        }
+
+        protected void dsItens_Selecting(object sender, System.Web.UI.WebControls.SqlDataSourceSelectingEventArgs e)
+        {
+            e.Command.Parameters[0].Value = Request.QueryString["idmov"].ToString();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Data.SqlClient;
+using System.Web.UI;
+
+namespace Zaltator
+{
+    public partial class katividade : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            GridView1.HeaderRow.TableSection = System.Web.UI.WebControls.TableRowSection.TableHeader;
+        }
+
+        protected void dsCarga_Selecting(object sender, System.Web.UI.WebControls.SqlDataSourceSelectingEventArgs e)
+        {
+            e.Command.Parameters[0].Value = Session["codcoligada"].ToString();
+        }
+    }
+}

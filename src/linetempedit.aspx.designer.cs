@@ -1,0 +1,7 @@
+namespace Zaltator
+{
+    public partial class linetempedit
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm frmEdit;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zaltator
+{
+    public partial class lismovblock
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.GridView GridView1;
+        protected global::System.Web.UI.WebControls.SqlDataSource dsBlocos;
+    }
+}

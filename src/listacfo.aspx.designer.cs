@@ -1,0 +1,7 @@
+namespace Zaltator
+{
+    public partial class listacfo
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zaltator
+{
+    public partial class listacfo2
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

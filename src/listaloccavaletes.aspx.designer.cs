@@ -1,0 +1,9 @@
+namespace Zaltator
+{
+    public partial class listaloccavaletes
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.GridView GridView1;
+        protected global::System.Web.UI.WebControls.SqlDataSource dsBlocos;
+    }
+}

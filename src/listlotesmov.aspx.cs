@@ -1,0 +1,22 @@
+using System;
+using System.Net.Http;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using Newtonsoft.Json;
+
+namespace Zaltator
+{
+    public partial class listlotesmov : System.Web.UI.Page
+    {
+
+        /// <summary>
+        /// Marks the header row as thead so the table script can find a header section.
+        /// </summary>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
+        }
+    }
+}

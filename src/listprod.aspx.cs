@@ -1,0 +1,32 @@
+using System;
+using System.Net.Http;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+namespace Zaltator
+{
+    public partial class listprod : System.Web.UI.Page
+    {
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+            // The header is set before the session check; an expired session ends the response
+            // with a message only.
+            GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
+
+            if (Session["autenticated"] == null)
+            {
+                Response.Clear();
+                Response.Write("Sessão expirada. Faça novamente o login");
+                Response.End();
+            }
+        }
+        protected void dsBase_Selecting(object sender, SqlDataSourceSelectingEventArgs e)
+        {
+            e.Command.Parameters[0].Value = Session["codcoligada"].ToString();
+        }
+    }
+}

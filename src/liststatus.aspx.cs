@@ -1,0 +1,31 @@
+using System;
+using System.Net.Http;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using Newtonsoft.Json;
+
+namespace Zaltator
+{
+    public partial class liststatus : System.Web.UI.Page
+    {
+
+        /// <summary>
+        /// The header is set before the session check; an expired session ends the response with a
+        /// message only.
+        /// </summary>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
+
+            if (Session["autenticated"] == null)
+            {
+                Response.Clear();
+                Response.Write("Sessão expirada. Faça novamente o login");
+                Response.End();
+            }
+        }
+
+    }
+}

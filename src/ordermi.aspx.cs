@@ -1,0 +1,23 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Data.SqlClient;
+using System.Web.Security;
+using Zaltator;
+
+namespace Zaltator
+{
+    public partial class ordermi : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+
+
+        protected void Button2_Click(object sender, EventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zaltator
+{
+    public partial class rep001
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

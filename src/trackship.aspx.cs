@@ -1,0 +1,17 @@
+namespace Zaltator
+{
+    using System;
+    using System.Web;                           
+    using System.Web.UI;                        
+    using System.Web.UI.WebControls;            
+    using System.Web.UI.HtmlControls;           
+    using System.Data.SqlClient;
+
+    public partial class trackship : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

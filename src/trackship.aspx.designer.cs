@@ -1,0 +1,9 @@
+namespace Zaltator
+{
+    public partial class trackship
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.Label lbl;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl titleblock;
+    }
+}

@@ -1,0 +1,20 @@
+namespace Zaltator
+{
+    using System;
+    using System.Data.SqlClient;
+    using System.Web;
+    using System.Web.UI;
+    using System.Web.UI.HtmlControls;
+    using System.Web.UI.WebControls;
+
+    public partial class upbundles : System.Web.UI.Page
+    {
+
+        protected void Page_Load(object sender, EventArgs e)
+        {	
+			
+
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zaltator
+{
+    public partial class upbundles
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
