@@ -18,7 +18,7 @@ namespace Zaltator
         string globalfilial = "";
         protected void Page_Load(object sender, EventArgs e)
         {
-            Zaltator.Security security = new Zaltator.Security();
+            Zaltator.classes.Security security = new Zaltator.classes.Security();
             if (!security.CheckUserPage(this.Session["user"].ToString().ToUpper()))
             {
                 Response.Clear();

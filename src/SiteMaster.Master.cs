@@ -4,6 +4,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.IO;
 using System.Data.SqlClient;
+using Zaltator.classes;
 
 namespace Zaltator
 {

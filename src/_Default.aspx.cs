@@ -8,8 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 
-using Microsoft.Reporting;
-using Microsoft.Reporting.WebForms;
 
 public partial class _Default : System.Web.UI.Page
 {

@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Sofint.Lib;
-using System.Web.UI.DataVisualization.Charting;
 
 namespace Zaltator
 {

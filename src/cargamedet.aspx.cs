@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Sofint.Lib;
+using Zaltator.classes;
 
 namespace Zaltator
 {

@@ -4,8 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using Zaltator.classes;
-using Zaltator.comprasWS;
-using Zaltator.YourNamespaceGoesHere;
 
 namespace Zaltator
 {

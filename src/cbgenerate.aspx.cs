@@ -8,7 +8,6 @@ using System.Configuration;
 using System.Web.Script.Serialization;
 using System.Data;
 using Zaltator.classes;
-using Zaltator.servicereference;
 using Sofint.Lib;
 using System.Runtime.Remoting.Messaging;
 

@@ -9,8 +9,6 @@ using System.Configuration;
 using System.Globalization;
 using System.Web.Security;
 using System.Web.Configuration;
-using Microsoft.Reporting;
-using Microsoft.Reporting.WebForms;
 
 using Sofint.Lib;
 

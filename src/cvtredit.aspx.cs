@@ -6,8 +6,6 @@ using System.Data.SqlClient;
 using System.Configuration;
 using System.Web.Security;
 using System.Web.Configuration;
-using Microsoft.Reporting;
-using Microsoft.Reporting.WebForms;
 using Zaltator.classes;
 
 namespace Zaltator

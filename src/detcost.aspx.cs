@@ -5,8 +5,6 @@ using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using System.Web.Security;
 using System.Web.Configuration;
-using Microsoft.Reporting;
-using Microsoft.Reporting.WebForms;
 
 namespace Zaltator
 {

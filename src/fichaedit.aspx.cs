@@ -4,6 +4,7 @@ using System.Web.UI.WebControls;
 using System.Configuration;
 using System.Web.Configuration;
 using System.Data.SqlClient;
+using Zaltator.classes;
 
 namespace Zaltator
 {

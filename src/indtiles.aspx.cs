@@ -1,4 +1,3 @@
-using Sofint.Core.Utility;
 using System;
 using System.Configuration;
 using System.Data;
@@ -12,10 +11,6 @@ using System.Web.Security;
 using System.Web.Hosting;
 using System.CodeDom.Compiler;
 using System.ServiceModel;
-using Sofint.Forms;
-using Sofint.Forms.V01;
-using ServicosExternos.IEngineService;
-using ServicosExternos.ProcessServerService;
 
 namespace Zaltator
 {

@@ -2,11 +2,10 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Microsoft.AspNet.Identity.Owin;
-using Owin;
 using System.IO;
 using System.Configuration;
 using System.Data.SqlClient;
+using Zaltator.classes;
 
 namespace Zaltator
 {

@@ -3,6 +3,7 @@ using System;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI;
+using Zaltator.classes;
 
 namespace Zaltator
 {

@@ -18,6 +18,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using System.Net.Http;
+using Zaltator.classes;
 
 namespace Zaltator
 {

@@ -1,0 +1,7 @@
+namespace Zaltator
+{
+    public partial class detcostslabs
+    {
+        protected global::System.Web.UI.WebControls.GridView GridView1;
+    }
+}
