@@ -1,6 +1,16 @@
 // Stand-in for the ERP's DataServer web service proxy (Zaltator.wstotvs.RM_IwsDataServer): the ERP is a
 // whole host program and is not rebuilt; this class does the DataServer's work on the app's own database.
+// A record is the XML of the dataserver's root element (MovMovimento for MovMovimentoTBCData) holding one
+// element per table row (TMOV, TITMMOV, ...), each holding one element per column.
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
 using System.Net;
+using System.Text;
+using System.Xml;
 
 namespace Zaltator.wstotvs
 {
@@ -10,11 +20,162 @@ namespace Zaltator.wstotvs
         public bool PreAuthenticate { get; set; }
         public ICredentials Credentials { get; set; }
 
-        public string GetSchema(string dataServerName, string contexto) { return ""; }
-        public string SaveRecord(string dataServerName, string xml, string contexto) { return ""; }
-        public string ReadRecord(string dataServerName, string chave, string contexto) { return ""; }
-        public string DeleteRecord(string dataServerName, string xml, string contexto) { return ""; }
-        public string DeleteRecordByKey(string dataServerName, string chave, string contexto) { return ""; }
+        // dataserver -> root element, key column, tables of the record
+        static readonly Dictionary<string, string[]> DataServers = new Dictionary<string, string[]>
+        {
+            { "MovMovimentoTBCData", new[] { "MovMovimento", "IDMOV", "TMOV", "TMOVCOMPL", "TITMMOV", "TITMMOVCOMPL", "TITMLOTEPRD" } },
+            { "FinLanDataTBC", new[] { "FinLAN", "IDLAN", "FLAN" } },
+        };
+
+        static SqlConnection Conexao()
+        {
+            var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
+            conn.Open();
+            return conn;
+        }
+
+        static string Valor(string contexto, string nome)
+        {
+            foreach (string parte in contexto.Split(';'))
+                if (parte.Split('=')[0].Trim().Equals(nome, StringComparison.OrdinalIgnoreCase))
+                    return parte.Substring(parte.IndexOf('=') + 1).Trim();
+            return null;
+        }
+
+        static string Erro(Exception e)
+        {
+            return e.Message + "\r\n==================================\r\n" + e;
+        }
+
+        public string GetSchema(string dataServerName, string contexto)
+        {
+            string raiz = DataServers[dataServerName][0];
+            return "<" + raiz + "></" + raiz + ">";
+        }
+
+        public string SaveRecord(string dataServerName, string xml, string contexto)
+        {
+            string[] ds = DataServers[dataServerName];
+            string codcoligada = Valor(contexto, "CODCOLIGADA");
+            var doc = new XmlDocument();
+            try
+            {
+                doc.LoadXml(xml);
+                var chaves = new Dictionary<string, string>();
+                using (var conn = Conexao())
+                {
+                    SqlTransaction tran = conn.BeginTransaction();
+                    foreach (XmlElement linha in doc.DocumentElement.ChildNodes.OfType<XmlElement>())
+                    {
+                        if (linha.Name == "Context") continue;
+                        var colunas = Colunas(conn, tran, linha.Name);
+                        var campos = linha.ChildNodes.OfType<XmlElement>().Where(c => colunas.Contains(c.Name.ToUpper())).ToList();
+                        foreach (XmlElement c in campos.Where(c => c.InnerText == "-1" && c.Name.ToUpper().StartsWith("ID")))
+                        {
+                            if (!chaves.ContainsKey(c.Name.ToUpper()))
+                                chaves[c.Name.ToUpper()] = new Zaltator.classes.DAO().NewKey(c.Name.ToUpper(), codcoligada, Valor(contexto, "CODSISTEMA") ?? "T").ToString();
+                            c.InnerText = chaves[c.Name.ToUpper()];
+                        }
+                        if (linha.Name == ds[2])
+                        {
+                            // a record saved again with its key replaces the rows it had
+                            string id = campos.First(c => c.Name.ToUpper() == ds[1]).InnerText;
+                            foreach (string tabela in ds.Skip(2))
+                                Executa(conn, tran, "DELETE FROM " + tabela + " WHERE CODCOLIGADA=@P0 AND " + ds[1] + "=@P1", codcoligada, id);
+                            chaves[ds[1]] = id;
+                        }
+                        var cmd = new SqlCommand("INSERT INTO " + linha.Name + " (" + string.Join(",", campos.Select(c => c.Name)) + ") VALUES (" +
+                            string.Join(",", campos.Select((c, i) => "@P" + i)) + ")", conn, tran);
+                        for (int i = 0; i < campos.Count; i++)
+                            cmd.Parameters.AddWithValue("@P" + i, campos[i].IsEmpty || campos[i].InnerText == "" ? (object)DBNull.Value : campos[i].InnerText);
+                        cmd.ExecuteNonQuery();
+                    }
+                    tran.Commit();
+                }
+                return codcoligada + ";" + chaves[ds[1]];
+            }
+            catch (Exception e)
+            {
+                return Erro(e);
+            }
+        }
+
+        public string ReadRecord(string dataServerName, string chave, string contexto)
+        {
+            string[] ds = DataServers[dataServerName];
+            string[] partes = chave.Split(';');
+            var xml = new StringBuilder("<" + ds[0] + ">");
+            using (var conn = Conexao())
+            {
+                foreach (string tabela in ds.Skip(2))
+                {
+                    if (Colunas(conn, null, tabela).Count == 0) continue;
+                    var cmd = new SqlCommand("SELECT * FROM " + tabela + " WHERE CODCOLIGADA=@P0 AND " + ds[1] + "=@P1", conn);
+                    cmd.Parameters.AddWithValue("@P0", partes[0]);
+                    cmd.Parameters.AddWithValue("@P1", partes[1]);
+                    var dt = new DataTable();
+                    dt.Load(cmd.ExecuteReader());
+                    foreach (DataRow r in dt.Rows)
+                    {
+                        xml.Append("<" + tabela + ">");
+                        foreach (DataColumn c in dt.Columns)
+                            if (r[c] != DBNull.Value)
+                                xml.Append("<" + c.ColumnName + ">" + System.Security.SecurityElement.Escape(
+                                    r[c] is DateTime d ? d.ToString("yyyy-MM-ddTHH:mm:ss") : Convert.ToString(r[c], System.Globalization.CultureInfo.InvariantCulture)) + "</" + c.ColumnName + ">");
+                        xml.Append("</" + tabela + ">");
+                    }
+                }
+            }
+            return xml.Append("</" + ds[0] + ">").ToString();
+        }
+
+        public string DeleteRecord(string dataServerName, string xml, string contexto)
+        {
+            string[] ds = DataServers[dataServerName];
+            var doc = new XmlDocument();
+            doc.LoadXml(xml);
+            var principal = doc.DocumentElement[ds[2]];
+            return DeleteRecordByKey(dataServerName, principal["CODCOLIGADA"].InnerText + ";" + principal[ds[1]].InnerText, contexto);
+        }
+
+        public string DeleteRecordByKey(string dataServerName, string chave, string contexto)
+        {
+            string[] ds = DataServers[dataServerName];
+            string[] partes = chave.Split(';');
+            try
+            {
+                using (var conn = Conexao())
+                {
+                    SqlTransaction tran = conn.BeginTransaction();
+                    foreach (string tabela in ds.Skip(2).Reverse())
+                        if (Colunas(conn, tran, tabela).Count > 0)
+                            Executa(conn, tran, "DELETE FROM " + tabela + " WHERE CODCOLIGADA=@P0 AND " + ds[1] + "=@P1", partes[0], partes[1]);
+                    tran.Commit();
+                }
+                return "Registro excluído com sucesso";
+            }
+            catch (Exception e)
+            {
+                return Erro(e);
+            }
+        }
+
+        static HashSet<string> Colunas(SqlConnection conn, SqlTransaction tran, string tabela)
+        {
+            var cmd = new SqlCommand("SELECT UPPER(C.NAME) FROM SYSCOLUMNS C JOIN SYSOBJECTS O ON O.ID=C.ID WHERE O.NAME=@P0", conn, tran);
+            cmd.Parameters.AddWithValue("@P0", tabela);
+            var colunas = new HashSet<string>();
+            using (var r = cmd.ExecuteReader())
+                while (r.Read()) colunas.Add(r.GetString(0));
+            return colunas;
+        }
+
+        static void Executa(SqlConnection conn, SqlTransaction tran, string sql, params object[] valores)
+        {
+            var cmd = new SqlCommand(sql, conn, tran);
+            for (int i = 0; i < valores.Length; i++) cmd.Parameters.AddWithValue("@P" + i, valores[i]);
+            cmd.ExecuteNonQuery();
+        }
     }
 }
 

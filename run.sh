@@ -1,0 +1,84 @@
+#!/usr/bin/env bash
+# ./run.sh start : installs what is missing, builds and starts the app on http://127.0.0.1:8080/
+# ./run.sh test  : the same, then runs the tests and stops what it started
+# ./run.sh stop  : stops the app and the SQL Server stand-in
+set -e
+cd "$(dirname "$0")"
+ROOT=$PWD
+RUNDIR=/tmp/zaltator
+
+install() {
+    local need=""
+    for p in mono-complete mono-fastcgi-server4 nginx-light postgresql; do
+        dpkg -s $p >/dev/null 2>&1 || need="$need $p"
+    done
+    if [ -n "$need" ]; then
+        apt-get update -q
+        DEBIAN_FRONTEND=noninteractive apt-get install -y -q $need
+    fi
+    (cd src && npm install --no-audit --no-fund --loglevel=error)
+}
+
+build() {
+    dotnet build src/Zaltator.csproj -v q -nologo
+}
+
+start() {
+    install
+    build
+    mkdir -p $RUNDIR src/Logs src/Imagens src/Documentos
+    scripts/db.sh
+    stop_web
+    MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:$ROOT/src/ /socket=tcp:127.0.0.1:9000 \
+        /logfile=$RUNDIR/fastcgi.log /printlog=true > $RUNDIR/mono.log 2>&1 &
+    echo $! > $RUNDIR/mono.pid
+    cat > $RUNDIR/nginx.conf <<CONF
+worker_processes 1;
+pid $RUNDIR/nginx.pid;
+error_log $RUNDIR/nginx-error.log;
+events {}
+http {
+    access_log off;
+    client_max_body_size 50m;
+    server {
+        listen 127.0.0.1:8080;
+        root $ROOT/src;
+        location / {
+            include /etc/nginx/fastcgi_params;
+            fastcgi_param PATH_INFO "";
+            fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+            fastcgi_read_timeout 300;
+            fastcgi_pass 127.0.0.1:9000;
+        }
+    }
+}
+CONF
+    nginx -c $RUNDIR/nginx.conf
+    for i in $(seq 1 120); do
+        [ "$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:8080/login.aspx)" = 200 ] && break
+        sleep 1
+    done
+    echo "Zaltator: http://127.0.0.1:8080/"
+}
+
+stop_web() {
+    [ -f $RUNDIR/nginx.pid ] && kill "$(cat $RUNDIR/nginx.pid)" 2>/dev/null || true
+    [ -f $RUNDIR/mono.pid ] && kill "$(cat $RUNDIR/mono.pid)" 2>/dev/null || true
+    rm -f $RUNDIR/nginx.pid $RUNDIR/mono.pid
+}
+
+stop() {
+    stop_web
+    scripts/db.sh stop
+}
+
+case "$1" in
+    start) start ;;
+    stop) stop ;;
+    test)
+        start
+        trap stop EXIT
+        dotnet test tests/Zaltator.Tests.csproj -nologo
+        ;;
+    *) echo "uso: ./run.sh start|test|stop"; exit 1 ;;
+esac

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="webservices.asmx.cs" Class="Zaltator.webservices" %>
