@@ -46,3 +46,9 @@ INSERT INTO ZZALTATORPERMIS (RECURSO, CODUSUARIO, DATA, CONTEXTO) SELECT RECURSO
     ('vincdef.aspx'), ('vincdocpos.aspx'), ('baixachapas'), ('multiblocos'), ('multichapas'), ('delfotocarga'),
     ('delfotobloco'), ('delprancha')
 ) AS R (RECURSO);
+
+INSERT INTO ZMAILPARAMS (NOME, USERMAIL, PASSWORD, SMTP, PORTA, SSL) VALUES ('ZaltaTor', 'zaltator@localhost', 'emFsdGF0b3I=', '127.0.0.1', 25, 0);
+
+-- A second user, with no page or resource of its own (password 'operador').
+INSERT INTO GUSUARIO (CODUSUARIO, NOME, SENHA, STATUS, ULTIMACOLIGADA) VALUES ('operador', 'Operador', 'b3BlcmFkb3I=', 1, 1);
+INSERT INTO GPERMIS (CODUSUARIO, CODCOLIGADA, SUPERVISOR) VALUES ('operador', 1, 0);

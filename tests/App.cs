@@ -2,6 +2,8 @@ using System.Data.SqlClient;
 using System.Net;
 using System.Text.RegularExpressions;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Zaltator.Tests;
 
 /// <summary>A browser on the running app (./run.sh start): cookies, pages, post-backs, web service calls.</summary>
