@@ -35,7 +35,7 @@ namespace Zaltator
                                             ALTURABRUTA,ESPESSURABRUTA, ESPESSURALIQUIDA,QUANTIDADELIQUIDA,
                                             (SELECT DESCRICAO FROM ZCLASSIFICACAO(NOLOCK) WHERE CODCLASSIFICACAO=A.CODCLASSIFICACAO) QUALIDADE ,
                                             (SELECT DESCRICAO FROM TSTATUSLOTEPRD WHERE IDSTATUS=TLOTEPRD.IDSTATUS) STATUSBLOCO,
-                                            QUADROTE,
+                                            QUADROTE, A.GUID,
                                             PRANCHA
     
                                          FROM ZLOTEPRDCOMPL A(NOLOCK)
@@ -59,7 +59,7 @@ namespace Zaltator
                                             (SELECT DESCRICAO FROM ZCLASSIFICACAO(NOLOCK) WHERE CODCLASSIFICACAO=A.CODCLASSIFICACAO) QUALIDADE ,
                                             (SELECT DESCRICAO FROM TSTATUSLOTEPRD WHERE IDSTATUS=TLOTEPRD.IDSTATUS) STATUSBLOCO,
 
-                                            QUADROTE,
+                                            QUADROTE, A.GUID,
                                             PRANCHA
     
                                          FROM ZLOTEPRDCOMPL A(NOLOCK)

@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.IO;
+using System.Linq;
 using System.Configuration;
 using System.Data.SqlClient;
 using Zaltator.classes;
@@ -145,7 +146,7 @@ namespace Zaltator
 
         protected void btnmovimento_Click(object sender, EventArgs e)
         {
-            ClientScript.RegisterStartupScript(this.Page.GetType(), "", "window.open('listmovblock.aspx?idlote=" + idlote + "&coligada=" + Request.QueryString["coligada"] + "','Graph', 'left=250,top=100,width=830,height=500');", true);
+            ClientScript.RegisterStartupScript(this.Page.GetType(), "", "window.open('lismovblock.aspx?idlote=" + idlote + "&coligada=" + Request.QueryString["coligada"] + "','Graph', 'left=250,top=100,width=830,height=500');", true);
         }
 
         protected void UploadImage(object sender, EventArgs e)
@@ -186,7 +187,7 @@ namespace Zaltator
 
                 if (FileUpload1.HasFile)
                 {
-                    foreach (HttpPostedFile uploadedFile in FileUpload1.PostedFiles)
+                    foreach (HttpPostedFile uploadedFile in Enumerable.Range(0, Request.Files.Count).Where(i => Request.Files.AllKeys[i] == FileUpload1.UniqueID).Select(i => Request.Files[i]))
                     {
                         string serverFileName = AppDomain.CurrentDomain.BaseDirectory + "Imagens\\" + guid + "\\" + uploadedFile.FileName;
                         string serverFilePath = AppDomain.CurrentDomain.BaseDirectory + "Imagens\\" + guid + "\\" + Server.HtmlEncode(uploadedFile.FileName);

@@ -56,7 +56,7 @@ namespace Zaltator
         protected void btnmovimento_Click(object sender, EventArgs e)
         {
 
-            ClientScript.RegisterStartupScript(this.Page.GetType(), "", "window.open('listmovblock.aspx?idlote=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(idlote)) + "&coligada=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(Request.QueryString["coligada"] ?? string.Empty)) + "','Graph', 'left=250,top=100,width=830,height=500');", true);
+            ClientScript.RegisterStartupScript(this.Page.GetType(), "", "window.open('lismovblock.aspx?idlote=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(idlote)) + "&coligada=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(Request.QueryString["coligada"] ?? string.Empty)) + "','Graph', 'left=250,top=100,width=830,height=500');", true);
 
         }
     }

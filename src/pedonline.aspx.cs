@@ -25,6 +25,7 @@ namespace Zaltator
                 Response.Redirect("~/login.aspx");
             }
             
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
             SqlDataAdapter adapter = null;
