@@ -41,7 +41,7 @@ dotnet build "$root/stubs/sqlserver/SqlServerStandIn.csproj" -c Release -v q -no
 stop
 if answers; then echo "db.sh: 127.0.0.1:1433 is taken by another process" >&2; exit 1; fi
 nohup dotnet "$root/stubs/sqlserver/bin/Release/net10.0/SqlServerStandIn.dll" \
-  --load "$root"/db/schema.sql $(ls "$root"/db/schema-*.sql 2>/dev/null) "$root"/db/seed.sql $(ls "$root"/db/seed-*.sql 2>/dev/null) > "$logdir/sqlserver.log" 2>&1 &
+  --load "$root/db/schema.sql" "$root/db/seed.sql" > "$logdir/sqlserver.log" 2>&1 &
 echo $! > "$pidfile"
 for _ in $(seq 120); do
   if answers; then echo "db.sh: SQL Server stand-in ready on 127.0.0.1:1433 (log $logdir/sqlserver.log)"; exit 0; fi

@@ -30,6 +30,7 @@ namespace Zaltator
             ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
 
             globalcoligada = Session["codcoligada"].ToString();
+            this.GridView2.DataBind();
             this.GridView2.HeaderRow.TableSection = TableRowSection.TableHeader;
             if (Request.QueryString["order"] == "-1" && !IsPostBack)
             {
@@ -764,7 +765,7 @@ namespace Zaltator
             catch (Exception ex)
             {
                 conn2.Close();
-                string alerta = ex.Message.Substring(0, ex.Message.IndexOf("==="));
+                string alerta = ex.Message.IndexOf("===") >= 0 ? ex.Message.Substring(0, ex.Message.IndexOf("===")) : ex.Message;
                 System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + alerta.TrimEnd() + "')", true);                
             }
         }

@@ -27,8 +27,10 @@ namespace Zaltator
 
             globalcoligada = Session["codcoligada"].ToString();
 
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection
                     = TableRowSection.TableHeader;
+            GridView2.DataBind();
             GridView2.HeaderRow.TableSection
                     = TableRowSection.TableHeader;
 

@@ -1,6 +1,6 @@
 // Perfis de segurança (perfseg.aspx e perfsegcli.aspx): permissões do usuário gravadas por webservices postpermis
 // páginas do menu, páginas de detalhe e recursos que o código verifica
-var recursos = $('#navbarmain a[href$=".aspx"]').map(function () { return $(this).attr('href'); }).get()
+var recursos = $('#navbarmain a[href*=".aspx"]').map(function () { return $(this).attr('href').split('?')[0]; }).get()
     .filter(function (p) { return p != 'Default.aspx' && p != 'login.aspx'; })
     .concat(['invblockdet.aspx', 'bundledet.aspx', 'detmovprd.aspx', 'cargamedet.aspx', 'orderblockdet.aspx',
         'bundlecreate.aspx', 'cntedit.aspx', 'cvtredit.aspx', 'fichaedit.aspx', 'indtilesedit.aspx', 'loteedit.aspx',

@@ -24,8 +24,8 @@ namespace Zaltator
                 cmd.Parameters.AddWithValue("@ordem", (object)ordem ?? DBNull.Value);
 
                 conn.Open();
-
-
+                ListView1.DataSource = cmd.ExecuteReader();
+                ListView1.DataBind();
                 conn.Close();
 
 

@@ -11,7 +11,7 @@ public class StartTests
         var home = await b.Login();
         Assert.Contains("Bem-vindo ao ZaltaTor", home);
         Assert.Contains("<span id=\"loggeduser\">MESTRE</span>", home);
-        Assert.Contains("href=\"SerradaEdit.aspx\"", home);
+        Assert.Contains("href=\"SerradaEdit.aspx?order=-1\"", home);
     }
 
     [Fact]

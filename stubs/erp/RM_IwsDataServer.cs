@@ -70,7 +70,7 @@ namespace Zaltator.wstotvs
                         if (linha.Name == "Context") continue;
                         var colunas = Colunas(conn, tran, linha.Name);
                         var campos = linha.ChildNodes.OfType<XmlElement>().Where(c => colunas.Contains(c.Name.ToUpper())).ToList();
-                        foreach (XmlElement c in campos.Where(c => c.InnerText == "-1" && c.Name.ToUpper().StartsWith("ID")))
+                        foreach (XmlElement c in campos.Where(c => c.InnerText.Trim() == "-1" && c.Name.ToUpper().StartsWith("ID")))
                         {
                             if (!chaves.ContainsKey(c.Name.ToUpper()))
                                 chaves[c.Name.ToUpper()] = new Zaltator.classes.DAO().NewKey(c.Name.ToUpper(), codcoligada, Valor(contexto, "CODSISTEMA") ?? "T").ToString();
@@ -80,7 +80,7 @@ namespace Zaltator.wstotvs
                         {
                             // a record saved again with its key replaces the rows it had
                             string id = campos.First(c => c.Name.ToUpper() == ds[1]).InnerText;
-                            foreach (string tabela in ds.Skip(2))
+                            foreach (string tabela in ds.Skip(2).Where(t => Colunas(conn, tran, t).Count > 0))
                                 Executa(conn, tran, "DELETE FROM " + tabela + " WHERE CODCOLIGADA=@P0 AND " + ds[1] + "=@P1", codcoligada, id);
                             chaves[ds[1]] = id;
                         }
