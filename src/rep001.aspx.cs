@@ -47,6 +47,7 @@ namespace Zaltator
             Response.ContentType = "application/pdf";
             Response.BinaryWrite(buffer);
             Response.Flush();
+            Response.End();
         }
 
         /// <summary>
