@@ -1,6 +1,7 @@
 <%@ Page Title="Chapas brutas" Language="C#" MasterPageFile="~/Lists.Master" AutoEventWireup="true" CodeBehind="cbgenerate.aspx.cs" Inherits="Zaltator.cbgenerate" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <h3><%: Title %></h3>
         <p>Bloco: <asp:DropDownList ID="DropDownList1" runat="server" DataSourceID="dsBlocos" DataTextField="BLOCO" DataValueField="IDLOTE"
                 AutoPostBack="true" AppendDataBoundItems="true" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged">

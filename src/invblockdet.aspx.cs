@@ -29,7 +29,7 @@ namespace Zaltator
             {
                 if (Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\Imagens\\" + guid + "\\"))
                 {
-                    string[] filePaths = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "\\Imagens\\" + guid + "\\", "*.jpg");
+                    string[] filePaths = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "\\Imagens\\" + guid + "\\").Where(f => f.EndsWith(".jpg", StringComparison.OrdinalIgnoreCase)).ToArray();
                     foreach (string filePath in filePaths)
                     {
                         ImageButton img = new ImageButton();
@@ -53,7 +53,7 @@ namespace Zaltator
                         del.CssClass = "btn btn-danger btn-sm btndel";
                         divimgcarac.Controls.Add(del);
                     }
-                    string[] filePaths2 = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "\\Imagens\\" + guid + "\\", "*.jpeg");
+                    string[] filePaths2 = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "\\Imagens\\" + guid + "\\").Where(f => f.EndsWith(".jpeg", StringComparison.OrdinalIgnoreCase)).ToArray();
                     foreach (string filePath in filePaths2)
                     {
                         ImageButton img = new ImageButton();
@@ -77,7 +77,7 @@ namespace Zaltator
                         del.CssClass = "btn btn-danger btn-sm btndel";
                         divimgcarac.Controls.Add(del);
                     }
-                    string[] filePaths3 = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "\\Imagens\\" + guid + "\\", "*.png");
+                    string[] filePaths3 = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "\\Imagens\\" + guid + "\\").Where(f => f.EndsWith(".png", StringComparison.OrdinalIgnoreCase)).ToArray();
                     foreach (string filePath in filePaths3)
                     {
                         ImageButton img = new ImageButton();

@@ -11,7 +11,12 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-
+            // abrir o login (link Sair) encerra a sessão
+            if (!IsPostBack)
+            {
+                Session.Abandon();
+                Response.Cookies.Add(new HttpCookie("autenticated") { Expires = DateTime.Now.AddDays(-1) });
+            }
         }
 
         protected void btnLogin_Click(object sender, EventArgs e)

@@ -1,6 +1,7 @@
 <%@ Page Title="Movimento de estoque" Language="C#" MasterPageFile="~/Lists.Master" AutoEventWireup="true" CodeBehind="movestoque.aspx.cs" Inherits="Zaltator.movestoque" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <h3><%: Title %></h3>
         <p>Data: <asp:TextBox ID="dataentrada" runat="server" TextMode="Date" />
             <asp:Button ID="btnentraestoque" runat="server" Text="Efetivar" OnClick="callws" /></p>

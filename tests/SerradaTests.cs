@@ -140,6 +140,10 @@ public class SerradaTests
         Assert.Equal(5, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM TITMMOV WHERE IDMOV=" + idmov)));
         Assert.Equal(5, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM TITMLOTEPRD WHERE IDMOV=" + idmov)));
         Assert.Equal(5, Count("SELECT COUNT(*) FROM KMOVESTOQUE WHERE CODORDEM=@o AND TIPOMOV='E' AND QTDE<0 AND IDMOV=" + idmov, order));
+        // the ERP numbers the movement after the others of its type and records when and by whom it was made
+        Assert.Equal("mestre", Db.Scalar("SELECT USUARIOCRIACAO FROM TMOV WHERE HORARIOEMISSAO IS NOT NULL AND IDMOV=" + idmov));
+        Assert.Equal(0, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM TMOV T WHERE T.CODCOLIGADA=1 AND T.CODTMV='1.1.01' AND T.IDMOV<>" + idmov +
+            " AND CAST(T.NUMEROMOV AS INT) >= (SELECT CAST(NUMEROMOV AS INT) FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=" + idmov + ")")));
     }
 
     [Fact]

@@ -25,6 +25,16 @@ public class StartTests
     }
 
     [Fact]
+    public async Task Sair_opens_the_login_page_and_ends_the_session()
+    {
+        var b = new Browser();
+        await b.Login();
+        await b.Get("login.aspx");
+        var answer = await b.Http.GetAsync("Default.aspx");
+        Assert.EndsWith("/login.aspx", answer.RequestMessage.RequestUri.AbsolutePath);
+    }
+
+    [Fact]
     public async Task Switching_company_in_context_changes_the_session_and_the_users_last_company()
     {
         var b = new Browser();

@@ -84,6 +84,15 @@ namespace Zaltator.wstotvs
                                 Executa(conn, tran, "DELETE FROM " + tabela + " WHERE CODCOLIGADA=@P0 AND " + ds[1] + "=@P1", codcoligada, id);
                             chaves[ds[1]] = id;
                         }
+                        if (linha.Name == "TMOV")
+                        {
+                            // o ERP numera o movimento do tipo na coligada e registra quando e por quem foi criado
+                            Preenche(linha, "NUMEROMOV", () => Convert.ToInt32(new SqlCommand("SELECT COALESCE(MAX(CAST(NUMEROMOV AS INT)),0)+1 FROM TMOV WHERE CODCOLIGADA=@P0 AND CODTMV=@P1", conn, tran)
+                                { Parameters = { new SqlParameter("@P0", codcoligada), new SqlParameter("@P1", linha["CODTMV"]?.InnerText ?? "") } }.ExecuteScalar()).ToString("000000"));
+                            Preenche(linha, "HORARIOEMISSAO", () => DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"));
+                            Preenche(linha, "USUARIOCRIACAO", () => (Credentials as NetworkCredential)?.UserName);
+                            campos = linha.ChildNodes.OfType<XmlElement>().Where(c => colunas.Contains(c.Name.ToUpper())).ToList();
+                        }
                         var cmd = new SqlCommand("INSERT INTO " + linha.Name + " (" + string.Join(",", campos.Select(c => c.Name)) + ") VALUES (" +
                             string.Join(",", campos.Select((c, i) => "@P" + i)) + ")", conn, tran);
                         for (int i = 0; i < campos.Count; i++)
@@ -158,6 +167,12 @@ namespace Zaltator.wstotvs
             {
                 return Erro(e);
             }
+        }
+
+        static void Preenche(XmlElement linha, string coluna, Func<string> valor)
+        {
+            XmlElement c = linha[coluna] ?? (XmlElement)linha.AppendChild(linha.OwnerDocument.CreateElement(coluna));
+            if (c.InnerText.Trim() == "") c.InnerText = valor();
         }
 
         static HashSet<string> Colunas(SqlConnection conn, SqlTransaction tran, string tabela)
