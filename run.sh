@@ -6,10 +6,11 @@ set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
 RUNDIR=/tmp/zaltator
+SMTPCERT=/usr/local/share/ca-certificates/zaltator-smtp.crt
 
 install() {
     local need=""
-    for p in mono-complete mono-fastcgi-server4 nginx-light postgresql; do
+    for p in mono-complete mono-fastcgi-server4 nginx-light postgresql python3-aiosmtpd; do
         dpkg -s $p >/dev/null 2>&1 || need="$need $p"
     done
     if [ -n "$need" ]; then
@@ -17,6 +18,12 @@ install() {
         DEBIAN_FRONTEND=noninteractive apt-get install -y -q $need
     fi
     (cd src && npm install --no-audit --no-fund --loglevel=error)
+    # certificate of the local SMTP server, trusted by the machine (and Mono) for the app's STARTTLS
+    if [ ! -f $SMTPCERT ]; then
+        openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1,DNS:localhost \
+            -keyout /etc/ssl/private/zaltator-smtp.key -out $SMTPCERT 2>/dev/null
+        update-ca-certificates >/dev/null
+    fi
 }
 
 build() {
@@ -29,6 +36,10 @@ start() {
     mkdir -p $RUNDIR src/Logs src/Imagens src/Documentos
     scripts/db.sh
     stop_web
+    # mail: the SMTP server on 127.0.0.1:25 keeps every message in the maildir $RUNDIR/mail (user and password of the seed)
+    rm -rf $RUNDIR/mail
+    nohup scripts/smtp.py $RUNDIR/mail $SMTPCERT /etc/ssl/private/zaltator-smtp.key zaltator@localhost zaltator > $RUNDIR/smtp.log 2>&1 &
+    echo $! > $RUNDIR/smtp.pid
     MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:$ROOT/src/ /socket=tcp:127.0.0.1:9000 \
         /logfile=$RUNDIR/fastcgi.log /printlog=true > $RUNDIR/mono.log 2>&1 &
     echo $! > $RUNDIR/mono.pid
@@ -64,7 +75,8 @@ CONF
 stop_web() {
     [ -f $RUNDIR/nginx.pid ] && kill "$(cat $RUNDIR/nginx.pid)" 2>/dev/null || true
     [ -f $RUNDIR/mono.pid ] && kill "$(cat $RUNDIR/mono.pid)" 2>/dev/null || true
-    rm -f $RUNDIR/nginx.pid $RUNDIR/mono.pid
+    [ -f $RUNDIR/smtp.pid ] && kill "$(cat $RUNDIR/smtp.pid)" 2>/dev/null || true
+    rm -f $RUNDIR/nginx.pid $RUNDIR/mono.pid $RUNDIR/smtp.pid
 }
 
 stop() {

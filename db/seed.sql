@@ -47,7 +47,7 @@ INSERT INTO ZZALTATORPERMIS (RECURSO, CODUSUARIO, DATA, CONTEXTO) SELECT RECURSO
     ('delfotobloco'), ('delprancha')
 ) AS R (RECURSO);
 
-INSERT INTO ZMAILPARAMS (NOME, USERMAIL, PASSWORD, SMTP, PORTA, SSL) VALUES ('ZaltaTor', 'zaltator@localhost', 'emFsdGF0b3I=', '127.0.0.1', 25, 0);
+INSERT INTO ZMAILPARAMS (NOME, USERMAIL, PASSWORD, SMTP, PORTA, SSL) VALUES ('ZaltaTor', 'zaltator@localhost', 'zaltator', 'localhost', 25, 0);
 
 -- A second user, with no page or resource of its own (password 'operador').
 INSERT INTO GUSUARIO (CODUSUARIO, NOME, SENHA, STATUS, ULTIMACOLIGADA) VALUES ('operador', 'Operador', 'b3BlcmFkb3I=', 1, 1);

@@ -58,7 +58,7 @@ public class SecurityTests
         }
         finally
         {
-            Db.Exec("UPDATE ZMAILPARAMS SET SMTP='127.0.0.1'");
+            Db.Exec("UPDATE ZMAILPARAMS SET SMTP='localhost'");
         }
     }
 }
