@@ -18,6 +18,7 @@ namespace Zaltator
 
  
 
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader; 
         }
 
@@ -33,8 +34,8 @@ namespace Zaltator
                 else if (Request.Form["input_nome"].Length > 1)
                 {
 
-                    SetSelectParameter("codigoprd", Request.Form["input_pais"].ToString());
-                    connection34.SelectCommand = "SELECT  IDPRD, CODIGOPRD, NOMEFANTASIA, CODUNDCONTROLE,SALDOGERALFISICO FROM TPRD(NOLOCK)\r\n                                                WHERE CODIGOPRD  LIKE '%' + @codigoprd + '%'  AND CODCOLIGADA IN (0," + Session["codcoligada"].ToString() + ")  ORDER BY NOMEfantasia"; 
+                    SetSelectParameter("codigoprd", Request.Form["input_nome"].ToString());
+                    connection34.SelectCommand = "SELECT  IDPRD, CODIGOPRD, NOMEFANTASIA, CODUNDCONTROLE,SALDOGERALFISICO FROM TPRD(NOLOCK)\r\n                                                WHERE NOMEFANTASIA  LIKE '%' + @codigoprd + '%'  AND CODCOLIGADA IN (0," + Session["codcoligada"].ToString() + ")  ORDER BY NOMEfantasia"; 
 
                     GridView1.DataBind();
 

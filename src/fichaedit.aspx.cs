@@ -15,8 +15,11 @@ namespace Zaltator
         protected void Page_Load(object sender, System.EventArgs e)
         {
             //informar ao gridview que existe cabeçalho
+            GridView3.DataBind();
             GridView3.HeaderRow.TableSection = TableRowSection.TableHeader;
+            GridView2.DataBind();
             GridView2.HeaderRow.TableSection = TableRowSection.TableHeader;
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
             codestrutura =Request.QueryString["id"].ToString() ;
@@ -37,7 +40,8 @@ namespace Zaltator
         public static string OnSubmit(string key,string dureza)
         {
             SqlConnection connection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
-            SqlCommand cmda = new SqlCommand("UPDATE KESTRUTURA SET DUREZA=@dureza", connection);
+            SqlCommand cmda = new SqlCommand("UPDATE KESTRUTURA SET DUREZA=@dureza WHERE CODESTRUTURA=@key", connection);
+            cmda.Parameters.AddWithValue("@key", (object)key ?? DBNull.Value);
             cmda.Parameters.AddWithValue("@dureza", (object)dureza ?? DBNull.Value);
 
             connection.Open();

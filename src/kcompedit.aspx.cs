@@ -54,8 +54,7 @@ namespace Zaltator
 
         protected void btnPost_Click(object sender, EventArgs e)
         {
-            if (!IsPostBack)
-                FormView1.UpdateItem(false);
+            FormView1.UpdateItem(false);
         }
 
         protected void dsComponente_Inserting(object sender, SqlDataSourceCommandEventArgs e)

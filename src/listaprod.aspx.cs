@@ -22,6 +22,7 @@ namespace Zaltator
                 Response.Redirect("~/login.aspx");
             }
 
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
         }

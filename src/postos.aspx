@@ -1,1 +1,21 @@
-<%@ Page Language="C#" MasterPageFile="~/SiteMaster.Master" %>
+<%@ Page Title="Postos de trabalho" Language="C#" MasterPageFile="~/SiteMaster.Master" AutoEventWireup="true" CodeBehind="postos.aspx.cs" Inherits="Zaltator.postos" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
+    <form id="form1" runat="server">
+        <h3><asp:Label ID="Label1" runat="server" Text="Postos de trabalho" /></h3>
+        <p>Código: <input type="text" name="input_pedido" id="input_pedido" />
+            Descrição: <input type="text" name="input_data" id="input_data" />
+            <asp:Button ID="btnbuscacustomer" runat="server" Text="Buscar" OnClick="btnBusca_Click" />
+            <asp:Button ID="Button1" runat="server" Text="Limpar" OnClick="limpa" />
+            <asp:Button ID="Button4" runat="server" Text="Novo" OnClientClick="location.href='postosedit.aspx?id=-1'; return false;" /></p>
+        <asp:GridView ID="GridView1" runat="server" DataSourceID="dsCarga" AutoGenerateColumns="false" CssClass="table" ShowHeaderWhenEmpty="true">
+            <Columns>
+                <asp:TemplateField HeaderText="Código"><ItemTemplate><a href="postosedit.aspx?id=<%# HttpUtility.UrlEncode(Eval("CODIGO").ToString()) %>"><%# Eval("CODIGO") %></a></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="DESCRICAO" HeaderText="Descrição" />
+            </Columns>
+        </asp:GridView>
+        <asp:SqlDataSource ID="dsCarga" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>"
+            SelectCommand="SELECT CODPOSTO CODIGO, DSCPOSTO DESCRICAO FROM KPOSTO(NOLOCK) WHERE CODCOLIGADA= @CODCOLIGADA">
+            <SelectParameters><asp:SessionParameter Name="CODCOLIGADA" SessionField="codcoligada" /></SelectParameters>
+        </asp:SqlDataSource>
+    </form>
+</asp:Content>
