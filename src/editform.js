@@ -1,7 +1,7 @@
 // Cadastros: o formulário #editform lê o registro ?id= por singledit getedit e o grava por webservices postform
 // (insert, update ou delete na tabela data-tabela, pela chave data-chave; id -1 é um registro novo).
 // A tabela #lista é preenchida por singledit getquerysql (data-sql dá CODIGO e DESCRICAO), com link para data-edit.
-var ef = $('#editform'), id = new URLSearchParams(location.search).get('id') || '-1';
+var ef = $('#editform'), idreg = new URLSearchParams(location.search).get('id') || '-1';
 function sqlv(v) { return v == null || v === '' ? 'NULL' : "'" + String(v).replace(/'/g, "''") + "'"; }
 function chave(v) { return ef.data('chave') + '=' + sqlv(v); }
 function campos() { return ef.find('.campo').map(function () { return this.id; }).get(); }
@@ -12,25 +12,25 @@ function postform(type, fields, values, key, ok) {
     }).fail(function () { toastr.warning('Erro ao gravar o registro !'); });
 }
 function gravar() {
-    var novo = id == '-1', fields = '', values = '';
+    var novo = idreg == '-1', fields = '', values = '';
     $.each(campos(), function (i, c) {
         if (novo) { fields += ', ' + c; values += ', ' + sqlv($('#' + c).val()); }
         else if (c != ef.data('chave')) fields += ', ' + c + '=' + sqlv($('#' + c).val());
     });
-    var cod = novo ? $('#' + ef.data('chave')).val() : id;
+    var cod = novo ? $('#' + ef.data('chave')).val() : idreg;
     postform(novo ? 'insert' : 'update', fields, values, chave(cod), function () {
         toastr.success('Registro gravado !');
         if (novo) location.href = cod ? location.pathname + '?id=' + encodeURIComponent(cod) : ef.data('lista');
     });
 }
 function excluir() {
-    if (confirm('Excluir o registro ?')) postform('delete', '', '', chave(id), function () { location.href = ef.data('lista'); });
+    if (confirm('Excluir o registro ?')) postform('delete', '', '', chave(idreg), function () { location.href = ef.data('lista'); });
 }
 $(function () {
-    if (ef.length && id != '-1') {
+    if (ef.length && idreg != '-1') {
         $('#' + ef.data('chave')).prop('readonly', true);
         $.getJSON('singledit.aspx', { get: 'getedit', tabela: ef.data('tabela'), campos: campos().join(', '),
-            key: chave(id) + (ef.data('coligada') ? ' AND CODCOLIGADA=@CODCOLIGADA' : '') }, function (r) {
+            key: chave(idreg) + (ef.data('coligada') ? ' AND CODCOLIGADA=@CODCOLIGADA' : '') }, function (r) {
             if (r.length) $.each(campos(), function (i, c) { $('#' + c).val(r[0][c]); });
         });
     }

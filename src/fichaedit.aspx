@@ -13,7 +13,7 @@
         </div>
         <p>Dureza: <input type="text" id="dureza" maxlength="20" /> <input type="button" value="Gravar dureza" onclick="gravadureza()" /></p>
         <h4>Componentes</h4>
-        <p><input type="button" value="Novo componente" onclick="abre('kcompedit.aspx?id=-1&ficha=' + encodeURIComponent(id))" /></p>
+        <p><input type="button" value="Novo componente" onclick="abre('kcompedit.aspx?id=-1&ficha=' + encodeURIComponent(idreg))" /></p>
         <asp:UpdatePanel ID="panelgrid" runat="server" UpdateMode="Conditional"><ContentTemplate>
             <asp:GridView ID="GridView2" runat="server" DataSourceID="dsMp" AutoGenerateColumns="false" CssClass="table" ShowHeaderWhenEmpty="true">
                 <Columns>
@@ -22,8 +22,8 @@
                     <asp:BoundField DataField="QTDUSADA" HeaderText="Quantidade" />
                     <asp:BoundField DataField="CODATIVIDADE" HeaderText="Processo" />
                     <asp:TemplateField><ItemTemplate>
-                        <a href="#" onclick="abre('kcompedit.aspx?id=<%# Eval("IDAUTOINC") %>&ficha=' + encodeURIComponent(id)); return false;">Editar</a>
-                        <a href="#" onclick="abre('prodsub.aspx?ficha=' + encodeURIComponent(id) + '&id=<%# Eval("IDPRODUTO") %>&idauto=<%# Eval("IDAUTOINC") %>&atv=<%# Eval("CODATIVIDADE") %>&qtd=<%# Eval("QTD") %>'); return false;">Substitutos</a>
+                        <a href="#" onclick="abre('kcompedit.aspx?id=<%# Eval("IDAUTOINC") %>&ficha=' + encodeURIComponent(idreg)); return false;">Editar</a>
+                        <a href="#" onclick="abre('prodsub.aspx?ficha=' + encodeURIComponent(idreg) + '&id=<%# Eval("IDPRODUTO") %>&idauto=<%# Eval("IDAUTOINC") %>&atv=<%# Eval("CODATIVIDADE") %>&qtd=<%# Eval("QTD") %>'); return false;">Substitutos</a>
                         <asp:Button ID="btnremove" runat="server" Text="Excluir" CommandArgument='<%# Eval("IDAUTOINC") %>' OnClick="removecomponente" OnClientClick="return confirm('Excluir o componente ?');" />
                     </ItemTemplate></asp:TemplateField>
                 </Columns>
@@ -76,19 +76,19 @@
     <script>
         function abre(url) { window.open(url, '_blank', 'width=900,height=600'); }
         function gravadureza() {
-            PageMethods.OnSubmit(id, $('#dureza').val(), function (r) { if (r == 'true') toastr.success('Dureza gravada !'); else toastr.warning(r); });
+            PageMethods.OnSubmit(idreg, $('#dureza').val(), function (r) { if (r == 'true') toastr.success('Dureza gravada !'); else toastr.warning(r); });
         }
         function addprocesso() {
             var atv = $('#atvprocesso').val();
             $.get('singledit.aspx', { get: 'queryexec', token: 'YOUR_ACCESS_TOKEN',
                 sql: "INSERT INTO KATVESTRUTURA (CODCOLIGADA, CODFILIAL, CODESTRUTURA, CODATIVIDADE, FAZPARTEMODELOBASE, PERMITEEXCLUSAO, RECCREATEDBY, RECCREATEDON, RECMODIFIEDBY, RECMODIFIEDON) " +
-                    "VALUES (@CODCOLIGADA, <%= Session["codfilial"] %>, " + sqlv(id) + ", " + sqlv(atv) + ", 1, 1, '@CODUSUARIO', GETDATE(), '@CODUSUARIO', GETDATE())" }, function (r) {
+                    "VALUES (@CODCOLIGADA, <%= Session["codfilial"] %>, " + sqlv(idreg) + ", " + sqlv(atv) + ", 1, 1, '@CODUSUARIO', GETDATE(), '@CODUSUARIO', GETDATE())" }, function (r) {
                 if (r == '"retorno:ok"') location.reload(); else toastr.warning(r);
             }, 'text');
         }
         $(function () {
-            if (id == '-1') $('#dureza, #atvprocesso, #frmEdit input[type=button]').not('[value=Gravar]').prop('disabled', true);
-            else $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'KESTRUTURA', campos: 'DUREZA', key: chave(id) + ' AND CODCOLIGADA=@CODCOLIGADA' }, function (r) { if (r.length) $('#dureza').val(r[0].DUREZA); });
+            if (idreg == '-1') $('#dureza, #atvprocesso, #frmEdit input[type=button]').not('[value=Gravar]').prop('disabled', true);
+            else $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'KESTRUTURA', campos: 'DUREZA', key: chave(idreg) + ' AND CODCOLIGADA=@CODCOLIGADA' }, function (r) { if (r.length) $('#dureza').val(r[0].DUREZA); });
             if (localStorage.getItem('kestrutura.componente.in')) { localStorage.removeItem('kestrutura.componente.in'); toastr.success('Componente gravado !'); }
         });
     </script>

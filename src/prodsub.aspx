@@ -24,7 +24,7 @@
         </asp:SqlDataSource>
     </form>
     <script>
-        $('#nomeprd').on('change keyup', function () {
+        $('#nomeprd').on('input', function () {
             var nome = $(this).val().replace(/'/g, "''");
             if (nome.length < 2) return;
             $.getJSON('singledit.aspx', { get: 'querysql', sql: "SELECT TOP 50 IDPRD, CODIGOPRD, NOMEFANTASIA FROM TPRD(NOLOCK) WHERE CODCOLIGADA=<%= Session["codcoligada"] %> AND INATIVO=0 AND NOMEFANTASIA LIKE '%" + nome + "%' ORDER BY NOMEFANTASIA" }, function (r) {
