@@ -2,7 +2,7 @@
 <asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
     <form id="form1" runat="server">
         <h3 id="titleblock" runat="server">Parâmetros da fábrica <asp:Label ID="lbl" runat="server" /></h3>
-        <asp:FormView ID="FormView1" runat="server" DataSourceID="dsParametros">
+        <asp:FormView ID="FormView1" runat="server" DataSourceID="dsParametros" DefaultMode="Edit">
             <EditItemTemplate>
                 <p>Entrada de produção: <asp:DropDownList ID="entrada" runat="server" DataSourceID="dsTipoMOv" DataTextField="NOME" DataValueField="CODTMV" SelectedValue='<%# Bind("CODTMVENTRADA") %>' AppendDataBoundItems="true"><asp:ListItem Value="" /></asp:DropDownList></p>
                 <p>Saída para produção: <asp:DropDownList ID="saida" runat="server" DataSourceID="dsTipoMOv" DataTextField="NOME" DataValueField="CODTMV" SelectedValue='<%# Bind("CODTMVSAIDA") %>' AppendDataBoundItems="true"><asp:ListItem Value="" /></asp:DropDownList></p>
