@@ -99,6 +99,18 @@ namespace Zaltator.wstotvs
                             cmd.Parameters.AddWithValue("@P" + i, campos[i].IsEmpty || campos[i].InnerText == "" ? (object)DBNull.Value : campos[i].InnerText);
                         cmd.ExecuteNonQuery();
                     }
+                    // o ERP calcula o custo de uma entrada de produção: o custo das matérias-primas da ordem (KATVORDEMMP.CUSTOMP)
+                    // pela quantidade que a ordem produziu, nos itens do movimento e nos lotes que entraram
+                    object ordem = ds[0] != "MovMovimento" ? null : new SqlCommand("SELECT TOP 1 CODORDEM FROM KMOVESTOQUE WHERE CODCOLIGADA=@P0 AND IDMOV=@P1 AND QTDE<0", conn, tran)
+                        { Parameters = { new SqlParameter("@P0", codcoligada), new SqlParameter("@P1", chaves[ds[1]]) } }.ExecuteScalar();
+                    if (ordem != null)
+                    {
+                        Executa(conn, tran, "UPDATE TITMMOV SET PRECOUNITARIO=ROUND((SELECT SUM(QUANTIDADE*CUSTOMP) FROM KATVORDEMMP WHERE CODCOLIGADA=@P0 AND CODORDEM=@P2)/" +
+                            "(SELECT -SUM(QTDE) FROM KMOVESTOQUE WHERE CODCOLIGADA=@P0 AND CODORDEM=@P2 AND QTDE<0),4) WHERE CODCOLIGADA=@P0 AND IDMOV=@P1", codcoligada, chaves[ds[1]], ordem);
+                        Executa(conn, tran, "UPDATE TITMMOV SET VALORTOTALITEM=ROUND(PRECOUNITARIO*QUANTIDADE,2) WHERE CODCOLIGADA=@P0 AND IDMOV=@P1", codcoligada, chaves[ds[1]]);
+                        Executa(conn, tran, "UPDATE ZLOTEPRDCOMPL SET CUSTOPRODUCAO=(SELECT MAX(PRECOUNITARIO) FROM TITMMOV WHERE CODCOLIGADA=@P0 AND IDMOV=@P1) " +
+                            "WHERE CODCOLIGADA=@P0 AND IDLOTE IN (SELECT IDLOTE FROM TITMLOTEPRD WHERE CODCOLIGADA=@P0 AND IDMOV=@P1)", codcoligada, chaves[ds[1]]);
+                    }
                     tran.Commit();
                 }
                 return codcoligada + ";" + chaves[ds[1]];

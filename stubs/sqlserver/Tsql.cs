@@ -191,6 +191,7 @@ static class Tsql
             if (t[2].Kind == K.Temp) t.Insert(1, new Tok(K.Word, "TEMP"));
         }
         SelectInto(t);
+        EmptyInUnion(t);
         Top(t);
         if (t[0].Is("UPDATE")) t = UpdateFrom(t);
         return Emit(t);
@@ -288,6 +289,16 @@ static class Tsql
         var name = t[i + 1];
         t.RemoveRange(i, 2);
         t.InsertRange(0, Cat(L(name.Kind == K.Temp ? "CREATE TEMP TABLE" : "CREATE TABLE"), new[] { name }, L("AS")));
+    }
+
+    // SELECT '' alias ... UNION: SQL Server reads the empty string as the type of the other branches (0 for a number);
+    // PostgreSQL cannot read '' as a number, so such an item becomes NULL.
+    static void EmptyInUnion(List<Tok> t)
+    {
+        if (!t.Any(x => x.Is("UNION"))) return;
+        for (int k = 1; k + 1 < t.Count; k++)
+            if (t[k].Kind == K.Str && t[k].Text == "''" && t[k - 1].IsAny("SELECT", ",") && t[k + 1].Kind == K.Word)
+                t[k] = new Tok(K.Word, "NULL");
     }
 
     // SELECT TOP n ... becomes SELECT ... LIMIT n at the end of the same select; a branch of a UNION gets parentheses.
