@@ -117,7 +117,7 @@ namespace Zaltator
                     catch (Exception ex) {
                         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page,
                                     typeof(System.Web.UI.Page),
-                                    "a" + quebra2.ToString() ?? "",
+                                    "b" + quebra2.ToString() ?? "",
                                     " $('#barra2').css('width','" + quebra2.ToString() + "%');",
                                     true);
                         quebra2 += Convert.ToInt32(quebra);
@@ -135,7 +135,7 @@ namespace Zaltator
                     catch (Exception ex) {
                         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page,
                                            typeof(System.Web.UI.Page),
-                                            "a" + quebra2.ToString() ?? "",
+                                            "b" + quebra2.ToString() ?? "",
                                            " $('#barra2').css('width','" + quebra2.ToString() + "%');",
                                            true);
                         quebra2 += Convert.ToInt32(quebra);
@@ -150,7 +150,7 @@ namespace Zaltator
                         msgs_erros_processo += resultad;
                         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page,
                                             typeof(System.Web.UI.Page),
-                                            "a" + quebra2.ToString() ?? "",
+                                            "b" + quebra2.ToString() ?? "",
                                             " $('#barra2').css('width','" + quebra2.ToString() + "%');",
                                             true);
                         quebra2 += Convert.ToInt32(quebra);
@@ -158,7 +158,7 @@ namespace Zaltator
                     else {
                         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page,
                                             typeof(System.Web.UI.Page),
-                                            "a" + quebra2.ToString() ?? "",
+                                            "b" + quebra2.ToString() ?? "",
                                             " $('#barra2').css('width','" + quebra2.ToString() + "%');",
                                             true);
                         quebra2 += Convert.ToInt32(quebra);

@@ -5,9 +5,9 @@
         <asp:GridView ID="tablemov" runat="server" DataSourceID="dsMov" AutoGenerateColumns="false" CssClass="table" ShowHeaderWhenEmpty="true">
             <Columns>
                 <asp:BoundField DataField="ITEM" HeaderText="Item" ItemStyle-CssClass="item" />
-                <asp:TemplateField HeaderText="Descrição"><ItemTemplate><input class="descricao" size="30" value='<%# Eval("DESCRICAO") %>' /></ItemTemplate></asp:TemplateField>
-                <asp:TemplateField HeaderText="Sentença"><ItemTemplate><input class="sentenca" size="60" value='<%# Eval("SENTENCA") %>' /></ItemTemplate></asp:TemplateField>
-                <asp:TemplateField HeaderText="Valor"><ItemTemplate><input class="valor" size="10" value='<%# Eval("VALOR") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Descrição"><ItemTemplate><input class="descricao" size="30" value='<%# HttpUtility.HtmlEncode(Eval("DESCRICAO")) %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Sentença"><ItemTemplate><input class="sentenca" size="60" value='<%# HttpUtility.HtmlEncode(Eval("SENTENCA")) %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Valor"><ItemTemplate><input class="valor" size="10" value='<%# HttpUtility.HtmlEncode(Eval("VALOR")) %>' /></ItemTemplate></asp:TemplateField>
                 <asp:TemplateField><ItemTemplate>
                     <input type="button" value="Gravar" onclick="grava('update', $(this).closest('tr'));" />
                     <input type="button" value="Excluir" onclick="grava('delete', $(this).closest('tr'));" />

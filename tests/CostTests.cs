@@ -95,7 +95,9 @@ public class CostTests
     public async Task Month_end_cost_writes_the_blocks_cost_and_the_ERP_costs_the_entries_again()
     {
         var (b, order) = await ConcludedOrder("9701", 2);
-        Assert.Contains("toastr.info('Processo finalizado !')", await RegistraCusto(b, 2));
+        var page = await RegistraCusto(b, 2);
+        Assert.Contains("toastr.info('Processo finalizado !')", page);
+        Assert.Contains("$('#barra2').css('width','100%');", page);
 
         // the cost of the block is the last average cost up to the end of the month, not a later one
         Assert.Equal(300m, Db.Scalar("SELECT CUSTOMP FROM KATVORDEMMP WHERE CODORDEM=@o AND IDPRODUTO=9701", ("@o", order)));
