@@ -20,6 +20,10 @@
                     <asp:GridView ID="GridView1" runat="server" DataSourceID="dsBlock" AutoGenerateColumns="false" CssClass="table" AllowSorting="true"
                         OnSorted="GridView1_Sorted" EmptyDataText="Nenhum bloco encontrado.">
                         <Columns>
+                            <asp:TemplateField><ItemTemplate>
+                                <input type="checkbox" class="sel" value='IDLOTE=<%# Eval("IDLOTE") %> AND CODCOLIGADA=<%# Eval("CODCOLIGADA") %>' />
+                                <a target="_blank" href='loteeditbloco.aspx?idlote=<%# Eval("IDLOTE") %>&colig=<%# Eval("CODCOLIGADA") %>'>Editar</a>
+                            </ItemTemplate></asp:TemplateField>
                             <asp:TemplateField HeaderText="Bloco" SortExpression="NUMBLORIGEM"><ItemTemplate>
                                 <a target="_blank" href='invblockdet.aspx?idlote=<%# Eval("IDLOTE") %>&block=<%# Eval("NUMBLORIGEM") %>&coligada=<%# Eval("CODCOLIGADA") %>&guid=<%# Eval("GUID") %>'><%# Eval("NUMBLORIGEM") %></a>
                             </ItemTemplate></asp:TemplateField>
@@ -47,8 +51,24 @@
                     <asp:Button ID="Button3" runat="server" Text="Voltar" OnClientClick="history.back(); return false;" />
                 </ContentTemplate>
             </asp:UpdatePanel>
+            <p>Alterar os blocos marcados: Localização <input id="codlocalizacao" class="z" style="width:80px" /> <a href="#" onclick="lista('listaloc.aspx'); return false;">...</a>
+                Qualidade <input id="codclassificacao" class="z" style="width:50px" /> <a href="#" onclick="lista('listqual.aspx'); return false;">...</a>
+                Frente <input id="codfrente" class="z" style="width:60px" /> <a href="#" onclick="lista('listafrentes.aspx'); return false;">...</a>
+                Status <input id="idstatus" class="t num" style="width:40px" /> <a href="#" onclick="lista('liststatus.aspx'); return false;">...</a>
+                <input type="button" value="Alterar" onclick="alterablocos();" /></p>
         </div>
         <asp:SqlDataSource ID="dsColigadas" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>"
             SelectCommand="SELECT CODCOLIGADA, CAST(CODCOLIGADA AS VARCHAR)+' - '+NOME NOME FROM GCOLIGADA(NOLOCK) ORDER BY CODCOLIGADA" />
     </form>
+    <script src="lote.js"></script>
+    <script>
+        function alterablocos() {
+            var lotes = $('.sel:checked').map(function () { return this.value; }).get(), z = campos('z', true);
+            if (!lotes.length) { toastr.warning('Marque os blocos !'); return; }
+            $.post('webservices.asmx/ChangeMultiBlocos', { lotes: lotes.join(';'), camposzlote: z.length ? ', ' + z.join(', ') : '', campostlote: campos('t', true).join(', '), camposcompl: '' }, function (x) {
+                var r = $(x).find('string').text();
+                if (r != 'true') toastr.warning(r); else { toastr.success('Blocos alterados !'); $('#btnfiltro').click(); }
+            });
+        }
+    </script>
 </asp:Content>

@@ -17,6 +17,7 @@ namespace Zaltator
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
             if (Session["autenticated"] == null)

@@ -15,6 +15,7 @@ namespace Zaltator
         protected void Page_Load(object sender, EventArgs e)
         {
             globalcoligada = Convert.ToString(Session["codcoligada"]);
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
         protected void gerachapas(object sender, EventArgs e)
@@ -188,12 +189,12 @@ namespace Zaltator
                     cmdlote.Parameters.AddWithValue("@descricao", produto.SelectedItem.Text);
                     cmdlote.Parameters.AddWithValue("@compbruto", compbruto.Text.Replace(",", "."));
                     cmdlote.Parameters.AddWithValue("@altbruta", altbruta.Text.Replace(",", "."));
-                    cmdlote.Parameters.AddWithValue("@totalbruto", Request.Form["totalbruto"].ToString().Replace(",", "."));
+                    cmdlote.Parameters.AddWithValue("@totalbruto", totalbruto.Text.Replace(",", "."));
                     cmdlote.Parameters.AddWithValue("@largbruta", largbruta.Text.Replace(",", "."));
                     cmdlote.Parameters.AddWithValue("@compliq", compliq.Text.Replace(",", "."));
                     cmdlote.Parameters.AddWithValue("@altliq", altliq.Text.Replace(",", "."));
                     cmdlote.Parameters.AddWithValue("@largliq", largliq.Text.Replace(",", "."));
-                    cmdlote.Parameters.AddWithValue("@totaliq", Request.Form["totaliq"].ToString().Replace(",", "."));
+                    cmdlote.Parameters.AddWithValue("@totaliq", totaliq.Text.Replace(",", "."));
                     try
                     {
                         cmdlote.ExecuteNonQuery();

@@ -1582,7 +1582,7 @@ namespace Zaltator
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
                     SqlCommand sql =
                         new SqlCommand(
-                            "UPDATESELECT " + campos + " FROM " + tabela + "(NOLOCK) WHERE " + key,
+                            "UPDATE " + tabela + " SET " + campos + " WHERE " + key,
                             con);
 
                     con.Open();
