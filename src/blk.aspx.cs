@@ -37,7 +37,7 @@ namespace Zaltator
 
             if (dtfinal.Text == "" || dtinicial.Text == "")
             {
-                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "t", "toastr.warning('Informe as Datas !');return false;", true);
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "t", "toastr.warning('Informe as Datas !');", true);
                
             }else
             {
@@ -140,7 +140,7 @@ namespace Zaltator
                 string url = AppDomain.CurrentDomain.BaseDirectory + "\\Logs\\ZaltaTorBlocoK_" + Session["user"].ToString() + ".txt";
                 System.IO.File.WriteAllText(url, txt);
 
-                this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "teste", "window.open('\\logs//zaltatorblocok_" + Session["user"].ToString() + ".txt')", true);
+                this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "teste", "window.open('\\Logs//ZaltaTorBlocoK_" + Session["user"].ToString() + ".txt')", true);
             }
 
         }

@@ -2484,6 +2484,9 @@ namespace Zaltator
                 mycomm.CommandText = "SELECT * INTO #TEMPSTONE003 FROM ZLOTEPRDCOMPL(NOLOCK) WHERE CODCOLIGADA=" + coligadaorigem + " AND IDLOTE IN " + blocos + " ORDER BY IDLOTE";
                 mycomm.ExecuteNonQuery();
 
+                mycomm.CommandText = "UPDATE #TEMPSTONE003  SET IDLOTEORIGEM=IDLOTE";
+                mycomm.ExecuteNonQuery();                
+
                 //update #temp
                 mycomm.CommandText = "UPDATE #TEMPSTONE003  SET CODLOCALIZACAO=NULL,IDMOV=NULL, NSEQITMMOV=NULL, IDLOTE= t.row, " +
                     "CODORDEM='Replica', ULTIMAALTERACAO=GETDATE(), "+
@@ -2495,9 +2498,6 @@ namespace Zaltator
                     " #TEMPSTONE003.IDLOTE = t.IDLOTE";
 
                 mycomm.ExecuteNonQuery();
-
-                mycomm.CommandText = "UPDATE #TEMPSTONE003  SET IDLOTEORIGEM=IDLOTE";
-                mycomm.ExecuteNonQuery();                
 
                 mycomm.CommandText = "INSERT INTO ZLOTEPRDCOMPL SELECT * FROM " +
                     " #TEMPSTONE003 ";

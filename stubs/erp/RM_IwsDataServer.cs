@@ -69,6 +69,7 @@ namespace Zaltator.wstotvs
                     {
                         if (linha.Name == "Context") continue;
                         var colunas = Colunas(conn, tran, linha.Name);
+                        if (colunas.Count == 0) continue; // o ERP ignora os elementos que não são tabelas suas
                         var campos = linha.ChildNodes.OfType<XmlElement>().Where(c => colunas.Contains(c.Name.ToUpper())).ToList();
                         foreach (XmlElement c in campos.Where(c => c.InnerText.Trim() == "-1" && c.Name.ToUpper().StartsWith("ID")))
                         {

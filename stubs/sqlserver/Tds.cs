@@ -22,7 +22,7 @@ class Col
         else if (t == typeof(decimal)) { c.Kind = CK.Dec; c.Scale = vals.Select(v => (decimal.GetBits((decimal)v)[3] >> 16) & 0xFF).DefaultIfEmpty(0).Max(); }
         else if (t == typeof(double)) (c.Kind, c.Size) = (CK.Flt, 8);
         else if (t == typeof(float)) (c.Kind, c.Size) = (CK.Flt, 4);
-        else if (t == typeof(DateTime)) c.Kind = CK.DT;
+        else if (t == typeof(DateTime) || t == typeof(DateOnly)) c.Kind = CK.DT; // date columns come from Npgsql as DateOnly
         else if (t == typeof(bool)) c.Kind = CK.Bit;
         else if (t == typeof(byte[])) { c.Kind = CK.Bin; c.Max = vals.Any(v => ((byte[])v).Length > 8000); }
         else c.Max = vals.Any(v => Tds.Str(v).Length > 4000);
@@ -164,7 +164,7 @@ class Tds
                     break;
                 case CK.DT:
                     {
-                        var dt = (DateTime)v;
+                        var dt = v is DateOnly d0 ? d0.ToDateTime(TimeOnly.MinValue) : (DateTime)v;
                         int days = (dt.Date - new DateTime(1900, 1, 1)).Days;
                         long ticks = (long)Math.Round(dt.TimeOfDay.Ticks * 300.0 / TimeSpan.TicksPerSecond);
                         if (ticks >= 300L * 86400) { days++; ticks = 0; }
