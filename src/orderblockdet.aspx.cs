@@ -38,7 +38,7 @@ namespace Zaltator
             {
                 FormView1.ChangeMode(FormViewMode.Insert);
 
-                newidmov = dao.NewKey("IDMOV", "1", "T").ToString();
+                newidmov = IsPostBack ? (FormView1.FindControl("IDMOVLabel1") as Label).Text : dao.NewKey("IDMOV", "1", "T").ToString();
 
                 TextBox txtdtemissao = FormView1.FindControl("DATAEMISSAOTextBox") as TextBox;
                 TextBox txtvalorliquido = FormView1.FindControl("VALORLIQUIDOTextBox") as TextBox;
@@ -48,14 +48,17 @@ namespace Zaltator
                 TextBox txtvalorfrete = FormView1.FindControl("VALORFRETETextBox") as TextBox;
                 Label lblivmov = FormView1.FindControl("IDMOVLabel1") as Label;
 
-                txtdtemissao.Text = DateTime.Today.ToString("dd/MM/yyyy");
-                txtvalorliquido.Text = "0,00";
-                txtvalorbruto.Text = "0,00";
-                txtvalorfrete.Text = "0,00";
-                txtvalorseguro.Text = "0,00";
-                txtvalordesconto.Text = "0,00";
+                if (!IsPostBack) // no post-back ficam a chave mostrada e os valores digitados
+                {
+                    txtdtemissao.Text = DateTime.Today.ToString("dd/MM/yyyy");
+                    txtvalorliquido.Text = "0,00";
+                    txtvalorbruto.Text = "0,00";
+                    txtvalorfrete.Text = "0,00";
+                    txtvalorseguro.Text = "0,00";
+                    txtvalordesconto.Text = "0,00";
 
-                lblivmov.Text = newidmov;
+                    lblivmov.Text = newidmov;
+                }
 
                 dsMov.InsertParameters["CODCOLIGADA"].DefaultValue = "1";
                 dsMov.InsertParameters["IDMOV"].DefaultValue = newidmov;                
@@ -242,6 +245,7 @@ namespace Zaltator
 
         protected void FormView1_ItemInserted(object sender, FormViewInsertedEventArgs e)
         {
+            Response.Redirect(Request.Url.ToString().Replace("idmov=-1", "idmov=" + newidmov));
         }
 
 
