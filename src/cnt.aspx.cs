@@ -20,6 +20,7 @@ namespace Zaltator
             }
 
 
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
         }
@@ -49,7 +50,7 @@ namespace Zaltator
             GridView1.DataBind();
 
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
-            ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "showe", "$('.modal2').hide();", true);
+            ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "hidee", "$('.modal2').hide();", true);
 
         }
 

@@ -52,6 +52,7 @@ namespace Zaltator
             DropDownList CODCXA = (DropDownList)FormView1.FindControl("CODCXA");
             DropDownList CODMOEDA = (DropDownList)FormView1.FindControl("CODMOEDA");
             DropDownList CODFILIAL = (DropDownList)FormView1.FindControl("CODFILIAL");
+            TextBox valor = (TextBox)FormView1.FindControl("valor");
 
             string descricaolcto = "Lcto Receber Ref Contrato Nº " + numero.Text + " " + descricao.Text;
 
@@ -64,10 +65,10 @@ namespace Zaltator
 
             //cria lcto se for ACC
        
-            if (TIPOCNT.Text.IndexOf("ACC") > 0){
+            if (TIPOCNT.Text.IndexOf("ACC") >= 0){
 
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "32423432", "$('.modal2').show();", true);
-                object resp = UtilsWS.GeraLctoFinanc(0, datafechamento.Text, CODCXA.SelectedValue, datavencimento.Text, descricaolcto, CODMOEDA.SelectedValue, numero.Text, "1", CODFILIAL.SelectedValue, "", "", "", Session["codcoligada"].ToString(),Session["user"].ToString(),"","",true);
+                object resp = UtilsWS.GeraLctoFinanc(valor.Text == "" ? 0 : Convert.ToSingle(valor.Text), datafechamento.Text, CODCXA.SelectedValue, datavencimento.Text, descricaolcto, CODMOEDA.SelectedValue, numero.Text, "1", CODFILIAL.SelectedValue, "", "", "", Session["codcoligada"].ToString(),Session["user"].ToString(),"","",true);
                 if (resp.ToString() != "true")
                 {
                     Page.ClientScript.RegisterStartupScript(this.GetType(), "adfr", "alert('Não foi possível incluir o contrato: " + resp.ToString().Replace("\n", "")   + "');", true);
