@@ -769,6 +769,7 @@ CREATE TABLE ZSDVINCDEF (
     CODDEFEITO VARCHAR(10) NOT NULL,
     CONSTRAINT PKZSDVINCDEF PRIMARY KEY CLUSTERED (CODMATERIAL, CODDEFEITO)
 )
+GO
 
 -- Production costs (issue 19): cost templates (tablecost, tablecostedit, costap1), the ERP's stock balances with the
 -- average cost of each product by day (TRELSLD, RegistraCustoAcabado) and the sawing of each block of the concluded
