@@ -53,7 +53,7 @@ public class BlockSalesTests
     }
 
     [Fact]
-    public async Task A_catalogue_block_is_reserved_for_a_customer_and_released()
+    public async Task A_catalogue_block_is_reserved_for_a_customer_with_its_notice_mailed_and_released()
     {
         var b = await Mestre();
         string numbloco = Unique("R");
@@ -64,6 +64,11 @@ public class BlockSalesTests
             ("nomecontato", "Ana"), ("telefonecliente", ""), ("emailcliente", "compras@pedrabela.example"));
         Assert.Equal("771;MARMORARIA PEDRA BELA;mestre", Db.Scalar("SELECT CAST(IDSTATUS AS VARCHAR)+';'+CLIENTERESERVA+';'+USUARIORESERVA FROM TZALTATOR3213 WHERE ID=@i", ("@i", id)));
         Assert.Contains("<td>RESERVADO</td><td>MARMORARIA PEDRA BELA</td>", await b.Get("blocopedreira.aspx"));
+
+        // the reservation notice, which the page sends next, arrives in the local mailbox
+        Assert.True((await b.Http.GetAsync("singledit.aspx?get=sendmail&bloco=" + numbloco)).IsSuccessStatusCode);
+        var aviso = Directory.GetFiles("/tmp/zaltator/mail/new").Select(File.ReadAllText).Single(m => m.Contains("O Bloco " + numbloco + " foi reservado para sua empresa."));
+        Assert.Contains("Subject: Aviso - Reserva de Bloco", aviso);
 
         Assert.Equal("\"retorno:ok\"", await b.Get("singledit.aspx?get=removereserva&idbloco=" + id));
         Assert.Equal("1;", Db.Scalar("SELECT CAST(IDSTATUS AS VARCHAR)+';'+COALESCE(CLIENTERESERVA,'')+COALESCE(EMAILCLIENTE,'') FROM TZALTATOR3213 WHERE ID=@i", ("@i", id)));
