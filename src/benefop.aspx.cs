@@ -14,6 +14,7 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (!IsPostBack) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
 
@@ -34,7 +35,7 @@ namespace Zaltator
                                               "WHEN STATUS = 2 THEN 'Liberada' " +
                                               "WHEN STATUS = 3 THEN 'Apontamento' " +
                         "END AS DSCSTATUS, CASE WHEN IDMOVNFT IS NULL THEN 'Não' else 'Sim' end AS STATUSNFT " +
-                    "FROM KORDEM(NOLOCK) WHERE FINALIDADE='BENEFICIAMENTO' AND DSCORDEM=@serrada   ";
+                    "FROM KORDEM(NOLOCK) WHERE FINALIDADE='BENEFICIAMENTO' AND CODORDEM=@serrada   ";
                 dsCarga.SelectParameters.Clear();
                 dsCarga.SelectParameters.Add(new Parameter("serrada", TypeCode.String, Request.Form["input_serrada"]));
 

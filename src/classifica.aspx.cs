@@ -15,6 +15,7 @@ namespace Zaltator
 
 
 
+            if (!IsPostBack) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader; 
         }
 

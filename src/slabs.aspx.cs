@@ -23,6 +23,7 @@ namespace Zaltator
 
             }
             dsSlabsMI.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
+            if (!IsPostBack) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
 
