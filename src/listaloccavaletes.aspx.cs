@@ -16,6 +16,7 @@ namespace Zaltator
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (!IsPostBack) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
     }

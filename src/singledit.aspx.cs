@@ -472,8 +472,9 @@ namespace Zaltator
 
                     con.Open();
                     sql.CommandText =
-                        "INSERT INTO ZCAVALETE(CODCOLIGADA, CODCAVALETE, QTDEMAXLOTES, TOTALM2, ATIVO,DATACRIACAO,USUARIOCRIACAO, PESOBRUTO, PESOLIQUIDO, CHAPAS, ESPESSURA, CODCLASSIFICACAO)  VALUES (1,@bundle)  ";
+                        "INSERT INTO ZCAVALETE(CODCOLIGADA, CODCAVALETE, QTDEMAXLOTES, TOTALM2, ATIVO,DATACRIACAO,USUARIOCRIACAO, PESOBRUTO, PESOLIQUIDO, CHAPAS, ESPESSURA, CODCLASSIFICACAO)  VALUES (1,@bundle,0,0,1,GETDATE(),@usuario,0,0,0,0,NULL)  ";
                     sql.Parameters.AddWithValue("@bundle", BundleNo ?? string.Empty);
+                    sql.Parameters.AddWithValue("@usuario", Convert.ToString(Session["user"]));
                     sql.ExecuteNonQuery();
                     con.Close();
 
