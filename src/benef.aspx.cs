@@ -77,7 +77,7 @@ namespace Zaltator
             File.WriteAllText(nomearq, log);
 
             dsCarga.DataBind();
-            if (!IsPostBack) GridView1.DataBind();
+            GridView1.DataBind();
             // DataBind rebuilds the header row, so it has to be moved into thead again after
             // binding.
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;

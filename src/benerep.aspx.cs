@@ -37,7 +37,7 @@ namespace Zaltator
     "                                        WHERE A.IDLOTE=B.IDLOTE AND A.CODCOLIGADA=B.CODCOLIGADA AND B.CODFILIAL="+Session["codfilial"]+" AND B.CODLOC='" + codloc + "' AND B.SALDOFISICO2>=1 AND A.DESCRICAOLOTE LIKE '%"+estagioorigem.SelectedValue.Replace("'", "''")+"%' "+
     "                                        AND NUMBLORIGEM='" + tbBloco.Text.Replace("'", "''") + "' AND A.CODCOLIGADA="+Session["codcoligada"].ToString()+" ORDER BY A.IDLOTE ASC";
             dsCarga.DataBind();
-            if (!IsPostBack) GridView1.DataBind();
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;          
         }
 
