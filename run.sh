@@ -6,6 +6,8 @@ set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
 RUNDIR=/tmp/zaltator
+# cargamedet keeps loading photos in the SmartGram application's folder beside the app's (lower-cased, zaltator -> smartgram)
+FOTOCARGA=$(echo "$ROOT/src/" | tr 'A-Z' 'a-z' | sed 's/zaltator/smartgram/g')fotocargame
 
 install() {
     local need=""
@@ -26,7 +28,7 @@ build() {
 start() {
     install
     build
-    mkdir -p $RUNDIR src/Logs src/Imagens src/Documentos
+    mkdir -p $RUNDIR src/Logs src/Imagens src/Documentos "$FOTOCARGA"
     scripts/db.sh
     stop_web
     MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:$ROOT/src/ /socket=tcp:127.0.0.1:9000 \
@@ -43,6 +45,9 @@ http {
     server {
         listen 127.0.0.1:8080;
         root $ROOT/src;
+        location /smartgram/fotocargame/ {
+            alias $FOTOCARGA/;
+        }
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";

@@ -15,6 +15,7 @@ namespace Zaltator
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
         }

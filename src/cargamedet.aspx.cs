@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Data.SqlClient;
 using System.Configuration;
 using System.Web;
@@ -129,7 +130,7 @@ namespace Zaltator
                 SqlConnection cn = new SqlConnection();
                 cn.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
                 cn.Open();
-                foreach (System.Web.HttpPostedFile postedFile in FileUpload1.PostedFiles)
+                foreach (System.Web.HttpPostedFile postedFile in Enumerable.Range(0, Request.Files.Count).Where(i => Request.Files.AllKeys[i] == FileUpload1.UniqueID).Select(i => Request.Files[i]))
                 {
                     Guid _name = System.Guid.NewGuid();
                     string nome = AppDomain.CurrentDomain.BaseDirectory.ToLower().Replace("zaltator", "smartgram") + @"fotocargame\" + _name + ".jpg";

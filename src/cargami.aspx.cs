@@ -13,6 +13,7 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
 
@@ -25,7 +26,7 @@ namespace Zaltator
                 _s += " AND PEDIDO = '" + Request.Form["input_pedido"].Replace("'", "''") + "' ";
 
             if (Request.Form["input_data1"].Length > 1 && Request.Form["input_data2"].Length > 1)
-                _s += "  AND DATACARREGAMENTO >='" + Convert.ToDateTime(Request.Form["input_data1"]).ToString("dd/MM/yyyy") + "' AND DATACARREGAMENTO <='" + Convert.ToDateTime(Request.Form["input_data2"]).ToString("dd/MM/yyyy") + "' ";
+                _s += "  AND DATACARREGAMENTO >='" + Convert.ToDateTime(Request.Form["input_data1"]).ToString("yyyyMMdd") + "' AND DATACARREGAMENTO <='" + Convert.ToDateTime(Request.Form["input_data2"]).ToString("yyyyMMdd") + "' ";
 
             if (Request.Form["codcfo"].Length > 1)
                 _s += "  AND CODCFO ='" + Request.Form["codcfo"].Replace("'", "''")+"'";

@@ -1506,7 +1506,7 @@ namespace Zaltator
                     XmlDocument xmldoc = new XmlDocument();
                     xmldoc.XmlResolver = null;
                     xmldoc.LoadXml(final_xml);
-                    xmldoc.Save("ZaltaTor.xml");
+                    xmldoc.Save(AppDomain.CurrentDomain.BaseDirectory + @"Logs\ZaltaTor.xml");
                     var teste = ds.SaveRecord("MovMovimentoTBCData",final_xml,"CODCOLIGADA=1;CODSISTEMA=T;CODUSUARIO=mestre");
                       
 

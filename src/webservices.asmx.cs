@@ -2527,7 +2527,7 @@ namespace Zaltator
         public string geraNFe(string xml)
         {
             //HOMOLOGAÇÃO
-            string postData = "https://homologacao.nfe.fazenda.sp.gov.br/ws/nfeautorizacao.asmx"; //Web service de homologação de NFe do Estado de São Paulo
+            string postData = ConfigurationManager.AppSettings["urlnfe"]; //Web service de homologação de NFe do Estado de São Paulo
             string action = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao"; // Parametro action da requisição soap
 
             //Conversão da URI passada para o objeto

@@ -1,6 +1,7 @@
 // Stand-in for the ERP's process web service proxy (Zaltator.wsProcess.RM_IwsProcess): the ERP is not rebuilt;
 // its invoicing process (MovFaturamentoProc) is done on the app's own database through the DataServer stand-in.
 // The parameters' XML names the movements to invoice (IdMov, CodColigada) and the new movement's type (CodTmvDestino).
+// The new movement is numbered in its type and related to the movements it came from (TMOVRELAC).
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data.SqlClient;
@@ -21,7 +22,7 @@ namespace Zaltator.wsProcess
             return ExecuteWithXmlParams(processServerName, xml);
         }
 
-        /// <summary>MovFaturamentoProc: one new movement of the destination type with the items of every movement named; these become invoiced (STATUS F). Answers "1", or the error text.</summary>
+        /// <summary>MovFaturamentoProc: one new movement of the destination type with the items of every movement named; these become invoiced (STATUS F) and its origins (TMOVRELAC). Answers "1", or the error text.</summary>
         public string ExecuteWithXmlParams(string processServerName, string xml)
         {
             var parametros = new XmlDocument();
@@ -43,7 +44,7 @@ namespace Zaltator.wsProcess
                 {
                     if (linha.Name.StartsWith("TMOV") && novo.DocumentElement[linha.Name] != null) continue;
                     linha["IDMOV"].InnerText = "-1";
-                    if (linha.Name == "TMOV") linha["CODTMV"].InnerText = codtmv;
+                    if (linha.Name == "TMOV") { linha["CODTMV"].InnerText = codtmv; if (linha["NUMEROMOV"] != null) linha["NUMEROMOV"].InnerText = ""; }
                     if (linha["NSEQITMMOV"] != null)
                     {
                         string chave = idmov + ";" + linha["NSEQITMMOV"].InnerText;
@@ -62,8 +63,11 @@ namespace Zaltator.wsProcess
                 foreach (string idmov in idmovs)
                 {
                     var cmd = new SqlCommand("UPDATE TMOV SET STATUS='F' WHERE CODCOLIGADA=@CODCOLIGADA AND IDMOV=@IDMOV", conn);
+                    cmd.Parameters.AddWithValue("@NOVO", retorno.Split(';')[1]);
                     cmd.Parameters.AddWithValue("@CODCOLIGADA", codcoligada);
                     cmd.Parameters.AddWithValue("@IDMOV", idmov);
+                    cmd.ExecuteNonQuery();
+                    cmd.CommandText = "INSERT INTO TMOVRELAC (CODCOLORIGEM, IDMOVORIGEM, CODCOLDESTINO, IDMOVDESTINO, RECCREATEDON) VALUES (@CODCOLIGADA, @IDMOV, @CODCOLIGADA, @NOVO, GETDATE())";
                     cmd.ExecuteNonQuery();
                 }
             }
