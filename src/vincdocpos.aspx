@@ -36,7 +36,11 @@
             </asp:GridView>
         </ContentTemplate></asp:UpdatePanel>
         <div id="docarea" runat="server"></div>
-        <asp:SqlDataSource ID="dsPosEmbarque" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" OnDataBinding="dsPosEmbarque_DataBinding" />
-        <asp:SqlDataSource ID="dsFiles" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" />
+        <asp:SqlDataSource ID="dsPosEmbarque" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" OnDataBinding="dsPosEmbarque_DataBinding">
+            <SelectParameters><asp:Parameter Name="numeromov" ConvertEmptyStringToNull="false" /></SelectParameters>
+        </asp:SqlDataSource>
+        <asp:SqlDataSource ID="dsFiles" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>">
+            <SelectParameters><asp:Parameter Name="numeromov" ConvertEmptyStringToNull="false" /></SelectParameters>
+        </asp:SqlDataSource>
     </form>
 </asp:Content>

@@ -98,7 +98,7 @@ namespace Zaltator
             GridView1.DataBind();
             UpdatePanel1.Update();
 
-            dsFiles.SelectCommand = @"SELECT 'DOCUMENTOS/'+cast(idmov as varchar)+'/'+DESCRICAO COMPLETO,IDAUTOINC, DESCRICAO ARQUIVO, DATA, USUARIO FROM ZANEXOS(NOLOCK)   WHERE CODCOLIGADA=" + Session["codcoligada"].ToString() + "  AND IDMOV IN (SELECT IDMOV FROM VWZALTATOR103 WHERE  NUMEROMOV=@numeromov)";
+            dsFiles.SelectCommand = @"SELECT 'Documentos/'+cast(idmov as varchar)+'/'+DESCRICAO COMPLETO,IDAUTOINC, DESCRICAO ARQUIVO, DATA, USUARIO FROM ZANEXOS(NOLOCK)   WHERE CODCOLIGADA=" + Session["codcoligada"].ToString() + "  AND IDMOV IN (SELECT IDMOV FROM VWZALTATOR103 WHERE  NUMEROMOV=@numeromov)";
             DefineParametro(dsFiles, "numeromov", numerobloco.Text);
             GridView2.DataBind();
             UpdatePanel2.Update();
