@@ -2325,6 +2325,7 @@ namespace Zaltator
 
                             System.Net.Mime.ContentDisposition disposition = attachment.ContentDisposition;
                             disposition.FileName = "ParecerBloco_"+item["RGLOTE"]+".jpg";
+                            attachment.Name = disposition.FileName;
                             message.Attachments.Add(attachment);
                         }
                         bloco = bloco + "<br>Bloco " + item["RGLOTE"] + " - " + item["DESCRICAOLOTE"] + " - " + item["M3"] + " m3";

@@ -39,6 +39,18 @@ public class Browser
         return m.Success ? m.Groups[1].Value : id;
     }
 
+    /// <summary>Posts the current page's form as multipart/form-data with its hidden fields, the given fields and files (name, content) under one file input.</summary>
+    public async Task<string> PostFiles(string url, Dictionary<string, string> fields, string fileInput, params (string name, byte[] content)[] files)
+    {
+        var form = new MultipartFormDataContent();
+        foreach (Match m in Regex.Matches(Page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+            if (!fields.ContainsKey(m.Groups[1].Value)) form.Add(new StringContent(WebUtility.HtmlDecode(m.Groups[2].Value)), m.Groups[1].Value);
+        foreach (var f in fields) form.Add(new StringContent(f.Value), Name(f.Key));
+        foreach (var (name, content) in files) form.Add(new ByteArrayContent(content), Name(fileInput), name);
+        Page = await (await Http.PostAsync(url, form)).Content.ReadAsStringAsync();
+        return Page;
+    }
+
     public async Task<string> Login(string user = "mestre", string password = "zaltator")
     {
         await Get("login.aspx");
