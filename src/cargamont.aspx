@@ -112,7 +112,7 @@
             });
         }
         $(function () {
-            sql('SELECT CODCFO, NOMEFANTASIA, EMAIL FROM FCFO WHERE CODCOLIGADA=0 ORDER BY NOMEFANTASIA', function (r) {
+            sql('SELECT CODCFO, NOMEFANTASIA, EMAIL FROM FCFO WHERE CODCOLIGADA=@CODCOLIGADA AND PAGREC IN (1, 3) ORDER BY NOMEFANTASIA', function (r) {
                 $.each(r, function (i, c) { $('#codcfo').append($('<option>').val(c.CODCFO).text(c.NOMEFANTASIA).data('email', c.EMAIL)); });
             });
             sql('SELECT IDVEICULO, DESCRICAO, PLACA FROM TVEICULOS ORDER BY DESCRICAO', function (r) {

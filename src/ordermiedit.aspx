@@ -60,7 +60,7 @@
                     '<TITMLOTEPRD><CODCOLIGADA>@CODCOLIGADA</CODCOLIGADA><IDMOV>' + idmov + '</IDMOV><NSEQITMMOV>' + (i + 1) + '</NSEQITMMOV><IDLOTE>' + l.IDLOTE + '</IDLOTE><QUANTIDADE2>' + l.QUANTIDADE + '</QUANTIDADE2></TITMLOTEPRD>';
             });
             x = '<MovMovimento><TMOV><CODCOLIGADA>@CODCOLIGADA</CODCOLIGADA><IDMOV>' + idmov + '</IDMOV><CODFILIAL>@CODFILIAL</CODFILIAL><CODLOC>' + $('#codloc').val() + '</CODLOC><CODTMV>' + codtmv + '</CODTMV>' +
-                '<TIPO>P</TIPO><STATUS>A</STATUS><NUMEROMOV>' + numero + '</NUMEROMOV><DATAEMISSAO>' + $('#dataemissao').val() + '</DATAEMISSAO><CODCFO>' + $('#codcfo').val() + '</CODCFO><CODCOLCFO>0</CODCOLCFO>' +
+                '<TIPO>P</TIPO><STATUS>A</STATUS><NUMEROMOV>' + numero + '</NUMEROMOV><DATAEMISSAO>' + $('#dataemissao').val() + '</DATAEMISSAO><CODCFO>' + $('#codcfo').val() + '</CODCFO><CODCOLCFO>@CODCOLIGADA</CODCOLCFO>' +
                 '<VALORBRUTO>' + valor.toFixed(2) + '</VALORBRUTO><VALORLIQUIDO>' + valor.toFixed(2) + '</VALORLIQUIDO></TMOV>' + x + '</MovMovimento>';
             $.post('webservices.asmx/PostMovto', { user: geraluser, xml: x, codcoligada: '<%= Session["codcoligada"] %>', idmov: idmov, filial: '<%= Session["codfilial"] %>' }, function (r) {
                 r = $(r).find('string').text();
@@ -71,7 +71,7 @@
         }
         $(function () {
             $('#dataemissao').val(new Date().toISOString().substr(0, 10));
-            sql('SELECT CODCFO, NOMEFANTASIA FROM FCFO WHERE CODCOLIGADA=0 ORDER BY NOMEFANTASIA', function (r) {
+            sql('SELECT CODCFO, NOMEFANTASIA FROM FCFO WHERE CODCOLIGADA=@CODCOLIGADA AND PAGREC IN (1, 3) ORDER BY NOMEFANTASIA', function (r) {
                 $.each(r, function (i, c) { $('#codcfo').append($('<option>').val(c.CODCFO).text(c.NOMEFANTASIA)); });
                 sql('SELECT CODLOC, NOME FROM TLOC WHERE CODCOLIGADA=@CODCOLIGADA AND CODFILIAL=@CODFILIAL ORDER BY CODLOC', function (r) {
                     $.each(r, function (i, c) { $('#codloc').append($('<option>').val(c.CODLOC).text(c.CODLOC + ' - ' + c.NOME)); });

@@ -36,7 +36,7 @@
                         $('<td>').text(m.CODTMV + ' - ' + (m.NOMETMV || '')), $('<td>').text(data(m.DATAEMISSAO)), $('<td>').text(m.CODCFO || ''), $('<td>').text(m.QUANTIDADE2), $('<td>').text(m.STATUS)));
                 });
             });
-            sql('SELECT C.IDCARGA, C.RECCREATEDON, F.NOMEFANTASIA CLIENTE, M.NUMEROMOV FROM ZMDCARGAS C LEFT JOIN FCFO F ON F.CODCOLIGADA=0 AND F.CODCFO=C.CODCFO LEFT JOIN TMOV M ON M.IDMOV=C.IDMOV AND M.CODCOLIGADA=C.CODCOLIGADA ' +
+            sql('SELECT C.IDCARGA, C.RECCREATEDON, F.NOMEFANTASIA CLIENTE, M.NUMEROMOV FROM ZMDCARGAS C LEFT JOIN FCFO F ON F.CODCOLIGADA=C.CODCOLIGADA AND F.CODCFO=C.CODCFO LEFT JOIN TMOV M ON M.IDMOV=C.IDMOV AND M.CODCOLIGADA=C.CODCOLIGADA ' +
                 'WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.IDLOTE IN ' + lote, function (r) {
                 $.each(r, function (i, c) {
                     $('#cargas tbody').append($('<tr>').append($('<td>').append($('<a>').attr('href', 'trackship.aspx?idcarga=' + c.IDCARGA).text(c.IDCARGA)),

@@ -23,7 +23,7 @@
             $('#lbl').text(id || ''); $('#cabecalho').empty(); $('#lotes tbody, #notas tbody').empty();
             if (!id) return;
             sql('SELECT MIN(C.RECCREATEDON) DATA, MAX(C.CODCFO) CODCFO, MAX(F.NOMEFANTASIA) CLIENTE, MAX(V.DESCRICAO) VEICULO, MAX(COALESCE(C.PLACA1, V.PLACA)) PLACA, MAX(C.RECCREATEDBY) USUARIO ' +
-                'FROM ZMDCARGAS C LEFT JOIN FCFO F ON F.CODCOLIGADA=0 AND F.CODCFO=C.CODCFO LEFT JOIN TVEICULOS V ON V.IDVEICULO=C.IDVEICULO WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.IDCARGA=' + id, function (r) {
+                'FROM ZMDCARGAS C LEFT JOIN FCFO F ON F.CODCOLIGADA=C.CODCOLIGADA AND F.CODCFO=C.CODCFO LEFT JOIN TVEICULOS V ON V.IDVEICULO=C.IDVEICULO WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.IDCARGA=' + id, function (r) {
                 if (!r.length || !r[0].DATA) { $('#cabecalho').text('Carga não encontrada.'); return; }
                 $('#cabecalho').text('Cliente: ' + r[0].CODCFO + ' - ' + r[0].CLIENTE + ' | Carregamento: ' + data(r[0].DATA) + ' | Veículo: ' + (r[0].VEICULO || '') + ' ' + (r[0].PLACA || '') + ' | Usuário: ' + r[0].USUARIO);
             });

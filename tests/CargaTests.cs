@@ -24,7 +24,7 @@ public class CargaTests
     {
         ["user"] = "MESTRE", ["codcoligada"] = "1", ["idmov"] = "-1", ["filial"] = "1",
         ["xml"] = "<MovMovimento><TMOV><CODCOLIGADA>@CODCOLIGADA</CODCOLIGADA><IDMOV>-1</IDMOV><CODFILIAL>@CODFILIAL</CODFILIAL><CODLOC>01</CODLOC><CODTMV>2.1.01</CODTMV>" +
-            "<TIPO>P</TIPO><STATUS>A</STATUS><NUMEROMOV></NUMEROMOV><DATAEMISSAO>2024-05-02</DATAEMISSAO><CODCFO>C00001</CODCFO><CODCOLCFO>0</CODCOLCFO></TMOV>" +
+            "<TIPO>P</TIPO><STATUS>A</STATUS><NUMEROMOV></NUMEROMOV><DATAEMISSAO>2024-05-02</DATAEMISSAO><CODCFO>C00017</CODCFO><CODCOLCFO>1</CODCOLCFO></TMOV>" +
             "<TITMMOV><CODCOLIGADA>@CODCOLIGADA</CODCOLIGADA><IDMOV>-1</IDMOV><NSEQITMMOV>1</NSEQITMMOV><CODFILIAL>@CODFILIAL</CODFILIAL><CODLOC>01</CODLOC><IDPRD>1701</IDPRD>" +
             "<QUANTIDADE>4.5</QUANTIDADE><QUANTIDADEARECEBER>4.5</QUANTIDADEARECEBER><PRECOUNITARIO>1000</PRECOUNITARIO><VALORTOTALITEM>4500.00</VALORTOTALITEM></TITMMOV>" +
             "<TITMLOTEPRD><CODCOLIGADA>@CODCOLIGADA</CODCOLIGADA><IDMOV>-1</IDMOV><NSEQITMMOV>1</NSEQITMMOV><IDLOTE>" + idlote + "</IDLOTE><QUANTIDADE2>4.5</QUANTIDADE2></TITMLOTEPRD></MovMovimento>"
@@ -32,7 +32,7 @@ public class CargaTests
 
     static Task<string> Carga(Browser b, string blocos) => b.Service("postcargas", new()
     {
-        ["idcarga"] = "", ["idveiculo"] = "1", ["idmotorista"] = "", ["user"] = "MESTRE", ["codcfo"] = "C00001", ["codcoligada"] = "1",
+        ["idcarga"] = "", ["idveiculo"] = "1", ["idmotorista"] = "", ["user"] = "MESTRE", ["codcfo"] = "C00017", ["codcoligada"] = "1",
         ["xmldata"] = "<NewDataSet>" + blocos + "</NewDataSet>", ["novo"] = "true", ["placa1"] = "MTE1A17", ["placa2"] = "", ["codtra"] = ""
     });
 
@@ -48,9 +48,9 @@ public class CargaTests
         Assert.Equal(2, Conta("SELECT COUNT(*) FROM ZMDCARGAS WHERE CODCOLIGADA=1 AND IDCARGA=@c AND IDMOV=1701 AND IDVEICULO=1 AND PLACA1='MTE1A17' AND STATUS IS NULL", ("@c", carga)));
 
         await b.Get("cargami.aspx");
-        var page = await b.PostBack("cargami.aspx", new() { ["input_pedido"] = "", ["input_data1"] = "2024-01-01", ["input_data2"] = "2099-12-31", ["codcfo"] = "C00001", ["btnbuscacustomer"] = "Buscar" });
-        Assert.Matches(">" + carga + "</a>\\s*</td><td>001701</td><td>[^<]*</td><td>C00001</td><td>CONSTRUTORA ALFA</td><td>2</td><td>17.0000</td>", page);
-        page = await b.PostBack("cargami.aspx", new() { ["input_pedido"] = "", ["input_data1"] = "2024-01-01", ["input_data2"] = "2099-12-31", ["codcfo"] = "C00002", ["btnbuscacustomer"] = "Buscar" });
+        var page = await b.PostBack("cargami.aspx", new() { ["input_pedido"] = "", ["input_data1"] = "2024-01-01", ["input_data2"] = "2099-12-31", ["codcfo"] = "C00017", ["btnbuscacustomer"] = "Buscar" });
+        Assert.Matches(">" + carga + "</a>\\s*</td><td>001701</td><td>[^<]*</td><td>C00017</td><td>CONSTRUTORA ALFA</td><td>2</td><td>17.0000</td>", page);
+        page = await b.PostBack("cargami.aspx", new() { ["input_pedido"] = "", ["input_data1"] = "2024-01-01", ["input_data2"] = "2099-12-31", ["codcfo"] = "C00001", ["btnbuscacustomer"] = "Buscar" });
         Assert.DoesNotContain(">" + carga + "</a>", page);
 
         page = await b.Get("cargarom.aspx?idcarga=" + carga);
@@ -146,9 +146,9 @@ public class CargaTests
         try
         {
             var assunto = "Carga 1701 " + Guid.NewGuid();
-            Assert.Equal("true", await b.Service("SendMail", new() { ["texto"] = "", ["assunto"] = assunto, ["destinatarios"] = "buyer@stoneimports.example", ["codcoligada"] = "1", ["idcarga"] = "1701" }));
+            Assert.Equal("true", await b.Service("SendMail", new() { ["texto"] = "", ["assunto"] = assunto, ["destinatarios"] = "buyer@stone.test", ["codcoligada"] = "1", ["idcarga"] = "1701" }));
             var mail = Directory.GetFiles(caixa).Select(File.ReadAllText).Single(m => m.Contains("Subject: " + assunto));
-            Assert.Contains("To: buyer@stoneimports.example", mail);
+            Assert.Contains("To: buyer@stone.test", mail);
             Assert.Contains("ParecerBloco_1703.jpg", mail);
             Assert.Contains("Bloco 1703 - BLOCO - GRANITO AMARELO ORNAMENTAL - 6.0000 m3", Regex.Replace(mail, "=\r?\n", ""));
 
@@ -170,7 +170,7 @@ public class CargaTests
         var b = await Mestre();
         var pedido = await Pedido(b, "1704");
         Assert.Matches("^\\d+$", pedido);
-        Assert.Equal("A", Db.Scalar("SELECT STATUS FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=@i AND CODTMV='2.1.01' AND CODCFO='C00001' AND NUMEROMOV<>''", ("@i", pedido)));
+        Assert.Equal("A", Db.Scalar("SELECT STATUS FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=@i AND CODTMV='2.1.01' AND CODCFO='C00017' AND NUMEROMOV<>''", ("@i", pedido)));
         Assert.Contains("detmovprd.aspx?idmov=" + pedido + "'", await b.Get("eletrload.aspx"));
 
         var carga = (await Carga(b, "<Bloco><IdLote>1704</IdLote><IdMov>" + pedido + "</IdMov><NSeq>1</NSeq></Bloco>")).Split(';')[1];
@@ -212,7 +212,7 @@ public class CargaTests
         var b = await Mestre();
         var marca = "wsmov " + Guid.NewGuid();
         var answer = await b.Http.PostAsync("singledit.aspx?get=wsmov", new StringContent("<MovMovimento><TMOV><CODCOLIGADA>1</CODCOLIGADA><IDMOV>-1</IDMOV><CODFILIAL>1</CODFILIAL>" +
-            "<CODTMV>2.1.01</CODTMV><STATUS>A</STATUS><CODCFO>C00001</CODCFO><CODCOLCFO>0</CODCOLCFO><OBSERVACAO>" + marca + "</OBSERVACAO></TMOV></MovMovimento>"));
+            "<CODTMV>2.1.01</CODTMV><STATUS>A</STATUS><CODCFO>C00017</CODCFO><CODCOLCFO>1</CODCOLCFO><OBSERVACAO>" + marca + "</OBSERVACAO></TMOV></MovMovimento>"));
         Assert.Equal("\"retorno:ok\"", await answer.Content.ReadAsStringAsync());
         Assert.Equal("mestre", Db.Scalar("SELECT USUARIOCRIACAO FROM TMOV WHERE CODCOLIGADA=1 AND CODTMV='2.1.01' AND OBSERVACAO=@o", ("@o", marca)));
     }
