@@ -29,7 +29,7 @@
                     $('#pedidos tbody').append($('<tr>').append(
                         $('<td>').append($('<input type="checkbox" class="pedido">').val(m.IDMOV)),
                         $('<td>').append($('<a>').attr('href', 'ordermiedit.aspx?idmov=' + m.IDMOV).text(m.NUMEROMOV)),
-                        $('<td>').text(new Date(parseInt(m.DATAEMISSAO.substr(6))).toLocaleDateString('pt-BR')), $('<td>').text(m.CLIENTE),
+                        $('<td>').text(m.DATAEMISSAO ? new Date(parseInt(m.DATAEMISSAO.substr(6))).toLocaleDateString('pt-BR') : ''), $('<td>').text(m.CLIENTE),
                         $('<td>').text(m.ITENS), $('<td>').text(m.QUANTIDADE), $('<td>').text(m.VALOR), $('<td>').text(m.STATUS),
                         $('<td>').append($('<a href="#">').text('Itens').click(function () { window.open('detmovprd.aspx?idmov=' + m.IDMOV, '_blank', 'width=900,height=600'); return false; }))));
                 });

@@ -23,7 +23,7 @@
         var idmov = new URLSearchParams(location.search).get('idmov') || '-1', codtmv = '<%= System.Configuration.ConfigurationManager.AppSettings["carregamentomi"] %>', numero = '';
         function q(v) { return "'" + String(v).replace(/'/g, "''") + "'"; }
         function sql(s, f) { $.getJSON('singledit.aspx', { get: 'getquerysql', sql: s }, f); }
-        function dia(v) { var d = new Date(parseInt(v.substr(6))); return d.getFullYear() + '-' + ('0' + (d.getMonth() + 1)).slice(-2) + '-' + ('0' + d.getDate()).slice(-2); }
+        function dia(v) { if (!v) return ''; var d = new Date(parseInt(v.substr(6))); return d.getFullYear() + '-' + ('0' + (d.getMonth() + 1)).slice(-2) + '-' + ('0' + d.getDate()).slice(-2); }
         function item(l) {
             var total = function () { return (parseFloat(l.QUANTIDADE) * parseFloat($(tr).find('.preco').val() || 0)).toFixed(2); };
             var tr = $('<tr class="item">').data(l).append($('<td>').text(l.RGLOTE), $('<td>').text(l.DESCRICAOLOTE), $('<td>').text(l.QUANTIDADE),
