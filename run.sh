@@ -6,6 +6,8 @@ set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
 RUNDIR=/tmp/zaltator
+# cargamedet keeps loading photos in the SmartGram application's folder beside the app's (lower-cased, zaltator -> smartgram)
+FOTOCARGA=$(echo "$ROOT/src/" | tr 'A-Z' 'a-z' | sed 's/zaltator/smartgram/g')fotocargame
 SMTPCERT=/usr/local/share/ca-certificates/zaltator-smtp.crt
 
 install() {
@@ -33,7 +35,7 @@ build() {
 start() {
     install
     build
-    mkdir -p $RUNDIR src/Logs src/Imagens src/Documentos
+    mkdir -p $RUNDIR src/Logs src/Imagens src/Documentos "$FOTOCARGA"
     scripts/db.sh
     stop_web
     # mail: the SMTP server on 127.0.0.1:25 keeps every message in the maildir $RUNDIR/mail (user and password of the seed)
@@ -54,6 +56,9 @@ http {
     server {
         listen 127.0.0.1:8080;
         root $ROOT/src;
+        location /smartgram/fotocargame/ {
+            alias $FOTOCARGA/;
+        }
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";

@@ -2325,6 +2325,7 @@ namespace Zaltator
 
                             System.Net.Mime.ContentDisposition disposition = attachment.ContentDisposition;
                             disposition.FileName = "ParecerBloco_"+item["RGLOTE"]+".jpg";
+                            attachment.Name = disposition.FileName;
                             message.Attachments.Add(attachment);
                         }
                         bloco = bloco + "<br>Bloco " + item["RGLOTE"] + " - " + item["DESCRICAOLOTE"] + " - " + item["M3"] + " m3";
@@ -2527,7 +2528,7 @@ namespace Zaltator
         public string geraNFe(string xml)
         {
             //HOMOLOGAÇÃO
-            string postData = "https://homologacao.nfe.fazenda.sp.gov.br/ws/nfeautorizacao.asmx"; //Web service de homologação de NFe do Estado de São Paulo
+            string postData = ConfigurationManager.AppSettings["urlnfe"]; //Web service de homologação de NFe do Estado de São Paulo
             string action = "http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao"; // Parametro action da requisição soap
 
             //Conversão da URI passada para o objeto
