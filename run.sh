@@ -6,7 +6,7 @@ set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
 RUNDIR=/tmp/zaltator
-# cargamedet keeps loading photos in the SmartGram application's folder beside the app's (lower-cased, zaltator -> smartgram)
+# cargamedet keeps loading photos in a folder beside the app's, named as its code names it (lower-cased, zaltator -> smartgram)
 FOTOCARGA=$(echo "$ROOT/src/" | tr 'A-Z' 'a-z' | sed 's/zaltator/smartgram/g')fotocargame
 SMTPCERT=/usr/local/share/ca-certificates/zaltator-smtp.crt
 

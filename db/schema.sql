@@ -1144,7 +1144,7 @@ CREATE TABLE TMOVRELAC (
     RECCREATEDON DATETIME NULL
 )
 GO
--- Photos of a loading, kept in the SmartGram application's fotocargame folder; cargamedet inserts without a column list.
+-- Photos of a loading, kept in the fotocargame folder the code names; cargamedet inserts without a column list.
 CREATE TABLE ZSDIMGCARGA (
     CODCOLIGADA SMALLINT NOT NULL,
     IDMOV INT NOT NULL,

@@ -88,8 +88,7 @@ namespace Zaltator.wstotvs
                         if (linha.Name == "TMOV")
                         {
                             // o ERP numera o movimento do tipo na coligada e registra quando e por quem foi criado
-                            Preenche(linha, "NUMEROMOV", () => Convert.ToInt32(new SqlCommand("SELECT COALESCE(MAX(CAST(NUMEROMOV AS INT)),0)+1 FROM TMOV WHERE CODCOLIGADA=@P0 AND CODTMV=@P1", conn, tran)
-                                { Parameters = { new SqlParameter("@P0", codcoligada), new SqlParameter("@P1", linha["CODTMV"]?.InnerText ?? "") } }.ExecuteScalar()).ToString("000000"));
+                            Preenche(linha, "NUMEROMOV", () => (Numeros(conn, tran, codcoligada, linha["CODTMV"]?.InnerText ?? "").DefaultIfEmpty(0).Max() + 1).ToString("000000"));
                             Preenche(linha, "HORARIOEMISSAO", () => DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"));
                             Preenche(linha, "USUARIOCRIACAO", () => (Credentials as NetworkCredential)?.UserName);
                             campos = linha.ChildNodes.OfType<XmlElement>().Where(c => colunas.Contains(c.Name.ToUpper())).ToList();
@@ -180,6 +179,18 @@ namespace Zaltator.wstotvs
             {
                 return Erro(e);
             }
+        }
+
+        // os números já dados aos movimentos do tipo na coligada (os digitados fora da numeração não contam)
+        static IEnumerable<int> Numeros(SqlConnection conn, SqlTransaction tran, string codcoligada, string codtmv)
+        {
+            var cmd = new SqlCommand("SELECT NUMEROMOV FROM TMOV WHERE CODCOLIGADA=@P0 AND CODTMV=@P1", conn, tran);
+            cmd.Parameters.AddWithValue("@P0", codcoligada);
+            cmd.Parameters.AddWithValue("@P1", codtmv);
+            var numeros = new List<int>();
+            using (var r = cmd.ExecuteReader())
+                while (r.Read()) if (int.TryParse(Convert.ToString(r[0]), out int n)) numeros.Add(n);
+            return numeros;
         }
 
         static void Preenche(XmlElement linha, string coluna, Func<string> valor)
