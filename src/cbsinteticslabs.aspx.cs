@@ -28,6 +28,7 @@ namespace Zaltator
 
             globalcoligada = Session["codcoligada"].ToString();
 
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
             Title = "Ordem de Produção " + HttpUtility.HtmlEncode(Request.QueryString["order"]) + " - Geração de Chapas Sintéticas";
                 
@@ -92,7 +93,7 @@ namespace Zaltator
                 for (var i = 1; i <= System.Convert.ToInt32(item["QTDUND"]); i++)
                 {
 
-                    string idchapa = dao.NewKey("IDLOTEPRD", globalcoligada, "K").ToString();
+                    string idchapa = dao.NewKey("IDLOTEPRD", globalcoligada, "T").ToString();
                     string rg = item["NUMEROFIO"] + "." + seqbloco.ToString().PadLeft(2, '0');
                     string guid = Guid.NewGuid().ToString();
 

@@ -13,6 +13,7 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (this.GridView1.HeaderRow == null) this.GridView1.DataBind();
             this.GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
         protected void btnBusca_Click(object sender, EventArgs e)
@@ -30,9 +31,9 @@ namespace Zaltator
             
             else if (Request.Form["input_data"].Length > 1)
             {
-                dsCarga.SelectCommand = "SELECT TOP 50 NUMBOX CODIGO, * FROM ZLOTEPRDAUXMAIN(NOLOCK)  WHERE NUMBOX = @numbox AND  CODCOLIGADA= @codcoligada";
+                dsCarga.SelectCommand = "SELECT TOP 50 NUMBOX CODIGO, * FROM ZLOTEPRDAUXMAIN(NOLOCK)  WHERE CONVERT(DATE, DATAINCLUSAO) = @data AND  CODCOLIGADA= @codcoligada";
                 dsCarga.SelectParameters.Clear();
-                dsCarga.SelectParameters.Add("numbox", Request.Form["input_data"]);
+                dsCarga.SelectParameters.Add("data", Request.Form["input_data"]);
                 dsCarga.SelectParameters.Add("codcoligada", Session["codcoligada"].ToString());
                 dsCarga.DataBind();
                 GridView1.DataBind();

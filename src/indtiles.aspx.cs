@@ -21,6 +21,7 @@ namespace Zaltator
             // Putting the header row in a thead section is required for DataTables, which needs
             // the header in a thead element. This is set on every load and again after each
             // rebind, because DataBind rebuilds the rows.
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
         }
@@ -255,10 +256,10 @@ WHERE FINALIDADE='RECORTADOS' AND  CODCOLIGADA=@codcoligada AND  DTHRINICIALORIG
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
-                // Gives the consumed raw-material QUANTIDADE back to its lot. This reads
-                // KATVORDEMMP, so it must come before that table is cleared. It runs after the
-                // line above, so a lot that line brought to zero or below is not credited here.
-                scmd = new SqlCommand(@"UPDATE TLOTEPRDLOC SET SALDOFISICO2 = SALDOFISICO2 + QUANTIDADE  FROM TLOTEPRDLOC, KATVORDEMMP  WHERE KATVORDEMMP.IDLOTE=TLOTEPRDLOC.IDLOTE AND KATVORDEMMP.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND   KATVORDEMMP.CODORDEM=@codordem AND      KATVORDEMMP.CODCOLIGADA=@codcoligada AND TLOTEPRDLOC.SALDOFISICO2>0 AND TLOTEPRDLOC.CODLOC=@codlocindustria ", conn);
+                // Gives the consumed raw-material QUANTIDADE back to its lot, for the consumption
+                // already posted (EFETIVADO=1). This reads KATVORDEMMP, so it must come before that
+                // table is cleared.
+                scmd = new SqlCommand(@"UPDATE TLOTEPRDLOC SET SALDOFISICO2 = SALDOFISICO2 + QUANTIDADE  FROM TLOTEPRDLOC, KATVORDEMMP  WHERE KATVORDEMMP.IDLOTE=TLOTEPRDLOC.IDLOTE AND KATVORDEMMP.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND   KATVORDEMMP.CODORDEM=@codordem AND      KATVORDEMMP.CODCOLIGADA=@codcoligada AND KATVORDEMMP.EFETIVADO=1 AND TLOTEPRDLOC.CODLOC=@codlocindustria ", conn);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 

@@ -34,6 +34,7 @@ namespace Zaltator
             
             globalcoligada = Session["codcoligada"].ToString();
 
+            if (GridView2.HeaderRow == null) GridView2.DataBind();
             GridView2.HeaderRow.TableSection = TableRowSection.TableHeader;
             if (Request.QueryString["order"] == "-1" && !IsPostBack)
             {

@@ -106,7 +106,7 @@ namespace Zaltator
 
             if (Request.QueryString["service"] == "in")
             {
-                if ((Request.QueryString["source"] == "Serrada") || (Request.QueryString["source"] == "Tiras"))
+                if ((Request.QueryString["source"] == "Serrada") || (Request.QueryString["source"] == "Tiras") || (Request.QueryString["source"] == "Sinteticos"))
                     callwsentrada();
                 else
                     callwsentradarecortados();

@@ -13,6 +13,7 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
 
@@ -116,7 +117,7 @@ namespace Zaltator
                                               "WHEN STATUS=0 THEN 'Criada'" +
                                               "WHEN STATUS=2 THEN 'Liberada'" +
                                               "WHEN STATUS=3 THEN 'Apontamento'" +
-                        "END AS DSCSTATUS, CASE WHEN IDMOVNFT IS NULL THEN 'Não' else 'Sim' end AS STATUSNFT FROM KORDEM(NOLOCK) WHERE FINALIDADE='SINTETICO' AND DTHRINICIALORIGINAL=@filtrodata  AND ORIGEM='ZALTATOR' ";
+                        "END AS DSCSTATUS, CASE WHEN IDMOVNFT IS NULL THEN 'Não' else 'Sim' end AS STATUSNFT FROM KORDEM(NOLOCK) WHERE FINALIDADE='SINTETICO' AND CONVERT(DATE, DTHRINICIALORIGINAL)=@filtrodata  AND ORIGEM='ZALTATOR' ";
                 dsCarga.DataBind();
                 GridView1.DataBind();
                 GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;

@@ -82,6 +82,7 @@ namespace Zaltator
             if (Session["codcoligada"] == null) ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
             globalcoligada = Session["codcoligada"].ToString();
 
+            if (GridView2.HeaderRow == null) GridView2.DataBind();
             GridView2.HeaderRow.TableSection = TableRowSection.TableHeader;
             if (Request.QueryString["order"] == "-1" && !IsPostBack)
             {
@@ -815,7 +816,7 @@ namespace Zaltator
             }catch(Exception xxx)
             {
                 conn0.Close();
-                string exceptiontotvs = xxx.Message.Substring(0,xxx.Message.IndexOf("==="));
+                string exceptiontotvs = xxx.Message.IndexOf("===") >= 0 ? xxx.Message.Substring(0,xxx.Message.IndexOf("===")) : xxx.Message;
                 ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('"+ ToScriptText(exceptiontotvs.TrimEnd()) + "')", true);
 
             }
@@ -913,7 +914,7 @@ namespace Zaltator
             else
             {
                 dthrfinaloriginal = Convert.ToDateTime(dthrfinal_originaledit).Date;
-                finalout = "INSERT INTO KORDEM (ORIGEM, CODCOLIGADA,CODFILIAL,STATUS,FINALIDADE,  RESPONSAVEL,DTHRFINALORIGINAL, DTHRINICIALORIGINAL, RECCREATEDON, RECCREATEDBY, RECMODIFIEDBY, RECMODIFIEDON, CODORDEM,dscordem, dthrinicialefet, dthrfinalefet, terceirizado) VALUES ('ZaltaTor',1,1,0,'SINTETICO',@usuario,@dthrfinaloriginal,GETDATE(),GETDATE(),@usuario,@usuario,GETDATE(),@ordem,@dscordem,@dthrinicialefet,@dthrfinalefet,@terceirizado)";
+                finalout = "INSERT INTO KORDEM (ORIGEM, CODCOLIGADA,CODFILIAL,STATUS,FINALIDADE,  RESPONSAVEL,DTHRFINALORIGINAL, DTHRINICIALORIGINAL, RECCREATEDON, RECCREATEDBY, RECMODIFIEDBY, RECMODIFIEDON, CODORDEM,dscordem, dthrinicialefet, dthrfinalefet, terceirizado) VALUES ('ZaltaTor',@coligada,1,0,'SINTETICO',@usuario,@dthrfinaloriginal,GETDATE(),GETDATE(),@usuario,@usuario,GETDATE(),@ordem,@dscordem,@dthrinicialefet,@dthrfinalefet,@terceirizado)";
             }
 
             SqlConnection conn098 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);

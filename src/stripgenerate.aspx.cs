@@ -27,6 +27,7 @@ namespace Zaltator
             }
             globalcoligada = Session["codcoligada"].ToString();
 
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
             this.Title = "OP " + Request.QueryString["order"] + " - Geração de Tiras";

@@ -120,7 +120,9 @@ namespace Zaltator
 
             // The grids get a thead section so that client-side table scripts can find the header
             // row.
+            if (GridView2.HeaderRow == null) GridView2.DataBind();
             GridView2.HeaderRow.TableSection = TableRowSection.TableHeader;
+            if (GridView5.HeaderRow == null) GridView5.DataBind();
             GridView5.HeaderRow.TableSection = TableRowSection.TableHeader;
 
             // For a new order a number is reserved up front and handed to the page script as
