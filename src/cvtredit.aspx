@@ -32,7 +32,7 @@
                 </ItemTemplate></asp:TemplateField>
             </Columns>
         </asp:GridView>
-        <p>Lote: <asp:TextBox ID="TextBox3" runat="server" Width="80" ReadOnly="true" /> Peças: <asp:TextBox ID="TextBox1" runat="server" Width="60" />
+        <p>Lote: <asp:TextBox ID="TextBox3" runat="server" Width="80" /> Peças: <asp:TextBox ID="TextBox1" runat="server" Width="60" />
             M2: <asp:TextBox ID="TextBox2" runat="server" Width="80" /> <asp:Button ID="btnsalvalote" runat="server" Text="Gravar" OnClick="salvalote" /></p>
 
         <asp:SqlDataSource ID="dsLotesDisponiveis" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>"

@@ -44,7 +44,7 @@
                 <p>Produto: <asp:DropDownList ID="DropDownList6" runat="server" DataSourceID="dsProdutoAcabado" DataTextField="NOMEFANTASIA" DataValueField="IDPRD"
                         AutoPostBack="true" OnSelectedIndexChanged="DropDownList6_SelectedIndexChanged" />
                     Lote novo: <asp:TextBox ID="novolote" runat="server" Width="80" />
-                    Lote existente: <asp:TextBox ID="completelote" runat="server" Width="80" ReadOnly="true" /><asp:HiddenField ID="idloteexistente" runat="server" /></p>
+                    Lote existente: <asp:TextBox ID="completelote" runat="server" Width="80" /><asp:HiddenField ID="idloteexistente" runat="server" /></p>
             </ContentTemplate></asp:UpdatePanel>
             <asp:UpdatePanel ID="UpdatePanel9" runat="server" UpdateMode="Conditional"><ContentTemplate>
                 <p><asp:Button ID="btnlotes" runat="server" Text="Lotes do produto" OnClick="listalote" />

@@ -16,7 +16,7 @@
                 <asp:BoundField DataField="CODLOCALIZACAO" HeaderText="Localização" />
             </Columns>
         </asp:GridView>
-        <asp:SqlDataSource ID="dsChapas" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>"
+        <asp:SqlDataSource ID="dsChapas" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" CancelSelectOnNullParameter="false"
             SelectCommand="SELECT TOP 100 Z.ESPESSURALIQUIDA, CODLOCALIZACAO, CODCLASSIFICACAO, COMPRIMENTOLIQUIDO, ALTURALIQUIDA, Z.IDLOTE, RGLOTE, DESCRICAOLOTE, QUANTIDADELIQUIDA, NUMBLORIGEM FROM ZLOTEPRDCOMPL Z(NOLOCK) JOIN TLOTEPRDLOC T(NOLOCK) ON Z.IDLOTE=T.IDLOTE AND Z.CODCOLIGADA=T.CODCOLIGADA AND T.CODFILIAL=@codfilial AND T.CODLOC='01' AND (CODCAVALETE IS NULL OR LEN(CODCAVALETE)<3) AND SALDOFISICO2 > 0.2 WHERE Z.CODCOLIGADA=@codcoligada AND DESCRICAOLOTE LIKE 'TIRA%' AND NUMBLORIGEM=@bloco ORDER BY RGLOTE">
             <SelectParameters><asp:SessionParameter Name="codfilial" SessionField="codfilial" /><asp:SessionParameter Name="codcoligada" SessionField="codcoligada" /><asp:FormParameter Name="bloco" FormField="input_bloco" /></SelectParameters>
         </asp:SqlDataSource>

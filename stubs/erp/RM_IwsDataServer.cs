@@ -101,17 +101,12 @@ namespace Zaltator.wstotvs
                     }
                     if (ds[0] == "MovMovimento")
                     {
-                        // the ERP keeps the lots' stock by branch and location: an entry (type 1.x) puts into stock the lots that
-                        // have no stock yet, an exit (type 2.x) takes its quantities out of the movement's location
+                        // the ERP keeps the lots' stock by branch and location: an entry (type 1.x) puts into stock the lots that have none yet
                         Executa(conn, tran, "INSERT INTO TLOTEPRDLOC (CODCOLIGADA, IDLOTE, IDPRD, CODFILIAL, CODLOC, SALDOFISICO2, SALDOFISICO10) " +
                             "SELECT L.CODCOLIGADA, L.IDLOTE, I.IDPRD, M.CODFILIAL, M.CODLOC, L.QUANTIDADE2, L.QUANTIDADE2 FROM TITMLOTEPRD L " +
                             "JOIN TITMMOV I ON I.CODCOLIGADA=L.CODCOLIGADA AND I.IDMOV=L.IDMOV AND I.NSEQITMMOV=L.NSEQITMMOV " +
                             "JOIN TMOV M ON M.CODCOLIGADA=L.CODCOLIGADA AND M.IDMOV=L.IDMOV AND M.CODTMV LIKE '1%' WHERE L.CODCOLIGADA=@P0 AND L.IDMOV=@P1 " +
                             "AND NOT EXISTS (SELECT 1 FROM TLOTEPRDLOC S WHERE S.CODCOLIGADA=L.CODCOLIGADA AND S.IDLOTE=L.IDLOTE)", codcoligada, chaves[ds[1]]);
-                        string saida = "(SELECT SUM(QUANTIDADE2) FROM TITMLOTEPRD L WHERE L.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND L.IDLOTE=TLOTEPRDLOC.IDLOTE AND L.IDMOV=@P1)";
-                        Executa(conn, tran, "UPDATE TLOTEPRDLOC SET SALDOFISICO2=SALDOFISICO2-" + saida + ", SALDOFISICO10=SALDOFISICO10-" + saida +
-                            " WHERE CODCOLIGADA=@P0 AND IDLOTE IN (SELECT IDLOTE FROM TITMLOTEPRD WHERE CODCOLIGADA=@P0 AND IDMOV=@P1) " +
-                            "AND CODLOC=(SELECT CODLOC FROM TMOV WHERE CODCOLIGADA=@P0 AND IDMOV=@P1 AND CODTMV LIKE '2%')", codcoligada, chaves[ds[1]]);
                     }
                     tran.Commit();
                 }
