@@ -87,7 +87,7 @@ namespace Zaltator.wstotvs
                         }
                         if (linha.Name == "TMOV")
                         {
-                            // o ERP numera o movimento do tipo na coligada e registra quando e por quem foi criado
+                            // the ERP numbers the movement within its type and company and records when and by whom it was made
                             Preenche(linha, "NUMEROMOV", () => (Numeros(conn, tran, codcoligada, linha["CODTMV"]?.InnerText ?? "").DefaultIfEmpty(0).Max() + 1).ToString("000000"));
                             Preenche(linha, "HORARIOEMISSAO", () => DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"));
                             Preenche(linha, "USUARIOCRIACAO", () => (Credentials as NetworkCredential)?.UserName);
@@ -99,8 +99,8 @@ namespace Zaltator.wstotvs
                             cmd.Parameters.AddWithValue("@P" + i, campos[i].IsEmpty || campos[i].InnerText == "" ? (object)DBNull.Value : campos[i].InnerText);
                         cmd.ExecuteNonQuery();
                     }
-                    // o ERP calcula o custo de uma entrada de produção: o custo das matérias-primas da ordem (KATVORDEMMP.CUSTOMP)
-                    // pela quantidade que a ordem produziu, nos itens do movimento e nos lotes que entraram
+                    // the ERP costs a production entry: the cost of the order's materials (KATVORDEMMP.CUSTOMP) over the quantity
+                    // the order produced, on the movement's items and on the lots that entered
                     object ordem = ds[0] != "MovMovimento" ? null : new SqlCommand("SELECT TOP 1 CODORDEM FROM KMOVESTOQUE WHERE CODCOLIGADA=@P0 AND IDMOV=@P1 AND QTDE<0", conn, tran)
                         { Parameters = { new SqlParameter("@P0", codcoligada), new SqlParameter("@P1", chaves[ds[1]]) } }.ExecuteScalar();
                     if (ordem != null)
@@ -110,6 +110,15 @@ namespace Zaltator.wstotvs
                         Executa(conn, tran, "UPDATE TITMMOV SET VALORTOTALITEM=ROUND(PRECOUNITARIO*QUANTIDADE,2) WHERE CODCOLIGADA=@P0 AND IDMOV=@P1", codcoligada, chaves[ds[1]]);
                         Executa(conn, tran, "UPDATE ZLOTEPRDCOMPL SET CUSTOPRODUCAO=(SELECT MAX(PRECOUNITARIO) FROM TITMMOV WHERE CODCOLIGADA=@P0 AND IDMOV=@P1) " +
                             "WHERE CODCOLIGADA=@P0 AND IDLOTE IN (SELECT IDLOTE FROM TITMLOTEPRD WHERE CODCOLIGADA=@P0 AND IDMOV=@P1)", codcoligada, chaves[ds[1]]);
+                    }
+                    if (ds[0] == "MovMovimento")
+                    {
+                        // the ERP keeps the lots' stock by branch and location: an entry (type 1.x) puts into stock the lots that have none yet
+                        Executa(conn, tran, "INSERT INTO TLOTEPRDLOC (CODCOLIGADA, IDLOTE, IDPRD, CODFILIAL, CODLOC, SALDOFISICO2, SALDOFISICO10) " +
+                            "SELECT L.CODCOLIGADA, L.IDLOTE, I.IDPRD, M.CODFILIAL, M.CODLOC, L.QUANTIDADE2, L.QUANTIDADE2 FROM TITMLOTEPRD L " +
+                            "JOIN TITMMOV I ON I.CODCOLIGADA=L.CODCOLIGADA AND I.IDMOV=L.IDMOV AND I.NSEQITMMOV=L.NSEQITMMOV " +
+                            "JOIN TMOV M ON M.CODCOLIGADA=L.CODCOLIGADA AND M.IDMOV=L.IDMOV AND M.CODTMV LIKE '1%' WHERE L.CODCOLIGADA=@P0 AND L.IDMOV=@P1 " +
+                            "AND NOT EXISTS (SELECT 1 FROM TLOTEPRDLOC S WHERE S.CODCOLIGADA=L.CODCOLIGADA AND S.IDLOTE=L.IDLOTE)", codcoligada, chaves[ds[1]]);
                     }
                     tran.Commit();
                 }
@@ -181,7 +190,7 @@ namespace Zaltator.wstotvs
             }
         }
 
-        // os números já dados aos movimentos do tipo na coligada (os digitados fora da numeração não contam)
+        // the numbers given to the movements of a type in a company (numbers typed outside the numbering don't count)
         static IEnumerable<int> Numeros(SqlConnection conn, SqlTransaction tran, string codcoligada, string codtmv)
         {
             var cmd = new SqlCommand("SELECT NUMEROMOV FROM TMOV WHERE CODCOLIGADA=@P0 AND CODTMV=@P1", conn, tran);
