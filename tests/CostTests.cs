@@ -118,10 +118,10 @@ public class CostTests
     [Fact]
     public async Task Costap2_shows_a_blocks_slabs_with_their_cost()
     {
-        var (b, order) = await ConcludedOrder("9711", 3);
+        var (b, order) = await ConcludedOrder("9741", 3);
         await RegistraCusto(b, 3);
         await b.Get("costap2.aspx");
-        var page = await b.PostBack("costap2.aspx", new() { ["numerobloco"] = "9711", ["btngerar"] = "Buscar" });
+        var page = await b.PostBack("costap2.aspx", new() { ["numerobloco"] = "9741", ["btngerar"] = "Buscar" });
         Assert.Contains($"<td>CHAPA BRUTA GRANITO BRANCO SIENA 2CM</td><td>{order}</td><td>3</td><td>15.6600</td><td>96.00</td>", page);
         Assert.Contains($"<td>CHAPA BRUTA GRANITO BRANCO SIENA 3CM</td><td>{order}</td><td>2</td><td>10.4400</td><td>96.00</td>", page);
         Assert.Contains($"<td>{order}</td><td>3</td><td>{Ano}</td><td>GRANITO BRANCO SIENA</td><td>8.3520</td><td>5</td><td>26.1000</td><td>2,505.60</td>", page);
