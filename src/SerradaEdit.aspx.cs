@@ -30,7 +30,7 @@ namespace Zaltator
             ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
 
             globalcoligada = Session["codcoligada"].ToString();
-            this.GridView2.DataBind();
+            if (this.GridView2.HeaderRow == null) this.GridView2.DataBind();
             this.GridView2.HeaderRow.TableSection = TableRowSection.TableHeader;
             if (Request.QueryString["order"] == "-1" && !IsPostBack)
             {

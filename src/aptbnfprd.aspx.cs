@@ -11,7 +11,7 @@ namespace Zaltator
         {
             // Rendering the header row inside a thead section lets DataTables find the header;
             // this throws if the grid has no header row when the page loads.
-            if (!IsPostBack) GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
         }

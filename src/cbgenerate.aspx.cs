@@ -28,7 +28,7 @@ namespace Zaltator
 
             globalcoligada = Session["codcoligada"].ToString();
 
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
             Title = "Serrada " + HttpUtility.HtmlEncode(Request.QueryString["order"]) + " - Geração de Chapas Brutas";
              

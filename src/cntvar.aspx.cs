@@ -15,7 +15,7 @@ namespace Zaltator
 
 
 
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader; 
         }
 

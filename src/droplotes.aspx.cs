@@ -13,7 +13,7 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            this.GridView1.DataBind();
+            if (this.GridView1.HeaderRow == null) this.GridView1.DataBind();
             this.GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
     }

@@ -17,7 +17,7 @@ namespace Zaltator
 
             // Puts the header row in a thead section. Every handler below repeats this after
             // DataBind, because rebinding recreates the rows.
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
 

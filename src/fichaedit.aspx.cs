@@ -15,11 +15,11 @@ namespace Zaltator
         protected void Page_Load(object sender, System.EventArgs e)
         {
             //informar ao gridview que existe cabeçalho
-            GridView3.DataBind();
+            if (GridView3.HeaderRow == null) GridView3.DataBind();
             GridView3.HeaderRow.TableSection = TableRowSection.TableHeader;
-            GridView2.DataBind();
+            if (GridView2.HeaderRow == null) GridView2.DataBind();
             GridView2.HeaderRow.TableSection = TableRowSection.TableHeader;
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
             codestrutura =Request.QueryString["id"].ToString() ;

@@ -1,6 +1,7 @@
 <%@ Page Title="Bloco" Language="C#" MasterPageFile="~/SiteMaster.Master" AutoEventWireup="true" CodeBehind="invblockdet.aspx.cs" Inherits="Zaltator.invblockdet" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
     <form id="form1" runat="server" enctype="multipart/form-data">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <h3 id="titleblock" runat="server">Bloco <asp:Label ID="lbl" runat="server" /></h3>
         <asp:FormView ID="FormView1" runat="server" DataSourceID="dsBlockDetail">
             <ItemTemplate>

@@ -16,7 +16,7 @@ namespace Zaltator
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
     }

@@ -15,7 +15,7 @@ namespace Zaltator
 
             // The header is set before the session check; an expired session ends the response
             // with a message only.
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
             if (Session["autenticated"] == null)

@@ -13,7 +13,7 @@ namespace Zaltator
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!IsPostBack) GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
         /// <summary>

@@ -27,10 +27,10 @@ namespace Zaltator
 
             globalcoligada = Session["codcoligada"].ToString();
 
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection
                     = TableRowSection.TableHeader;
-            GridView2.DataBind();
+            if (GridView2.HeaderRow == null) GridView2.DataBind();
             GridView2.HeaderRow.TableSection
                     = TableRowSection.TableHeader;
 

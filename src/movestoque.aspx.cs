@@ -20,7 +20,7 @@ namespace Zaltator
         protected void Page_Load(object sender, EventArgs e)
         {
             codcoligada = Session["codcoligada"].ToString();
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
             if (((Request.QueryString["service"] == "in") && ((Request.QueryString["source"] == "Serrada") || (Request.QueryString["source"] == "Tiras"))))
             {

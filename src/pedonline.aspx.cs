@@ -25,7 +25,7 @@ namespace Zaltator
                 Response.Redirect("~/login.aspx");
             }
             
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
 
             SqlDataAdapter adapter = null;

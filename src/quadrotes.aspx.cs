@@ -11,7 +11,7 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = System.Web.UI.WebControls.TableRowSection.TableHeader;
         }
         protected void delete(object sender, EventArgs e)

@@ -23,7 +23,7 @@ namespace Zaltator
 
             }
             dsSlabsMI.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
-            if (!IsPostBack) GridView1.DataBind();
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
 

@@ -11,7 +11,7 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            tablemov.DataBind();
+            if (tablemov.HeaderRow == null) tablemov.DataBind();
             tablemov.HeaderRow.TableSection = TableRowSection.TableHeader; 
 
             if (!IsPostBack)
