@@ -17,9 +17,13 @@ public class BenefTests
 
     static int Int(string sql, params (string, object)[] args) => Convert.ToInt32(Db.Scalar(sql, args));
 
+    /// <summary>Each test starts from the seed's raw slabs of block 1501 in stock, whatever the tests before it polished.</summary>
+    static void RawSlabsInStock() => Db.Scalar("UPDATE TLOTEPRDLOC SET SALDOFISICO2=5.22 WHERE IDLOTE BETWEEN 1511 AND 1518");
+
     /// <summary>Polishes the first three slabs benef.aspx lists for block 1501 at stage BRUTA, as its script does; gives the run's id.</summary>
     static async Task<int> Polish(Browser b)
     {
+        RawSlabsInStock();
         await b.Get("benef.aspx");
         var page = await b.PostBack("benef.aspx", new() { ["tbBloco"] = "1501", ["estagioorigem"] = "1", ["btnbusca"] = "Buscar" });
         var rows = Regex.Matches(page, "class=\"idlote\" value='(\\d+)' /><input type=\"hidden\" class=\"idprd\" value='(\\d+)'").Take(3).ToList();
@@ -133,7 +137,7 @@ public class BenefTests
     }
 
     [Fact]
-    public async Task Two_slabs_are_written_off_in_an_exit_movement_and_a_user_without_the_resource_is_refused()
+    public async Task Two_slabs_are_written_off_in_an_exit_movement_that_takes_them_out_of_stock_until_it_is_deleted_and_a_user_without_the_resource_is_refused()
     {
         var b = await Mestre();
         string itens = string.Concat(new[] { 1516, 1517 }.Select((l, i) =>
@@ -144,6 +148,10 @@ public class BenefTests
         Assert.Matches("^;\\d+$", r);
         Assert.Equal("2.2.01", Db.Scalar("SELECT CODTMV FROM TMOV WHERE IDMOV=@m", ("@m", r[1..])));
         Assert.Equal(2, Int("SELECT COUNT(*) FROM TITMLOTEPRD WHERE IDMOV=@m AND IDLOTE IN (1516,1517)", ("@m", r[1..])));
+        string saldo = "SELECT SUM(SALDOFISICO2) FROM TLOTEPRDLOC WHERE IDLOTE IN (1516,1517)";
+        Assert.Equal(0m, Convert.ToDecimal(Db.Scalar(saldo)));
+        Assert.Contains("excluído com sucesso", await b.Service("DeletaMov", new() { ["user"] = "mestre", ["codcoligada"] = "1", ["idmov"] = r[1..] }));
+        Assert.Equal(10.44m, Convert.ToDecimal(Db.Scalar(saldo)));
 
         var o = new Browser();
         await o.Login("operador", "operador");
@@ -169,6 +177,7 @@ public class BenefTests
     public async Task Slabs_are_found_by_block_and_by_material_and_the_free_slabs_of_a_block_are_listed()
     {
         var b = await Mestre();
+        RawSlabsInStock();
         await b.Get("slabs.aspx");
         var page = await b.PostBack("slabs.aspx", new() { ["input_num_bloco"] = "1501", ["input_material"] = "", ["Button2"] = "Buscar" });
         Assert.Contains("1501.08</td><td>CHAPA BRUTA GRANITO VERDE UBATUBA 2CM</td><td>1501</td>", page);

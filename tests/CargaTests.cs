@@ -168,6 +168,7 @@ public class CargaTests
     public async Task An_order_posted_as_ordermiedit_does_is_loaded_and_invoiced_through_the_ERP()
     {
         var b = await Mestre();
+        var saldo = Convert.ToDecimal(Db.Scalar("SELECT SALDOFISICO2 FROM TLOTEPRDLOC WHERE CODCOLIGADA=1 AND IDLOTE=1704"));
         var pedido = await Pedido(b, "1704");
         Assert.Matches("^\\d+$", pedido);
         Assert.Equal("A", Db.Scalar("SELECT STATUS FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=@i AND CODTMV='2.1.01' AND CODCFO='C00017' AND NUMEROMOV<>''", ("@i", pedido)));
@@ -184,6 +185,8 @@ public class CargaTests
         Assert.Equal("2.2.02", Db.Scalar("SELECT CODTMV FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=@n", ("@n", nota)));
         Assert.Equal(1, Conta("SELECT COUNT(*) FROM TITMMOV WHERE CODCOLIGADA=1 AND IDMOV=@n AND IDPRD=1701 AND QUANTIDADE=4.5", ("@n", nota)));
         Assert.Equal(1, Conta("SELECT COUNT(*) FROM TITMLOTEPRD WHERE CODCOLIGADA=1 AND IDMOV=@n AND IDLOTE=1704", ("@n", nota)));
+        Assert.Equal(DateTime.Today, Convert.ToDateTime(Db.Scalar("SELECT DATAEMISSAO FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=@n", ("@n", nota))));
+        Assert.Equal(saldo - 4.5m, Convert.ToDecimal(Db.Scalar("SELECT SALDOFISICO2 FROM TLOTEPRDLOC WHERE CODCOLIGADA=1 AND IDLOTE=1704")));
         Assert.Equal("F", Db.Scalar("SELECT STATUS FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=@i", ("@i", pedido)));
         Assert.DoesNotContain("detmovprd.aspx?idmov=" + pedido + "'", await b.Get("eletrload.aspx"));
         Assert.Contains("NOTA FISCAL DE VENDA", await b.Get("detmovprd.aspx?idmov=" + nota));

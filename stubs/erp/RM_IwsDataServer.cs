@@ -81,6 +81,7 @@ namespace Zaltator.wstotvs
                         {
                             // a record saved again with its key replaces the rows it had
                             string id = campos.First(c => c.Name.ToUpper() == ds[1]).InnerText;
+                            if (ds[0] == "MovMovimento" && Tipo(conn, tran, codcoligada, id) == "S") Saldo(conn, tran, codcoligada, id, 1);
                             foreach (string tabela in ds.Skip(2).Where(t => Colunas(conn, tran, t).Count > 0))
                                 Executa(conn, tran, "DELETE FROM " + tabela + " WHERE CODCOLIGADA=@P0 AND " + ds[1] + "=@P1", codcoligada, id);
                             chaves[ds[1]] = id;
@@ -113,7 +114,9 @@ namespace Zaltator.wstotvs
                     }
                     if (ds[0] == "MovMovimento")
                     {
-                        // the ERP keeps the lots' stock by branch and location: an entry (type 1.x) puts into stock the lots that have none yet
+                        // the ERP keeps the lots' stock by branch and location: an entry (type 1.x) puts into stock the lots that have none yet,
+                        // an exit takes out what it moves
+                        if (Tipo(conn, tran, codcoligada, chaves[ds[1]]) == "S") Saldo(conn, tran, codcoligada, chaves[ds[1]], -1);
                         Executa(conn, tran, "INSERT INTO TLOTEPRDLOC (CODCOLIGADA, IDLOTE, IDPRD, CODFILIAL, CODLOC, SALDOFISICO2, SALDOFISICO10) " +
                             "SELECT L.CODCOLIGADA, L.IDLOTE, I.IDPRD, M.CODFILIAL, M.CODLOC, L.QUANTIDADE2, L.QUANTIDADE2 FROM TITMLOTEPRD L " +
                             "JOIN TITMMOV I ON I.CODCOLIGADA=L.CODCOLIGADA AND I.IDMOV=L.IDMOV AND I.NSEQITMMOV=L.NSEQITMMOV " +
@@ -177,6 +180,12 @@ namespace Zaltator.wstotvs
                 using (var conn = Conexao())
                 {
                     SqlTransaction tran = conn.BeginTransaction();
+                    // a deleted movement gives back what it took out of stock, or takes out what it put in
+                    if (ds[0] == "MovMovimento")
+                    {
+                        string tipo = Tipo(conn, tran, partes[0], partes[1]);
+                        if (tipo != null) Saldo(conn, tran, partes[0], partes[1], tipo == "S" ? 1 : -1, tipo == "E");
+                    }
                     foreach (string tabela in ds.Skip(2).Reverse())
                         if (Colunas(conn, tran, tabela).Count > 0)
                             Executa(conn, tran, "DELETE FROM " + tabela + " WHERE CODCOLIGADA=@P0 AND " + ds[1] + "=@P1", partes[0], partes[1]);
@@ -200,6 +209,34 @@ namespace Zaltator.wstotvs
             using (var r = cmd.ExecuteReader())
                 while (r.Read()) if (int.TryParse(Convert.ToString(r[0]), out int n)) numeros.Add(n);
             return numeros;
+        }
+
+        // how a movement moves stock: "E" an entry (type 1.x), "S" an exit (type 2.x that is not an order, i.e. whose type
+        // the invoicing doesn't turn into another, TTMV.CODTMVPED), null none
+        static string Tipo(SqlConnection conn, SqlTransaction tran, string codcoligada, string idmov)
+        {
+            var cmd = new SqlCommand("SELECT M.CODTMV, T.CODTMVPED FROM TMOV M LEFT JOIN TTMV T ON T.CODCOLIGADA=M.CODCOLIGADA AND T.CODTMV=M.CODTMV " +
+                "WHERE M.CODCOLIGADA=@P0 AND M.IDMOV=@P1", conn, tran);
+            cmd.Parameters.AddWithValue("@P0", codcoligada);
+            cmd.Parameters.AddWithValue("@P1", idmov);
+            using (var r = cmd.ExecuteReader())
+            {
+                if (!r.Read()) return null;
+                string codtmv = Convert.ToString(r[0]);
+                return codtmv.StartsWith("1") ? "E" : codtmv.StartsWith("2") && r.IsDBNull(1) ? "S" : null;
+            }
+        }
+
+        // adds (sinal 1) or takes out (sinal -1) each lot's quantity in the movement to or from its balance at the movement's
+        // branch; an entry taken back leaves alone the lots that another entry holds, as it put nothing in for them
+        static void Saldo(SqlConnection conn, SqlTransaction tran, string codcoligada, string idmov, int sinal, bool entrada = false)
+        {
+            string quantidade = "(SELECT SUM(L.QUANTIDADE2) FROM TITMLOTEPRD L WHERE L.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND L.IDMOV=@P1 AND L.IDLOTE=TLOTEPRDLOC.IDLOTE)";
+            Executa(conn, tran, "UPDATE TLOTEPRDLOC SET SALDOFISICO2=SALDOFISICO2+@P2*" + quantidade + ", SALDOFISICO10=SALDOFISICO10+@P2*" + quantidade +
+                " WHERE CODCOLIGADA=@P0 AND CODFILIAL=(SELECT CODFILIAL FROM TMOV WHERE CODCOLIGADA=@P0 AND IDMOV=@P1)" +
+                " AND IDLOTE IN (SELECT IDLOTE FROM TITMLOTEPRD WHERE CODCOLIGADA=@P0 AND IDMOV=@P1)" + (!entrada ? "" :
+                " AND NOT EXISTS (SELECT 1 FROM TITMLOTEPRD O JOIN TMOV M ON M.CODCOLIGADA=O.CODCOLIGADA AND M.IDMOV=O.IDMOV " +
+                "WHERE O.CODCOLIGADA=@P0 AND O.IDLOTE=TLOTEPRDLOC.IDLOTE AND O.IDMOV<>@P1 AND M.CODTMV LIKE '1%')"), codcoligada, idmov, sinal);
         }
 
         static void Preenche(XmlElement linha, string coluna, Func<string> valor)

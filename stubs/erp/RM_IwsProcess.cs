@@ -1,6 +1,6 @@
 // Stand-in for the ERP's process web service proxy (Zaltator.wsProcess.RM_IwsProcess): the ERP is not rebuilt;
 // its invoicing process (MovFaturamentoProc) is done on the app's own database through the DataServer stand-in.
-// The parameters' XML names the movements to invoice (IdMov, CodColigada) and the new movement's type (CodTmvDestino).
+// The parameters' XML names the movements to invoice (IdMov, CodColigada), the new movement's type (CodTmvDestino) and its date (DataEmissao).
 // The new movement is numbered in its type and related to the movements it came from (TMOVRELAC).
 using System.Collections.Generic;
 using System.Configuration;
@@ -30,6 +30,7 @@ namespace Zaltator.wsProcess
             var elementos = parametros.GetElementsByTagName("*").Cast<XmlElement>().ToList();
             string codcoligada = elementos.First(e => e.Name.ToUpper() == "CODCOLIGADA").InnerText.Trim();
             string codtmv = elementos.First(e => e.Name.ToUpper() == "CODTMVDESTINO").InnerText.Trim();
+            string dataemissao = elementos.FirstOrDefault(e => e.Name.ToUpper() == "DATAEMISSAO")?.InnerText.Trim();
             var idmovs = elementos.Where(e => e.Name.ToUpper() == "IDMOV").Select(e => e.InnerText.Trim()).Distinct().ToList();
 
             var dataserver = new Zaltator.wstotvs.RM_IwsDataServer();
@@ -44,7 +45,8 @@ namespace Zaltator.wsProcess
                 {
                     if (linha.Name.StartsWith("TMOV") && novo.DocumentElement[linha.Name] != null) continue;
                     linha["IDMOV"].InnerText = "-1";
-                    if (linha.Name == "TMOV") { linha["CODTMV"].InnerText = codtmv; if (linha["NUMEROMOV"] != null) linha["NUMEROMOV"].InnerText = ""; }
+                    if (linha.Name == "TMOV") { linha["CODTMV"].InnerText = codtmv; if (linha["NUMEROMOV"] != null) linha["NUMEROMOV"].InnerText = "";
+                        if (!string.IsNullOrEmpty(dataemissao)) (linha["DATAEMISSAO"] ?? linha.AppendChild(origem.CreateElement("DATAEMISSAO"))).InnerText = dataemissao; }
                     if (linha["NSEQITMMOV"] != null)
                     {
                         string chave = idmov + ";" + linha["NSEQITMMOV"].InnerText;
