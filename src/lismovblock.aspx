@@ -4,7 +4,7 @@
         <h4>Movimentos do bloco</h4>
         <asp:GridView ID="GridView1" runat="server" DataSourceID="dsBlocos" AutoGenerateColumns="false" CssClass="table" ShowHeaderWhenEmpty="true">
             <Columns>
-                <asp:BoundField DataField="IDMOV" HeaderText="Id mov." />
+                <asp:HyperLinkField DataTextField="IDMOV" DataNavigateUrlFields="IDMOV" DataNavigateUrlFormatString="listlotesmov.aspx?idmov={0}" HeaderText="Id mov." />
                 <asp:BoundField DataField="NUMEROMOV" HeaderText="Número" />
                 <asp:BoundField DataField="CODTMV" HeaderText="Tipo" />
                 <asp:BoundField DataField="DATAEMISSAO" HeaderText="Emissão" DataFormatString="{0:dd/MM/yyyy HH:mm}" />

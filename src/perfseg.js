@@ -4,7 +4,7 @@ var recursos = $('#navbarmain a[href*=".aspx"]').map(function () { return $(this
     .filter(function (p) { return p != 'Default.aspx' && p != 'login.aspx'; })
     .concat(['invblockdet.aspx', 'bundledet.aspx', 'detmovprd.aspx', 'cargamedet.aspx', 'orderblockdet.aspx',
         'bundlecreate.aspx', 'cntedit.aspx', 'cvtredit.aspx', 'fichaedit.aspx', 'indtilesedit.aspx', 'loteedit.aspx',
-        'loteeditbloco.aspx', 'pranchaedit.aspx', 'quadedit.aspx',
+        'loteeditbloco.aspx', 'pranchaedit.aspx', 'quadedit.aspx', 'bundleprod.aspx', 'cargarom.aspx', 'costap3.aspx',
         'baixachapas', 'multiblocos', 'multichapas', 'delfotocarga', 'delfotobloco', 'delprancha']);
 $.each(recursos, function (i, r) {
     $('#recursos').append('<label style="display:inline-block;width:260px"><input type="checkbox" class="recurso" value="' + r + '" /> ' + r + '</label>');
