@@ -6,8 +6,8 @@
             <h3 id="titleblock" runat="server">Inventário de blocos <asp:Label ID="lbl" runat="server" /></h3>
             <p>Coligada:
                 <asp:DropDownList ID="input_coligada" runat="server" DataSourceID="dsColigadas" DataTextField="NOME" DataValueField="CODCOLIGADA" />
-                Bloco: <input type="text" name="input_num_bloco" id="input_num_bloco" />
-                Material: <input type="text" name="input_material" id="input_material" />
+                Bloco: <input type="text" name="input_num_bloco" id="input_num_bloco" value="<%: Request.Form["input_num_bloco"] %>" />
+                Material: <input type="text" name="input_material" id="input_material" value="<%: Request.Form["input_material"] %>" />
                 <asp:Button ID="btnfiltro" runat="server" Text="Buscar" OnClick="btnbuscacustomer_Click" /></p>
             <asp:UpdatePanel ID="UpdatePanel1" runat="server">
                 <ContentTemplate>
