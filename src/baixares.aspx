@@ -7,7 +7,7 @@
         <p>Qualidade: <asp:DropDownList ID="codclassificacao" runat="server" DataSourceID="dsQualidade" DataTextField="DESCRICAO" DataValueField="CODCLASSIFICACAO" AppendDataBoundItems="true"><asp:ListItem Text="" Value="" /></asp:DropDownList>
             Localização: <asp:DropDownList ID="codlocalizacao" runat="server" DataSourceID="dsLocal" DataTextField="DESCRICAO" DataValueField="CODLOCALIZACAO" AppendDataBoundItems="true"><asp:ListItem Text="" Value="" /></asp:DropDownList>
             <input type="button" value="Alterar chapas" onclick="altera();" /></p>
-        <asp:GridView ID="GridView1" runat="server" DataSourceID="dsChapas" CssClass="table" ShowHeaderWhenEmpty="true" AutoGenerateColumns="false">
+        <asp:GridView ID="GridView1" runat="server" DataSourceID="dsChapas" EnableViewState="false" CssClass="table" ShowHeaderWhenEmpty="true" AutoGenerateColumns="false">
             <Columns>
                 <asp:TemplateField HeaderText="Chapa"><ItemTemplate>
                     <input type="checkbox" class="sel" /> <%# Eval("RGLOTE") %>
