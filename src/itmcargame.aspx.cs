@@ -7,7 +7,8 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
+            GridView1.HeaderRow.TableSection = System.Web.UI.WebControls.TableRowSection.TableHeader;
         }
 
         protected void dsItens_Selecting(object sender, System.Web.UI.WebControls.SqlDataSourceSelectingEventArgs e)

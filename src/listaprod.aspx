@@ -25,5 +25,4 @@
             <SelectParameters><asp:SessionParameter Name="codcoligada" SessionField="codcoligada" /></SelectParameters>
         </asp:SqlDataSource>
     </form>
-    <script>$('.table').DataTable({ fixedHeader: true, scrollY: 400, paginate: false, language: { 'info': 'Total de _END_ Registro(s)', 'emptyTable': 'Nenhum registro para exibir.' } });</script>
 </asp:Content>

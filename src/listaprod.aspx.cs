@@ -46,8 +46,8 @@ namespace Zaltator
                 // 200 rows; the LIKE pattern is whatever the user typed.
                 connection34.SelectCommand = "SELECT TOP 200  IDPRD, CODIGOPRD, UPPER(NOMEFANTASIA) NOMEFANTASIA, CODUNDCONTROLE,\r\n                                              SALDOGERALFISICO,\r\n   CASE WHEN INATIVO='1' THEN 'Inativo' ELSE 'Ativo' END AS STATUS\r\nFROM TPRD(NOLOCK)\r\n                                                WHERE  CODCOLIGADA IN (0,@codcoligada)  AND NOMEFANTASIA LIKE @nome ORDER BY NOMEFANTASIA";
                 connection34.SelectParameters.Clear();
-                connection34.SelectParameters.Add(new SessionParameter("codcoligada", "codcoligada"));
-                connection34.SelectParameters.Add(new FormParameter("nome", "input_nome"));
+                connection34.SelectParameters.Add(new Parameter("codcoligada", TypeCode.String, Session["codcoligada"].ToString()));
+                connection34.SelectParameters.Add(new Parameter("nome", TypeCode.String, Request.Form["input_nome"]));
 
                 // Binding, refreshing the panel and then setting thead must stay in this order,
                 // because the partial update renders a new table.
@@ -64,8 +64,8 @@ namespace Zaltator
             {
                 connection34.SelectCommand = "SELECT TOP 200  IDPRD, CODIGOPRD, UPpER(NOMEFANTASIA) NOMEFANTASIA, CODUNDCONTROLE,\r\nSALDOGERALFISICO,\r\n   CASE WHEN INATIVO='1' THEN 'Inativo' ELSE 'Ativo' END AS STATUS\r\nFROM TPRD(NOLOCK)\r\n                                                WHERE  CODCOLIGADA IN (0,@codcoligada)  AND CODIGOPRD LIKE @codigo ORDER BY NOMEFANTASIA";
                 connection34.SelectParameters.Clear();
-                connection34.SelectParameters.Add(new SessionParameter("codcoligada", "codcoligada"));
-                connection34.SelectParameters.Add(new FormParameter("codigo", "input_pais"));
+                connection34.SelectParameters.Add(new Parameter("codcoligada", TypeCode.String, Session["codcoligada"].ToString()));
+                connection34.SelectParameters.Add(new Parameter("codigo", TypeCode.String, Request.Form["input_pais"]));
 
                 GridView1.DataBind();
                 UpdatePanel2.Update();
