@@ -6,12 +6,12 @@
         <asp:UpdatePanel ID="UpdatePanel1" runat="server">
             <ContentTemplate>
                 <p><asp:Button ID="btnbuscacustomer" runat="server" Text="Atualizar" />
-                    <asp:Button ID="Button1" runat="server" Text="Novo pedido" OnClientClick="window.open('orderblockdet.aspx?idmov=-1&nummov=Novo', '_blank'); return false;" /></p>
+                    <asp:Button ID="Button1" runat="server" Text="Novo pedido" OnClientClick="window.open('OrderBlockDet.aspx?idmov=-1&nummov=Novo', '_blank'); return false;" /></p>
                 <asp:UpdateProgress ID="UpdateProgress1" runat="server" AssociatedUpdatePanelID="UpdatePanel1"><ProgressTemplate>Buscando...</ProgressTemplate></asp:UpdateProgress>
                 <asp:GridView ID="GridView1" runat="server" DataSourceID="dsPedBlock" AutoGenerateColumns="false" CssClass="table" EmptyDataText="Nenhum pedido de blocos.">
                     <Columns>
                         <asp:TemplateField HeaderText="Pedido"><ItemTemplate>
-                            <a target="_blank" href='orderblockdet.aspx?idmov=<%# Eval("IDMOV") %>&nummov=<%# Eval("NUMEROMOV") %>'><%# Eval("NUMEROMOV") %></a>
+                            <a target="_blank" href='OrderBlockDet.aspx?idmov=<%# Eval("IDMOV") %>&nummov=<%# Eval("NUMEROMOV") %>'><%# Eval("NUMEROMOV") %></a>
                         </ItemTemplate></asp:TemplateField>
                         <asp:BoundField DataField="IDMOV" HeaderText="Id" />
                         <asp:BoundField DataField="DATAEMISSAO" HeaderText="Emissão" DataFormatString="{0:dd/MM/yyyy}" />

@@ -101,8 +101,8 @@ public class BlockSalesTests
     {
         var b = await Mestre();
         string numero = Unique("PV");
-        await b.Get("orderblockdet.aspx?idmov=-1&nummov=Novo");
-        await b.PostBack("orderblockdet.aspx?idmov=-1&nummov=Novo", new()
+        await b.Get("OrderBlockDet.aspx?idmov=-1&nummov=Novo");
+        await b.PostBack("OrderBlockDet.aspx?idmov=-1&nummov=Novo", new()
         {
             ["NUMEROMOVTextBox"] = numero, ["CODCFODropDownList"] = "C00002", ["DATAEMISSAOTextBox"] = "10/12/2026",
             ["VALORDESCTextBox"] = "50,00", ["VALORSEGUROTextBox"] = "0,00", ["VALORFRETETextBox"] = "100,00", ["__EVENTTARGET"] = Target(b.Page, "btninsert")
@@ -110,7 +110,7 @@ public class BlockSalesTests
         string idmov = Regex.Match(b.Page, "<span id=\"IDMOVLabel1\">(\\d+)</span>").Groups[1].Value;
         Assert.Equal("2.1.01;C00002;20261210;100.0000;50.0000", Db.Scalar("SELECT CODTMV+';'+CODCFO+';'+CONVERT(VARCHAR(8),DATAEMISSAO,112)+';'+CAST(VALORFRETE AS VARCHAR)+';'+CAST(VALORDESC AS VARCHAR) FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=@i AND NUMEROMOV=@n", ("@i", idmov), ("@n", numero)));
 
-        string url = "orderblockdet.aspx?idmov=" + idmov + "&nummov=Novo";
+        string url = "OrderBlockDet.aspx?idmov=" + idmov + "&nummov=Novo";
         string Check(string lote) => Regex.Match(b.Page, "name=\"([^\"]+)\" /></td><td>" + lote + "</td>").Groups[1].Value;
         await b.PostBack(url, new() { [Check("3301")] = "on", [Check("3302")] = "on", ["btnincblocos"] = "Incluir blocos no pedido" });
         Assert.Equal(2, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM TITMLOTEPRD WHERE CODCOLIGADA=1 AND IDMOV=@i AND IDLOTE IN (3301, 3302)", ("@i", idmov))));

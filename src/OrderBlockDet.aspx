@@ -1,4 +1,4 @@
-<%@ Page Title="Pedido de blocos" Language="C#" MasterPageFile="~/SiteMaster.Master" AutoEventWireup="true" CodeBehind="orderblockdet.aspx.cs" Inherits="Zaltator.OrderBlockDet" Culture="pt-BR" %>
+<%@ Page Title="Pedido de blocos" Language="C#" MasterPageFile="~/SiteMaster.Master" AutoEventWireup="true" CodeBehind="OrderBlockDet.aspx.cs" Inherits="Zaltator.OrderBlockDet" Culture="pt-BR" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
