@@ -116,8 +116,8 @@ public class BlockTests
         var popup = Regex.Match(page, "window.open\\('(lismovblock.aspx[^']*)'").Groups[1].Value;
         Assert.Equal("lismovblock.aspx?idlote=901&coligada=1", popup);
         var list = await b.Get(popup);
-        Assert.Contains("<td>902</td><td>000902</td><td>2.2.01</td><td>08/01/2024 14:00</td>", list);
-        Assert.Contains("<td>901</td><td>000901</td><td>1.1.01</td><td>05/01/2024 09:30</td>", list);
+        Assert.Contains("<td><a href=\"listlotesmov.aspx?idmov=902\">902</a></td><td>000902</td><td>2.2.01</td><td>08/01/2024 14:00</td>", list);
+        Assert.Contains("<td><a href=\"listlotesmov.aspx?idmov=901\">901</a></td><td>000901</td><td>1.1.01</td><td>05/01/2024 09:30</td>", list);
     }
 
     [Fact]
