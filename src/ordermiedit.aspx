@@ -36,7 +36,7 @@
             $('#estoque tbody').empty();
             var no = $('.item').map(function () { return $(this).data('IDLOTE'); }).get().concat([0]).join(','), f = $('#filtro').val();
             sql("SELECT TOP 50 Z.IDLOTE, Z.IDPRD, Z.RGLOTE, Z.DESCRICAOLOTE, Z.QUANTIDADELIQUIDA QUANTIDADE FROM ZLOTEPRDCOMPL Z JOIN TLOTEPRD T ON T.IDLOTE=Z.IDLOTE AND T.CODCOLIGADA=Z.CODCOLIGADA AND T.IDSTATUS=1 " +
-                "WHERE Z.CODCOLIGADA=@CODCOLIGADA AND Z.IDLOTE NOT IN (" + no + ") AND Z.IDLOTE NOT IN (SELECT L.IDLOTE FROM TITMLOTEPRD L JOIN TMOV M ON M.IDMOV=L.IDMOV AND M.CODCOLIGADA=L.CODCOLIGADA " +
+                "WHERE Z.CODCOLIGADA=@CODCOLIGADA AND Z.IDLOTE IN (SELECT IDLOTE FROM TLOTEPRDLOC WHERE CODCOLIGADA=Z.CODCOLIGADA AND SALDOFISICO2>0) AND Z.IDLOTE NOT IN (" + no + ") AND Z.IDLOTE NOT IN (SELECT L.IDLOTE FROM TITMLOTEPRD L JOIN TMOV M ON M.IDMOV=L.IDMOV AND M.CODCOLIGADA=L.CODCOLIGADA " +
                 "WHERE M.CODCOLIGADA=Z.CODCOLIGADA AND M.CODTMV=" + q(codtmv) + " AND M.STATUS='A' AND M.IDMOV<>" + parseInt(idmov) + ")" +
                 (f ? " AND (Z.RGLOTE LIKE " + q(f + '%') + " OR Z.DESCRICAOLOTE LIKE " + q('%' + f + '%') + ")" : '') + " ORDER BY Z.RGLOTE", function (r) {
                 $.each(r, function (i, l) {
