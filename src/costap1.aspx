@@ -51,9 +51,9 @@
                 </Columns>
             </asp:GridView>
         </ContentTemplate></asp:UpdatePanel>
-        <asp:SqlDataSource ID="dsBlocos" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" SelectCommand="SELECT NULL WHERE 1=0" />
-        <asp:SqlDataSource ID="dscomponentes" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" SelectCommand="SELECT NULL WHERE 1=0" />
-        <asp:SqlDataSource ID="dsTotal" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" SelectCommand="SELECT NULL WHERE 1=0" />
+        <asp:SqlDataSource ID="dsBlocos" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" SelectCommand="SELECT NULL WHERE 1=0"><SelectParameters /></asp:SqlDataSource>
+        <asp:SqlDataSource ID="dscomponentes" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" SelectCommand="SELECT NULL WHERE 1=0"><SelectParameters /></asp:SqlDataSource>
+        <asp:SqlDataSource ID="dsTotal" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" SelectCommand="SELECT NULL WHERE 1=0"><SelectParameters /></asp:SqlDataSource>
         <asp:SqlDataSource ID="dsTabela" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>"
             SelectCommand="SELECT DISTINCT CODIGOTABELA FROM ZZALTATOR101B(NOLOCK) ORDER BY CODIGOTABELA" />
         <asp:SqlDataSource ID="dsAno" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>"

@@ -31,7 +31,7 @@
                 </Columns>
             </asp:GridView>
         </ContentTemplate></asp:UpdatePanel>
-        <asp:SqlDataSource ID="dsBlocos" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" SelectCommand="SELECT NULL WHERE 1=0" />
+        <asp:SqlDataSource ID="dsBlocos" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" SelectCommand="SELECT NULL WHERE 1=0"><SelectParameters /></asp:SqlDataSource>
         <asp:SqlDataSource ID="dsSerrada" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>"
             SelectCommand="SELECT CODORDEM, ANO, MES, MATERIAL, M3, QTDCHAPAS, M2, CUSTO FROM VWCUSTOSERRARIA002 WHERE BLOCO=@numerobloco AND CODCOLIGADA=@codcoligada ORDER BY CODORDEM">
             <SelectParameters>

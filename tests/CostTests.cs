@@ -92,6 +92,16 @@ public class CostTests
     }
 
     [Fact]
+    public async Task Costap1_generates_a_second_time()
+    {
+        var b = new Browser();
+        await b.Login();
+        await b.Get("costap1.aspx");
+        await b.PostBack("costap1.aspx", new() { ["dpTemplate"] = "SERRARIA", ["btngerar"] = "Gerar" });
+        Assert.Contains("<td>TOTAL *****</td><td>4000.00</td>", await b.PostBack("costap1.aspx", new() { ["dpTemplate"] = "SERRARIA", ["btngerar"] = "Gerar" }));
+    }
+
+    [Fact]
     public async Task Month_end_cost_writes_the_blocks_cost_and_the_ERP_costs_the_entries_again()
     {
         var (b, order) = await ConcludedOrder("9701", 2);
