@@ -59,6 +59,15 @@ public class BenefTests
     }
 
     [Fact]
+    public async Task The_supplies_of_block_1501s_finishing_sheet_are_listed_for_the_polished_stage()
+    {
+        var b = await Mestre();
+        var r = await b.Http.GetStringAsync("singledit.aspx?get=dt_benef_comp_&estagio=2&bloco=1501");
+        Assert.Contains("ABRASIVO DE POLIMENTO", r);
+        Assert.Contains("RESINA", r);
+    }
+
+    [Fact]
     public async Task The_times_of_a_run_are_changed_and_an_empty_list_is_answered_with_the_codes_message()
     {
         var b = await Mestre();
