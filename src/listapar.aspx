@@ -15,7 +15,7 @@
             SelectCommand="SELECT CODTMVENTRADA, CODTMVSAIDA, CODTMVENTRADASUBP, CODTMVTRANSFESTQRESERVA FROM KPARAMETROSFACTOR(NOLOCK) WHERE CODCOLIGADA=@CODCOLIGADA AND CODFILIAL=@CODFILIAL"
             UpdateCommand="UPDATE KPARAMETROSFACTOR SET CODTMVENTRADA=@CODTMVENTRADA, CODTMVSAIDA=@CODTMVSAIDA, CODTMVENTRADASUBP=@CODTMVENTRADASUBP, CODTMVTRANSFESTQRESERVA=@CODTMVTRANSFESTQRESERVA WHERE CODCOLIGADA=@CODCOLIGADA AND CODFILIAL=@CODFILIAL">
             <SelectParameters><asp:Parameter Name="CODCOLIGADA" /><asp:Parameter Name="CODFILIAL" /></SelectParameters>
-            <UpdateParameters><asp:SessionParameter Name="CODCOLIGADA" SessionField="codcoligada" /><asp:Parameter Name="CODFILIAL" DefaultValue="1" /></UpdateParameters>
+            <UpdateParameters><asp:Parameter Name="CODTMVENTRADA" /><asp:Parameter Name="CODTMVSAIDA" /><asp:Parameter Name="CODTMVENTRADASUBP" /><asp:Parameter Name="CODTMVTRANSFESTQRESERVA" /><asp:SessionParameter Name="CODCOLIGADA" SessionField="codcoligada" /><asp:Parameter Name="CODFILIAL" DefaultValue="1" /></UpdateParameters>
         </asp:SqlDataSource>
         <asp:SqlDataSource ID="dsTipoMOv" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>" OnSelecting="dsTipoMOv_Selecting"
             SelectCommand="SELECT CODTMV, CODTMV + ' - ' + NOME NOME FROM TTMV(NOLOCK) WHERE CODCOLIGADA=@CODCOLIGADA ORDER BY CODTMV">
