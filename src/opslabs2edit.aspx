@@ -1,4 +1,4 @@
-<%@ Page Title="OP de sintéticos" Language="C#" MasterPageFile="~/SiteMaster.Master" AutoEventWireup="true" CodeBehind="opslabs2edit.aspx.cs" Inherits="Zaltator.opslabs2edit" %>
+<%@ Page Title="OP de sintéticos" Language="C#" MasterPageFile="~/SiteMaster.Master" AutoEventWireup="true" CodeBehind="opslabs2edit.aspx.cs" Inherits="Zaltator.opslabs2edit" Culture="pt-BR" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
     <form id="frmEditPedido" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />

@@ -20,7 +20,7 @@ public class SyntheticTests
 
     static Dictionary<string, string> Line(string fio, string slabs) => new()
     {
-        ["DropDownList4"] = "9731", ["lotepa"] = fio, ["qtdund"] = slabs, ["comprimento"] = "3.2", ["altura"] = "1.6", ["Button1"] = "Adicionar"
+        ["DropDownList4"] = "9731", ["lotepa"] = fio, ["qtdund"] = slabs, ["comprimento"] = "3,2", ["altura"] = "1,6", ["Button1"] = "Adicionar"
     };
 
     /// <summary>A new order of company 1 with one lot ("fio") of three slabs of 3.2 x 1.6 m.</summary>
