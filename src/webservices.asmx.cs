@@ -2569,7 +2569,9 @@ namespace Zaltator
             //Criação de Stream leitura para receber os dados da Stream da Resposta
             StreamReader objStrResLer = new StreamReader(objStrRes, Encoding.ASCII);
 
-            return objStrResLer.ReadToEnd();
+            string resposta = objStrResLer.ReadToEnd();
+            objWebResponse.Close();
+            return resposta;
         }
 
 

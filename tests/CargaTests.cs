@@ -243,17 +243,25 @@ public class CargaTests
         }
     }
 
+    const string LoteNFe = "<soap12:Envelope xmlns:soap12=\"http://www.w3.org/2003/05/soap-envelope\"><soap12:Body><nfeDadosMsg xmlns=\"http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao\">" +
+        "<enviNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\"><idLote>1703</idLote><indSinc>0</indSinc><NFe><infNFe Id=\"NFe35\" versao=\"3.10\" /></NFe></enviNFe>" +
+        "</nfeDadosMsg></soap12:Body></soap12:Envelope>";
+
     [Fact]
     public async Task GeraNFe_posts_the_lot_to_the_tax_authority_and_answers_its_receipt()
     {
         var b = await Mestre();
-        var r = await b.Service("geraNFe", new()
-        {
-            ["xml"] = "<soap12:Envelope xmlns:soap12=\"http://www.w3.org/2003/05/soap-envelope\"><soap12:Body><nfeDadosMsg xmlns=\"http://www.portalfiscal.inf.br/nfe/wsdl/NfeAutorizacao\">" +
-                "<enviNFe xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"3.10\"><idLote>1703</idLote><indSinc>0</indSinc><NFe><infNFe Id=\"NFe35\" versao=\"3.10\" /></NFe></enviNFe>" +
-                "</nfeDadosMsg></soap12:Body></soap12:Envelope>"
-        });
+        var r = await b.Service("geraNFe", new() { ["xml"] = LoteNFe });
         Assert.Contains("<cStat>103</cStat><xMotivo>Lote recebido com sucesso</xMotivo>", r);
         Assert.Matches("<nRec>\\d{15}</nRec>", r);
+    }
+
+    [Fact]
+    public async Task GeraNFe_answers_its_third_call()
+    {
+        var b = await Mestre();
+        await b.Service("geraNFe", new() { ["xml"] = LoteNFe });
+        await b.Service("geraNFe", new() { ["xml"] = LoteNFe });
+        Assert.Contains("<cStat>103</cStat>", await b.Service("geraNFe", new() { ["xml"] = LoteNFe }));
     }
 }
