@@ -78,10 +78,14 @@ CONF
 }
 
 stop_web() {
-    [ -f $RUNDIR/nginx.pid ] && kill "$(cat $RUNDIR/nginx.pid)" 2>/dev/null || true
-    [ -f $RUNDIR/mono.pid ] && kill "$(cat $RUNDIR/mono.pid)" 2>/dev/null || true
-    [ -f $RUNDIR/smtp.pid ] && kill "$(cat $RUNDIR/smtp.pid)" 2>/dev/null || true
-    rm -f $RUNDIR/nginx.pid $RUNDIR/mono.pid $RUNDIR/smtp.pid
+    # each server is stopped and waited for, so that a start right after finds its port free
+    for f in nginx mono smtp; do
+        [ -f $RUNDIR/$f.pid ] || continue
+        pid=$(cat $RUNDIR/$f.pid)
+        kill $pid 2>/dev/null || true
+        for i in $(seq 50); do kill -0 $pid 2>/dev/null || break; sleep 0.2; done
+        rm -f $RUNDIR/$f.pid
+    done
 }
 
 stop() {

@@ -34,5 +34,7 @@ public class ErpTests
         Assert.Equal("2.2.01", Db.Scalar("SELECT CODTMV FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=@i", ("@i", novo)));
         Assert.Equal(2, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM TITMLOTEPRD WHERE CODCOLIGADA=1 AND IDMOV=@i", ("@i", novo))));
         Assert.Equal(2, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV IN (901, 902) AND STATUS='F'")));
+        // the invoice goes, giving the seed's blocks back their stock for the other tests
+        Assert.Contains("sucesso", await b.Service("DeletaMov", new() { ["user"] = "mestre", ["codcoligada"] = "1", ["idmov"] = novo.ToString() }));
     }
 }
