@@ -224,8 +224,8 @@ namespace Zaltator
                 return;
             }
 
-            // Constraint checking on KATVORDEMMP is switched off before the insert, and nothing
-            // shown turns it back on, so it stays off for every later write to that table.
+            // Constraint checking on KATVORDEMMP is switched off for the insert and turned back on
+            // after it, whether it succeeds or fails.
             SqlCommand sqlfk = new SqlCommand("ALTER TABLE KATVORDEMMP NOCHECK CONSTRAINT ALL", conn);
             sqlfk.ExecuteNonQuery();
 
@@ -241,7 +241,14 @@ namespace Zaltator
             sqlinsert.Parameters.AddWithValue("@usuario", usuario);
             sqlinsert.Parameters.AddWithValue("@idbenef", dpBeneficiamento.SelectedValue);
 
-            sqlinsert.ExecuteNonQuery();
+            try
+            {
+                sqlinsert.ExecuteNonQuery();
+            }
+            finally
+            {
+                new SqlCommand("ALTER TABLE KATVORDEMMP CHECK CONSTRAINT ALL", conn).ExecuteNonQuery();
+            }
 
             conn.Close();
 
@@ -325,24 +332,31 @@ namespace Zaltator
             }
 
             // Same as for consumption: constraint checking on KPARADAATV is turned off for this
-            // insert and is not turned back on in this code.
+            // insert and turned back on after it, whether it succeeds or fails.
             SqlCommand sqlfk = new SqlCommand("ALTER TABLE KPARADAATV NOCHECK CONSTRAINT ALL", conn);
             sqlfk.ExecuteNonQuery();
 
-            SqlCommand sqlinsert = new SqlCommand("INSERT INTO KPARADAATV (CODAGENTE, OBSERVACAO, CODRAZAO,CODMODELO,CODESTRUTURA, IDATVORDEM, CODCOLIGADA, CODFILIAL, CODORDEM, DTHRINICIO,DTHRFIM, RECCREATEDON, RECCREATEDBY) VALUES(@codagente,@observacao,@codrazao,'Base',@codestrutura,1,@codcoligada,1,@codordem,@dthrinicio,@dthrfim,getdate(),@usuario)", conn);
-            sqlinsert.Parameters.AddWithValue("@codagente", DropDownList5.SelectedValue);
-            sqlinsert.Parameters.AddWithValue("@observacao", observacaoparada.Text);
-            sqlinsert.Parameters.AddWithValue("@codrazao", meutipoparada);
-            sqlinsert.Parameters.AddWithValue("@codestrutura", codestrutura);
-            sqlinsert.Parameters.AddWithValue("@codcoligada", globalcoligada);
-            sqlinsert.Parameters.AddWithValue("@codordem", orderid ?? "");
-            // Both stop times are parsed with the server culture; an empty or malformed text box
-            // throws here before anything is written.
-            sqlinsert.Parameters.AddWithValue("@dthrinicio", Convert.ToDateTime(meudtini));
-            sqlinsert.Parameters.AddWithValue("@dthrfim", Convert.ToDateTime(meudtfim));
-            sqlinsert.Parameters.AddWithValue("@usuario", usuario);
+            try
+            {
+                SqlCommand sqlinsert = new SqlCommand("INSERT INTO KPARADAATV (CODAGENTE, OBSERVACAO, CODRAZAO,CODMODELO,CODESTRUTURA, IDATVORDEM, CODCOLIGADA, CODFILIAL, CODORDEM, DTHRINICIO,DTHRFIM, RECCREATEDON, RECCREATEDBY) VALUES(@codagente,@observacao,@codrazao,'Base',@codestrutura,1,@codcoligada,1,@codordem,@dthrinicio,@dthrfim,getdate(),@usuario)", conn);
+                sqlinsert.Parameters.AddWithValue("@codagente", DropDownList5.SelectedValue);
+                sqlinsert.Parameters.AddWithValue("@observacao", observacaoparada.Text);
+                sqlinsert.Parameters.AddWithValue("@codrazao", meutipoparada);
+                sqlinsert.Parameters.AddWithValue("@codestrutura", codestrutura);
+                sqlinsert.Parameters.AddWithValue("@codcoligada", globalcoligada);
+                sqlinsert.Parameters.AddWithValue("@codordem", orderid ?? "");
+                // Both stop times are parsed with the server culture; an empty or malformed text box
+                // throws here before anything is written.
+                sqlinsert.Parameters.AddWithValue("@dthrinicio", Convert.ToDateTime(meudtini));
+                sqlinsert.Parameters.AddWithValue("@dthrfim", Convert.ToDateTime(meudtfim));
+                sqlinsert.Parameters.AddWithValue("@usuario", usuario);
 
-            sqlinsert.ExecuteNonQuery();
+                sqlinsert.ExecuteNonQuery();
+            }
+            finally
+            {
+                new SqlCommand("ALTER TABLE KPARADAATV CHECK CONSTRAINT ALL", conn).ExecuteNonQuery();
+            }
 
             conn.Close();
 
@@ -390,10 +404,13 @@ namespace Zaltator
                 // Convert.ToInt32 throws on an empty or non-numeric hidden field value.
                 if (Convert.ToInt32(status.Value) < 3)
                 {
-                    // insereitmordem opens its own connection and, on an insert error, only shows
-                    // a toast and returns. Execution still continues here and status 3 is set even
-                    // when item creation failed.
-                    insereitmordem();
+                    // insereitmordem opens its own connection and, on an insert error, shows a
+                    // toast and answers false; the status is then left as it is.
+                    if (!insereitmordem())
+                    {
+                        conn.Close();
+                        return;
+                    }
                     SqlCommand sqlinsert = new SqlCommand("UPDATE KORDEM SET STATUS=3 WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
                     sqlinsert.Parameters.AddWithValue("@codordem", orderid ?? "");
                     sqlinsert.Parameters.AddWithValue("@codcoligada", globalcoligada);
@@ -404,7 +421,7 @@ namespace Zaltator
             }
         }
 
-        protected void insereitmordem()
+        protected bool insereitmordem()
         {
             DAO dao = new DAO();
             string usuario = Session["user"].ToString();
@@ -444,12 +461,13 @@ namespace Zaltator
                 {
                     conn.Close();
                     ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(er.Message.TrimEnd()) + "')", true);
-                    return;
+                    return false;
                 }
                 controlei++;
             }
 
             conn.Close();
+            return true;
         }
 
         protected void gerafichapadrao()

@@ -110,8 +110,16 @@ public class BenefTests
         Assert.Equal(new DateTime(2026, 12, 13, 10, 0, 0), Db.Scalar("SELECT DTHRFINAL FROM KMAOOBRAALOC WHERE INDICEPROCESSO=@id", ("@id", run)));
         Assert.Equal(1, Int("SELECT COUNT(*) FROM KPARADAATV WHERE CODAGENTE=@id AND CODRAZAO='02'", ("@id", run.ToString())));
 
+        Db.Exec("INSERT INTO ZKITEMMP (CODCOLIGADA, CODORDEM, CODESTRUTURA) VALUES (1, '1501', 'BNF-151')");
+        await b.PostBack(Edit, new() { ["status"] = "2", ["btnconcluir"] = "Concluir" });
+        Assert.Equal(3, Int("SELECT STATUS FROM KORDEM WHERE CODORDEM='1501'"));
+        Assert.Equal(1, Int("SELECT COUNT(*) FROM KITEMORDEM WHERE CODORDEM='1501' AND CODESTRUTURA='BNF-151'"));
         await b.PostBack(Edit, new() { ["status"] = "3", ["btnconcluir"] = "Concluir" });
         Assert.Equal(5, Int("SELECT STATUS FROM KORDEM WHERE CODORDEM='1501'"));
+        await b.PostBack(Edit, new() { ["status"] = "2", ["btnconcluir"] = "Concluir" });
+        Assert.Equal(5, Int("SELECT STATUS FROM KORDEM WHERE CODORDEM='1501'"));
+        Db.Exec("DELETE FROM KITEMORDEM WHERE CODORDEM='1501'");
+        Db.Exec("DELETE FROM ZKITEMMP WHERE CODORDEM='1501'");
         await b.PostBack(Edit, new() { ["btngeranft"] = "Gerar NFT" });
         Assert.Equal("1.1.02", Db.Scalar("SELECT CODTMV FROM TMOV WHERE IDMOV=(SELECT IDMOVNFT FROM KORDEM WHERE CODORDEM='1501')"));
     }
