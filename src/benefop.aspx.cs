@@ -61,47 +61,58 @@ namespace Zaltator
             Button Button1 = (Button)sender;
             string myarg = Button1.CommandArgument;
 
-            // Each delete commits by itself with no transaction, so a failure midway leaves the
-            // order partly deleted.
+            // The deletes run in one transaction, so a failure midway rolls them all back and
+            // leaves the order whole.
             SqlConnection conn = new SqlConnection();
             conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
-            SqlCommand command = new SqlCommand("DELETE FROM KITEMORDEMCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM TLOTEPRDCOMPL WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM TLOTEPRD WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM ZLOTEPRDCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL ", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM KITEMORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM ZKITEMPA WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM ZKITEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM KMAOOBRAALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM KATVORDEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM KEQPALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM KPARADAATV WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
-            command = new SqlCommand("DELETE FROM KORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            AddOrderParameters(command, myarg);
-            command.ExecuteNonQuery();
+            SqlTransaction tr = conn.BeginTransaction();
+            try
+            {
+                SqlCommand command = new SqlCommand("DELETE FROM KITEMORDEMCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM TLOTEPRDCOMPL WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM TLOTEPRD WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM ZLOTEPRDCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL ", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM KITEMORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM ZKITEMPA WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM ZKITEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM KMAOOBRAALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM KATVORDEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM KEQPALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM KPARADAATV WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                command = new SqlCommand("DELETE FROM KORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                AddOrderParameters(command, myarg);
+                command.ExecuteNonQuery();
+                tr.Commit();
+            }
+            catch (Exception)
+            {
+                tr.Rollback();
+                conn.Close();
+                throw;
+            }
 
             conn.Close();
 
