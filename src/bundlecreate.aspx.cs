@@ -15,6 +15,10 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["autenticated"] == null)
+            {
+                Response.Redirect("~/login.aspx");
+            }
             //security
            Security sec=new Security();
                         if (!sec.CheckUserPage(Session["user"].ToString().ToUpper()))

@@ -14,6 +14,10 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["autenticated"] == null)
+            {
+                Response.Redirect("~/login.aspx");
+            }
             string usuario = Session["user"].ToString();
             string codcoligada = Session["codcoligada"].ToString();
 
@@ -27,12 +31,17 @@ namespace Zaltator
             }
 
 
-            if (File1.PostedFile != null && File1.PostedFile.ContentLength > 0)
+            if (File1.PostedFile != null && File1.PostedFile.ContentLength > 0 && GridView1.Rows.Count > 0)
             {
 
                 string tbc = GridView1.Rows[0].Cells[0].Text;
 
-                string filepath = Path.GetFileName(File1.PostedFile.FileName);
+                string filepath = Path.GetFileName(File1.PostedFile.FileName.Replace('\\', '/'));
+                if (Array.IndexOf(new[] { ".aspx", ".ashx", ".asmx", ".asax", ".ascx", ".master", ".config", ".cs", ".dll", ".exe" }, Path.GetExtension(filepath).ToLower()) >= 0)
+                {
+                    System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "tffddf", "toastr.info('Tipo de arquivo não permitido !').css('width','800px')", true);
+                    return;
+                }
                 string tablecost = AppDomain.CurrentDomain.BaseDirectory + "Documentos\\" + tbc + "\\" + filepath;
                 string tabpath = AppDomain.CurrentDomain.BaseDirectory + "Documentos\\" + tbc + "\\";
 
@@ -134,6 +143,7 @@ namespace Zaltator
             _cmda.Parameters.AddWithValue("@idautoinc", idmov);
 
             int _resulta = _cmda.ExecuteNonQuery();
+            _conect.Close();
 
             Response.Redirect("vincdocpos.aspx?numeromov=" + numerobloco.Text);
 

@@ -33,6 +33,7 @@ public class BundleTests
     {
         var b = await Mestre();
         Assert.Contains("Novo cavalete", await b.Get("bundlecreate.aspx"));
+        Assert.EndsWith("/login.aspx", (await new Browser().Http.GetAsync("bundlecreate.aspx")).RequestMessage.RequestUri.AbsolutePath);
         string bundle = Code("C");
         Assert.Equal("Erro: Peso Bruto não pode ser menor que o Peso Líquido ", await Save(b, bundle, true, "800", "850", 1611));
         Assert.Equal(0, Int("SELECT COUNT(*) FROM ZCAVALETE WHERE CODCAVALETE=@c", ("@c", bundle)));

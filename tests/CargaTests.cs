@@ -228,8 +228,11 @@ public class CargaTests
         var pasta = Path.Combine(Src, "Documentos", "1703");
         try
         {
-            Assert.Contains("<td>1703</td><td>001701</td><td>2.2.02</td>", await b.Get(url));
+            Assert.EndsWith("/login.aspx", (await new Browser().Http.GetAsync(url)).RequestMessage.RequestUri.AbsolutePath);
             var pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 romaneio");
+            Assert.Contains("Nenhuma nota fiscal encontrada.", await b.Get("vincdocpos.aspx?numeromov=999999"));
+            Assert.Contains("Nenhuma nota fiscal encontrada.", await b.PostFiles("vincdocpos.aspx?numeromov=999999", new() { ["numerobloco"] = "999999", ["Submit1"] = "Anexar" }, "File1", ("romaneio.pdf", pdf)));
+            Assert.Contains("<td>1703</td><td>001701</td><td>2.2.02</td>", await b.Get(url));
             var page = await b.PostFiles(url, new() { ["numerobloco"] = "001701", ["Submit1"] = "Anexar" }, "File1", ("romaneio.pdf", pdf));
             Assert.Contains("href='Documentos/1703/romaneio.pdf'>romaneio.pdf</a>", page);
             Assert.Equal("mestre", Db.Scalar("SELECT USUARIO FROM ZANEXOS WHERE CODCOLIGADA=1 AND IDMOV=1703 AND DESCRICAO='romaneio.pdf'"));
