@@ -33,7 +33,7 @@ namespace Zaltator
 
             dsCargaDetalhe.ConnectionString=ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
 
-            this.Page.Title = "ZaltaTor - Carregamento - Pedido "+pedido;
+            this.Page.Title = "ZaltaTor - Carregamento - Pedido "+HttpUtility.HtmlEncode(pedido);
 
             lbl.Text = HttpUtility.HtmlEncode(pedido+"/"+sub);
 
@@ -90,7 +90,7 @@ namespace Zaltator
             SqlConnection cn = new SqlConnection();
             cn.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
             cn.Open();
-            SqlCommand _sql = new SqlCommand("DELETE FROM ZSDIMGCARGA WHERE ARQUIVO=@ARQUIVO AND CODCOLIGADA=@COLIGADA AND IDMOV=@IDMOV", cn);
+            SqlCommand _sql = new SqlCommand("DELETE FROM ZSDIMGCARGA WHERE ARQUIVO=@ARQUIVO AND CODCOLIGADA=@COLIGADA AND (IDMOV=@IDMOV OR IDMOV IN (SELECT IDMOVORIGEM FROM TMOVRELAC(NOLOCK) WHERE IDMOVDESTINO=@IDMOV AND CODCOLORIGEM=@COLIGADA))", cn);
             _sql.Parameters.AddWithValue("@ARQUIVO", _file);
             _sql.Parameters.AddWithValue("@COLIGADA", Convert.ToString(Session["codcoligada"]));
             _sql.Parameters.AddWithValue("@IDMOV", idmov);

@@ -113,6 +113,28 @@ public class CargaTests
     }
 
     [Fact]
+    public async Task A_photo_of_the_order_shown_on_its_invoice_is_deleted_there()
+    {
+        var b = await Mestre();
+        Db.Exec("INSERT INTO TMOVRELAC VALUES (1, 1701, 1, 1703, GETDATE())");
+        Db.Exec("INSERT INTO ZSDIMGCARGA VALUES (1, 1701, 'mestre', GETDATE(), 'do-pedido.jpg')");
+        try
+        {
+            const string nota = "cargamedet.aspx?idmov=1703&order=001701&sub=1&coligada=1";
+            var page = await b.Get(nota);
+            var apagar = Regex.Match(page, "fotocargame/do-pedido.jpg\"[^>]*/>\\s*<input type=\"submit\" name=\"([^\"]+)\"").Groups[1].Value;
+            Assert.DoesNotContain("do-pedido.jpg", await b.PostBack(nota, new() { [apagar] = "" }));
+            Assert.Equal(0, Conta("SELECT COUNT(*) FROM ZSDIMGCARGA WHERE ARQUIVO='do-pedido.jpg'"));
+        }
+        finally
+        {
+            Db.Exec("DELETE FROM TMOVRELAC WHERE IDMOVORIGEM=1701 AND IDMOVDESTINO=1703");
+            Db.Exec("DELETE FROM ZSDIMGCARGA WHERE ARQUIVO='do-pedido.jpg'");
+            Db.Exec("DELETE FROM ZLOGIMGDEL WHERE ARQUIVO='do-pedido.jpg'");
+        }
+    }
+
+    [Fact]
     public async Task A_user_without_delfotocarga_cannot_delete_a_loading_photo()
     {
         var mestre = await Mestre();
