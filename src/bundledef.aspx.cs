@@ -11,7 +11,7 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            this.Page.Title = "RDC - Chapa: " + Request.QueryString["slab"];
+            this.Page.Title = "RDC - Chapa: " + System.Web.HttpUtility.HtmlEncode(Request.QueryString["slab"]);
             
         }
 

@@ -21,7 +21,7 @@ namespace Zaltator
 
             lbl.Text = HttpUtility.HtmlEncode(cavalete);
 
-            this.Page.Title = "ZaltaTor - Cavalete "+cavalete;
+            this.Page.Title = "ZaltaTor - Cavalete "+HttpUtility.HtmlEncode(cavalete);
 
             dsCavalete.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
 
