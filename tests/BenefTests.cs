@@ -138,6 +138,16 @@ public class BenefTests
     }
 
     [Fact]
+    public async Task Benerep_opens_with_its_empty_list_and_finds_the_raw_slabs_of_a_block()
+    {
+        var b = await Mestre();
+        RawSlabsInStock();
+        Assert.Contains(">M2</th>", await b.Get("benerep.aspx"));
+        var page = await b.PostBack("benerep.aspx", new() { ["tbBloco"] = "1501", ["estagioorigem"] = "BRUTA", ["btnbuscacustomer"] = "Buscar" });
+        Assert.Equal(8, Regex.Matches(page, "class=\"idlote\" value='151\\d'").Count);
+    }
+
+    [Fact]
     public async Task A_slab_is_sent_to_rework_and_shows_in_the_rework_lists()
     {
         var b = await Mestre();
