@@ -110,8 +110,16 @@ public class BenefTests
         Assert.Equal(new DateTime(2026, 12, 13, 10, 0, 0), Db.Scalar("SELECT DTHRFINAL FROM KMAOOBRAALOC WHERE INDICEPROCESSO=@id", ("@id", run)));
         Assert.Equal(1, Int("SELECT COUNT(*) FROM KPARADAATV WHERE CODAGENTE=@id AND CODRAZAO='02'", ("@id", run.ToString())));
 
+        Db.Exec("INSERT INTO ZKITEMMP (CODCOLIGADA, CODORDEM, CODESTRUTURA) VALUES (1, '1501', 'BNF-151')");
+        await b.PostBack(Edit, new() { ["status"] = "2", ["btnconcluir"] = "Concluir" });
+        Assert.Equal(3, Int("SELECT STATUS FROM KORDEM WHERE CODORDEM='1501'"));
+        Assert.Equal(1, Int("SELECT COUNT(*) FROM KITEMORDEM WHERE CODORDEM='1501' AND CODESTRUTURA='BNF-151'"));
         await b.PostBack(Edit, new() { ["status"] = "3", ["btnconcluir"] = "Concluir" });
         Assert.Equal(5, Int("SELECT STATUS FROM KORDEM WHERE CODORDEM='1501'"));
+        await b.PostBack(Edit, new() { ["status"] = "2", ["btnconcluir"] = "Concluir" });
+        Assert.Equal(5, Int("SELECT STATUS FROM KORDEM WHERE CODORDEM='1501'"));
+        Db.Exec("DELETE FROM KITEMORDEM WHERE CODORDEM='1501'");
+        Db.Exec("DELETE FROM ZKITEMMP WHERE CODORDEM='1501'");
         await b.PostBack(Edit, new() { ["btngeranft"] = "Gerar NFT" });
         Assert.Equal("1.1.02", Db.Scalar("SELECT CODTMV FROM TMOV WHERE IDMOV=(SELECT IDMOVNFT FROM KORDEM WHERE CODORDEM='1501')"));
     }
@@ -127,6 +135,16 @@ public class BenefTests
         string delete = Regex.Match(page, "name=\"([^\"]*btnexclui)\"").Groups[1].Value;
         await b.PostBack("benefop.aspx", new() { [delete] = "Excluir" });
         Assert.Equal(0, Int("SELECT COUNT(*) FROM KORDEM WHERE CODORDEM='1501'"));
+    }
+
+    [Fact]
+    public async Task Benerep_opens_with_its_empty_list_and_finds_the_raw_slabs_of_a_block()
+    {
+        var b = await Mestre();
+        RawSlabsInStock();
+        Assert.Contains(">M2</th>", await b.Get("benerep.aspx"));
+        var page = await b.PostBack("benerep.aspx", new() { ["tbBloco"] = "1501", ["estagioorigem"] = "BRUTA", ["btnbuscacustomer"] = "Buscar" });
+        Assert.Equal(8, Regex.Matches(page, "class=\"idlote\" value='151\\d'").Count);
     }
 
     [Fact]
