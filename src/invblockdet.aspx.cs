@@ -15,14 +15,15 @@ namespace Zaltator
         string idlote = "";
         string guid = "";
         string bloco = "";
+        static readonly string[] extbloqueadas = { ".aspx", ".ashx", ".asmx", ".asax", ".ascx", ".master", ".config", ".cs", ".dll", ".exe" };
         protected void Page_Load(object sender, EventArgs e)
         {
             idlote = Request.QueryString["idlote"].ToString();
-            guid = Request.QueryString["guid"].ToString();
+            guid = Path.GetFileName(Request.QueryString["guid"].ToString()).Trim('.'); // só o nome da pasta, dentro de Imagens
             dsBlockDetail.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
 
             bloco = Request.QueryString["block"].ToString();
-            lbl.Text = bloco;
+            lbl.Text = HttpUtility.HtmlEncode(bloco);
             this.Page.Title = "ZaltaTor - Bloco " + bloco;
 
             if ((guid != "" && guid != null && guid != "Null" && guid != "null") && guid != "NULL")
@@ -146,7 +147,7 @@ namespace Zaltator
 
         protected void btnmovimento_Click(object sender, EventArgs e)
         {
-            ClientScript.RegisterStartupScript(this.Page.GetType(), "", "window.open('lismovblock.aspx?idlote=" + idlote + "&coligada=" + Request.QueryString["coligada"] + "','Graph', 'left=250,top=100,width=830,height=500');", true);
+            ClientScript.RegisterStartupScript(this.Page.GetType(), "", "window.open('lismovblock.aspx?idlote=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(idlote)) + "&coligada=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(Request.QueryString["coligada"] ?? string.Empty)) + "','Graph', 'left=250,top=100,width=830,height=500');", true);
         }
 
         protected void UploadImage(object sender, EventArgs e)
@@ -154,6 +155,7 @@ namespace Zaltator
             if ((File1.PostedFile != null) && (File1.PostedFile.ContentLength > 0))
             {
                 string fn = System.IO.Path.GetFileName(File1.PostedFile.FileName);
+                if (extbloqueadas.Contains(Path.GetExtension(fn.TrimEnd('.', ' ')).ToLower())) { Response.Write("Tipo de arquivo não permitido !"); return; }
                 string SaveLocation = Server.MapPath("Data") + "\\" + fn;
                 try
                 {
@@ -189,8 +191,9 @@ namespace Zaltator
                 {
                     foreach (HttpPostedFile uploadedFile in Enumerable.Range(0, Request.Files.Count).Where(i => Request.Files.AllKeys[i] == FileUpload1.UniqueID).Select(i => Request.Files[i]))
                     {
+                        if (extbloqueadas.Contains(Path.GetExtension(uploadedFile.FileName.TrimEnd('.', ' ')).ToLower())) { ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "tffddf", "toastr.warning('Tipo de arquivo não permitido, envie somente imagens !')", true); return; }
                         string serverFileName = AppDomain.CurrentDomain.BaseDirectory + "Imagens\\" + guid + "\\" + uploadedFile.FileName;
-                        string serverFilePath = AppDomain.CurrentDomain.BaseDirectory + "Imagens\\" + guid + "\\" + Server.HtmlEncode(uploadedFile.FileName);
+                        string serverFilePath = AppDomain.CurrentDomain.BaseDirectory + "Imagens\\" + guid + "\\" + Server.HtmlEncode(Path.GetFileName(uploadedFile.FileName));
                         //Create Directory if it does not exist'
                         if (!Directory.Exists(savePath))
                         {

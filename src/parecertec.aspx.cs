@@ -17,10 +17,10 @@ namespace Zaltator
         {
 
             idlote = Request.QueryString["idlote"].ToString();
-            guid = Request.QueryString["guid"].ToString();
+            guid = System.IO.Path.GetFileName(Request.QueryString["guid"].ToString()).Trim('.'); // só o nome da pasta, dentro de Imagens
             dsBlockDetail.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;                                    
             string n = Request.QueryString["block"].ToString();
-            lbl.Text = n;
+            lbl.Text = HttpUtility.HtmlEncode(n);
             
             Page.Title = "ZaltaTor - Parecer Técnico - Bloco " + n;
 
