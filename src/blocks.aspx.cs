@@ -16,7 +16,7 @@ namespace Zaltator
         {
             HttpCookie cookie = Request.Cookies["autenticated"];
 
-            if (cookie == null)
+            if (cookie == null || Session["autenticated"] == null)
                 Response.Redirect("~/login.aspx");
 
             dsBlocks.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
