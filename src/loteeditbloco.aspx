@@ -35,7 +35,7 @@
         </asp:SqlDataSource>
         <asp:SqlDataSource ID="dsMov" runat="server" ConnectionString="<%$ ConnectionStrings:stoneconnection %>"
             SelectCommand="SELECT IDMOV, HORARIOEMISSAO DATAEMISSAO, NUMEROMOV, CODTMV, USUARIOCRIACAO, STATUS, CODFILIAL, (SELECT TOP 1 NOME FROM FCFO(NOLOCK) WHERE CODCFO=TMOV.CODCFO AND CODCOLIGADA=TMOV.CODCOLCFO) NOME FROM TMOV(NOLOCK) WHERE CODCOLIGADA = @codcoligada AND IDMOV IN (SELECT IDMOV FROM TITMLOTEPRD(NOLOCK) WHERE CODCOLIGADA = TMOV.CODCOLIGADA AND IDLOTE = @idlote) ORDER BY IDMOV DESC">
-            <SelectParameters><asp:QueryStringParameter Name="codcoligada" QueryStringField="colig" DefaultValue="0" /><asp:QueryStringParameter Name="idlote" QueryStringField="idlote" DefaultValue="0" /></SelectParameters>
+            <SelectParameters><asp:SessionParameter Name="codcoligada" SessionField="codcoligada" /><asp:QueryStringParameter Name="idlote" QueryStringField="idlote" DefaultValue="0" /></SelectParameters>
         </asp:SqlDataSource>
     </form>
     <script src="lote.js"></script>

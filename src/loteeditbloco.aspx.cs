@@ -13,7 +13,7 @@ namespace Zaltator
         string codcoligada = "";
         protected void Page_Load(object sender, EventArgs e)
         {
-            codcoligada = Request.QueryString["colig"];
+            codcoligada = Session["codcoligada"].ToString();
             this.Page.ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "var codcoligada='" + HttpUtility.JavaScriptStringEncode(Request.QueryString["colig"]) + "';  var chave = '" + HttpUtility.JavaScriptStringEncode(Request.QueryString["idlote"]) + "'; var geraluser = '" + HttpUtility.JavaScriptStringEncode(Session["user"].ToString()) + "'", true);
             Security security = new Security();
             if (!security.CheckUserPage(Session["user"].ToString().ToUpper()))

@@ -77,7 +77,7 @@ public class LoteTests
     }
 
     [Fact]
-    public async Task Loteeditbloco_lists_the_block_movements_and_loteedit_is_refused_to_a_user_without_the_page()
+    public async Task Loteeditbloco_lists_the_block_movements_of_the_sessions_company_and_loteedit_is_refused_to_a_user_without_the_page()
     {
         var b = await Mestre();
         var page = await b.Get("loteeditbloco.aspx?idlote=901&colig=1");
@@ -87,6 +87,15 @@ public class LoteTests
         var operador = new Browser();
         await operador.Login("operador", "operador");
         Assert.Equal("Usuário sem permissão para acessar este recurso !", await operador.Get("loteedit.aspx?idlote=901&colig=1"));
+        try
+        {
+            await b.Get("Default.aspx?colig=2&codfilial=1");
+            Assert.DoesNotContain("<td>000902</td>", await b.Get("loteeditbloco.aspx?idlote=901&colig=1"));
+        }
+        finally
+        {
+            await b.Get("Default.aspx?colig=1&codfilial=1");
+        }
     }
 
     [Fact]
