@@ -40,7 +40,8 @@ namespace Zaltator
             string espessura = string.Empty;
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
-            SqlCommand cmd = new SqlCommand("SELECT ESPESSURA FROM TPRD(NOLOCK) WHERE IDPRD = @idprd AND CODCOLIGADA=@codcoligada",conn);
+            SqlTransaction tr = conn.BeginTransaction(); // os lotes entram todos ou nenhum
+            SqlCommand cmd = new SqlCommand("SELECT ESPESSURA FROM TPRD(NOLOCK) WHERE IDPRD = @idprd AND CODCOLIGADA=@codcoligada",conn,tr);
             cmd.Parameters.AddWithValue("@idprd", produto1);
             cmd.Parameters.AddWithValue("@codcoligada", globalcoligada);
 
@@ -62,7 +63,7 @@ namespace Zaltator
 
                     SqlCommand cmdlote = new SqlCommand("INSERT INTO TLOTEPRD(CODCOLIGADA, IDLOTE, IDPRD, IDSTATUS, NUMLOTE, RECCREATEDBY, " +
                                                         "RECCREATEDON, CAMPOLIVRE1, RECMODIFIEDON, RECMODIFIEDBY, DATAFABRICACAO, DATAENTRADA) VALUES"+
-                                                        "(@codcoligada,@idlote,@idprd,@idstatus,@numlote,@user,GETDATE(),'ZaltaTor',GETDATE(),@user,GETDATE(),GETDATE())",conn);
+                                                        "(@codcoligada,@idlote,@idprd,@idstatus,@numlote,@user,GETDATE(),'ZaltaTor',GETDATE(),@user,GETDATE(),GETDATE())",conn,tr);
                     cmdlote.Parameters.AddWithValue("@codcoligada", globalcoligada);
                     cmdlote.Parameters.AddWithValue("@idlote", idlote);
                     cmdlote.Parameters.AddWithValue("@idprd", produto1);
@@ -72,7 +73,7 @@ namespace Zaltator
 
                     //INSERINDO COMPLEMENTO
                     SqlCommand cmdcompllote = new SqlCommand("INSERT INTO TLOTEPRDCOMPL(CODCOLIGADA, IDLOTE, RGPURO, PADRAO1, PADRAO2, PADRAO3) VALUES("+
-                                                             "@codcoligada,@idlote,@rgpuro,@padrao1,@padrao2,@padrao3)",conn);
+                                                             "@codcoligada,@idlote,@rgpuro,@padrao1,@padrao2,@padrao3)",conn,tr);
                     cmdcompllote.Parameters.AddWithValue("@codcoligada", globalcoligada);
                     cmdcompllote.Parameters.AddWithValue("@idlote", idlote);
                     cmdcompllote.Parameters.AddWithValue("@rgpuro", numlote.Replace(".","").Replace("-",""));
@@ -87,6 +88,7 @@ namespace Zaltator
                     catch (Exception ex)
                     {
                         ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + ex.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        tr.Rollback();
                         conn.Close();
                         return;
                     }
@@ -118,6 +120,7 @@ namespace Zaltator
                     catch (Exception ex)
                     {
                         ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + ex.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        tr.Rollback();
                         conn.Close();
                         return;
                     }
@@ -141,7 +144,7 @@ namespace Zaltator
 
                     SqlCommand cmdlote = new SqlCommand("INSERT INTO TLOTEPRD(CODCOLIGADA, IDLOTE, IDPRD, IDSTATUS, NUMLOTE, RECCREATEDBY, "+
                                                         "RECCREATEDON, CAMPOLIVRE1, RECMODIFIEDON, RECMODIFIEDBY, DATAFABRICACAO, DATAENTRADA) VALUES"+
-                                                        "(@codcoligada,@idlote,@idprd,@idstatus,@numlote,@user,GETDATE(),'ZaltaTor',GETDATE(),@user,GETDATE(),GETDATE())",conn);
+                                                        "(@codcoligada,@idlote,@idprd,@idstatus,@numlote,@user,GETDATE(),'ZaltaTor',GETDATE(),@user,GETDATE(),GETDATE())",conn,tr);
                     cmdlote.Parameters.AddWithValue("@codcoligada", globalcoligada);
                     cmdlote.Parameters.AddWithValue("@idlote", idlote);
                     cmdlote.Parameters.AddWithValue("@idprd", produto1);
@@ -151,7 +154,7 @@ namespace Zaltator
 
                     //INSERINDO COMPLEMENTO
                     SqlCommand cmdcompllote = new SqlCommand("INSERT INTO TLOTEPRDCOMPL(CODCOLIGADA, IDLOTE, RGPURO, PADRAO1, PADRAO2, PADRAO3) VALUES("+
-                                                             "@codcoligada,@idlote,@rgpuro,@padrao1,@padrao2,@padrao3)",conn);
+                                                             "@codcoligada,@idlote,@rgpuro,@padrao1,@padrao2,@padrao3)",conn,tr);
                     cmdcompllote.Parameters.AddWithValue("@codcoligada", globalcoligada);
                     cmdcompllote.Parameters.AddWithValue("@idlote", idlote);
                     cmdcompllote.Parameters.AddWithValue("@rgpuro", numlote.Replace(".", "").Replace("-", ""));
@@ -166,6 +169,7 @@ namespace Zaltator
                     catch (Exception ex)
                     {
                         ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + ex.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        tr.Rollback();
                         conn.Close();
                         return;
                     }
@@ -202,10 +206,12 @@ namespace Zaltator
                     catch (Exception ex)
                     {
                         ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + ex.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        tr.Rollback();
                         conn.Close();
                         return;
                     }   
             }
+            tr.Commit();
             conn.Close();
         }//metodo
     }

@@ -99,6 +99,16 @@ public class LoteTests
     }
 
     [Fact]
+    public async Task Newlotes_with_a_measure_left_empty_enters_no_part_of_the_slabs()
+    {
+        var b = await Mestre();
+        string bloco = Novo("V");
+        Assert.Contains("toastr.warning(", await NewLotes(b, bloco, "9702", "2", "", "1.8", "", "5.22"));
+        Assert.Equal(0, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM TLOTEPRD WHERE NUMLOTE LIKE @b", ("@b", bloco + ".%"))));
+        Assert.Equal(0, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM TLOTEPRDCOMPL WHERE RGPURO LIKE @b", ("@b", bloco + "%"))));
+    }
+
+    [Fact]
     public async Task ChangeMultiBlocos_changes_two_blocks_at_once_and_logs_each_change()
     {
         var b = await Mestre();
