@@ -146,14 +146,16 @@ namespace Zaltator
             SqlDataReader dr1 = cmd1.ExecuteReader();
             DataTable tblproduto1 = new DataTable();
             tblproduto1.Load(dr1);
-            if (tblproduto1.Rows.Count == 0) return;
+            if (tblproduto1.Rows.Count == 0) { conn.Close(); return; }
+            cmd1.CommandText = "SELECT TOP 1 CODLOCAL FROM KLOCALESTOQUE(NOLOCK) WHERE CODCOLIGADA=" + codcoligada + " AND TIPOLOCAL='A' AND  CODFILIAL=1";
+            String codlocal = cmd1.ExecuteScalar().ToString();
             foreach (DataRow dr in tblproduto1.Rows)
             {
                 itemmov = itemmov + @"<TITMMOV>   
-                               <CODCOLIGADA>1</CODCOLIGADA>
+                               <CODCOLIGADA>" + codcoligada + @"</CODCOLIGADA>
                                <IDMOV>-1</IDMOV>                
                                <CODFILIAL>1</CODFILIAL>      
-                               <CODLOC>01</CODLOC>       
+                               <CODLOC>" + codlocal + @"</CODLOC>       
                                <NSEQITMMOV>" + nsequencial.ToString() + @"</NSEQITMMOV>
                                <NUMEROSEQUENCIAL>" + nsequencial.ToString() + @"</NUMEROSEQUENCIAL>
                                <IDPRD>" + dr["IDPRD"] + @"</IDPRD>          
@@ -162,7 +164,7 @@ namespace Zaltator
                 if (dr["IDLOTE"].ToString()!="")
                 {
                     movmp = movmp + @"<TITMLOTEPRD>   
-                               <CODCOLIGADA>1</CODCOLIGADA>
+                               <CODCOLIGADA>" + codcoligada + @"</CODCOLIGADA>
                                <IDMOV>-1</IDMOV>                
                                <NSEQITMMOV>" + nsequencial.ToString() + @"</NSEQITMMOV>
                                <IDLOTE>" + dr["IDLOTE"] + @"</IDLOTE>          
@@ -182,8 +184,6 @@ namespace Zaltator
             wstotvs.Credentials = new NetworkCredential(ConfigurationManager.AppSettings.Get("userwstotvs"), ConfigurationManager.AppSettings.Get("senhawstotvs"));
             string xml;
             string esquema = "";
-            cmd1.CommandText = "SELECT TOP 1 CODLOCAL FROM KLOCALESTOQUE(NOLOCK) WHERE CODCOLIGADA=" + codcoligada + " AND TIPOLOCAL='A' AND  CODFILIAL=1";
-            String codlocal = cmd1.ExecuteScalar().ToString();
             cmd1.CommandText = "SELECT TOP 1 CODTMVSAIDA FROM KPARAMETROSFACTOR(NOLOCK) WHERE CODCOLIGADA=" + codcoligada;
             String codtmv = cmd1.ExecuteScalar().ToString();
             String context = @"<Context>
@@ -215,7 +215,7 @@ namespace Zaltator
                     <IDMOV>-1</IDMOV>
                   </TMOVCOMPL>
                </MovMovimento>";
-            string nomearquivo = System.AppDomain.CurrentDomain.BaseDirectory + "\\Logs\\BaixaOP_" + codord.Replace("/", "@") + "_" + DateTime.Now.ToString("ddMMyyyy_HHmmss") + "_" + usuario + ".xml";
+            string nomearquivo = System.AppDomain.CurrentDomain.BaseDirectory + "\\Logs\\BaixaOP_" + System.IO.Path.GetFileName(codord.Replace("/", "@")) + "_" + DateTime.Now.ToString("ddMMyyyy_HHmmss") + "_" + usuario + ".xml";
             XmlDocument xmllog = new XmlDocument();
             xmllog.XmlResolver = null;
             xmllog.LoadXml("<MovMovimento>" + context);
@@ -255,7 +255,7 @@ namespace Zaltator
                 cmd1.ExecuteNonQuery();
                 conn.Close();
                 atualizamovestoque(idmov,codtmv);
-                Response.Redirect(Request.Url.ToString());
+                Response.Redirect(Request.Url.ToString(), false);
 
             }
             catch (Exception ex)
@@ -270,7 +270,7 @@ namespace Zaltator
         {
             DAO d = new DAO();
             string usuario = Session["user"].ToString();
-            string codcoligada = "1";
+            string codcoligada = Session["codcoligada"].ToString();
             string codord = Request.QueryString["order"];
             string itemmov = "";
             int nsequencial = 1;
@@ -283,14 +283,21 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             SqlDataReader dr1 = cmd1.ExecuteReader();
             DataTable tblproduto1 = new DataTable();
             tblproduto1.Load(dr1);
+            if (tblproduto1.Rows.Count == 0) { conn.Close(); return; }
+            cmd1.CommandText = "SELECT TOP 1 CODLOCAL FROM KLOCALESTOQUE(NOLOCK) WHERE CODCOLIGADA=" + codcoligada + " AND TIPOLOCAL='M' AND CODFILIAL=1";
+            String codlocal =(String) cmd1.ExecuteScalar();
+            if (codlocal=="" || codlocal==null)
+            {
+                throw new Exception("Parâmetro de Local de Estoque não encontrado !");
 
+            }
             foreach (DataRow dr in tblproduto1.Rows)
             {
                 itemmov = itemmov + @"<TITMMOV>   
-                               <CODCOLIGADA>1</CODCOLIGADA>
+                               <CODCOLIGADA>" + codcoligada + @"</CODCOLIGADA>
                                <IDMOV>-1</IDMOV>                
                                <CODFILIAL>1</CODFILIAL>      
-                               <CODLOC>01</CODLOC>       
+                               <CODLOC>" + codlocal + @"</CODLOC>       
                                <NSEQITMMOV>" + nsequencial.ToString() + @"</NSEQITMMOV>
                                <NUMEROSEQUENCIAL>" + nsequencial.ToString() + @"</NUMEROSEQUENCIAL>
                                <IDPRD>" + dr["IDPRD"] + @"</IDPRD>          
@@ -305,13 +312,6 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             wstotvs.Credentials = new NetworkCredential(ConfigurationManager.AppSettings.Get("userwstotvs"), ConfigurationManager.AppSettings.Get("senhawstotvs"));
             string xml;
             string esquema = "";
-            cmd1.CommandText = "SELECT TOP 1 CODLOCAL FROM KLOCALESTOQUE(NOLOCK) WHERE CODCOLIGADA=" + codcoligada + " AND TIPOLOCAL='M' AND CODFILIAL=1";
-            String codlocal =(String) cmd1.ExecuteScalar();
-            if (codlocal=="" || codlocal==null)
-            {
-                throw new Exception("Parâmetro de Local de Estoque não encontrado !");
-
-            }
             cmd1.CommandText = "SELECT TOP 1 COALESCE(CODTMVTRANSFESTQRESERVA, CODTMVSAIDA) FROM KPARAMETROSFACTOR(NOLOCK) WHERE CODCOLIGADA=" + codcoligada;
             String codtmv = cmd1.ExecuteScalar().ToString();
             String context = @"<Context>
@@ -350,7 +350,7 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             try
             {
                 esquema = wstotvs.GetSchema("MovMovimentoTBCData", "CODCOLIGADA=" + codcoligada + ";CODSISTEMA=T;CODUSUARIO=" + usuario);
-                string nomearquivo = System.AppDomain.CurrentDomain.BaseDirectory + "\\Logs\\BaixaInsumoOP_" + codord.Replace("/", "@") + "_" + DateTime.Now.ToString("ddMMyyyy_HHmmss") + "_" + usuario + ".xml";
+                string nomearquivo = System.AppDomain.CurrentDomain.BaseDirectory + "\\Logs\\BaixaInsumoOP_" + System.IO.Path.GetFileName(codord.Replace("/", "@")) + "_" + DateTime.Now.ToString("ddMMyyyy_HHmmss") + "_" + usuario + ".xml";
                 XmlDocument xmllog = new XmlDocument();
                 xmllog.XmlResolver = null;
                 xmllog.LoadXml(esquema.Replace("</MovMovimento>", "") + context.Replace("<MovMovimento>", ""));
@@ -377,6 +377,8 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
                 cmd.Parameters.AddWithValue("@CODORDEM", codord ?? "");
                 cmd.Parameters.AddWithValue("@USUARIO", usuario);
                 cmd.ExecuteNonQuery();
+                cmd.CommandText = "UPDATE KATVORDEMMP SET EFETIVADO=1 WHERE EFETIVADO=0 AND IDLOTE IS NULL AND CODORDEM=@CODORDEM AND CODCOLIGADA=" + codcoligada + " AND IDPRODUTO IN (SELECT IDPRD FROM TPRD(NOLOCK) WHERE TIPO='P' AND CODCOLIGADA=" + codcoligada + ")";
+                cmd.ExecuteNonQuery();
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.success('Baixa Efetuada com Sucesso ');", true);
 
             }
@@ -386,7 +388,7 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             }
         }
 
-        protected void geralotes()
+        protected bool geralotes()
         {
             DAO d = new DAO();
             string usuario = Session["user"].ToString();
@@ -415,7 +417,7 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
                 {
                     ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + ToastText(ex.Message.TrimEnd()) + "').css('width','500px')", true);                    
                     conn.Close();
-                    return;
+                    return false;
                 }
 
                 cmd1.CommandText = @"INSERT INTO ZLOTEPRDCOMPL (CODESTRUTURA, ULTIMOUSUARIO, GUID, IDAPONTAPRODUCAO,SEQUENCIALCHAPA, TIPOPRD, ULTIMAALTERACAO, NUMBLORIGEM, CODORDEM, CODCOLIGADA, IDLOTE,IDLOTEORIGEM, IDPRD, RGLOTE, DESCRICAOLOTE, USERNAME,COMPRIMENTOBRUTO,ALTURABRUTA, QUANTIDADEBRUTA, ESPESSURABRUTA, COMPRIMENTOLIQUIDO, ALTURALIQUIDA,ESPESSURALIQUIDA, QUANTIDADELIQUIDA) VALUES(@CODESTRUTURA,@USUARIO,'" + guid + @"',NULL,NULL, 4, GETDATE(),@NUMEROLOTE,@CODORDEM, " + codcoligada + @" ," + newidlote+@",null,"+dr1["IDPRD"]+",@NUMEROLOTE,@NOMEFANTASIA,@USUARIO," + dr1["COMPRIMENTO"].ToString().Replace(",",".") + @"," + dr1["ALTURA"].ToString().Replace(",", ".") + "," + dr1["M2"].ToString().Replace(",", ".") + "," + dr1["ESPESSURA"].ToString().Replace(",", ".") + "," + dr1["COMPRIMENTO"].ToString().Replace(",", ".") + "," + dr1["ALTURA"].ToString().Replace(",", ".") + "," + dr1["ESPESSURA"].ToString().Replace(",", ".") +","+ dr1["M2"].ToString().Replace(",", ".")+")";
@@ -429,14 +431,14 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
                 {
                     ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + ToastText(ex.Message.TrimEnd().Replace("'","\"")) + "').css('width','500px')", true);
                     conn.Close();
-                    return;
+                    return false;
                 }
 
                 cmd1.CommandText = "UPDATE ZKITEMPA SET IDLOTE=" + newidlote + " WHERE NUMEROLOTE=@NUMEROLOTE AND IDLOTE=-1 AND CODORDEM=@CODORDEM AND CODCOLIGADA="+codcoligada;
                 cmd1.ExecuteNonQuery();
             }
             conn.Close();
-
+            return true;
         }
 
 
@@ -460,6 +462,7 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             tblproduto.Load(dr);
             if (tblproduto.Rows.Count==0)
             {
+                conn.Close();
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "alert('Nenhum item para Movimentar !');window.close();", true);
                 return;
             }
@@ -560,7 +563,7 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             else
             {
                 string idmov = result.Replace(codcoligada + ";", "");
-                cmd1.CommandText = "UPDATE ZLOTEPRDCOMPL SET IDMOV=" + idmov + " WHERE CODORDEM=@CODORDEM AND CODCOLIGADA=" + codcoligada;
+                cmd1.CommandText = "UPDATE ZLOTEPRDCOMPL SET IDMOV=" + idmov + " WHERE CODORDEM=@CODORDEM AND IDMOV IS NULL AND CODCOLIGADA=" + codcoligada;
                 cmd1.Parameters.AddWithValue("@CODORDEM", codord ?? "");
                 cmd1.ExecuteNonQuery();
                 conn.Close();
@@ -576,19 +579,20 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             string itemmov = "";
             string movmp = "";
             int nsequencial = 1;
-            geralotes();            
+            if (!geralotes()) return;
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
             SqlCommand cmd1 = new SqlCommand("", conn);
             cmd1.CommandText = "SELECT TOP 1 CODLOCAL FROM KLOCALESTOQUE(NOLOCK) WHERE CODCOLIGADA=" + codcoligada + " AND TIPOLOCAL='A' AND  CODFILIAL=1";
             String codlocal = cmd1.ExecuteScalar().ToString();
-            SqlCommand cmd = new SqlCommand("SELECT  IDPRD, IDLOTE,  ROUND(QTDUND*(COMPRIMENTO*ALTURA),3) QUANTIDADELIQUIDA FROM ZKITEMPA(NOLOCK)  WHERE  CODORDEM=@CODORDEM AND  CODCOLIGADA=" + codcoligada, conn);
+            SqlCommand cmd = new SqlCommand("SELECT  IDPRD, IDLOTE,  ROUND(QTDUND*(COMPRIMENTO*ALTURA),3) QUANTIDADELIQUIDA FROM ZKITEMPA(NOLOCK)  WHERE  CODORDEM=@CODORDEM AND NUMEROLOTE NOT IN (SELECT LOTE FROM KMOVESTOQUE(NOLOCK) WHERE CODCOLIGADA=ZKITEMPA.CODCOLIGADA AND CODORDEM=ZKITEMPA.CODORDEM) AND  CODCOLIGADA=" + codcoligada, conn);
             cmd.Parameters.AddWithValue("@CODORDEM", codord ?? "");
             SqlDataReader dr = cmd.ExecuteReader();
             DataTable tblproduto = new DataTable();
             tblproduto.Load(dr);
             if (tblproduto.Rows.Count == 0)
             {
+                conn.Close();
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "alert('Nenhum item para Movimentar !');window.close();", true);
                 return;
             }
