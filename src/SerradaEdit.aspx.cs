@@ -19,7 +19,7 @@ namespace Zaltator
         protected void Page_Load(object sender, EventArgs e)
         {
             Zaltator.classes.Security security = new Zaltator.classes.Security();
-            if (!security.CheckUserPage(this.Session["user"].ToString().ToUpper()))
+            if (!security.CheckUserPage(Convert.ToString(this.Session["user"]).ToUpper()))
             {
                 Response.Clear();
                 Response.Write("Usuário sem permissão para acessar este recurso !");
@@ -27,7 +27,10 @@ namespace Zaltator
             }
 
             if (Session["codcoligada"]==null)
-            ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
+            {
+                ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
+                return;
+            }
 
             globalcoligada = Session["codcoligada"].ToString();
             if (this.GridView2.HeaderRow == null) this.GridView2.DataBind();
@@ -113,7 +116,7 @@ namespace Zaltator
             comand.Parameters.AddWithValue("@CODORDEM", cod);
             int res = comand.ExecuteNonQuery();
             comand.CommandText = "DELETE FROM KATVORDEMMP WHERE  IDLOTE=@IDLOTE AND CODORDEM=@CODORDEM and codcoligada=" + globalcoligada;
-            res = comand.ExecuteNonQuery();
+            if (res > 0) comand.ExecuteNonQuery();
             if (res == 0)
             {
                 conn2.Close();
@@ -536,7 +539,7 @@ namespace Zaltator
             }
             else if (Convert.ToInt32(status.Value)<3)
             {
-                insereitmordem(); ;
+                if (!insereitmordem()) { conn2.Close(); return; }
                 SqlCommand comand = new SqlCommand("UPDATE KORDEM SET STATUS=3 WHERE CODORDEM=@CODORDEM AND CODCOLIGADA=" + globalcoligada, conn2);
                 comand.Parameters.AddWithValue("@CODORDEM", cod);
                 comand.ExecuteNonQuery();
@@ -545,7 +548,7 @@ namespace Zaltator
             }
             
         }
-        protected void insereitmordem()
+        protected bool insereitmordem()
         {
             DAO dao = new DAO();
             string usuario = this.Session["user"].ToString();
@@ -558,9 +561,10 @@ namespace Zaltator
             SqlDataReader resp2 = command2.ExecuteReader();
             DataTable tbl2 = new DataTable();
             tbl2.Load(resp2);
+            SqlTransaction tr = conn2.BeginTransaction();
             foreach (DataRow linha2 in tbl2.Rows)
             {
-                SqlCommand comand = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES ("+Session["codcoligada"].ToString()+",1,@CODORDEM,"+sequencial.ToString()+",'"+linha2["CODESTRUTURA"]+"','Base',0,4)", conn2);
+                SqlCommand comand = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES ("+Session["codcoligada"].ToString()+",1,@CODORDEM,"+sequencial.ToString()+",'"+linha2["CODESTRUTURA"]+"','Base',0,4)", conn2, tr);
                 comand.Parameters.AddWithValue("@CODORDEM", cod);
                 try
                 {
@@ -568,13 +572,16 @@ namespace Zaltator
                 }
                 catch (Exception exc)
                 {
+                    tr.Rollback();
                     conn2.Close();
-                    System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('"+exc.Message.TrimEnd()+"')", true);
-                    return;
+                    System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('"+ToastText(exc.Message.TrimEnd())+"')", true);
+                    return false;
                 }
                 sequencial++;
             }
+            tr.Commit();
             conn2.Close();
+            return true;
         }
         protected void gerafichapadrao()
         {
@@ -704,7 +711,7 @@ namespace Zaltator
                             <STSEMAIL>0</STSEMAIL>
                             <INTEGRADOAUTOMACAO>101</INTEGRADOAUTOMACAO>
                             <INTEGRAAPLICACAO>K</INTEGRAAPLICACAO>
-                            <CAMPOLIVRE1>" + cod + @"</CAMPOLIVRE1>
+                            <CAMPOLIVRE1>" + System.Security.SecurityElement.Escape(cod) + @"</CAMPOLIVRE1>
                           </TMOV>" + schemaxml_movitens + schemaxml_movitenslote + @"<TMOVCOMPL>
                             <CODCOLIGADA>" + coligada + @"</CODCOLIGADA>
                             <IDMOV>-1</IDMOV>
@@ -728,7 +735,7 @@ namespace Zaltator
                 }
                 catch (Exception exc)
                 {
-                    System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + exc.Message.TrimEnd() + "').css('width','600px')", true);
+                    System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ToastText(exc.Message.TrimEnd()) + "').css('width','600px')", true);
                     return;
                 }
                 schemaxml_wstotvs = schemaxml.Replace("</MovMovimento>", "") + schemaxml_wstotvs.Replace("<MovMovimento>", "");
@@ -738,18 +745,18 @@ namespace Zaltator
                     log = log + "\nSolicitando saverecord: " + DateTime.Now.ToString() + "\n";
                     retornows_restotvs = dados.SaveRecord("MovMovimentoTBCData", schemaxml_wstotvs, "CODCOLIGADA=" + coligada + ";CODSISTEMA=T;CODUSUARIO=" + usuario); ;
                     log = log + "\nRetorno saverecord. Processo Finalizado: " + DateTime.Now.ToString() + "\n";
-                    pathLog = AppDomain.CurrentDomain.BaseDirectory + "\\Logs\\" + nomearquivolog("LogNFT_" + cod.Replace("/", "@") + "_" + usuario + "_.txt");
+                    pathLog = AppDomain.CurrentDomain.BaseDirectory + "\\Logs\\" + nomearquivolog("LogNFT_" + Path.GetFileName(cod.Replace("/", "@")) + "_" + usuario + "_.txt");
                     File.WriteAllText(pathLog, log);
                 }
                 catch (Exception exc)
                 {
-                    System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + exc.Message.TrimEnd() + "').css('width','600px')", true);
+                    System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ToastText(exc.Message.TrimEnd()) + "').css('width','600px')", true);
                     return;
                 }
 
                 if (retornows_restotvs.Length > 11)
                 {
-                    System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + retornows_restotvs.Substring(0, retornows_restotvs.IndexOf("===")).TrimEnd() + "').css('width','600px')", true);
+                    System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ToastText(retornows_restotvs.Substring(0, retornows_restotvs.IndexOf("===")).TrimEnd()) + "').css('width','600px')", true);
                     return;
                 }
                 else
@@ -766,8 +773,13 @@ namespace Zaltator
             {
                 conn2.Close();
                 string alerta = ex.Message.IndexOf("===") >= 0 ? ex.Message.Substring(0, ex.Message.IndexOf("===")) : ex.Message;
-                System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + alerta.TrimEnd() + "')", true);                
+                System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ToastText(alerta.TrimEnd()) + "')", true);                
             }
+            finally { conn2.Close(); }
+        }
+        private static string ToastText(string message)
+        {
+            return System.Web.HttpUtility.JavaScriptStringEncode(System.Web.HttpUtility.HtmlEncode(message));
         }
         private static string nomearquivolog(string nome)
         {

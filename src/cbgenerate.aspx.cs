@@ -57,7 +57,7 @@ namespace Zaltator
 
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
-
+            try {
 
             SqlCommand command = new SqlCommand("select  TOP 1 '1'  from kmovestoque(nolock) where codordem =@order and QTDE < 0 AND codcoligada =" + Session["codcoligada"].ToString(), conn);
             command.Parameters.AddWithValue("@order", order ?? "");
@@ -69,6 +69,8 @@ namespace Zaltator
                 return;
             }
 
+            SqlTransaction tr = conn.BeginTransaction();
+            command.Transaction = tr;
             command.Parameters.AddWithValue("@idloteorigem", DropDownList1.SelectedValue);
             command.CommandText = "DELETE FROM TLOTEPRD WHERE CODCOLIGADA=" + globalcoligada + " AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE IDMOV IS NULL AND  CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND IDLOTEORIGEM=@idloteorigem)";
             command.ExecuteNonQuery();
@@ -76,7 +78,7 @@ namespace Zaltator
             command.CommandText = "DELETE FROM ZLOTEPRDCOMPL WHERE IDMOV IS NULL AND  CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND IDLOTEORIGEM=@idloteorigem";
             command.ExecuteNonQuery();
 
-            SqlCommand command2 = new SqlCommand("SELECT * FROM VWZALTATOR901 WHERE CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND IDLOTE_BLOCO=@idlotebloco", conn);
+            SqlCommand command2 = new SqlCommand("SELECT * FROM VWZALTATOR901 WHERE CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND IDLOTE_BLOCO=@idlotebloco", conn, tr);
             command2.Parameters.AddWithValue("@order", Request.QueryString["order"] ?? "");
             command2.Parameters.AddWithValue("@idlotebloco", DropDownList1.SelectedValue);
             SqlDataReader rdr = command2.ExecuteReader();
@@ -93,12 +95,12 @@ namespace Zaltator
                     string rg = item["BLOCO"].ToString() + "." + seqbloco.ToString().PadLeft(2, '0');
                     string guid = Guid.NewGuid().ToString();
 
-                    var command1 = new SqlCommand("INSERT INTO TLOTEPRD(CODCOLIGADA, IDLOTE, IDPRD, IDSTATUS, NUMLOTE, RECCREATEDBY, RECCREATEDON, CAMPOLIVRE1, RECMODIFIEDON, RECMODIFIEDBY, DATAFABRICACAO, DATAENTRADA) VALUES(" + globalcoligada + "," + idchapa + "," + item["IDPRD_CHAPA"] + ",1,@rg,@username,GETDATE(),'ZaltaTor - Ordem[' + @order + ']',GETDATE(),@username,GETDATE(),@dataentrada)", conn);
+                    var command1 = new SqlCommand("INSERT INTO TLOTEPRD(CODCOLIGADA, IDLOTE, IDPRD, IDSTATUS, NUMLOTE, RECCREATEDBY, RECCREATEDON, CAMPOLIVRE1, RECMODIFIEDON, RECMODIFIEDBY, DATAFABRICACAO, DATAENTRADA) VALUES(" + globalcoligada + "," + idchapa + "," + item["IDPRD_CHAPA"] + ",1,@rg,@username,GETDATE(),'ZaltaTor - Ordem[' + @order + ']',GETDATE(),@username,GETDATE(),@dataentrada)", conn, tr);
                     command1.Parameters.AddWithValue("@rg", rg);
                     command1.Parameters.AddWithValue("@username", username);
                     command1.Parameters.AddWithValue("@order", order ?? "");
                     command1.Parameters.AddWithValue("@dataentrada", Convert.ToDateTime(dataentrada.Text).ToString("yyyyMMdd"));
-                    var command3 = new SqlCommand("INSERT INTO TLOTEPRDCOMPL(CODCOLIGADA, IDLOTE, RGPURO) VALUES(" + globalcoligada + "," + idchapa + ",@rgpuro)", conn);
+                    var command3 = new SqlCommand("INSERT INTO TLOTEPRDCOMPL(CODCOLIGADA, IDLOTE, RGPURO) VALUES(" + globalcoligada + "," + idchapa + ",@rgpuro)", conn, tr);
                     command3.Parameters.AddWithValue("@rgpuro", rg.Replace(".", "").Replace("-", ""));
                    
                     try
@@ -110,6 +112,7 @@ namespace Zaltator
                     catch (Exception f)
                     {
                         ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + f.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        tr.Rollback();
                         conn.Close();
                         return;
                     }
@@ -127,6 +130,7 @@ namespace Zaltator
                     } catch (Exception f) 
                     { 
                         ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + f.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        tr.Rollback();
                         conn.Close();
                         return;
                     }
@@ -137,9 +141,10 @@ namespace Zaltator
 
             }
 
+            tr.Commit();
             conn.Close();
             Response.Redirect(Request.Url.ToString());
-            
+            } finally { conn.Close(); }
 
         }
 

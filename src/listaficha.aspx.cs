@@ -89,9 +89,9 @@ namespace Zaltator
                 }
                 else
                 {
-                    // CODCOLIGADA and CODFILIAL are fixed at 1 here, unlike the lookup, which
-                    // follows the component's company.
-                    SqlCommand Insert = new SqlCommand("INSERT INTO KATVORDEMMP (QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY) VALUES(0,0,'Base',0,0,@codestrutura,@idmat,1,1,@codordem,@idproduto,@quantidade,getdate(),@usuario)", con);
+                    // The row is stored under the session's company; CODFILIAL is fixed at 1.
+                    SqlCommand Insert = new SqlCommand("INSERT INTO KATVORDEMMP (QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY) VALUES(0,0,'Base',0,0,@codestrutura,@idmat,@codcoligada,1,@codordem,@idproduto,@quantidade,getdate(),@usuario)", con);
+                    Insert.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
                     Insert.Parameters.AddWithValue("@codestrutura", codestrutra);
                     Insert.Parameters.AddWithValue("@idmat", idmat);
                     Insert.Parameters.AddWithValue("@codordem", ordem ?? "");

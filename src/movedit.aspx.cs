@@ -23,7 +23,10 @@ namespace Zaltator
         protected void Page_Load(object sender, EventArgs e)
         {
             if (Session["codcoligada"] == null)
+            {
                 ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
+                return;
+            }
 
             globalcoligada = Session["codcoligada"].ToString();
 
@@ -68,6 +71,7 @@ namespace Zaltator
             int teste = updateordem.ExecuteNonQuery();
             if (teste == 0)
             {
+                conn.Close();
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "toastr.warning('Baixas já efetivadas não podem ser excluídas !');", true);
             }
             else
@@ -95,6 +99,7 @@ namespace Zaltator
             int teste = updateordem.ExecuteNonQuery();
             if (teste == 0)
             {
+                conn.Close();
                 ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "toastr_message", "toastr.warning('Blocos só podem ser removidos de Serradas com status CRIADA !').css(\"width\",\"650px\");", true);
             }
             else
@@ -133,9 +138,10 @@ namespace Zaltator
             SqlDataReader readeritens = cmditens.ExecuteReader();
             DataTable itens = new DataTable();
             itens.Load(readeritens);
+            SqlTransaction tr = conn.BeginTransaction();
             foreach (DataRow valueitem in itens.Rows)
             {
-                SqlCommand cmdinsert = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@codcoligada,1,@codordem,@iditemordem,@codestrutura,'Base',0,4)", conn);
+                SqlCommand cmdinsert = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@codcoligada,1,@codordem,@iditemordem,@codestrutura,'Base',0,4)", conn, tr);
                 cmdinsert.Parameters.AddWithValue("@codcoligada", Session["codcoligada"].ToString());
                 cmdinsert.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
                 cmdinsert.Parameters.AddWithValue("@iditemordem", seq);
@@ -147,12 +153,14 @@ namespace Zaltator
                 }
                 catch (Exception e)
                 {
+                    tr.Rollback();
                     conn.Close();
-                    ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + e.Message.TrimEnd() + "')", true);
+                    ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ToastText(e.Message.TrimEnd()) + "')", true);
                     return;
                 }
                 seq += 1;
             }
+            tr.Commit();
             conn.Close();
         }
 
@@ -309,7 +317,7 @@ namespace Zaltator
                 }
                 catch (Exception ex)
                 {
-                    ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ex.Message.TrimEnd() + "').css('width','600px')", true);
+                    ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ToastText(ex.Message.TrimEnd()) + "').css('width','600px')", true);
                     return;
                 }
                 cMovXml = xml.Replace("</MovMovimento>", "") + cMovXml.Replace("<MovMovimento>", "");
@@ -321,14 +329,14 @@ namespace Zaltator
                 }
                 catch (Exception ex)
                 {
-                    ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ex.Message.TrimEnd() + "').css('width','600px')", true);
+                    ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ToastText(ex.Message.TrimEnd()) + "').css('width','600px')", true);
                     return;
                 }
 
                 if (retorno.Length > 11)
                 {
                     int fimerro = retorno.IndexOf("===");
-                    ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + (fimerro >= 0 ? retorno.Substring(0, fimerro) : retorno).TrimEnd() + "').css('width','600px')", true);
+                    ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ToastText((fimerro >= 0 ? retorno.Substring(0, fimerro) : retorno).TrimEnd()) + "').css('width','600px')", true);
                     return;
                 }
 
@@ -346,9 +354,14 @@ namespace Zaltator
                 conn.Close();
                 int fimerro = erro.Message.IndexOf("===");
                 string mensagem = fimerro >= 0 ? erro.Message.Substring(0, fimerro) : erro.Message;
-                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + mensagem.TrimEnd() + "')", true);
+                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + ToastText(mensagem.TrimEnd()) + "')", true);
             }
+            finally { conn.Close(); }
 
+        }
+        private static string ToastText(string message)
+        {
+            return HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(message));
         }
         protected void UpdatePanel1_DataBinding(object sender, EventArgs e)
         {
