@@ -74,6 +74,28 @@ public class SerradaTests
     }
 
     [Fact]
+    public async Task A_block_of_an_order_in_apontamento_keeps_its_consumption_when_its_removal_is_refused()
+    {
+        var (b, order) = await NewOrder();
+        await AddBlock(b, order, "9702", "4", "0");
+        await b.PostBack(Url(order), new() { ["DropDownList1"] = "9704", ["qtdconsumo"] = "12,5", ["btnconfmodalconsumo"] = "Apontar" });
+        var page = await b.PostBack(Url(order), new() { [Regex.Match(b.Page, "name=\"([^\"]*btnremovebloco)\"").Groups[1].Value] = "Remover" });
+        Assert.Contains("Blocos só podem ser removidos de Serradas com status CRIADA !", page);
+        Assert.Equal(1, Count("SELECT COUNT(*) FROM ZKITEMMP WHERE CODORDEM=@o AND IDLOTE=9702", order));
+        Assert.Equal(1, Count("SELECT COUNT(*) FROM KATVORDEMMP WHERE CODORDEM=@o AND IDLOTE=9702", order));
+    }
+
+    [Fact]
+    public async Task The_order_pages_answer_a_session_without_login_and_movedit_shows_an_order_without_rows()
+    {
+        var anonymous = new Browser();
+        Assert.NotEqual(System.Net.HttpStatusCode.InternalServerError, (await anonymous.Http.GetAsync(Url("000001/26"))).StatusCode);
+        Assert.NotEqual(System.Net.HttpStatusCode.InternalServerError, (await anonymous.Http.GetAsync("movedit.aspx?order=000001%2F26")).StatusCode);
+        var (b, order) = await NewOrder();
+        Assert.Contains("<thead>", await b.Get("movedit.aspx?order=" + Uri.EscapeDataString(order)));
+    }
+
+    [Fact]
     public async Task A_consumable_a_labour_entry_and_a_stop_are_recorded()
     {
         var (b, order) = await NewOrder();
@@ -108,6 +130,54 @@ public class SerradaTests
         await AddBlock(b, order, "9702", "4", "0");
         await b.PostBack(Url(order), new() { ["status"] = "3", ["btnconcluir"] = "Concluir" });
         Assert.Equal(5, Count("SELECT STATUS FROM KORDEM WHERE CODORDEM=@o", order));
+    }
+
+    [Fact]
+    public async Task Starting_an_order_again_shows_why_its_items_could_not_be_created()
+    {
+        var (b, order) = await NewOrder();
+        await AddBlock(b, order, "9702", "4", "0");
+        await b.PostBack(Url(order), new() { ["status"] = "0", ["btnconcluir"] = "Concluir" });
+        var page = await b.PostBack(Url(order), new() { ["status"] = "0", ["btnconcluir"] = "Concluir" });
+        Assert.Contains("toastr.warning('duplicate key", page);
+        Assert.Equal(1, Count("SELECT COUNT(*) FROM KITEMORDEM WHERE CODORDEM=@o", order));
+    }
+
+    [Fact]
+    public async Task A_write_off_posts_the_block_and_then_the_consumables_and_a_second_one_posts_nothing_again()
+    {
+        var (b, order) = await NewOrder();
+        await AddBlock(b, order, "9702", "4", "0");
+        await b.PostBack(Url(order), new() { ["DropDownList1"] = "9704", ["qtdconsumo"] = "12,5", ["btnconfmodalconsumo"] = "Apontar" });
+        string url = "movestoque.aspx?service=out&source=Serrada&order=" + Uri.EscapeDataString(order);
+        try
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                await b.Get(url);
+                await b.PostBack(url, new() { ["dataentrada"] = "2026-12-13", ["btnentraestoque"] = "Efetivar Baixa" });
+                Assert.Equal(2, Count("SELECT COUNT(*) FROM TMOV WHERE CAMPOLIVRE1=@o", order));
+            }
+            Assert.Equal(1, Count("SELECT COUNT(*) FROM ZPRODMOV WHERE CODORDEM=@o AND TIPO='B'", order));
+            Assert.Equal(0, Count("SELECT COUNT(*) FROM KATVORDEMMP WHERE CODORDEM=@o AND EFETIVADO=0", order));
+        }
+        finally
+        {
+            // the write-offs go, giving block 9702 back its stock for the other tests
+            for (object idmov; (idmov = Db.Scalar("SELECT TOP 1 IDMOV FROM TMOV WHERE CAMPOLIVRE1=@o", ("@o", order))) != null;)
+                Assert.Contains("sucesso", await b.Service("DeletaMov", new() { ["user"] = "mestre", ["codcoligada"] = "1", ["idmov"] = idmov.ToString() }));
+        }
+    }
+
+    [Fact]
+    public async Task Raw_slabs_generated_again_with_a_date_that_is_none_keep_the_earlier_ones()
+    {
+        var (b, order) = await OrderWithSlabs();
+        string url = "cbgenerate.aspx?order=" + Uri.EscapeDataString(order);
+        await b.Get(url);
+        await b.PostBack(url, new() { ["DropDownList1"] = "9701", ["dataentrada"] = "2026-13-45", ["dpLocal"] = "CB01", ["btngera"] = "Gerar chapas" });
+        Assert.Equal(5, Count("SELECT COUNT(*) FROM ZLOTEPRDCOMPL WHERE CODORDEM=@o AND IDLOTEORIGEM=9701", order));
+        Assert.Equal(5, Count("SELECT COUNT(*) FROM TLOTEPRD WHERE CAMPOLIVRE1='ZaltaTor - Ordem[' + @o + ']'", order));
     }
 
     [Fact]

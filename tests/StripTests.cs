@@ -139,6 +139,9 @@ public class StripTests
         string mov = "movestoque.aspx?service=in&source=Recortados&order=" + Uri.EscapeDataString(order);
         await b.Get(mov);
         Assert.Contains("Processo Finalizado com Sucesso", await b.PostBack(mov, new() { ["dataentrada"] = "2026-12-13", ["btnentraestoque"] = "Efetivar Entrada" }));
+        // a second submit posts nothing again
+        Assert.Contains("Nenhum item para Movimentar !", await b.PostBack(mov, new() { ["dataentrada"] = "2026-12-13", ["btnentraestoque"] = "Efetivar Entrada" }));
+        Assert.Equal(1, Count("SELECT COUNT(*) FROM KMOVESTOQUE WHERE CODORDEM=@o", order));
         int idlote = Count("SELECT IDLOTE FROM ZKITEMPA WHERE CODORDEM=@o", order);
         Assert.Equal("R;2.4000;2.4000", Db.Scalar("SELECT LEFT(RGLOTE,1)+';'+CAST(QUANTIDADELIQUIDA AS VARCHAR)+';'+(SELECT CAST(SALDOFISICO2 AS VARCHAR) FROM TLOTEPRDLOC WHERE IDLOTE=Z.IDLOTE) FROM ZLOTEPRDCOMPL Z WHERE IDLOTE=" + idlote));
         Assert.Equal(-2.4m, Value("SELECT QTDE FROM KMOVESTOQUE WHERE CODORDEM=@o AND TIPOMOV='E' AND LOTE='" + lote + "'", order));
