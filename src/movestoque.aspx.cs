@@ -228,6 +228,7 @@ namespace Zaltator
             } catch (Exception ex)
             {
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + ToastText(ex.Message.TrimEnd()) + "').css('width','600px')", true);
+                conn.Close();
                 return;
             }
 
@@ -262,6 +263,7 @@ namespace Zaltator
             {                
                 ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('"+ToastText(ex.Message.TrimEnd())+"').css('width','500px')", true);
             }
+            finally { conn.Close(); }
 
 
         }
@@ -359,6 +361,7 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             catch (Exception ex)
             {
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + ToastText(ex.Message) + "').css('width','600px')", true);
+                conn.Close();
                 return;
             }
 
@@ -386,6 +389,7 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             {
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + ToastText(ex.Message.Replace("\n","").Replace("\r","")) + "','Atenção').css('width','600px');", true);
             }
+            finally { conn.Close(); }
         }
 
         protected bool geralotes()
@@ -539,6 +543,7 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             } catch (Exception ex)
             {
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.error('" + ToastText(ex.Message.TrimEnd()) + "').css('width','600px');", true);
+                conn.Close();
                 return;
             }
             
@@ -552,10 +557,12 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             } catch (Exception ex)
             {
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.error('" + ToastText(ex.Message.TrimEnd()) + "').css('width','600px');", true);
+                conn.Close();
                 return;
             }
             if (result.Length > 14)
             {
+                conn.Close();
                 result = result.Substring(0,result.IndexOf("==="));
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + ToastText(result.TrimEnd()) + "').css('width','600px')", true);
                 
@@ -671,6 +678,7 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             catch (Exception ex)
             {
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.error('" + ToastText(ex.Message.TrimEnd()) + "').css('width','600px');", true);
+                conn.Close();
                 return;
             }
 
@@ -685,10 +693,12 @@ WHERE  A.CODORDEM=@CODORDEM AND A.EFETIVADO=0 AND A.IDLOTE IS NULL AND A.CODCOLI
             catch (Exception ex)
             {
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.error('" + ToastText(ex.Message.TrimEnd()) + "').css('width','600px');", true);
+                conn.Close();
                 return;
             }
             if (result.Length > 14)
             {
+                conn.Close();
                 result = result.Substring(0, result.IndexOf("==="));
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + ToastText(result.TrimEnd())+ "').css('width','600px')", true);
 
