@@ -1,4 +1,5 @@
 using System;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Configuration;
@@ -14,6 +15,19 @@ namespace Zaltator
 
         protected void Page_Load(object sender, System.EventArgs e)
         {
+            codestrutura =Request.QueryString["id"].ToString() ;
+            Security security = new Security();
+            if (security.CheckUserPage(Convert.ToString(Session["user"]).ToUpper()))
+            {
+
+            }
+            else
+            {
+                Response.Clear();
+                Response.Write("[" + Convert.ToString(Session["user"]).ToUpper() + "] Usuário sem permissão para acessar este recurso !");
+                Response.End();
+            }
+
             //informar ao gridview que existe cabeçalho
             if (GridView3.HeaderRow == null) GridView3.DataBind();
             GridView3.HeaderRow.TableSection = TableRowSection.TableHeader;
@@ -21,24 +35,14 @@ namespace Zaltator
             GridView2.HeaderRow.TableSection = TableRowSection.TableHeader;
             if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
-
-            codestrutura =Request.QueryString["id"].ToString() ;
-            Security security = new Security();
-            if (security.CheckUserPage(Session["user"].ToString().ToUpper()))
-            {
-
-            }
-            else
-            {
-                Response.Clear();
-                Response.Write("[" + Session["user"].ToString().ToUpper() + "] Usuário sem permissão para acessar este recurso !");
-                Response.End();
-            }
         }
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string OnSubmit(string key,string dureza)
         {
+            string user = Convert.ToString(HttpContext.Current.Session["user"]).ToUpper();
+            if (!new Security().CheckRecurso("fichaedit.aspx", user))
+                return "[" + user + "] Usuário sem permissão para acessar este recurso !";
             SqlConnection connection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand cmda = new SqlCommand("UPDATE KESTRUTURA SET DUREZA=@dureza WHERE CODESTRUTURA=@key", connection);
             cmda.Parameters.AddWithValue("@key", (object)key ?? DBNull.Value);
@@ -99,7 +103,7 @@ namespace Zaltator
             {
                 connection.Close();
                 string erro = er.Message;
-                ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + erro.TrimEnd() + "').css('width','600px')", true);
+                ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(erro.TrimEnd()) + "').css('width','600px')", true);
 
             }
 
@@ -137,7 +141,7 @@ namespace Zaltator
             {
                 connection.Close();
                 string erro = er.Message;
-                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + erro.Replace("\n", "") + "').css('width','600px')", true);
+                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(erro.Replace("\n", "")) + "').css('width','600px')", true);
 
             }
         }
@@ -168,7 +172,7 @@ namespace Zaltator
             {
                 connection.Close();
                 string erro = er.Message;
-             ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + erro.Replace("\n", "") + "').css('width','600px')", true);
+             ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(erro.Replace("\n", "")) + "').css('width','600px')", true);
 
             }
         }

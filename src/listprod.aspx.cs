@@ -13,17 +13,16 @@ namespace Zaltator
         protected void Page_Load(object sender, EventArgs e)
         {
 
-            // The header is set before the session check; an expired session ends the response
-            // with a message only.
-            if (GridView1.HeaderRow == null) GridView1.DataBind();
-            GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
-
+            // An expired session ends the response with a message only, before the grid is bound.
             if (Session["autenticated"] == null)
             {
                 Response.Clear();
                 Response.Write("Sessão expirada. Faça novamente o login");
                 Response.End();
             }
+
+            if (GridView1.HeaderRow == null) GridView1.DataBind();
+            GridView1.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
         protected void dsBase_Selecting(object sender, SqlDataSourceSelectingEventArgs e)
         {

@@ -52,6 +52,10 @@ public class FichaTests
         var answer = await b.Http.PostAsync("fichaedit.aspx/OnSubmit", new StringContent($"{{\"key\":\"{ficha}\",\"dureza\":\"7\"}}", Encoding.UTF8, "application/json"));
         Assert.Contains("\"d\":\"true\"", await answer.Content.ReadAsStringAsync());
         Assert.Equal("7", Ficha("SELECT DUREZA FROM KESTRUTURA WHERE CODESTRUTURA=@f", ficha));
+        var operador = new Browser();
+        await operador.Login("operador", "operador");
+        await operador.Http.PostAsync("fichaedit.aspx/OnSubmit", new StringContent($"{{\"key\":\"{ficha}\",\"dureza\":\"9\"}}", Encoding.UTF8, "application/json"));
+        Assert.Equal("7", Ficha("SELECT DUREZA FROM KESTRUTURA WHERE CODESTRUTURA=@f", ficha));
         Assert.Equal("", Ficha("SELECT DUREZA FROM KESTRUTURA WHERE CODESTRUTURA=@f", "SER-971"));
         Assert.Equal("true", await b.Service("postform", new()
         {
@@ -65,6 +69,15 @@ public class FichaTests
         Assert.Contains("<td>LAMINA DE TEAR</td><td>100.0000</td>", page);
         Assert.Contains("<td>01</td><td>SERRAGEM</td>", page);
         Assert.Contains(">" + ficha + "</a></td><td>FICHA ALTERADA</td>", await b.Get("listaeng.aspx"));
+    }
+
+    [Fact]
+    public async Task Listprod_lists_the_products_and_asks_for_a_new_login_after_the_session_expired()
+    {
+        var b = new Browser();
+        await b.Login();
+        Assert.Contains("return false;\">9704</a>", await b.Get("listprod.aspx"));
+        Assert.Equal("Sessão expirada. Faça novamente o login", await new Browser().Get("listprod.aspx"));
     }
 
     [Fact]
@@ -93,5 +106,7 @@ public class FichaTests
         Assert.Contains("<td>LAMINA DE TEAR</td><td>1500.0000</td>", page);
         await b.PostBack(url, new() { [Regex.Match(page, "name=\"([^\"]*btnremove)\"").Groups[1].Value] = "Remover" });
         Assert.Equal("0", Ficha("SELECT COUNT(*) FROM KCOMPSUBSTITUTO WHERE CODESTRUTURA=@f", ficha));
+        await b.Get(url.Replace("0,15", "0'15"));
+        Assert.Contains("numeric: \\\"0\\u002715\\\"", await b.PostBack(url.Replace("0,15", "0'15"), new() { ["idproduto"] = "9705", ["btnadd"] = "Adicionar" }));
     }
 }
