@@ -13,7 +13,7 @@ namespace Zaltator
         protected void Page_Load(object sender, EventArgs e)
         {
             Security security = new Security();
-            if (!security.CheckUserPage(Session["user"].ToString().ToUpper()))
+            if (!security.CheckUserPage(Convert.ToString(Session["user"]).ToUpper()))
             {
                 Response.Clear();
                 Response.Write("Usuário sem permissão para acessar este recurso !");
@@ -71,7 +71,7 @@ namespace Zaltator
                 object resp = UtilsWS.GeraLctoFinanc(valor.Text == "" ? 0 : Convert.ToSingle(valor.Text), datafechamento.Text, CODCXA.SelectedValue, datavencimento.Text, descricaolcto, CODMOEDA.SelectedValue, numero.Text, "1", CODFILIAL.SelectedValue, "", "", "", Session["codcoligada"].ToString(),Session["user"].ToString(),"","",true);
                 if (resp.ToString() != "true")
                 {
-                    Page.ClientScript.RegisterStartupScript(this.GetType(), "adfr", "alert('Não foi possível incluir o contrato: " + resp.ToString().Replace("\n", "")   + "');", true);
+                    Page.ClientScript.RegisterStartupScript(this.GetType(), "adfr", "alert('Não foi possível incluir o contrato: " + HttpUtility.JavaScriptStringEncode(resp.ToString().Replace("\n", ""))   + "');", true);
                     e.Cancel = true;
                     return;
                 }

@@ -12,8 +12,14 @@ namespace Zaltator
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-
-
+            Security security = new Security();
+            if (!security.CheckUserPage(Convert.ToString(Session["user"]).ToUpper()))
+            {
+                Response.Clear();
+                Response.Write("Usuário sem permissão para acessar este recurso !");
+                Response.End();
+                return;
+            }
 
             if (GridView1.HeaderRow == null) GridView1.DataBind();
             GridView1.HeaderRow.TableSection = TableRowSection.TableHeader; 

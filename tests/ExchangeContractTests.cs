@@ -55,12 +55,22 @@ public class ExchangeContractTests
         Assert.Contains(">" + pronto + "</a></td><td>PRONTO</td><td>Exporta&#231;&#227;o de blocos</td><td>02/03/2026</td><td>02/09/2026</td><td>US$</td><td>2.000,00</td>", page);
         Assert.DoesNotContain(">" + acc + "</a>", page);
         Assert.Contains("$('.modal2').hide();", page);
+        Assert.Contains("$('.modal2').hide();", await b.PostBack("cnt.aspx", new() { ["input_pedido"] = Unique("NADA-"), ["tipocontrato"] = "", ["btnbuscacustomer"] = "Buscar" }));
         page = await b.PostBack("cnt.aspx", new() { ["input_pedido"] = "", ["tipocontrato"] = "ACC", ["btnbuscacustomer"] = "Buscar" });
         Assert.Contains(">" + acc + "</a>", page);
         Assert.DoesNotContain("<td>PRONTO</td>", page);
         page = await b.Get("cntvar.aspx");
         Assert.Contains(">" + acc + "</a>", page);
         Assert.Contains(">" + pronto + "</a>", page);
+    }
+
+    [Fact]
+    public async Task The_contract_pages_refuse_a_user_without_them_and_a_visitor_without_a_login()
+    {
+        var operador = new Browser();
+        await operador.Login("operador", "operador");
+        Assert.Equal("Usuário sem permissão para acessar este recurso !", await operador.Get("cntvar.aspx"));
+        Assert.Equal("Usuário sem permissão para acessar este recurso !", await new Browser().Get("cntedit.aspx?id=-1"));
     }
 
     [Fact]
