@@ -88,7 +88,7 @@ namespace Zaltator
                         "ZLOTEPRDCOMPL B(NOLOCK),TLOTEPRD C(NOLOCK) "+
                         " WHERE A.CODORDEM=B.CODORDEM AND A.CODCOLIGADA=B.CODCOLIGADA AND C.IDLOTE=B.IDLOTE AND C.CODCOLIGADA=A.CODCOLIGADA " +
                         "AND A.DTHRINICIALEFET>='"+Convert.ToDateTime(dtinicial.Text).ToString("yyyyMMdd")+"'"+
-                        "AND  A.DTHRFINALEFET<='"+Convert.ToDateTime(dtfinal.Text).ToString("yyyyMMdd")+"' "+
+                        "AND  A.DTHRFINALEFET<'"+Convert.ToDateTime(dtfinal.Text).AddDays(1).ToString("yyyyMMdd")+"' "+
                         " GROUP BY C.CODCOLIGADA, A.CODCOLIGADA, A.CODORDEM," +
                         "DTHRINICIALEFET, DTHRFINALEFET, C.IDPRD " +
                         " ORDER BY A.DTHRINICIALEFET";
@@ -128,7 +128,7 @@ namespace Zaltator
                 }
                 catch (Exception ex)
                 {
-                    this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "teste", "toastr.warning('" + ex.Message.TrimEnd() + "')", true);
+                    this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "teste", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(ex.Message.TrimEnd()) + "')", true);
                     return;
                 }
 

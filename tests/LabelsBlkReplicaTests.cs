@@ -54,6 +54,8 @@ public class LabelsBlkReplicaTests
         Assert.Equal("|K001|0|\r\n|K100|01022024|29022024|\r\n|K200|29022024|02.971|15,4800|0|\n|K200|29022024|09.001|350,0000|0|\n" +
             "|K230|05022024|06022024|000900/24|02.971|15,4800|\n|K235|05022024|09.001|150,0000|\n|K235|05022024|09.002|4,0000|\n|K990|8|",
             await b.Http.GetStringAsync(arquivo));
+        await b.PostBack("blk.aspx", new() { ["dtinicial"] = "01/02/2024", ["dtfinal"] = "06/02/2024", ["btndf"] = "Gerar arquivo" });
+        Assert.Contains("|K230|05022024|06022024|000900/24|02.971|15,4800|\n", await b.Http.GetStringAsync(arquivo));
     }
 
     [Fact]
