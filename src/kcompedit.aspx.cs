@@ -126,7 +126,7 @@ namespace Zaltator
             SqlCommand cmd = new SqlCommand("", sc);
             
             sc.Open();
-            if (e.NewValues["QTDUSADA"].ToString() != e.OldValues["QTDUSADA"].ToString())
+            if (Convert.ToString(e.NewValues["QTDUSADA"]) != Convert.ToString(e.OldValues["QTDUSADA"]))
             {
                 string sql = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual)  VALUES(@codcoligada,@ficha, GETDATE(),@usuario,@campo,@valoranterior,@valoratual)";
                 cmd.CommandText = sql;
@@ -134,14 +134,14 @@ namespace Zaltator
                 cmd.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
                 cmd.Parameters.AddWithValue("@ficha", Convert.ToString(Request.QueryString["ficha"]));
                 cmd.Parameters.AddWithValue("@usuario", Convert.ToString(Session["user"]));
-                cmd.Parameters.AddWithValue("@campo", "QUANTIDADE - IDPRD " + e.NewValues["IDPRODUTO"].ToString());
-                cmd.Parameters.AddWithValue("@valoranterior", e.OldValues["QTDUSADA"].ToString());
-                cmd.Parameters.AddWithValue("@valoratual", e.NewValues["QTDUSADA"].ToString());
+                cmd.Parameters.AddWithValue("@campo", "QUANTIDADE - IDPRD " + Convert.ToString(e.NewValues["IDPRODUTO"]));
+                cmd.Parameters.AddWithValue("@valoranterior", Convert.ToString(e.OldValues["QTDUSADA"]));
+                cmd.Parameters.AddWithValue("@valoratual", Convert.ToString(e.NewValues["QTDUSADA"]));
 
                 cmd.ExecuteNonQuery();
             }
 
-            if (e.NewValues["NOMEFANTASIA"].ToString() != e.OldValues["NOMEFANTASIA"].ToString())
+            if (Convert.ToString(e.NewValues["NOMEFANTASIA"]) != Convert.ToString(e.OldValues["NOMEFANTASIA"]))
             {
                 string sql = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual)  VALUES(@codcoligada,@ficha, GETDATE(),@usuario,@campo,@valoranterior,@valoratual)";
                 cmd.CommandText = sql;
@@ -149,14 +149,14 @@ namespace Zaltator
                 cmd.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
                 cmd.Parameters.AddWithValue("@ficha", Convert.ToString(Request.QueryString["ficha"]));
                 cmd.Parameters.AddWithValue("@usuario", Convert.ToString(Session["user"]));
-                cmd.Parameters.AddWithValue("@campo", "PRODUTO - IDPRD " + e.NewValues["IDPRODUTO"].ToString());
-                cmd.Parameters.AddWithValue("@valoranterior", e.OldValues["NOMEFANTASIA"].ToString());
-                cmd.Parameters.AddWithValue("@valoratual", e.NewValues["NOMEFANTASIA"].ToString());
+                cmd.Parameters.AddWithValue("@campo", "PRODUTO - IDPRD " + Convert.ToString(e.NewValues["IDPRODUTO"]));
+                cmd.Parameters.AddWithValue("@valoranterior", Convert.ToString(e.OldValues["NOMEFANTASIA"]));
+                cmd.Parameters.AddWithValue("@valoratual", Convert.ToString(e.NewValues["NOMEFANTASIA"]));
 
                 cmd.ExecuteNonQuery();
             }
 
-            if (e.NewValues["CODATIVIDADE"].ToString() != e.OldValues["CODATIVIDADE"].ToString())
+            if (Convert.ToString(e.NewValues["CODATIVIDADE"]) != Convert.ToString(e.OldValues["CODATIVIDADE"]))
             {
                 string sql = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual)  VALUES(@codcoligada,@ficha, GETDATE(),@usuario,@campo,@valoranterior,@valoratual)";
                 cmd.CommandText = sql;
@@ -164,9 +164,9 @@ namespace Zaltator
                 cmd.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
                 cmd.Parameters.AddWithValue("@ficha", Convert.ToString(Request.QueryString["ficha"]));
                 cmd.Parameters.AddWithValue("@usuario", Convert.ToString(Session["user"]));
-                cmd.Parameters.AddWithValue("@campo", "PROCESSO - IDPRD " + e.NewValues["IDPRODUTO"].ToString());
-                cmd.Parameters.AddWithValue("@valoranterior", e.OldValues["CODATIVIDADE"].ToString());
-                cmd.Parameters.AddWithValue("@valoratual", e.NewValues["CODATIVIDADE"].ToString());
+                cmd.Parameters.AddWithValue("@campo", "PROCESSO - IDPRD " + Convert.ToString(e.NewValues["IDPRODUTO"]));
+                cmd.Parameters.AddWithValue("@valoranterior", Convert.ToString(e.OldValues["CODATIVIDADE"]));
+                cmd.Parameters.AddWithValue("@valoratual", Convert.ToString(e.NewValues["CODATIVIDADE"]));
 
                 cmd.ExecuteNonQuery();
             }
