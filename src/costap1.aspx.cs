@@ -101,7 +101,7 @@ namespace Zaltator
                     ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "erro3", "toastr.error('" + ex.Message.TrimEnd().Replace("'", "") + "').css('width','800');", true);
                     return;
                 }
-                sString.queryexec("INSERT INTO ZZALTATOR101C VALUES(:a, getdate(),'"+row["descricao"]+"','"+ valor.ToString().Replace(",", ".")+"','"+guid +"')");
+                sString.queryexec("INSERT INTO ZZALTATOR101C VALUES(:a, getdate(),:b,:c,:d)", null, row["descricao"], valor.ToString().Replace(",", "."), guid);
             }
 
         }
