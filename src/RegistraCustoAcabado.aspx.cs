@@ -86,6 +86,7 @@ namespace Zaltator
             SqlDataReader sqlr2 = myCommand2.ExecuteReader();
             DataTable dt_idmov = new DataTable();
             dt_idmov.Load(sqlr2);
+            myConnection2.Close();
             if (dt_idmov.Rows.Count == 0)
             {
                 ScriptManager.RegisterStartupScript(Page, typeof(System.Web.UI.Page), "hidebarra", "$('#divbarra').hide();$('#divbarra2').hide();", true);
@@ -168,7 +169,7 @@ namespace Zaltator
 
                 if (msgs_erros_processo.Length > 3)
                 {
-                    ScriptManager.RegisterStartupScript(Page, typeof(System.Web.UI.Page), "msgs_erros_processo", "toastr.warning('" + msgs_erros_processo + "').css('top','90px').css('width','600px')", true);
+                    ScriptManager.RegisterStartupScript(Page, typeof(System.Web.UI.Page), "msgs_erros_processo", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(msgs_erros_processo) + "').css('top','90px').css('width','600px')", true);
                 }
                 else
                 {

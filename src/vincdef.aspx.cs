@@ -25,7 +25,7 @@ namespace Zaltator
             _cmda.Parameters.AddWithValue("@codmaterial", DropDownList1.SelectedValue.ToString());
             _cmda.Parameters.AddWithValue("@coddefeito", DropDownList2.SelectedValue.ToString());
             try { _cmda.ExecuteNonQuery(); _conect.Close(); GridView1.DataBind(); UpdatePanelItens.Update(); }
-            catch { Page.ClientScript.RegisterStartupScript(GetType(), "toastr_message", "toastr.warning('Material/Defeito já foram vinculados !', 'Aviso');", true); }
+            catch { _conect.Close(); Page.ClientScript.RegisterStartupScript(GetType(), "toastr_message", "toastr.warning('Material/Defeito já foram vinculados !', 'Aviso');", true); }
         
         }
 
