@@ -152,8 +152,9 @@ WHERE FINALIDADE='RECORTADOS' AND  CODCOLIGADA=@codcoligada AND  DTHRINICIALORIG
 
         /// <summary>
         /// Deletes the order given in the button's CommandArgument, together with its stock
-        /// movements, their dependent records and its activity rows, and adjusts lot balances. The
-        /// steps are ordered so that dependents go before the rows they reference.
+        /// movements, their dependent records and its activity rows, and adjusts lot balances, in
+        /// one transaction. The steps are ordered so that dependents go before the rows they
+        /// reference.
         /// </summary>
         protected void excluiserrada(object sender, EventArgs e)
         {
@@ -165,13 +166,14 @@ WHERE FINALIDADE='RECORTADOS' AND  CODCOLIGADA=@codcoligada AND  DTHRINICIALORIG
 
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
+            SqlTransaction tr = conn.BeginTransaction();
             try
             {
 
                 // A single command is reused for the IDMOV-based deletes by changing only
                 // CommandText, so its parameters are added once. Each new SqlCommand further down
                 // needs AdicionaParametros called again.
-                SqlCommand scmd = new SqlCommand("", conn);
+                SqlCommand scmd = new SqlCommand("", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.CommandText = @"DELETE FROM TMOVINTEGRACAOEAI WHERE IDMOV IN (SELECT IDMOV FROM KMOVESTOQUE(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada) AND CODCOLIGADA=@codcoligada";
                 scmd.ExecuteNonQuery();
@@ -226,8 +228,8 @@ WHERE FINALIDADE='RECORTADOS' AND  CODCOLIGADA=@codcoligada AND  DTHRINICIALORIG
                 scmd.CommandText = @"DELETE FROM TITMMOV WHERE IDMOV IN (SELECT IDMOV FROM KMOVESTOQUE(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada) AND CODCOLIGADA=@codcoligada";
                 scmd.ExecuteNonQuery();
 
-                // Turn the key back on before anything else runs. If this step is skipped, the
-                // constraint stays disabled for every other user of the table.
+                // Turn the key back on before anything else runs. If the delete above fails, the
+                // rollback in the catch undoes the switch, so the key is never left disabled.
                 scmd.CommandText = "ALTER TABLE KMOVESTOQUE CHECK CONSTRAINT FKKMOVESTOQUE_TITMMOV";
                 scmd.ExecuteNonQuery();
 
@@ -249,57 +251,59 @@ WHERE FINALIDADE='RECORTADOS' AND  CODCOLIGADA=@codcoligada AND  DTHRINICIALORIG
 
                 // Takes the produced pieces' area off the lot balance, as
                 // QTDUND*(COMPRIMENTO*ALTURA) rounded to 3 places. For example, 4 pieces of 1.2 x
-                // 0.6 give 4*0.72 = 2.88. This reads ZKITEMPA, so it must run before the ZKITEMPA
-                // delete below. Only lots at the session's industrial location with a positive
-                // SALDOFISICO2 are touched.
-                scmd = new SqlCommand(@"UPDATE TLOTEPRDLOC SET SALDOFISICO2 = SALDOFISICO2 - ROUND(QTDUND*(COMPRIMENTO*ALTURA),3), SALDOFISICO10 = SALDOFISICO10 - ROUND(QTDUND*(COMPRIMENTO*ALTURA),3)   FROM TLOTEPRDLOC, ZKITEMPA  WHERE ZKITEMPA.IDLOTE=TLOTEPRDLOC.IDLOTE AND ZKITEMPA.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND   ZKITEMPA.CODORDEM=@codordem AND      ZKITEMPA.CODCOLIGADA=@codcoligada AND TLOTEPRDLOC.SALDOFISICO2>0 AND TLOTEPRDLOC.CODLOC=@codlocindustria ", conn);
+                // 0.6 give 4*0.72 = 2.88. The rows are summed per lot first, because an UPDATE
+                // with a join applies only one row to each lot. This reads ZKITEMPA, so it must run
+                // before the ZKITEMPA delete below. Only lots at the session's industrial location
+                // with a positive SALDOFISICO2 are touched.
+                scmd = new SqlCommand(@"UPDATE TLOTEPRDLOC SET SALDOFISICO2 = SALDOFISICO2 - P.M2, SALDOFISICO10 = SALDOFISICO10 - P.M2   FROM TLOTEPRDLOC, (SELECT IDLOTE, CODCOLIGADA, SUM(ROUND(QTDUND*(COMPRIMENTO*ALTURA),3)) M2 FROM ZKITEMPA(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada GROUP BY IDLOTE, CODCOLIGADA) P  WHERE P.IDLOTE=TLOTEPRDLOC.IDLOTE AND P.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND TLOTEPRDLOC.SALDOFISICO2>0 AND TLOTEPRDLOC.CODLOC=@codlocindustria ", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
                 // Gives the consumed raw-material QUANTIDADE back to its lot, for the consumption
-                // already posted (EFETIVADO=1). This reads KATVORDEMMP, so it must come before that
-                // table is cleared.
-                scmd = new SqlCommand(@"UPDATE TLOTEPRDLOC SET SALDOFISICO2 = SALDOFISICO2 + QUANTIDADE  FROM TLOTEPRDLOC, KATVORDEMMP  WHERE KATVORDEMMP.IDLOTE=TLOTEPRDLOC.IDLOTE AND KATVORDEMMP.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND   KATVORDEMMP.CODORDEM=@codordem AND      KATVORDEMMP.CODCOLIGADA=@codcoligada AND KATVORDEMMP.EFETIVADO=1 AND TLOTEPRDLOC.CODLOC=@codlocindustria ", conn);
+                // already posted (EFETIVADO=1), summed per lot as above. This reads KATVORDEMMP, so
+                // it must come before that table is cleared.
+                scmd = new SqlCommand(@"UPDATE TLOTEPRDLOC SET SALDOFISICO2 = SALDOFISICO2 + M.QUANTIDADE  FROM TLOTEPRDLOC, (SELECT IDLOTE, CODCOLIGADA, SUM(QUANTIDADE) QUANTIDADE FROM KATVORDEMMP(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND EFETIVADO=1 GROUP BY IDLOTE, CODCOLIGADA) M  WHERE M.IDLOTE=TLOTEPRDLOC.IDLOTE AND M.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND TLOTEPRDLOC.CODLOC=@codlocindustria ", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
-                scmd = new SqlCommand(@"DELETE FROM KITEMORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
+                scmd = new SqlCommand(@"DELETE FROM KITEMORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
 
-                scmd = new SqlCommand(@"DELETE FROM ZKITEMPA WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
+                scmd = new SqlCommand(@"DELETE FROM ZKITEMPA WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
-                scmd = new SqlCommand(@"DELETE FROM ZKITEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
+                scmd = new SqlCommand(@"DELETE FROM ZKITEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
-                scmd = new SqlCommand(@"DELETE FROM KMAOOBRAALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
+                scmd = new SqlCommand(@"DELETE FROM KMAOOBRAALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
-                scmd = new SqlCommand(@"DELETE FROM KATVORDEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
+                scmd = new SqlCommand(@"DELETE FROM KATVORDEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
-                scmd = new SqlCommand(@"DELETE FROM KEQPALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
+                scmd = new SqlCommand(@"DELETE FROM KEQPALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
-                scmd = new SqlCommand(@"DELETE FROM KPARADAATV WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
+                scmd = new SqlCommand(@"DELETE FROM KPARADAATV WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
-                scmd = new SqlCommand(@"DELETE FROM KATVORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
+                scmd = new SqlCommand(@"DELETE FROM KATVORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
-                scmd = new SqlCommand(@"DELETE FROM KORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
+                scmd = new SqlCommand(@"DELETE FROM KORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
                 AdicionaParametros(scmd, valorsend);
                 scmd.ExecuteNonQuery();
 
+                tr.Commit();
                 conn.Close();
                 // Reloading the same URL rebuilds the page, so the deleted order drops out of the
                 // list.
@@ -309,7 +313,9 @@ WHERE FINALIDADE='RECORTADOS' AND  CODCOLIGADA=@codcoligada AND  DTHRINICIALORIG
             catch (Exception er)
             {
                 // The error text goes into a read-only box inside its own UpdatePanel. That panel
-                // has to be updated explicitly for the partial postback to show it.
+                // has to be updated explicitly for the partial postback to show it. A failing step
+                // rolls back the steps before it, the foreign key switch included.
+                if (tr.Connection != null) tr.Rollback();
                 conn.Close();
                 msg_erro.Visible = true;
                 msg_erro.Text = er.Message;
