@@ -116,46 +116,58 @@ WHERE FINALIDADE='TIRAS' AND  DTHRINICIALORIGINAL>='" + Convert.ToDateTime(Reque
             conn.Open();
 
 
-            SqlCommand cmd = new SqlCommand("DELETE FROM KITEMORDEMCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            cmd.Parameters.AddWithValue("@codordem", temp ?? "");
-            cmd.Parameters.AddWithValue("@codcoligada", Convert.ToString(Session["codcoligada"]));
-            cmd.ExecuteNonQuery();
+            SqlTransaction tr = conn.BeginTransaction();
+            try
+            {
+                SqlCommand cmd = new SqlCommand("DELETE FROM KITEMORDEMCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
+                cmd.Parameters.AddWithValue("@codordem", temp ?? "");
+                cmd.Parameters.AddWithValue("@codcoligada", Convert.ToString(Session["codcoligada"]));
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM TLOTEPRDCOMPL WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM TLOTEPRDCOMPL WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)";
+                cmd.ExecuteNonQuery();
 
 
-            cmd.CommandText = "DELETE FROM TLOTEPRD WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM TLOTEPRD WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)";
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM ZLOTEPRDCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL ";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM ZLOTEPRDCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL ";
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM KITEMORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM KITEMORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM ZKITEMPA WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM ZKITEMPA WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM ZKITEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM ZKITEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM KMAOOBRAALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM KMAOOBRAALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM KATVORDEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM KATVORDEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM KEQPALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM KEQPALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM KPARADAATV WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM KPARADAATV WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+                cmd.ExecuteNonQuery();
 
-            cmd.CommandText = "DELETE FROM KORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-            cmd.ExecuteNonQuery();
+                cmd.CommandText = "DELETE FROM KORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+                cmd.ExecuteNonQuery();
 
-            conn.Close();
+                tr.Commit();
+                conn.Close();
+            }
+            catch
+            {
+                // a failing delete takes back the ones before it
+                tr.Rollback();
+                conn.Close();
+                throw;
+            }
 
             Response.Redirect(Request.Url.ToString());
 
