@@ -29,7 +29,10 @@ namespace Zaltator
             }
           
             if (Session["codcoligada"] == null)//se o dono da sessão não for o Stone
+            {
                 ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
+                return;
+            }
             
             
             globalcoligada = Session["codcoligada"].ToString();
@@ -432,7 +435,7 @@ namespace Zaltator
                     {
                         string errormsg = err.Message.Replace("'", "");
                         conn2.Close();
-                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + errormsg + "')", true);
+                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(errormsg)) + "')", true);
                         return;
                     }
                 }
@@ -478,7 +481,7 @@ namespace Zaltator
                 }
                 else
                 {
-                    insereitmordem();
+                    if (!insereitmordem()) { conn.Close(); return; }
 
                     SqlCommand inscom = new SqlCommand("UPDATE KORDEM SET STATUS=3 WHERE CODORDEM=@codordem AND CODCOLIGADA=@coligada", conn);
                     inscom.Parameters.AddWithValue("@codordem", codordem ?? "");
@@ -489,7 +492,7 @@ namespace Zaltator
                 }
             }
         }
-        protected void insereitmordem()
+        protected bool insereitmordem()
         {
             DAO dao = new DAO();
             string s = Session["user"].ToString();
@@ -509,9 +512,11 @@ namespace Zaltator
             }
             else
             {
+                // the items go in together: one that fails takes back the ones before it
+                SqlTransaction tr = conn.BeginTransaction();
                 foreach (DataRow dr in ret.Rows)
                 {
-                    SqlCommand inscom = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@iditemordem,@estrutura,'Base',0,4)", conn);
+                    SqlCommand inscom = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@iditemordem,@estrutura,'Base',0,4)", conn, tr);
                     inscom.Parameters.AddWithValue("@coligada", Session["codcoligada"].ToString());
                     inscom.Parameters.AddWithValue("@ordem", ordem ?? "");
                     inscom.Parameters.AddWithValue("@iditemordem", newkey);
@@ -522,14 +527,17 @@ namespace Zaltator
                     }
                     catch (Exception err)
                     {
+                        tr.Rollback();
                         conn.Close();
-                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + err.Message.TrimEnd() + "')", true);
-                        return;
+                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(err.Message.TrimEnd())) + "')", true);
+                        return false;
                     }
                     newkey++;
                 }
+                tr.Commit();
             }
             conn.Close();
+            return true;
         }
         protected void gerafichapadrao()
         {
@@ -724,7 +732,7 @@ namespace Zaltator
                     catch (Exception err)
                     {
                         conn.Close();
-                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "toastr_message", "toastr.warning('" + err.Message + "');", true);
+                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "toastr_message", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(err.Message)) + "');", true);
                     }
                 }
             }

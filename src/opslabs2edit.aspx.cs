@@ -79,7 +79,7 @@ namespace Zaltator
         protected void Page_Load(object sender, EventArgs e)
         {
 
-            if (Session["codcoligada"] == null) ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
+            if (Session["codcoligada"] == null) { ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true); return; }
             globalcoligada = Session["codcoligada"].ToString();
 
             if (GridView2.HeaderRow == null) GridView2.DataBind();
@@ -536,7 +536,7 @@ namespace Zaltator
             }
             else if (Convert.ToInt32(status.Value) < 3)
             {
-                 insereitmordem();
+                if (!insereitmordem()) { conn0.Close(); return; }
 
                 SqlCommand cmd0 = new SqlCommand("UPDATE KORDEM SET STATUS=5 WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada", conn0);
                 cmd0.Parameters.AddWithValue("@ordem", ordem ?? "");
@@ -548,7 +548,7 @@ namespace Zaltator
 
         }
 
-        protected void insereitmordem()
+        protected bool insereitmordem()
         {
 
             DAO dao = new DAO();
@@ -569,9 +569,11 @@ namespace Zaltator
 
             vwektctrlprdutf9.Load(reader);
 
+            // the items go in together: one that fails takes back the ones before it
+            SqlTransaction tr = conn0.BeginTransaction();
             foreach (DataRow row in vwektctrlprdutf9.Rows)
             {
-                SqlCommand cmd0 = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@idsequencia,@estrutura,'Base',0,4)", conn0);
+                SqlCommand cmd0 = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@idsequencia,@estrutura,'Base',0,4)", conn0, tr);
                 cmd0.Parameters.AddWithValue("@coligada", Session["codcoligada"].ToString());
                 cmd0.Parameters.AddWithValue("@ordem", ordem ?? "");
                 cmd0.Parameters.AddWithValue("@idsequencia", idsequencia);
@@ -584,9 +586,10 @@ namespace Zaltator
 
                 catch (Exception e)
                 {
+                    tr.Rollback();
                     conn0.Close();
                     ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + ToScriptText(e.Message.TrimEnd()) + "')", true);
-                    return;
+                    return false;
                 }
 
 
@@ -596,7 +599,9 @@ namespace Zaltator
 
             }
 
+            tr.Commit();
             conn0.Close();
+            return true;
         }
 
 
@@ -798,7 +803,7 @@ namespace Zaltator
 
                 if (strNovoMovimentoResult.Length > 11)
                 {
-                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + ToScriptText(strNovoMovimentoResult.Substring(0, strNovoMovimentoResult.IndexOf("===")).TrimEnd()) + "').css('width','600px')", true);
+                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + ToScriptText((strNovoMovimentoResult.IndexOf("===") >= 0 ? strNovoMovimentoResult.Substring(0, strNovoMovimentoResult.IndexOf("===")) : strNovoMovimentoResult).TrimEnd()) + "').css('width','600px')", true);
                 }
                 else
                 {

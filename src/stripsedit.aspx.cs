@@ -113,9 +113,9 @@ namespace Zaltator
                 Response.Write("[" + Session["user"].ToString().ToUpper() + "] Usuário sem permissão para acessar este recurso !");
                 Response.End();
             }
-            // Without a company code the browser is told to close the window. The next line still
-            // reads the session value, so a missing code fails there.
-            if (Session["codcoligada"] == null) ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
+            // Without a company code the browser is told to close the window, and the load stops
+            // there.
+            if (Session["codcoligada"] == null) { ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true); return; }
             globalcoligada = Session["codcoligada"].ToString();
 
             // The grids get a thead section so that client-side table scripts can find the header
@@ -647,8 +647,8 @@ namespace Zaltator
         }
         /// <summary>
         /// Moves the order forward according to the hidden status field. Status 3 goes to 5. Below
-        /// 3, the order items are created first and the status then goes to 3. Other values change
-        /// nothing.
+        /// 3, the order items are created first and, once they all are, the status goes to 3. Other
+        /// values change nothing.
         /// </summary>
         protected void concluirserrada(object sender, EventArgs e)
         {
@@ -678,7 +678,7 @@ namespace Zaltator
                 }
                 else
                 {
-                    insereitmordem();//INSERE OS ITENS DA OP
+                    if (!insereitmordem()) { cn.Close(); return; }//INSERE OS ITENS DA OP
                     SqlCommand cmdorder = new SqlCommand("UPDATE KORDEM SET STATUS=3 WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada", cn);
                     setparametro(cmdorder, "@ordem", queryorder);
                     setparametro(cmdorder, "@coligada", globalcoligada);
@@ -690,10 +690,10 @@ namespace Zaltator
         }
         /// <summary>
         /// Creates one KITEMORDEM row per distinct structure among the order's slabs, numbered 1,
-        /// 2, 3… in the order the rows are read. If one insert fails, the loop stops, but the items
-        /// inserted before it remain.
+        /// 2, 3… in the order the rows are read, in one transaction. If one insert fails, the items
+        /// inserted before it are rolled back and false tells the caller to leave the status as it is.
         /// </summary>
-        protected void insereitmordem()
+        protected bool insereitmordem()
         {
             DAO dao = new DAO();
             string usuario = Session["user"].ToString();
@@ -714,9 +714,10 @@ namespace Zaltator
             }
             else
             {
+                SqlTransaction tr = cn.BeginTransaction();
                 foreach (DataRow row in tbcurrentorders.Rows)
                 {
-                    SqlCommand cmd1 = new SqlCommand(@"INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@iditem,@codestrutura,'Base',0,4)", cn);
+                    SqlCommand cmd1 = new SqlCommand(@"INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@iditem,@codestrutura,'Base',0,4)", cn, tr);
                     setparametro(cmd1, "@coligada", Session["codcoligada"].ToString());
                     setparametro(cmd1, "@ordem", op);
                     setparametro(cmd1, "@iditem", idmod);
@@ -727,15 +728,17 @@ namespace Zaltator
                     }
                     catch (Exception ex)
                     {
+                        tr.Rollback();
                         cn.Close();
                         ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(ex.Message.TrimEnd()) + "')", true);
-                        return;
+                        return false;
                     }
                     idmod++;
                 }
+                tr.Commit();
             }
             cn.Close();
-
+            return true;
         }
         /// <summary>
         /// Creates consumption rows from the rows that VWZALTATOR902 returns for this order, each
