@@ -88,7 +88,7 @@ Z.CODCOLIGADA AND L.SALDOFISICO2 > 0
             catch (Exception ex)
             {
                 objConnection.Close();
-                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "toastr_message", "toastr.warning('" + ex.Message + "');", true);
+                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "toastr_message", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(ex.Message)) + "');", true);
             }
         }
         protected void salvalote(object sender, EventArgs e)
@@ -124,8 +124,9 @@ Z.CODCOLIGADA AND L.SALDOFISICO2 > 0
             cmd4.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
             var area = cmd4.ExecuteScalar();
             objConnection.Close();
-            this.arealote.Text = area.ToString();
-            this.arealote2.Value = area.ToString();
+            // the placeholder lot (0) has no area
+            this.arealote.Text = Convert.ToString(area);
+            this.arealote2.Value = Convert.ToString(area);
             this.m2_lote.Text = "";
             this.qtdund.Text = "";
             this.UpdatePanel1.DataBind();
