@@ -30,8 +30,9 @@ namespace Zaltator
           
             if (Session["codcoligada"] == null)//se o dono da sessão não for o Stone
             {
-                ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true);
-                return;
+                // the page's data sources need the company, so only the close script is sent
+                Response.Write("<script>window.close();</script>");
+                Response.End();
             }
             
             

@@ -113,9 +113,9 @@ namespace Zaltator
                 Response.Write("[" + Session["user"].ToString().ToUpper() + "] Usuário sem permissão para acessar este recurso !");
                 Response.End();
             }
-            // Without a company code the browser is told to close the window, and the load stops
-            // there.
-            if (Session["codcoligada"] == null) { ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true); return; }
+            // Without a company code the browser is told to close the window. The page's data
+            // sources need the code, so only the close script is sent.
+            if (Session["codcoligada"] == null) { Response.Write("<script>window.close();</script>"); Response.End(); }
             globalcoligada = Session["codcoligada"].ToString();
 
             // The grids get a thead section so that client-side table scripts can find the header
