@@ -39,6 +39,25 @@ public class StripTests
         return (b, order, url);
     }
 
+    /// <summary>A login whose redirect to Default.aspx, which puts the company into the session, is not followed.</summary>
+    internal static async Task<HttpClient> LoginWithoutCompany()
+    {
+        var http = new HttpClient(new HttpClientHandler { CookieContainer = new System.Net.CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = new Uri(Browser.Url) };
+        var form = Regex.Matches(await http.GetStringAsync("login.aspx"), "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\"")
+            .ToDictionary(m => m.Groups[1].Value, m => System.Net.WebUtility.HtmlDecode(m.Groups[2].Value));
+        form["usuario"] = "mestre"; form["senha"] = "zaltator"; form["btnLogin"] = "Entrar";
+        await http.PostAsync("login.aspx", new FormUrlEncodedContent(form));
+        return http;
+    }
+
+    [Fact]
+    public async Task The_order_pages_of_a_session_without_a_company_close_the_window()
+    {
+        var http = await LoginWithoutCompany();
+        Assert.Contains("window.close();", await http.GetStringAsync("stripsedit.aspx?order=-1"));
+        Assert.Contains("window.close();", await http.GetStringAsync("indtilesedit.aspx?order=-1"));
+    }
+
     static object Value(string sql, string order) => Db.Scalar(sql, ("@o", order));
     static int Count(string sql, string order) => Convert.ToInt32(Value(sql, order));
 
@@ -70,6 +89,11 @@ public class StripTests
         Assert.Contains("toastr.warning('Informe a Quantidade de Unidades !')", page);
         Assert.Equal(1, Count("SELECT COUNT(*) FROM ZKITEMPA WHERE CODORDEM=@o", order));
 
+        // an item already there makes the items' insert fail: the order is not started and the error is shown
+        Db.Exec("INSERT INTO KITEMORDEM (CODCOLIGADA, CODORDEM, IDITEMORDEM) VALUES (1, @o, 1)", ("@o", order));
+        Assert.Contains("toastr.warning('duplicate key", await b.PostBack(url, new() { ["status"] = "0", ["btnconcluir"] = "Iniciar" }));
+        Assert.Equal(0, Count("SELECT STATUS FROM KORDEM WHERE CODORDEM=@o", order));
+        Db.Exec("DELETE FROM KITEMORDEM WHERE CODORDEM=@o", ("@o", order));
         await b.PostBack(url, new() { ["status"] = "0", ["btnconcluir"] = "Iniciar" });
         Assert.Equal(3, Count("SELECT STATUS FROM KORDEM WHERE CODORDEM=@o", order));
         Assert.Equal("1;TIR-971", Value("SELECT CAST(IDITEMORDEM AS VARCHAR)+';'+CODESTRUTURA FROM KITEMORDEM WHERE CODORDEM=@o", order));
@@ -86,6 +110,9 @@ public class StripTests
         var page = await b.PostBack(gen, new() { ["DropDownList1"] = "9721" }, "DropDownList1");
         var ids = Regex.Matches(page, "class=\"idlote\" value='(\\d+)'").Select(m => m.Groups[1].Value).ToList();
         Assert.Equal(4, ids.Count);
+        // a date typed day first stops a second generation, and the lots generated first stay
+        await b.PostBack(gen, new() { ["DropDownList1"] = "9721", ["Lote"] = lote, ["dataentrada"] = "13/12/2026", ["codclassificacao"] = "A", ["dpLocal"] = "CB01", ["btngera"] = "Gerar tiras" });
+        Assert.Equal(4, Count("SELECT COUNT(*) FROM ZLOTEPRDCOMPL WHERE CODORDEM=@o AND IDLOTE IN (" + string.Join(",", ids) + ")", order));
         Assert.Equal("true", await b.Service("updatetiras", new()
         {
             ["idlote"] = ids[0], ["rglote"] = lote + ".01", ["sequencial"] = "", ["compb"] = "2.5", ["altb"] = "0.16", ["m2b"] = "0.4", ["compl"] = "2.4", ["altl"] = "0.15", ["m2l"] = "0.36"
@@ -132,6 +159,10 @@ public class StripTests
         string lote = "R" + order[..6];
         await b.PostBack(url, new() { ["DropDownList6"] = "9722", ["novolote"] = lote, ["qtdund"] = "10", ["comprimento"] = "", ["altura"] = "", ["Button11"] = "Apontar peças" });
         Assert.Contains("Total M2: 2.400", b.Page);
+        Db.Exec("INSERT INTO KITEMORDEM (CODCOLIGADA, CODORDEM, IDITEMORDEM) VALUES (1, @o, 1)", ("@o", order));
+        Assert.Contains("toastr.warning('duplicate key", await b.PostBack(url, new() { ["status"] = "0", ["btnconcluir"] = "Iniciar" }));
+        Assert.Equal(0, Count("SELECT STATUS FROM KORDEM WHERE CODORDEM=@o", order));
+        Db.Exec("DELETE FROM KITEMORDEM WHERE CODORDEM=@o", ("@o", order));
         await b.PostBack(url, new() { ["status"] = "0", ["btnconcluir"] = "Iniciar" });
         Assert.Equal(2, Count("SELECT COUNT(*) FROM KATVORDEMMP WHERE CODORDEM=@o AND IDLOTE IN (9713, 9714) AND QUANTIDADE=4.59", order));
         Assert.Equal(3, Count("SELECT STATUS FROM KORDEM WHERE CODORDEM=@o AND FINALIDADE='RECORTADOS'", order));
@@ -153,6 +184,23 @@ public class StripTests
         Assert.Equal(0m, Db.Scalar("SELECT SALDOFISICO2 FROM TLOTEPRDLOC WHERE IDLOTE=" + idlote));
         // the slabs' consumption was never posted, so their stock is not given back
         Assert.Equal(slabs, Value("SELECT SUM(SALDOFISICO2) FROM TLOTEPRDLOC WHERE IDLOTE IN (9713, 9714)", order));
+    }
+
+    [Fact]
+    public async Task Deleting_a_cut_piece_order_gives_each_posted_consumption_back_and_takes_each_piece_row_off_its_lot()
+    {
+        var (b, order, url) = await NewOrder("indtilesedit.aspx", "postrecortados");
+        await AddSlab(b, url, "9702.31", "9713");
+        // slab 9713 used up by two posted consumptions (3 + 1.59), and 2 + 3 pieces of 0.6 x 0.4 put into lot 9715
+        Db.Exec("INSERT INTO KATVORDEMMP (CODCOLIGADA, IDATVORDEMMATERIAPRIMA, CODORDEM, IDLOTE, QUANTIDADE, EFETIVADO) SELECT CODCOLIGADA, IDATVORDEMMATERIAPRIMA + 100000, CODORDEM, IDLOTE, 1.59, 1 FROM KATVORDEMMP WHERE CODORDEM=@o", ("@o", order));
+        Db.Exec("UPDATE KATVORDEMMP SET QUANTIDADE=3, EFETIVADO=1 WHERE CODORDEM=@o AND QUANTIDADE=4.59", ("@o", order));
+        Db.Exec("INSERT INTO ZKITEMPA (CODCOLIGADA, CODORDEM, IDLOTE, QTDUND, COMPRIMENTO, ALTURA) VALUES (1, @o, 9715, 2, 0.6, 0.4), (1, @o, 9715, 3, 0.6, 0.4)", ("@o", order));
+        Db.Exec("UPDATE TLOTEPRDLOC SET SALDOFISICO2=CASE IDLOTE WHEN 9713 THEN 0 ELSE 3.6 END, SALDOFISICO10=CASE IDLOTE WHEN 9713 THEN SALDOFISICO10 ELSE 3.6 END WHERE IDLOTE IN (9713, 9715)");
+
+        await b.Get("indtiles.aspx");
+        var page = await b.PostBack("indtiles.aspx", new() { ["input_serrada"] = order, ["dtinicial"] = "", ["dtfinal"] = "", ["btnbuscacustomer"] = "Buscar" });
+        await b.PostBack("indtiles.aspx", new() { [Regex.Match(page, "name=\"([^\"]*btnexclui)\"").Groups[1].Value] = "Excluir" });
+        Assert.Equal("4.5900;2.4000;2.4000", Db.Scalar("SELECT CAST(A.SALDOFISICO2 AS VARCHAR)+';'+CAST(B.SALDOFISICO2 AS VARCHAR)+';'+CAST(B.SALDOFISICO10 AS VARCHAR) FROM TLOTEPRDLOC A, TLOTEPRDLOC B WHERE A.IDLOTE=9713 AND B.IDLOTE=9715"));
     }
 
     [Fact]
@@ -186,6 +234,8 @@ public class StripTests
         await b.Get(url);
         await b.PostBack(url, new() { ["numbox"] = box, ["btnlotes"] = "Lotes disponíveis" });
         Assert.Contains("id=\"arealote\">0.240</span>", await b.PostBack(url, new() { ["numbox"] = box, ["dpLotes"] = "9715" }, "dpLotes"));
+        Assert.Contains("id=\"arealote\"></span>", await b.PostBack(url, new() { ["numbox"] = box, ["dpLotes"] = "0" }, "dpLotes"));
+        await b.PostBack(url, new() { ["numbox"] = box, ["dpLotes"] = "9715" }, "dpLotes");
         await b.PostBack(url, new() { ["numbox"] = box, ["dpLotes"] = "9715", ["qtdund"] = "4", ["m2_lote"] = "0.96", ["btninserepa"] = "Adicionar" });
         Assert.Contains("<td>P9702.01</td>", b.Page);
         string totals = "SELECT CAST(QUANTIDADE AS VARCHAR)+';'+CAST(M2 AS VARCHAR) FROM ZLOTEPRDAUXMAIN WHERE NUMBOX=@o";

@@ -79,6 +79,19 @@ public class SyntheticTests
     }
 
     [Fact]
+    public async Task An_order_whose_items_cannot_be_inserted_is_not_concluded()
+    {
+        var (b, order, url, _) = await OrderWithSlabs();
+        Db.Exec("INSERT INTO KITEMORDEM (CODCOLIGADA, CODORDEM, IDITEMORDEM) VALUES (1, @o, 1)", ("@o", order));
+        Assert.Contains("toastr.warning('duplicate key", await b.PostBack(url, new() { ["status"] = "0", ["btnconcluir"] = "Concluir" }));
+        Assert.Equal(0, Convert.ToInt32(Value("SELECT STATUS FROM KORDEM WHERE CODORDEM=@o", order)));
+    }
+
+    [Fact]
+    public async Task The_order_page_of_a_session_without_a_company_closes_the_window() =>
+        Assert.Contains("window.close();", await (await StripTests.LoginWithoutCompany()).GetStringAsync("opslabs2edit.aspx?order=-1"));
+
+    [Fact]
     public async Task The_slabs_of_a_fio_go_into_stock_are_posted_to_the_ERP_and_transferred_by_the_NFT()
     {
         var (b, order, url, fio) = await OrderWithSlabs();
@@ -87,6 +100,9 @@ public class SyntheticTests
         await b.PostBack(gen, new() { ["DropDownList1"] = fio, ["dataentrada"] = "2026-12-13", ["btngera"] = "Gerar chapas" });
         var page = await b.PostBack(gen, new() { ["DropDownList1"] = fio }, "DropDownList1");
         Assert.Equal(3, Regex.Matches(page, "<td>" + fio + "\\.0\\d</td>").Count);
+        // a date typed day first stops a second generation, and the slabs generated first stay
+        await b.PostBack(gen, new() { ["DropDownList1"] = fio, ["dataentrada"] = "13/12/2026", ["btngera"] = "Gerar chapas" });
+        Assert.Equal(3, Convert.ToInt32(Value("SELECT COUNT(*) FROM ZLOTEPRDCOMPL Z JOIN TLOTEPRD T ON T.IDLOTE=Z.IDLOTE WHERE Z.CODORDEM=@o", order)));
         string idlote = Value("SELECT CAST(IDLOTE AS VARCHAR) FROM ZLOTEPRDCOMPL WHERE CODORDEM=@o AND RGLOTE='" + fio + ".01'", order).ToString();
         Assert.Equal("true", await b.Service("updatecb", new()
         {
