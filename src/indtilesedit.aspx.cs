@@ -477,6 +477,7 @@ namespace Zaltator
                 string ok = (string)comm.ExecuteScalar();
                 if (ok != "1")
                 {
+                    conn.Close();
                     Response.Redirect(Request.Url.ToString());
                     ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('Antes de iniciar o apontamento, você deve selecionar as chapas e os produtos gerados !').css('width','500px')", true);
                 }

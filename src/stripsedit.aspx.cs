@@ -673,6 +673,7 @@ namespace Zaltator
                 // The '1' marker is null when the order has no slabs.
                 if (result != "1")
                 {
+                    cn.Close();
                     Response.Redirect(Request.Url.ToString());
                     ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('Antes de iniciar o apontamento, você deve selecionar as chapas e os produtos gerados !').css('width','500px')", true);
                 }
