@@ -79,7 +79,8 @@ namespace Zaltator
         protected void Page_Load(object sender, EventArgs e)
         {
 
-            if (Session["codcoligada"] == null) { ClientScript.RegisterStartupScript(typeof(Page), "closePage", "window.close();", true); return; }
+            // the page's data sources and buttons need the company, so without one only the close script is sent
+            if (Session["codcoligada"] == null) { Response.Write("<script>window.close();</script>"); Response.End(); }
             globalcoligada = Session["codcoligada"].ToString();
 
             if (GridView2.HeaderRow == null) GridView2.DataBind();
