@@ -16,6 +16,12 @@ namespace Zaltator
         
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["autenticated"] == null)
+            {
+                Response.Clear();
+                Response.Write("Sessão expirada. Faça novamente o login");
+                Response.End();
+            }
             Security sec = new Security();
 
             if (!sec.CheckUserPage(Session["user"].ToString().ToUpper()))

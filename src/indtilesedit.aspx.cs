@@ -20,6 +20,12 @@ namespace Zaltator
         {
 
             //Código de segurança do sistema
+            if (Session["autenticated"] == null)
+            {
+                Response.Clear();
+                Response.Write("Sessão expirada. Faça novamente o login");
+                Response.End();
+            }
             Security sec = new Security();
             if (!sec.CheckUserPage(Session["user"].ToString().ToUpper()))
             {

@@ -51,11 +51,13 @@ public class StripTests
     }
 
     [Fact]
-    public async Task The_order_pages_of_a_session_without_a_company_close_the_window()
+    public async Task The_order_pages_of_a_session_without_a_company_close_the_window_and_of_an_expired_one_say_so()
     {
         var http = await LoginWithoutCompany();
         Assert.Contains("window.close();", await http.GetStringAsync("stripsedit.aspx?order=-1"));
         Assert.Contains("window.close();", await http.GetStringAsync("indtilesedit.aspx?order=-1"));
+        Assert.Contains("Sessão expirada", await new Browser().Get("indtilesedit.aspx?order=-1"));
+        Assert.Contains("Sessão expirada", await new Browser().Get("cvtredit.aspx?id=CX1"));
     }
 
     static object Value(string sql, string order) => Db.Scalar(sql, ("@o", order));
