@@ -68,7 +68,7 @@ namespace Zaltator
             if (TIPOCNT.Text.IndexOf("ACC") >= 0){
 
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "32423432", "$('.modal2').show();", true);
-                object resp = UtilsWS.GeraLctoFinanc(valor.Text == "" ? 0 : Convert.ToSingle(valor.Text), datafechamento.Text, CODCXA.SelectedValue, datavencimento.Text, descricaolcto, CODMOEDA.SelectedValue, numero.Text, "1", CODFILIAL.SelectedValue, "", "", "", Session["codcoligada"].ToString(),Session["user"].ToString(),"","",true);
+                object resp = UtilsWS.GeraLctoFinanc(valor.Text == "" ? 0 : Convert.ToDecimal(valor.Text), datafechamento.Text, CODCXA.SelectedValue, datavencimento.Text, descricaolcto, CODMOEDA.SelectedValue, numero.Text, "1", CODFILIAL.SelectedValue, "", "", "", Session["codcoligada"].ToString(),Session["user"].ToString(),"","",true);
                 if (resp.ToString() != "true")
                 {
                     Page.ClientScript.RegisterStartupScript(this.GetType(), "adfr", "alert('Não foi possível incluir o contrato: " + resp.ToString().Replace("\n", "")   + "');", true);

@@ -1399,7 +1399,7 @@ namespace Zaltator
 
                     client.Port = Convert.ToInt32(securePort);
                     client.UseDefaultCredentials = false;
-                    client.EnableSsl = true;
+                    client.EnableSsl = ssl == "1";
                     client.Credentials = new System.Net.NetworkCredential(emailadmin, clearpassword);
                     client.Host = smtp;
                     mail.Subject = "Aviso - Reserva de Bloco";
@@ -1456,6 +1456,7 @@ namespace Zaltator
                     message.Body = System.Configuration.ConfigurationManager.AppSettings["corpo_mail_carga"].ToString();
                     System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient(smtp, Convert.ToInt32(securePort));
                     client.Credentials = new System.Net.NetworkCredential(emailadmin, userPassword);
+                    client.EnableSsl = ssl == "1";
 
                     try
                     {
@@ -1496,7 +1497,7 @@ namespace Zaltator
                     var sample = WebConfigurationManager.OpenWebConfiguration("~");
                     ds.Url = sample.AppSettings.Settings["urlwstotvs"].Value;
                     ds.PreAuthenticate = true;
-                    ds.Credentials = new NetworkCredential("mestre", "YOUR_PASSWORD");
+                    ds.Credentials = new NetworkCredential("mestre", sample.AppSettings.Settings["senhawsmov"].Value);
 
 
                     string final_xml= "", xml_structure = "";

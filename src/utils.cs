@@ -61,7 +61,7 @@ namespace Zaltator
     public class UtilsWS
     {
 
-    public static string GeraLctoFinanc(float valor, string data, string codcxca, string vencimento, string historico, string moeda, string documento, string pagrec, string codfilial, string codcfo,string codcolcfo,string codccusto,string codcoligada,string codusuario,string codtdo,string idcontrato,bool baixarlcto = false )
+    public static string GeraLctoFinanc(decimal valor, string data, string codcxca, string vencimento, string historico, string moeda, string documento, string pagrec, string codfilial, string codcfo,string codcolcfo,string codccusto,string codcoligada,string codusuario,string codtdo,string idcontrato,bool baixarlcto = false )
     {
             string xml = "<NewDataSet><FLAN>" +
                                              "\r\n       <Context>" +
@@ -76,13 +76,13 @@ namespace Zaltator
                                              "\r\n         <DATAEMISSAO>" + data + "</DATAEMISSAO>" +
                                              "\r\n         <DATAVENCIMENTO>" + vencimento + "</DATAVENCIMENTO>" +
                                              "\r\n         <CODMOEVALORORIGINAL>" + moeda + "</CODMOEVALORORIGINAL>" +
-                                             "\r\n         <HISTORICO>" + historico + "</HISTORICO>" +
+                                             "\r\n         <HISTORICO>" + System.Security.SecurityElement.Escape(historico) + "</HISTORICO>" +
                                              "\r\n         <CLASSIFICACAO>0</CLASSIFICACAO>" +
                                              "\r\n         <PAGREC>" + pagrec + "</PAGREC>" +
                                              "\r\n         <CODTDO>"+ codtdo + "</CODTDO>" +
                                              "\r\n         <CODCCUSTO>"+ codccusto + "</CODCCUSTO>" +
                                              "\r\n         <CODFILIAL>"+ codfilial + "</CODFILIAL>" +
-                                             "\r\n         <NUMERODOCUMENTO>" + documento + "</NUMERODOCUMENTO>" +
+                                             "\r\n         <NUMERODOCUMENTO>" + System.Security.SecurityElement.Escape(documento) + "</NUMERODOCUMENTO>" +
                                              "\r\n         <VALORORIGINAL>" + valor.ToString().Replace(",",".") + "</VALORORIGINAL>" +
                                              "\r\n         <VALORBAIXADO>0.0000</VALORBAIXADO>" +
                                              "\r\n         <VALORCAP>0.0000</VALORCAP>" +

@@ -1797,6 +1797,7 @@ namespace Zaltator
 
                 strMovid = strMovid + ";" + movprod;
                 
+                myConnection.Close();
                 return strMovid;
             }
             catch (Exception e)
@@ -2014,6 +2015,7 @@ namespace Zaltator
                 }
                 try
                 {
+                    if (myConnection.State != ConnectionState.Open) myConnection.Open();
                     mycomm.CommandText = "UPDATE TMOV SET STATUS='F' WHERE IDMOV=" + item + " AND CODCOLIGADA='" + codcoligada + "'";
                     mycomm.ExecuteNonQuery();
 
@@ -2241,11 +2243,13 @@ namespace Zaltator
                 }
                 catch (Exception e)
                 {
+                    myConnection.Close();
                     return e.Message;
                 }
 
             }
 
+            myConnection.Close();
             return "true;"+idcarga;
         }
 
@@ -2338,6 +2342,7 @@ namespace Zaltator
 
             SmtpClient client = new SmtpClient(smtp, Convert.ToInt32(porta));
             client.Credentials = new NetworkCredential(email, senha);
+            client.EnableSsl = ssl == "1";
 
 
             try
@@ -2375,6 +2380,7 @@ namespace Zaltator
             {
                 return e.Message;
             }
+            finally { myConnection.Close(); }
         }
 
         /// <summary>
@@ -2662,15 +2668,26 @@ namespace Zaltator
                     object saida = wsData.DeleteRecordByKey("MovMovimentoTBCData", dr["CODCOLIGADA"].ToString() + ";" + dr["IDMOV"].ToString(), "CODCOLIGADA=" + dr["CODCOLIGADA"].ToString() + ";CODUSUARIO=" + codusuario + ";CODSISTEMA=T");
                     if(saida.ToString().IndexOf("sucesso")==-1)
                     {
-                        retorno = retorno +"Movimento Id "+dr["IDMOV"].ToString() + " não foi excluído.\n"+saida.ToString();
+                        retorno = (retorno == "true" ? "" : retorno) +"Movimento Id "+dr["IDMOV"].ToString() + " não foi excluído.\n"+saida.ToString();
                     }else
-                        retorno ="true";
+                    {
+                        if (retorno == "") retorno = "true";
+                        // excluído no ERP: não volta a ser excluído se outro falhar
+                        new SqlCommand("UPDATE ZPRODMOV SET STATUS='DELETADO' WHERE IDMOV=" + dr["IDMOV"] + " AND CODCOLIGADA=" + dr["CODCOLIGADA"], myConnection).ExecuteNonQuery();
+                    }
                     
                 }
                 catch (Exception e)
                 {
                     retorno = e.ToString();
                 }
+            }
+            if (retorno != "" && retorno != "true")
+            {
+                mycomm.CommandText = "DROP TABLE  #TEMPZALTATOR989";
+                mycomm.ExecuteNonQuery();
+                myConnection.Close();
+                return retorno;
             }
 
             mycomm.CommandText = "DELETE FROM ZLOTEPRDCOMPL WHERE CODCOLIGADA=(select TOP 1 CODCOLIGADA FROM ZPRODMOV WHERE IDBENEF=" + id + ") AND "+
@@ -2719,6 +2736,7 @@ namespace Zaltator
 
             mycomm.CommandText = "DELETE FROM ZZALTATOR404 WHERE ID='" + id + "'";
             mycomm.ExecuteNonQuery();
+            myConnection.Close();
             
             return retorno;
         }
@@ -2757,6 +2775,7 @@ namespace Zaltator
                 mycomm.ExecuteNonQuery();
                 
             }
+            LocalMyConnection.Close();
             return retorno;
             
         }

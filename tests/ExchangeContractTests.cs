@@ -7,14 +7,14 @@ public class ExchangeContractTests
 {
     static string Unique(string prefix) => prefix + DateTime.Now.Ticks % 100000000;
 
-    static async Task<Browser> NewContract(string tipo, string numero, string valor)
+    static async Task<Browser> NewContract(string tipo, string numero, string valor, string descricao = "Exportação de blocos")
     {
         var b = new Browser();
         await b.Login();
         await b.Get("cntedit.aspx?id=-1");
         await b.PostBack("cntedit.aspx?id=-1", new()
         {
-            ["TIPOCNT"] = tipo, ["numero"] = numero, ["descricao"] = "Exportação de blocos", ["datafechamento"] = "2026-03-02", ["datavencimento"] = "2026-09-02",
+            ["TIPOCNT"] = tipo, ["numero"] = numero, ["descricao"] = descricao, ["datafechamento"] = "2026-03-02", ["datavencimento"] = "2026-09-02",
             ["valor"] = valor, ["CODMOEDA"] = "US$", ["CODCXA"] = "001", ["CODFILIAL"] = "1", ["btninsert"] = "Gravar"
         });
         return b;
@@ -31,6 +31,12 @@ public class ExchangeContractTests
         Assert.Contains("value=\"" + numero + "\"", b.Page);
         Assert.Equal("1;250000.5000;20260302;20260902;US$;Lcto Receber Ref Contrato Nº " + numero + " Exportação de blocos", Db.Scalar(
             "SELECT CAST(PAGREC AS VARCHAR)+';'+CAST(VALORORIGINAL AS VARCHAR)+';'+CONVERT(VARCHAR(8),DATAEMISSAO,112)+';'+CONVERT(VARCHAR(8),DATAVENCIMENTO,112)+';'+CODMOEVALORORIGINAL+';'+HISTORICO FROM FLAN WHERE CODCOLIGADA=1 AND NUMERODOCUMENTO=@n", ("@n", numero)));
+
+        // cents of a six-digit value and an ampersand in the description reach the receivable as typed
+        numero = Unique("ACC-");
+        await NewContract("ACC", numero, "123456,78", "Blocos & chapas");
+        Assert.Equal("123456.7800;Lcto Receber Ref Contrato Nº " + numero + " Blocos & chapas", Db.Scalar(
+            "SELECT CAST(VALORORIGINAL AS VARCHAR)+';'+HISTORICO FROM FLAN WHERE CODCOLIGADA=1 AND NUMERODOCUMENTO=@n", ("@n", numero)));
     }
 
     [Fact]
