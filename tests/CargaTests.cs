@@ -198,7 +198,10 @@ public class CargaTests
         var b = await Mestre();
         var concluir = await Pedido(b, "1704");
         var excluir = await Pedido(b, "1704");
-        Assert.Equal("Movimento ID " + concluir + " CONCLUÍDO com sucesso \n", await b.Service("ConcluirMov", new() { ["user"] = "MESTRE", ["codcoligada"] = "1", ["idmov"] = concluir + ";" }));
+        // a mistyped id fails alone: the order after it is still concluded
+        var c = await b.Service("ConcluirMov", new() { ["user"] = "MESTRE", ["codcoligada"] = "1", ["idmov"] = "1O;" + concluir + ";" });
+        Assert.StartsWith("Erro ao Concluir Movimento ID 1O: ", c);
+        Assert.EndsWith("\nMovimento ID " + concluir + " CONCLUÍDO com sucesso \n", c);
         Assert.Equal("F", Db.Scalar("SELECT STATUS FROM TMOV WHERE CODCOLIGADA=1 AND IDMOV=@i", ("@i", concluir)));
         Assert.Equal(1, Conta("SELECT COUNT(*) FROM TITMMOV WHERE CODCOLIGADA=1 AND IDMOV=@i AND QUANTIDADE=0 AND QUANTIDADECONCLUIDA=4.5", ("@i", concluir)));
 
