@@ -54,11 +54,11 @@
         }
         // qualidade e localização das chapas marcadas (webservices ChangeMultiChapas)
         function altera() {
-            var campos = '';
-            if ($('#codclassificacao').val()) campos += ", CODCLASSIFICACAO='" + $('#codclassificacao').val() + "'";
-            if ($('#codlocalizacao').val()) campos += ", CODLOCALIZACAO='" + $('#codlocalizacao').val() + "'";
-            if (!lotes().length || !campos) { toastr.warning('Selecione as chapas e o que alterar !'); return; }
-            $.post('webservices.asmx/ChangeMultiChapas', { lotes: lotes().join(','), camposzlote: campos, campostlote: '', camposcompl: '' }, function (x) {
+            var campos = {};
+            if ($('#codclassificacao').val()) campos.CODCLASSIFICACAO = $('#codclassificacao').val();
+            if ($('#codlocalizacao').val()) campos.CODLOCALIZACAO = $('#codlocalizacao').val();
+            if (!lotes().length || $.isEmptyObject(campos)) { toastr.warning('Selecione as chapas e o que alterar !'); return; }
+            $.post('webservices.asmx/ChangeMultiChapas', { lotes: lotes().join(','), camposzlote: JSON.stringify(campos), campostlote: '', camposcompl: '' }, function (x) {
                 feito($(x).find('string').text(), 'Chapas alteradas !');
             });
         }

@@ -170,7 +170,7 @@
                 if ($(r).text() == 'true') location.reload(); else toastr.warning($(r).text() || 'Nenhum movimento excluído.');
             });
         }
-        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'KORDEM', campos: 'STATUS', key: "CODORDEM='" + ordem.replace(/'/g, "''") + "' AND CODCOLIGADA=@CODCOLIGADA" }, function (r) {
+        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'KORDEM', campos: 'STATUS', key: JSON.stringify({ CODORDEM: ordem, CODCOLIGADA: '@CODCOLIGADA' }) }, function (r) {
             if (r.length) { $('#status').val(r[0].STATUS); $('#dscstatus').text(situacao[r[0].STATUS]); }
         });
     </script>

@@ -18,9 +18,7 @@ function adicionachapas(novas) {
     mostra();
 }
 function buscachapa() {
-    $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOTEPRDCOMPL', campos: 'IDLOTE, RGLOTE, DESCRICAOLOTE, QUANTIDADELIQUIDA, CODCAVALETE',
-        key: "RGLOTE='" + $('#rgchapa').val().replace(/'/g, "''") + "' AND DESCRICAOLOTE LIKE 'CHAPA%' AND CODCOLIGADA=@CODCOLIGADA AND (CODCAVALETE IS NULL OR LEN(CODCAVALETE)<3)"
-            + " AND IDLOTE IN (SELECT IDLOTE FROM TLOTEPRDLOC WHERE CODCOLIGADA=@CODCOLIGADA AND CODLOC='01' AND SALDOFISICO2>0.2 UNION ALL SELECT IDLOTE FROM TLOTETERCEIROS WHERE CODCOLIGADA=@CODCOLIGADA AND CODLOC='01' AND SALDO>0.2)" }, function (r) {
+    $.getJSON('singledit.aspx', { get: 'getquerysql', sql: 'chapalivre', rglote: $('#rgchapa').val() }, function (r) {
         if (r.length) adicionachapas(r); else toastr.warning('Chapa não encontrada !');
     });
 }

@@ -21,9 +21,9 @@
     <script>
         // registra o defeito pelo formulário genérico (webservices postform)
         function registra() {
-            var idlote = parseInt(new URLSearchParams(location.search).get('idlote')), def = "'" + $('#coddefeito').val().replace(/'/g, "''") + "'";
-            $.post('webservices.asmx/postform', { fields: ', IDLOTE, CODDEFEITO, OBSERVACAO', values: ', ' + idlote + ', ' + def + ", '" + $('#observacao').val().replace(/'/g, "''") + "'",
-                key: 'IDLOTE=' + idlote + ' AND CODDEFEITO=' + def + ' AND RECCREATEDON IS NULL', table: 'ZSDDEFCHAPA', type: 'insert', codcoligada: '' }, function (r) {
+            var idlote = parseInt(new URLSearchParams(location.search).get('idlote')), def = $('#coddefeito').val();
+            $.post('webservices.asmx/postform', { fields: JSON.stringify({ IDLOTE: idlote, CODDEFEITO: def, OBSERVACAO: $('#observacao').val() }), values: '',
+                key: JSON.stringify({ IDLOTE: idlote, CODDEFEITO: def, RECCREATEDON: null }), table: 'ZSDDEFCHAPA', type: 'insert', codcoligada: '' }, function (r) {
                 if ($(r).text() == 'true') location.reload(); else toastr.warning($(r).text());
             });
         }

@@ -36,10 +36,10 @@
         </asp:SqlDataSource>
     </form>
     <script>
-        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZCLASSIFICACAO', campos: 'CODCLASSIFICACAO CODIGO, DESCRICAO', key: '1=1' }, function (r) {
+        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZCLASSIFICACAO', campos: 'CODCLASSIFICACAO CODIGO, DESCRICAO' }, function (r) {
             $.each(r, function (i, e) { $('#codclassificacao').append($('<option>').val(e.CODIGO).text(e.DESCRICAO)); });
         });
-        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOCALIZACAO', campos: 'CODLOCALIZACAO CODIGO, DESCRICAO', key: 'CODCOLIGADA=@CODCOLIGADA' }, function (r) {
+        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOCALIZACAO', campos: 'CODLOCALIZACAO CODIGO, DESCRICAO', key: JSON.stringify({ CODCOLIGADA: '@CODCOLIGADA' }) }, function (r) {
             $.each(r, function (i, e) { $('#codlocalizacao').append($('<option>').val(e.CODIGO).text(e.DESCRICAO)); });
         });
         // características das chapas do cavalete (SaveRecord "ChangeSlabsProcess" de webservices)

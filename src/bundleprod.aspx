@@ -15,9 +15,9 @@
     <script src="bundle.js"></script>
     <script>
         // enche ou esvazia um cavalete existente: a chapa de outro cavalete passa para este ao gravar
-        var cav = new URLSearchParams(location.search).get('bundle') || '', key = "CODCAVALETE='" + cav.replace(/'/g, "''") + "' AND CODCOLIGADA=@CODCOLIGADA";
+        var cav = new URLSearchParams(location.search).get('bundle') || '', key = JSON.stringify({ CODCAVALETE: cav, CODCOLIGADA: '@CODCOLIGADA' });
         $('#lbl').text(cav); $('#A1').attr('href', 'bundledet.aspx?bundle=' + encodeURIComponent(cav)); $('#codcavalete').val(cav).prop('readonly', true);
-        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZCLASSIFICACAO', campos: 'CODCLASSIFICACAO, DESCRICAO', key: '1=1' }, function (q) {
+        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZCLASSIFICACAO', campos: 'CODCLASSIFICACAO, DESCRICAO' }, function (q) {
             $.each(q, function (i, e) { $('#codclassificacao2').append($('<option>').val(e.CODCLASSIFICACAO).text(e.DESCRICAO)); });
             $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZCAVALETE', campos: 'PESOBRUTO, PESOLIQUIDO, CODCLASSIFICACAO, CODLOCCAVALETE, OBSERVACAO', key: key }, function (r) {
                 if (!r.length) return;
@@ -25,6 +25,6 @@
                 $('#codloccavalete').val(r[0].CODLOCCAVALETE); $('#observacao').val(r[0].OBSERVACAO);
             });
         });
-        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOTEPRDCOMPL', campos: 'IDLOTE, RGLOTE, DESCRICAOLOTE, QUANTIDADELIQUIDA, CODCAVALETE', key: key + ' ORDER BY RGLOTE' }, adicionachapas);
+        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOTEPRDCOMPL', campos: 'IDLOTE, RGLOTE, DESCRICAOLOTE, QUANTIDADELIQUIDA, CODCAVALETE', key: key, ordem: 'RGLOTE' }, adicionachapas);
     </script>
 </asp:Content>

@@ -8,10 +8,10 @@
             <th>Peso bruto</th><th>Peso líquido</th><th>Local</th><th>Criado em</th></tr></thead><tbody></tbody></table>
     </form>
     <script>
-        // cavaletes da coligada (singledit BundleDataServer; o filtro é um trecho de SQL)
+        // cavaletes da coligada (singledit BundleDataServer; o filtro é o texto procurado)
         function lista() {
-            var f = $('#filtro').val().replace(/'/g, "''");
-            $.getJSON('singledit.aspx', { get: 'BundleDataServer', ativo: '1', filter: f ? " AND (CODCAVALETE LIKE '%" + f + "%' OR BLOCO LIKE '%" + f + "%' OR DESCRICAO LIKE '%" + f + "%') " : ' AND 1=1 ' }, function (r) {
+            var f = $('#filtro').val();
+            $.getJSON('singledit.aspx', { get: 'BundleDataServer', ativo: '1', filter: f }, function (r) {
                 $('#cavaletes tbody').empty();
                 $.each(r, function (i, c) {
                     $('#cavaletes tbody').append($('<tr>').append($('<td>').append($('<a>').attr('href', 'bundledet.aspx?bundle=' + encodeURIComponent(c.CODCAVALETE)).text(c.CODCAVALETE)),

@@ -33,7 +33,7 @@
             SelectCommand="SELECT * FROM VWZALTATOR123 ORDER BY DATACARREGAMENTO DESC" />
     </form>
     <script>
-        $.getJSON('singledit.aspx', { get: 'getquerysql', sql: 'SELECT CODCFO, NOMEFANTASIA FROM FCFO WHERE CODCOLIGADA=@CODCOLIGADA AND PAGREC IN (1, 3) ORDER BY NOMEFANTASIA' }, function (r) {
+        $.getJSON('singledit.aspx', { get: 'getquerysql', sql: 'clientes' }, function (r) {
             $.each(r, function (i, c) { $('#codcfo').append($('<option>').val(c.CODCFO).text(c.NOMEFANTASIA)); });
         });
     </script>

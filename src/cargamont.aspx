@@ -24,17 +24,13 @@
     </form>
     <script>
         var coligada = '<%= Session["codcoligada"] %>';
-        function q(v) { return "'" + String(v).replace(/'/g, "''") + "'"; }
-        function sql(s, f) { $.getJSON('singledit.aspx', { get: 'getquerysql', sql: s }, f); }
+        function sql(s, p, f) { $.getJSON('singledit.aspx', $.extend({ get: 'getquerysql', sql: s }, p), f); }
         function ws(metodo, dados, f) { $.post('webservices.asmx/' + metodo, dados, function (x) { f($(x).find('string').text()); }); }
         function lotes() {
             var cfo = $('#codcfo').val(), carga = $('#idcarga').val() || '0';
             $('#lotes tbody').empty();
             if (!cfo) return;
-            sql("SELECT L.IDMOV, L.NSEQITMMOV, L.IDLOTE, M.NUMEROMOV, Z.RGLOTE, Z.DESCRICAOLOTE, L.QUANTIDADE2, C.IDCARGA FROM TITMLOTEPRD L JOIN TMOV M ON M.IDMOV=L.IDMOV AND M.CODCOLIGADA=L.CODCOLIGADA " +
-                "JOIN ZLOTEPRDCOMPL Z ON Z.IDLOTE=L.IDLOTE AND Z.CODCOLIGADA=L.CODCOLIGADA LEFT JOIN ZMDCARGAS C ON C.IDLOTE=L.IDLOTE AND C.IDMOV=L.IDMOV AND C.CODCOLIGADA=L.CODCOLIGADA " +
-                "WHERE M.CODCOLIGADA=@CODCOLIGADA AND M.STATUS='A' AND M.CODCFO=" + q(cfo) + " AND M.CODTMV IN (SELECT CODTMV FROM TTMV WHERE CODCOLIGADA=M.CODCOLIGADA AND CODTMVPED IS NOT NULL) " +
-                "AND (C.IDCARGA IS NULL OR C.IDCARGA=" + parseInt(carga) + ") ORDER BY M.NUMEROMOV, L.NSEQITMMOV", function (r) {
+            sql('lotespedidos', { codcfo: cfo, idcarga: parseInt(carga) || 0 }, function (r) {
                 $.each(r, function (i, l) {
                     $('#lotes tbody').append($('<tr>').append(
                         $('<td>').append($('<input type="checkbox" class="lote">').prop('checked', l.IDCARGA != null).data(l)),
@@ -47,9 +43,7 @@
             var cfo = $('#codcfo').val();
             $('#cargas tbody').empty();
             if (!cfo) return;
-            sql("SELECT C.IDCARGA, MIN(C.RECCREATEDON) DATA, COUNT(DISTINCT C.IDMOV) PEDIDOS, COUNT(C.IDLOTE) LOTES, SUM(Z.QUANTIDADELIQUIDA) QUANTIDADE, MAX(C.IDVEICULO) IDVEICULO, MAX(C.IDMOTORISTA) IDMOTORISTA, " +
-                "MAX(C.PLACA1) PLACA1, MAX(C.PLACA2) PLACA2, MAX(C.CODTRA) CODTRA, MAX(C.STATUS) STATUS FROM ZMDCARGAS C LEFT JOIN ZLOTEPRDCOMPL Z ON Z.IDLOTE=C.IDLOTE AND Z.CODCOLIGADA=C.CODCOLIGADA " +
-                "WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.CODCFO=" + q(cfo) + " GROUP BY C.IDCARGA ORDER BY C.IDCARGA DESC", function (r) {
+            sql('cargascliente', { codcfo: cfo }, function (r) {
                 $.each(r, function (i, c) {
                     $('#cargas tbody').append($('<tr>').append(
                         $('<td>').text(c.IDCARGA), $('<td>').text(new Date(parseInt(c.DATA.substr(6))).toLocaleString('pt-BR')), $('<td>').text(c.PEDIDOS),
@@ -101,7 +95,7 @@
             });
         }
         function faturar(idcarga) {
-            sql('SELECT DISTINCT IDMOV FROM ZMDCARGAS WHERE CODCOLIGADA=@CODCOLIGADA AND IDCARGA=' + parseInt(idcarga), function (r) {
+            sql('movimentoscarga', { idcarga: parseInt(idcarga) }, function (r) {
                 var ids = $.map(r, function (m) { return m.IDMOV; }), xml = '<MovFaturamentoProcParams><CodColigada>@CODCOLIGADA</CodColigada><CodFilial>@CODFILIAL</CodFilial>' +
                     '<CodTmvOrigem>@codtmvorigem</CodTmvOrigem><CodTmvDestino>@codtmvdestino</CodTmvDestino><DataEmissao>@database</DataEmissao>';
                 $.each(ids, function (i, id) { xml += '<IdMov>' + id + '</IdMov>'; });
@@ -112,10 +106,10 @@
             });
         }
         $(function () {
-            sql('SELECT CODCFO, NOMEFANTASIA, EMAIL FROM FCFO WHERE CODCOLIGADA=@CODCOLIGADA AND PAGREC IN (1, 3) ORDER BY NOMEFANTASIA', function (r) {
+            sql('clientesemail', {}, function (r) {
                 $.each(r, function (i, c) { $('#codcfo').append($('<option>').val(c.CODCFO).text(c.NOMEFANTASIA).data('email', c.EMAIL)); });
             });
-            sql('SELECT IDVEICULO, DESCRICAO, PLACA FROM TVEICULOS ORDER BY DESCRICAO', function (r) {
+            sql('veiculos', {}, function (r) {
                 $.each(r, function (i, v) { $('#idveiculo').append($('<option>').val(v.IDVEICULO).text(v.DESCRICAO + ' - ' + v.PLACA)); });
             });
             $('#codcfo').change(function () { $('#destinatarios').val($('#codcfo option:selected').data('email') || ''); abrir(''); cargas(); });

@@ -7,20 +7,19 @@
     </form>
     <script>
         var id = new URLSearchParams(location.search).get('id');
-        function q(v) { return "'" + v.replace(/'/g, "''") + "'"; }
         if (id) {
             $('#codigo').val(id).prop('disabled', true);
-            $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZCLASSIFICACAO', campos: 'DESCRICAO', key: 'CODCLASSIFICACAO=' + q(id) }, function (r) {
+            $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZCLASSIFICACAO', campos: 'DESCRICAO', key: JSON.stringify({ CODCLASSIFICACAO: id }) }, function (r) {
                 if (r.length) $('#descricao').val(r[0].DESCRICAO);
             });
         }
         // grava pelo formulário genérico (webservices postform)
         function grava() {
             if (!$('#codigo').val() || !$('#descricao').val()) { toastr.warning('Informe o código e a descrição !'); return; }
-            var key = 'CODCLASSIFICACAO=' + q($('#codigo').val());
+            var key = JSON.stringify({ CODCLASSIFICACAO: $('#codigo').val() });
             $.post('webservices.asmx/postform', id
-                ? { fields: ', DESCRICAO=' + q($('#descricao').val()), values: '', key: key, table: 'ZCLASSIFICACAO', type: 'update', codcoligada: '' }
-                : { fields: ', CODCLASSIFICACAO, DESCRICAO', values: ', ' + q($('#codigo').val()) + ', ' + q($('#descricao').val()), key: key, table: 'ZCLASSIFICACAO', type: 'insert', codcoligada: '' },
+                ? { fields: JSON.stringify({ DESCRICAO: $('#descricao').val() }), values: '', key: key, table: 'ZCLASSIFICACAO', type: 'update', codcoligada: '' }
+                : { fields: JSON.stringify({ CODCLASSIFICACAO: $('#codigo').val(), DESCRICAO: $('#descricao').val() }), values: '', key: key, table: 'ZCLASSIFICACAO', type: 'insert', codcoligada: '' },
                 function (r) {
                     if ($(r).text() != 'true') { toastr.warning($(r).text()); return; }
                     if (!id) location.href = 'classedit.aspx?id=' + encodeURIComponent($('#codigo').val()); else toastr.success('Classificação gravada !');

@@ -65,7 +65,7 @@
         function carrega() {
             if (caixa == '') return;
             $('#numbox').attr('readonly', 'true');
-            $.getJSON('singledit.aspx', { get: 'TirasDataServer', filter: " AND NUMBOX='" + caixa.replace(/'/g, "''") + "'" }, function (r) {
+            $.getJSON('singledit.aspx', { get: 'TirasDataServer', filter: caixa }, function (r) {
                 if (!r.length) return;
                 $('#pesobruto').val(r[0].PESOBRUTO); $('#pesoliquido').val(r[0].PESOLIQUIDO); $('#codclassificacao').val(r[0].CODCLASSIFICACAO);
                 $('#totqtd').text(r[0].QUANTIDADE); $('#totm2').text(r[0].M2); $('#totft2').text(r[0].FT2); $('#material').text(r[0].MATERIALCHAPA); $('#bloco').text(r[0].BLOCK);

@@ -7,7 +7,7 @@
             <input type="button" value="Gravar" onclick="gravar()" /> <input type="button" value="Excluir" onclick="excluir()" /> <input type="button" value="Novo" onclick="location.href = 'defpage.aspx?id=-1'" />
             <a href="defpage.aspx">Voltar</a>
         </div>
-        <table id="lista" class="table" data-sql="SELECT CODDEFEITO CODIGO, DESCRICAO FROM ZSDDEFEITO(NOLOCK) ORDER BY CODDEFEITO" data-edit="defpage.aspx">
+        <table id="lista" class="table" data-sql="defeitos" data-edit="defpage.aspx">
             <thead><tr><th>Código</th><th>Descrição</th></tr></thead><tbody></tbody>
         </table>
     </form>

@@ -80,15 +80,13 @@
         }
         function addprocesso() {
             var atv = $('#atvprocesso').val();
-            $.get('singledit.aspx', { get: 'queryexec', token: 'YOUR_ACCESS_TOKEN',
-                sql: "INSERT INTO KATVESTRUTURA (CODCOLIGADA, CODFILIAL, CODESTRUTURA, CODATIVIDADE, FAZPARTEMODELOBASE, PERMITEEXCLUSAO, RECCREATEDBY, RECCREATEDON, RECMODIFIEDBY, RECMODIFIEDON) " +
-                    "VALUES (@CODCOLIGADA, <%= Session["codfilial"] %>, " + sqlv(idreg) + ", " + sqlv(atv) + ", 1, 1, '@CODUSUARIO', GETDATE(), '@CODUSUARIO', GETDATE())" }, function (r) {
+            $.get('singledit.aspx', { get: 'queryexec', token: 'YOUR_ACCESS_TOKEN', sql: 'addprocesso', codestrutura: idreg, codatividade: atv }, function (r) {
                 if (r == '"retorno:ok"') location.reload(); else toastr.warning(r);
             }, 'text');
         }
         $(function () {
             if (idreg == '-1') $('#dureza, #atvprocesso, #frmEdit input[type=button]').not('[value=Gravar]').prop('disabled', true);
-            else $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'KESTRUTURA', campos: 'DUREZA', key: chave(idreg) + ' AND CODCOLIGADA=@CODCOLIGADA' }, function (r) { if (r.length) $('#dureza').val(r[0].DUREZA); });
+            else $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'KESTRUTURA', campos: 'DUREZA', key: JSON.stringify($.extend(chave(idreg), { CODCOLIGADA: '@CODCOLIGADA' })) }, function (r) { if (r.length) $('#dureza').val(r[0].DUREZA); });
             if (localStorage.getItem('kestrutura.componente.in')) { localStorage.removeItem('kestrutura.componente.in'); toastr.success('Componente gravado !'); }
         });
     </script>

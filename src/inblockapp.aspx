@@ -9,16 +9,15 @@
     </form>
     <script>
         var coligada = '<%= Session["codcoligada"] %>', filial = '<%= Session["codfilial"] %>';
-        function opcoes(sel, tabela, campos, key) {
-            $.getJSON('singledit.aspx', { get: 'getedit', tabela: tabela, campos: campos, key: key }, function (r) {
+        function opcoes(sel, tabela, campos, key, ordem) {
+            $.getJSON('singledit.aspx', { get: 'getedit', tabela: tabela, campos: campos, key: JSON.stringify(key), ordem: ordem }, function (r) {
                 $.each(r, function (i, o) { $(sel).append($('<option>').val(o.COD).text(o.COD + ' - ' + o.NOME)); });
             });
         }
         function blocos() {
             $('#blocos tbody').empty();
             // blocos lançados que ainda não estão em nenhum movimento
-            $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOTEPRDCOMPL', campos: 'IDLOTE, IDPRD, RGLOTE, DESCRICAOLOTE, QUANTIDADELIQUIDA',
-                key: "CODCOLIGADA=@CODCOLIGADA AND DESCRICAOLOTE LIKE 'BLOCO%' AND IDLOTE NOT IN (SELECT IDLOTE FROM TITMLOTEPRD(NOLOCK) WHERE CODCOLIGADA=ZLOTEPRDCOMPL.CODCOLIGADA) ORDER BY RGLOTE" }, function (r) {
+            $.getJSON('singledit.aspx', { get: 'getquerysql', sql: 'blocossemmov' }, function (r) {
                 $.each(r, function (i, b) {
                     $('#blocos tbody').append($('<tr>').append($('<td>').append($('<input type="checkbox" class="sel">').data('bloco', b)),
                         $('<td>').text(b.RGLOTE), $('<td>').text(b.DESCRICAOLOTE), $('<td>').text(b.QUANTIDADELIQUIDA)));
@@ -41,8 +40,8 @@
                 blocos();
             });
         }
-        opcoes('#codtmv', 'TTMV', 'CODTMV COD, NOME', 'CODCOLIGADA=@CODCOLIGADA ORDER BY CODTMV');
-        opcoes('#codloc', 'TLOC', 'CODLOC COD, NOME', 'CODCOLIGADA=@CODCOLIGADA AND CODFILIAL=' + filial + ' ORDER BY CODLOC');
+        opcoes('#codtmv', 'TTMV', 'CODTMV COD, NOME', { CODCOLIGADA: '@CODCOLIGADA' }, 'CODTMV');
+        opcoes('#codloc', 'TLOC', 'CODLOC COD, NOME', { CODCOLIGADA: '@CODCOLIGADA', CODFILIAL: filial }, 'CODLOC');
         blocos();
     </script>
 </asp:Content>

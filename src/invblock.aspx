@@ -21,7 +21,7 @@
                         OnSorted="GridView1_Sorted" EmptyDataText="Nenhum bloco encontrado.">
                         <Columns>
                             <asp:TemplateField><ItemTemplate>
-                                <input type="checkbox" class="sel" value='IDLOTE=<%# Eval("IDLOTE") %> AND CODCOLIGADA=<%# Eval("CODCOLIGADA") %>' />
+                                <input type="checkbox" class="sel" value='<%# Eval("IDLOTE") %>' />
                                 <a target="_blank" href='loteeditbloco.aspx?idlote=<%# Eval("IDLOTE") %>&colig=<%# Eval("CODCOLIGADA") %>'>Editar</a>
                             </ItemTemplate></asp:TemplateField>
                             <asp:TemplateField HeaderText="Bloco" SortExpression="NUMBLORIGEM"><ItemTemplate>
@@ -63,9 +63,9 @@
     <script src="lote.js"></script>
     <script>
         function alterablocos() {
-            var lotes = $('.sel:checked').map(function () { return this.value; }).get(), z = campos('z', true);
+            var lotes = $('.sel:checked').map(function () { return this.value; }).get();
             if (!lotes.length) { toastr.warning('Marque os blocos !'); return; }
-            $.post('webservices.asmx/ChangeMultiBlocos', { lotes: lotes.join(';'), camposzlote: z.length ? ', ' + z.join(', ') : '', campostlote: campos('t', true).join(', '), camposcompl: '' }, function (x) {
+            $.post('webservices.asmx/ChangeMultiBlocos', { lotes: lotes.join(';'), camposzlote: campos('z', true), campostlote: campos('t', true), camposcompl: '' }, function (x) {
                 var r = $(x).find('string').text();
                 if (r != 'true') toastr.warning(r); else { toastr.success('Blocos alterados !'); $('#btnfiltro').click(); }
             });

@@ -8,14 +8,14 @@
     <script>
         var id = parseInt(new URLSearchParams(location.search).get('id')) || 0, campos = ['COMPRIMENTO', 'LARGURA', 'ESPESSURA'];
         function salvar() {
-            var f = '';
-            $.each(campos, function (i, c) { var v = parseFloat($('#' + c).val().replace(',', '.')); f += ', ' + c + '=' + (isNaN(v) ? 'NULL' : v); });
-            $.post('webservices.asmx/postform', { fields: f, values: '', key: 'IDPRD=' + id, table: 'TPRD', type: 'update', codcoligada: '' }, function (x) {
+            var f = {};
+            $.each(campos, function (i, c) { var v = parseFloat($('#' + c).val().replace(',', '.')); f[c] = isNaN(v) ? null : v; });
+            $.post('webservices.asmx/postform', { fields: JSON.stringify(f), values: '', key: JSON.stringify({ IDPRD: id }), table: 'TPRD', type: 'update', codcoligada: '' }, function (x) {
                 var r = $(x).find('string').text();
                 if (r == 'true') toastr.success('Medidas gravadas !'); else toastr.warning(r);
             });
         }
-        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'TPRD', campos: 'CODIGOPRD, NOMEFANTASIA, ' + campos.join(', '), key: 'IDPRD=' + id + ' AND CODCOLIGADA=@CODCOLIGADA' }, function (r) {
+        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'TPRD', campos: 'CODIGOPRD, NOMEFANTASIA, ' + campos.join(', '), key: JSON.stringify({ IDPRD: id, CODCOLIGADA: '@CODCOLIGADA' }) }, function (r) {
             if (!r.length) return;
             $('#produto').text(r[0].CODIGOPRD + ' - ' + r[0].NOMEFANTASIA);
             $.each(campos, function (i, c) { $('#' + c).val(r[0][c]); });

@@ -3,7 +3,7 @@
     <form id="form1" runat="server">
         <h3>Clientes</h3>
         <p><input type="button" value="Novo" onclick="location.href = 'customedit.aspx?id=-1'" /></p>
-        <table id="lista" class="table" data-sql="SELECT CODCFO CODIGO, NOME DESCRICAO FROM FCFO(NOLOCK) WHERE PAGREC IN (1, 3) ORDER BY NOME" data-edit="customedit.aspx">
+        <table id="lista" class="table" data-sql="listacfo" data-edit="customedit.aspx">
             <thead><tr><th>Código</th><th>Nome</th></tr></thead><tbody></tbody>
         </table>
     </form>

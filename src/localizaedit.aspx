@@ -9,12 +9,11 @@
     </form>
     <script>
         var codigo = new URLSearchParams(location.search).get('codigo');
-        function q(v) { return "'" + v.replace(/'/g, "''") + "'"; }
         function grava(tipo) {
             var cod = $.trim($('#codlocalizacao').val());
             if (cod == '') { toastr.warning('Informe o código !'); return; }
-            $.post('webservices.asmx/postform', { fields: tipo == 'insert' ? ', CODLOCALIZACAO, DESCRICAO' : ', DESCRICAO=' + q($('#descricao').val()),
-                values: tipo == 'insert' ? ', ' + q(cod) + ', ' + q($('#descricao').val()) : '', key: 'CODLOCALIZACAO=' + q(cod),
+            $.post('webservices.asmx/postform', { fields: JSON.stringify(tipo == 'insert' ? { CODLOCALIZACAO: cod, DESCRICAO: $('#descricao').val() } : { DESCRICAO: $('#descricao').val() }),
+                values: '', key: JSON.stringify({ CODLOCALIZACAO: cod }),
                 table: 'ZLOCALIZACAO', type: tipo, codcoligada: '' }, function (x) {
                 var r = $(x).find('string').text();
                 if (r != 'true') toastr.warning(r); else location.href = 'localiza.aspx';
@@ -22,7 +21,7 @@
         }
         if (codigo) {
             $('#codlocalizacao').val(codigo).prop('readonly', true);
-            $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOCALIZACAO', campos: 'DESCRICAO', key: 'CODLOCALIZACAO=' + q(codigo) + ' AND CODCOLIGADA=@CODCOLIGADA' }, function (r) {
+            $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOCALIZACAO', campos: 'DESCRICAO', key: JSON.stringify({ CODLOCALIZACAO: codigo, CODCOLIGADA: '@CODCOLIGADA' }) }, function (r) {
                 if (r.length) $('#descricao').val(r[0].DESCRICAO);
             });
         } else $('#btnexcluir').hide();

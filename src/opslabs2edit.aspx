@@ -177,7 +177,7 @@
             if (ordem == '-1') { $('#numordem').text(novaordem); $('#codordem').val(novaordem); $('#dscstatus').text('Nova'); return; }
             $('#numordem').text(ordem); $('#codordem').val(ordem);
             $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'KORDEM', campos: 'DTHRINICIALEFET, DTHRFINALEFET, DTHRFINALORIGINAL, DSCORDEM, TERCEIRIZADO, STATUS',
-                key: "CODORDEM='" + ordem.replace(/'/g, "''") + "' AND CODCOLIGADA=@CODCOLIGADA" }, function (r) {
+                key: JSON.stringify({ CODORDEM: ordem, CODCOLIGADA: '@CODCOLIGADA' }) }, function (r) {
                 if (!r.length) return;
                 $('#dthrinicialefet').val(dh(r[0].DTHRINICIALEFET)); $('#dthrfinalefet').val(dh(r[0].DTHRFINALEFET));
                 $('#dthrfinaloriginal').val(dh(r[0].DTHRFINALORIGINAL).substr(0, 10)); $('#dscordem').val(r[0].DSCORDEM);

@@ -21,10 +21,7 @@
         function lista() {
             $('#pedidos tbody').empty();
             var st = $('#status').val();
-            $.getJSON('singledit.aspx', { get: 'getquerysql', sql: "SELECT M.IDMOV, M.NUMEROMOV, M.DATAEMISSAO, F.NOMEFANTASIA CLIENTE, M.STATUS, " +
-                "(SELECT COUNT(*) FROM TITMMOV WHERE IDMOV=M.IDMOV AND CODCOLIGADA=M.CODCOLIGADA) ITENS, (SELECT SUM(QUANTIDADE+COALESCE(QUANTIDADECONCLUIDA,0)) FROM TITMMOV WHERE IDMOV=M.IDMOV AND CODCOLIGADA=M.CODCOLIGADA) QUANTIDADE, " +
-                "(SELECT SUM(VALORTOTALITEM) FROM TITMMOV WHERE IDMOV=M.IDMOV AND CODCOLIGADA=M.CODCOLIGADA) VALOR FROM TMOV M LEFT JOIN FCFO F ON F.CODCOLIGADA=M.CODCOLCFO AND F.CODCFO=M.CODCFO " +
-                "WHERE M.CODCOLIGADA=@CODCOLIGADA AND M.CODTMV='<%= System.Configuration.ConfigurationManager.AppSettings["carregamentomi"] %>'" + (st ? " AND M.STATUS='" + st + "'" : '') + " ORDER BY M.NUMEROMOV DESC" }, function (r) {
+            $.getJSON('singledit.aspx', { get: 'getquerysql', sql: 'pedidosmi', codtmv: '<%= System.Configuration.ConfigurationManager.AppSettings["carregamentomi"] %>', status: st || '' }, function (r) {
                 $.each(r, function (i, m) {
                     $('#pedidos tbody').append($('<tr>').append(
                         $('<td>').append($('<input type="checkbox" class="pedido">').val(m.IDMOV)),

@@ -21,8 +21,7 @@
     </form>
     <script>
         var idmov = new URLSearchParams(location.search).get('idmov') || '-1', codtmv = '<%= System.Configuration.ConfigurationManager.AppSettings["carregamentomi"] %>', numero = '';
-        function q(v) { return "'" + String(v).replace(/'/g, "''") + "'"; }
-        function sql(s, f) { $.getJSON('singledit.aspx', { get: 'getquerysql', sql: s }, f); }
+        function sql(s, p, f) { $.getJSON('singledit.aspx', $.extend({ get: 'getquerysql', sql: s }, p), f); }
         function dia(v) { if (!v) return ''; var d = new Date(parseInt(v.substr(6))); return d.getFullYear() + '-' + ('0' + (d.getMonth() + 1)).slice(-2) + '-' + ('0' + d.getDate()).slice(-2); }
         function item(l) {
             var total = function () { return (parseFloat(l.QUANTIDADE) * parseFloat($(tr).find('.preco').val() || 0)).toFixed(2); };
@@ -35,10 +34,7 @@
         function estoque() {
             $('#estoque tbody').empty();
             var no = $('.item').map(function () { return $(this).data('IDLOTE'); }).get().concat([0]).join(','), f = $('#filtro').val();
-            sql("SELECT TOP 50 Z.IDLOTE, Z.IDPRD, Z.RGLOTE, Z.DESCRICAOLOTE, Z.QUANTIDADELIQUIDA QUANTIDADE FROM ZLOTEPRDCOMPL Z JOIN TLOTEPRD T ON T.IDLOTE=Z.IDLOTE AND T.CODCOLIGADA=Z.CODCOLIGADA AND T.IDSTATUS=1 " +
-                "WHERE Z.CODCOLIGADA=@CODCOLIGADA AND Z.IDLOTE IN (SELECT IDLOTE FROM TLOTEPRDLOC WHERE CODCOLIGADA=Z.CODCOLIGADA AND SALDOFISICO2>0) AND Z.IDLOTE NOT IN (" + no + ") AND Z.IDLOTE NOT IN (SELECT L.IDLOTE FROM TITMLOTEPRD L JOIN TMOV M ON M.IDMOV=L.IDMOV AND M.CODCOLIGADA=L.CODCOLIGADA " +
-                "WHERE M.CODCOLIGADA=Z.CODCOLIGADA AND M.CODTMV=" + q(codtmv) + " AND M.STATUS='A' AND M.IDMOV<>" + parseInt(idmov) + ")" +
-                (f ? " AND (Z.RGLOTE LIKE " + q(f + '%') + " OR Z.DESCRICAOLOTE LIKE " + q('%' + f + '%') + ")" : '') + " ORDER BY Z.RGLOTE", function (r) {
+            sql('estoquemi', { no: no, codtmv: codtmv, idmov: parseInt(idmov), filtro: f || '' }, function (r) {
                 $.each(r, function (i, l) {
                     var preco = $('<input size="8">');
                     $('#estoque tbody').append($('<tr>').append($('<td>').text(l.RGLOTE), $('<td>').text(l.DESCRICAOLOTE), $('<td>').text(l.QUANTIDADE), $('<td>').append(preco),
@@ -71,17 +67,16 @@
         }
         $(function () {
             $('#dataemissao').val(new Date().toISOString().substr(0, 10));
-            sql('SELECT CODCFO, NOMEFANTASIA FROM FCFO WHERE CODCOLIGADA=@CODCOLIGADA AND PAGREC IN (1, 3) ORDER BY NOMEFANTASIA', function (r) {
+            sql('clientes', {}, function (r) {
                 $.each(r, function (i, c) { $('#codcfo').append($('<option>').val(c.CODCFO).text(c.NOMEFANTASIA)); });
-                sql('SELECT CODLOC, NOME FROM TLOC WHERE CODCOLIGADA=@CODCOLIGADA AND CODFILIAL=@CODFILIAL ORDER BY CODLOC', function (r) {
+                sql('locais', {}, function (r) {
                     $.each(r, function (i, c) { $('#codloc').append($('<option>').val(c.CODLOC).text(c.CODLOC + ' - ' + c.NOME)); });
                     if (idmov == '-1') { estoque(); return; }
-                    sql('SELECT NUMEROMOV, CODCFO, DATAEMISSAO, CODLOC, STATUS FROM TMOV WHERE CODCOLIGADA=@CODCOLIGADA AND IDMOV=' + parseInt(idmov), function (r) {
+                    sql('pedido', { idmov: parseInt(idmov) }, function (r) {
                         if (!r.length) return;
                         numero = r[0].NUMEROMOV; $('#numeromov').text(numero); $('#situacao').text(r[0].STATUS == 'A' ? 'Em aberto' : 'Concluído');
                         $('#codcfo').val(r[0].CODCFO); $('#dataemissao').val(dia(r[0].DATAEMISSAO)); $('#codloc').val(r[0].CODLOC);
-                        sql('SELECT L.IDLOTE, I.IDPRD, Z.RGLOTE, Z.DESCRICAOLOTE, L.QUANTIDADE2 QUANTIDADE, I.PRECOUNITARIO FROM TITMMOV I JOIN TITMLOTEPRD L ON L.IDMOV=I.IDMOV AND L.NSEQITMMOV=I.NSEQITMMOV AND L.CODCOLIGADA=I.CODCOLIGADA ' +
-                            'JOIN ZLOTEPRDCOMPL Z ON Z.IDLOTE=L.IDLOTE AND Z.CODCOLIGADA=L.CODCOLIGADA WHERE I.CODCOLIGADA=@CODCOLIGADA AND I.IDMOV=' + parseInt(idmov) + ' ORDER BY I.NSEQITMMOV', function (r) {
+                        sql('itenspedido', { idmov: parseInt(idmov) }, function (r) {
                             $.each(r, function (i, l) { item(l); });
                             estoque();
                         });

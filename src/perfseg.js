@@ -14,7 +14,7 @@ $.getJSON('singledit.aspx?get=UserDataServer', function (usuarios) {
 });
 $('#usuario').change(function () {
     $('.recurso').prop('checked', false);
-    $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZZALTATORPERMIS', campos: 'RECURSO', key: "CODUSUARIO='" + $(this).val().replace(/'/g, "''") + "'" }, function (permis) {
+    $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZZALTATORPERMIS', campos: 'RECURSO', key: JSON.stringify({ CODUSUARIO: $(this).val() }) }, function (permis) {
         $.each(permis, function (i, p) { $('.recurso[value="' + p.RECURSO + '"]').prop('checked', true); });
     });
 });

@@ -25,9 +25,9 @@
     </form>
     <script>
         $('#nomeprd').on('input', function () {
-            var nome = $(this).val().replace(/'/g, "''");
+            var nome = $(this).val();
             if (nome.length < 2) return;
-            $.getJSON('singledit.aspx', { get: 'querysql', sql: "SELECT TOP 50 IDPRD, CODIGOPRD, NOMEFANTASIA FROM TPRD(NOLOCK) WHERE CODCOLIGADA=<%= Session["codcoligada"] %> AND INATIVO=0 AND NOMEFANTASIA LIKE '%" + nome + "%' ORDER BY NOMEFANTASIA" }, function (r) {
+            $.getJSON('singledit.aspx', { get: 'querysql', sql: 'produtos', nome: nome }, function (r) {
                 $('#idproduto').empty();
                 $.each(r, function (i, p) { $('#idproduto').append($('<option>').val(p.IDPRD).text(p.CODIGOPRD + ' - ' + p.NOMEFANTASIA)); });
             });

@@ -20,7 +20,7 @@
         </asp:SqlDataSource>
     </form>
     <script>
-        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'GCOLIGADA', campos: 'CODCOLIGADA, NOME', key: 'CODCOLIGADA<>@CODCOLIGADA ORDER BY CODCOLIGADA' }, function (r) {
+        $.getJSON('singledit.aspx', { get: 'getquerysql', sql: 'outrascoligadas' }, function (r) {
             $.each(r, function (i, c) { $('#coligadadestino').append($('<option>').val(c.CODCOLIGADA).text(c.CODCOLIGADA + ' - ' + c.NOME)); });
         });
         function replica() {

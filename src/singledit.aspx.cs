@@ -19,11 +19,86 @@ using System.Xml.Serialization;
 using Newtonsoft.Json;
 using System.Net.Http;
 using Zaltator.classes;
+using System.Text.RegularExpressions;
 
 namespace Zaltator
 {
     public partial class singledit : System.Web.UI.Page
     {
+        // Consultas e comandos que as páginas pedem pelo nome (sql=): o texto fica no servidor e do pedido vêm só os valores,
+        // como parâmetros (@nome é o parâmetro nome da query string; @CODCOLIGADA, @CODFILIAL, @CODLOC e @CODUSUARIO vêm da sessão)
+        static readonly Dictionary<string, string> consultas = new Dictionary<string, string>
+        {
+            // tracker
+            { "lote", "SELECT Z.DESCRICAOLOTE, Z.QUANTIDADELIQUIDA, Z.CODLOCALIZACAO, S.DESCRICAO STATUS FROM ZLOTEPRDCOMPL Z LEFT JOIN TLOTEPRD T ON T.IDLOTE=Z.IDLOTE AND T.CODCOLIGADA=Z.CODCOLIGADA " +
+                "LEFT JOIN TSTATUSLOTEPRD S ON S.IDSTATUS=T.IDSTATUS WHERE Z.CODCOLIGADA=@CODCOLIGADA AND Z.RGLOTE=@rglote" },
+            { "movimentoslote", "SELECT M.IDMOV, M.NUMEROMOV, M.CODTMV, (SELECT NOME FROM TTMV WHERE CODTMV=M.CODTMV AND CODCOLIGADA=M.CODCOLIGADA) NOMETMV, M.DATAEMISSAO, M.CODCFO, L.QUANTIDADE2, M.STATUS FROM TITMLOTEPRD L " +
+                "JOIN TMOV M ON M.IDMOV=L.IDMOV AND M.CODCOLIGADA=L.CODCOLIGADA WHERE L.CODCOLIGADA=@CODCOLIGADA AND L.IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL WHERE CODCOLIGADA=@CODCOLIGADA AND RGLOTE=@rglote) ORDER BY M.IDMOV" },
+            { "cargaslote", "SELECT C.IDCARGA, C.RECCREATEDON, F.NOMEFANTASIA CLIENTE, M.NUMEROMOV FROM ZMDCARGAS C LEFT JOIN FCFO F ON F.CODCOLIGADA=C.CODCOLIGADA AND F.CODCFO=C.CODCFO LEFT JOIN TMOV M ON M.IDMOV=C.IDMOV AND M.CODCOLIGADA=C.CODCOLIGADA " +
+                "WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL WHERE CODCOLIGADA=@CODCOLIGADA AND RGLOTE=@rglote)" },
+            // trackship
+            { "carga", "SELECT MIN(C.RECCREATEDON) DATA, MAX(C.CODCFO) CODCFO, MAX(F.NOMEFANTASIA) CLIENTE, MAX(V.DESCRICAO) VEICULO, MAX(COALESCE(C.PLACA1, V.PLACA)) PLACA, MAX(C.RECCREATEDBY) USUARIO " +
+                "FROM ZMDCARGAS C LEFT JOIN FCFO F ON F.CODCOLIGADA=C.CODCOLIGADA AND F.CODCFO=C.CODCFO LEFT JOIN TVEICULOS V ON V.IDVEICULO=C.IDVEICULO WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.IDCARGA=@idcarga" },
+            { "lotescarga", "SELECT M.NUMEROMOV, C.NSEQITMMOV, Z.RGLOTE, Z.DESCRICAOLOTE, Z.QUANTIDADELIQUIDA, M.STATUS FROM ZMDCARGAS C JOIN TMOV M ON M.IDMOV=C.IDMOV AND M.CODCOLIGADA=C.CODCOLIGADA " +
+                "LEFT JOIN ZLOTEPRDCOMPL Z ON Z.IDLOTE=C.IDLOTE AND Z.CODCOLIGADA=C.CODCOLIGADA WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.IDCARGA=@idcarga ORDER BY M.NUMEROMOV, C.NSEQITMMOV" },
+            { "notascarga", "SELECT DISTINCT N.IDMOV, N.NUMEROMOV, N.CODTMV, N.DATAEMISSAO, P.NUMEROMOV PEDIDO FROM TMOVRELAC R JOIN TMOV N ON N.IDMOV=R.IDMOVDESTINO AND N.CODCOLIGADA=R.CODCOLDESTINO " +
+                "JOIN TMOV P ON P.IDMOV=R.IDMOVORIGEM AND P.CODCOLIGADA=R.CODCOLORIGEM WHERE R.CODCOLORIGEM=@CODCOLIGADA AND R.IDMOVORIGEM IN (SELECT IDMOV FROM ZMDCARGAS WHERE CODCOLIGADA=@CODCOLIGADA AND IDCARGA=@idcarga)" },
+            // cargamont
+            { "lotespedidos", "SELECT L.IDMOV, L.NSEQITMMOV, L.IDLOTE, M.NUMEROMOV, Z.RGLOTE, Z.DESCRICAOLOTE, L.QUANTIDADE2, C.IDCARGA FROM TITMLOTEPRD L JOIN TMOV M ON M.IDMOV=L.IDMOV AND M.CODCOLIGADA=L.CODCOLIGADA " +
+                "JOIN ZLOTEPRDCOMPL Z ON Z.IDLOTE=L.IDLOTE AND Z.CODCOLIGADA=L.CODCOLIGADA LEFT JOIN ZMDCARGAS C ON C.IDLOTE=L.IDLOTE AND C.IDMOV=L.IDMOV AND C.CODCOLIGADA=L.CODCOLIGADA " +
+                "WHERE M.CODCOLIGADA=@CODCOLIGADA AND M.STATUS='A' AND M.CODCFO=@codcfo AND M.CODTMV IN (SELECT CODTMV FROM TTMV WHERE CODCOLIGADA=M.CODCOLIGADA AND CODTMVPED IS NOT NULL) " +
+                "AND (C.IDCARGA IS NULL OR C.IDCARGA=@idcarga) ORDER BY M.NUMEROMOV, L.NSEQITMMOV" },
+            { "cargascliente", "SELECT C.IDCARGA, MIN(C.RECCREATEDON) DATA, COUNT(DISTINCT C.IDMOV) PEDIDOS, COUNT(C.IDLOTE) LOTES, SUM(Z.QUANTIDADELIQUIDA) QUANTIDADE, MAX(C.IDVEICULO) IDVEICULO, MAX(C.IDMOTORISTA) IDMOTORISTA, " +
+                "MAX(C.PLACA1) PLACA1, MAX(C.PLACA2) PLACA2, MAX(C.CODTRA) CODTRA, MAX(C.STATUS) STATUS FROM ZMDCARGAS C LEFT JOIN ZLOTEPRDCOMPL Z ON Z.IDLOTE=C.IDLOTE AND Z.CODCOLIGADA=C.CODCOLIGADA " +
+                "WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.CODCFO=@codcfo GROUP BY C.IDCARGA ORDER BY C.IDCARGA DESC" },
+            { "movimentoscarga", "SELECT DISTINCT IDMOV FROM ZMDCARGAS WHERE CODCOLIGADA=@CODCOLIGADA AND IDCARGA=@idcarga" },
+            { "clientesemail", "SELECT CODCFO, NOMEFANTASIA, EMAIL FROM FCFO WHERE CODCOLIGADA=@CODCOLIGADA AND PAGREC IN (1, 3) ORDER BY NOMEFANTASIA" },
+            { "veiculos", "SELECT IDVEICULO, DESCRICAO, PLACA FROM TVEICULOS ORDER BY DESCRICAO" },
+            // ordermi, ordermiedit, cargami
+            { "pedidosmi", "SELECT M.IDMOV, M.NUMEROMOV, M.DATAEMISSAO, F.NOMEFANTASIA CLIENTE, M.STATUS, " +
+                "(SELECT COUNT(*) FROM TITMMOV WHERE IDMOV=M.IDMOV AND CODCOLIGADA=M.CODCOLIGADA) ITENS, (SELECT SUM(QUANTIDADE+COALESCE(QUANTIDADECONCLUIDA,0)) FROM TITMMOV WHERE IDMOV=M.IDMOV AND CODCOLIGADA=M.CODCOLIGADA) QUANTIDADE, " +
+                "(SELECT SUM(VALORTOTALITEM) FROM TITMMOV WHERE IDMOV=M.IDMOV AND CODCOLIGADA=M.CODCOLIGADA) VALOR FROM TMOV M LEFT JOIN FCFO F ON F.CODCOLIGADA=M.CODCOLCFO AND F.CODCFO=M.CODCFO " +
+                "WHERE M.CODCOLIGADA=@CODCOLIGADA AND M.CODTMV=@codtmv AND (@status='' OR M.STATUS=@status) ORDER BY M.NUMEROMOV DESC" },
+            { "estoquemi", "SELECT TOP 50 Z.IDLOTE, Z.IDPRD, Z.RGLOTE, Z.DESCRICAOLOTE, Z.QUANTIDADELIQUIDA QUANTIDADE FROM ZLOTEPRDCOMPL Z JOIN TLOTEPRD T ON T.IDLOTE=Z.IDLOTE AND T.CODCOLIGADA=Z.CODCOLIGADA AND T.IDSTATUS=1 " +
+                "WHERE Z.CODCOLIGADA=@CODCOLIGADA AND Z.IDLOTE IN (SELECT IDLOTE FROM TLOTEPRDLOC WHERE CODCOLIGADA=Z.CODCOLIGADA AND SALDOFISICO2>0) AND ','+@no+',' NOT LIKE '%,'+CAST(Z.IDLOTE AS VARCHAR)+',%' " +
+                "AND Z.IDLOTE NOT IN (SELECT L.IDLOTE FROM TITMLOTEPRD L JOIN TMOV M ON M.IDMOV=L.IDMOV AND M.CODCOLIGADA=L.CODCOLIGADA WHERE M.CODCOLIGADA=Z.CODCOLIGADA AND M.CODTMV=@codtmv AND M.STATUS='A' AND M.IDMOV<>@idmov) " +
+                "AND (@filtro='' OR Z.RGLOTE LIKE @filtro+'%' OR Z.DESCRICAOLOTE LIKE '%'+@filtro+'%') ORDER BY Z.RGLOTE" },
+            { "clientes", "SELECT CODCFO, NOMEFANTASIA FROM FCFO WHERE CODCOLIGADA=@CODCOLIGADA AND PAGREC IN (1, 3) ORDER BY NOMEFANTASIA" },
+            { "locais", "SELECT CODLOC, NOME FROM TLOC WHERE CODCOLIGADA=@CODCOLIGADA AND CODFILIAL=@CODFILIAL ORDER BY CODLOC" },
+            { "pedido", "SELECT NUMEROMOV, CODCFO, DATAEMISSAO, CODLOC, STATUS FROM TMOV WHERE CODCOLIGADA=@CODCOLIGADA AND IDMOV=@idmov" },
+            { "itenspedido", "SELECT L.IDLOTE, I.IDPRD, Z.RGLOTE, Z.DESCRICAOLOTE, L.QUANTIDADE2 QUANTIDADE, I.PRECOUNITARIO FROM TITMMOV I JOIN TITMLOTEPRD L ON L.IDMOV=I.IDMOV AND L.NSEQITMMOV=I.NSEQITMMOV AND L.CODCOLIGADA=I.CODCOLIGADA " +
+                "JOIN ZLOTEPRDCOMPL Z ON Z.IDLOTE=L.IDLOTE AND Z.CODCOLIGADA=L.CODCOLIGADA WHERE I.CODCOLIGADA=@CODCOLIGADA AND I.IDMOV=@idmov ORDER BY I.NSEQITMMOV" },
+            // listas dos cadastros (editform.js, data-sql)
+            { "listacfo", "SELECT CODCFO CODIGO, NOME DESCRICAO FROM FCFO(NOLOCK) WHERE PAGREC IN (1, 3) ORDER BY NOME" },
+            { "listacfo2", "SELECT CODCFO CODIGO, NOME DESCRICAO FROM FCFO(NOLOCK) WHERE PAGREC IN (2, 3) ORDER BY NOME" },
+            { "defeitos", "SELECT CODDEFEITO CODIGO, DESCRICAO FROM ZSDDEFEITO(NOLOCK) ORDER BY CODDEFEITO" },
+            // prodsub (querysql)
+            { "produtos", "SELECT TOP 50 IDPRD, CODIGOPRD, NOMEFANTASIA FROM TPRD(NOLOCK) WHERE CODCOLIGADA=@CODCOLIGADA AND INATIVO=0 AND NOMEFANTASIA LIKE '%'+@nome+'%' ORDER BY NOMEFANTASIA" },
+            // bundle.js, inblockapp, replblocks
+            { "chapalivre", "SELECT IDLOTE, RGLOTE, DESCRICAOLOTE, QUANTIDADELIQUIDA, CODCAVALETE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE RGLOTE=@rglote AND DESCRICAOLOTE LIKE 'CHAPA%' AND CODCOLIGADA=@CODCOLIGADA AND (CODCAVALETE IS NULL OR LEN(CODCAVALETE)<3) " +
+                "AND IDLOTE IN (SELECT IDLOTE FROM TLOTEPRDLOC WHERE CODCOLIGADA=@CODCOLIGADA AND CODLOC='01' AND SALDOFISICO2>0.2 UNION ALL SELECT IDLOTE FROM TLOTETERCEIROS WHERE CODCOLIGADA=@CODCOLIGADA AND CODLOC='01' AND SALDO>0.2)" },
+            { "blocossemmov", "SELECT IDLOTE, IDPRD, RGLOTE, DESCRICAOLOTE, QUANTIDADELIQUIDA FROM ZLOTEPRDCOMPL(NOLOCK) WHERE CODCOLIGADA=@CODCOLIGADA AND DESCRICAOLOTE LIKE 'BLOCO%' " +
+                "AND IDLOTE NOT IN (SELECT IDLOTE FROM TITMLOTEPRD(NOLOCK) WHERE CODCOLIGADA=ZLOTEPRDCOMPL.CODCOLIGADA) ORDER BY RGLOTE" },
+            { "outrascoligadas", "SELECT CODCOLIGADA, NOME FROM GCOLIGADA(NOLOCK) WHERE CODCOLIGADA<>@CODCOLIGADA ORDER BY CODCOLIGADA" },
+            // comandos: fichaedit (queryexec), slabs (multichapas)
+            { "addprocesso", "INSERT INTO KATVESTRUTURA (CODCOLIGADA, CODFILIAL, CODESTRUTURA, CODATIVIDADE, FAZPARTEMODELOBASE, PERMITEEXCLUSAO, RECCREATEDBY, RECCREATEDON, RECMODIFIEDBY, RECMODIFIEDON) " +
+                "VALUES (@CODCOLIGADA, @CODFILIAL, @codestrutura, @codatividade, 1, 1, @CODUSUARIO, GETDATE(), @CODUSUARIO, GETDATE())" },
+            { "qualidadechapas", "UPDATE ZLOTEPRDCOMPL SET CODCLASSIFICACAO=@codclassificacao, ULTIMOUSUARIO=@CODUSUARIO WHERE ','+@vidlote+',' LIKE '%,'+CAST(IDLOTE AS VARCHAR)+',%' AND CODCOLIGADA=@CODCOLIGADA" },
+        };
+
+        SqlCommand Consulta(string nome, SqlConnection con)
+        {
+            SqlCommand cmd = new SqlCommand(consultas[nome ?? ""], con);
+            foreach (Match m in Regex.Matches(cmd.CommandText, @"@\w+"))
+                if (!cmd.Parameters.Contains(m.Value))
+                {
+                    string n = m.Value.Substring(1);
+                    object valor = n == "CODCOLIGADA" ? Session["codcoligada"] : n == "CODFILIAL" ? Session["codfilial"] : n == "CODLOC" ? Session["codlocindustria"] : n == "CODUSUARIO" ? Session["user"] : Request.QueryString[n];
+                    cmd.Parameters.AddWithValue(m.Value, valor ?? "");
+                }
+            return cmd;
+        }
+
         protected void Page_Load(object sender, EventArgs e)
         {
 
@@ -510,6 +585,10 @@ namespace Zaltator
 
                     id = result[0]["value"];
 
+                    // os nomes do formulário são conferidos com as colunas da tabela; os valores vão como parâmetros
+                    HashSet<string> colunas = new classes.DAO().Colunas("TZALTATOR3213");
+                    SqlCommand sql = new SqlCommand();
+
                     foreach (var line in result)
                     {
                         object column_name = line["name"];
@@ -521,32 +600,29 @@ namespace Zaltator
                         }
                         else
                         {
-                            if (column_name.Equals("datareserva"))
+                            if (column_name.Equals("datareserva") || column_name.Equals("id"))
                                 continue;
+                            if (!colunas.Contains(column_name.ToString()))
+                                throw new ArgumentException("Campo inválido: " + column_name);
+                            if (column_value.Equals(""))
+                                column_value = DBNull.Value;
+                            else if (column_name.Equals("datainc"))
+                                column_value = DateTime.Parse(column_value.ToString()).ToString("yyyyMMdd");
+                            string parametro = "@p" + sql.Parameters.Count;
+                            sql.Parameters.AddWithValue(parametro, column_value);
                             if (!insert)
                             {
-                                if (column_value.Equals(""))
-                                    column_value = "null";
-                                if (column_name.Equals("datainc"))
-                                    column_value = DateTime.Parse(column_value.ToString()).ToString("yyyyMMdd");
-                                sqlupdate += column_name + "='" + column_value + "', ";
+                                sqlupdate += column_name + "=" + parametro + ", ";
                             }
                             else
                             {
-                                if (column_value.Equals(""))
-                                    column_value = "null";
-                                if (column_name.Equals("datainc"))
-                                    column_value = DateTime.Parse(column_value.ToString()).ToString("yyyyMMdd");
                                 sqlupdate += column_name + ",";
-                                sqlinsert += column_value + "','";
+                                sqlinsert += parametro + ",";
                             }
                         }
 
                     }
                     #endregion
-
-                    sqlupdate = sqlupdate.Replace("id='" + id + "',", "").Replace("'null'", "null");
-                    sqlinsert = sqlinsert.Replace("'null'", "null");
 
                     SqlConnection con =
                         new SqlConnection(
@@ -555,19 +631,19 @@ namespace Zaltator
                     if (insert)
                     {
                         SQL = "INSERT INTO TZALTATOR3213 (" + sqlupdate.Substring(0, sqlupdate.Length - 1) +
-                              ", USUARIO, DATACREATE) VALUES('" + sqlinsert + Session["user"] + "',getdate())";
+                              ", USUARIO, DATACREATE) VALUES(" + sqlinsert + "@usuario,getdate())";
+                        sql.Parameters.AddWithValue("@usuario", Convert.ToString(Session["user"]));
 
                     }
                     else
                     {
                         SQL = "UPDATE TZALTATOR3213 SET " + sqlupdate.Substring(0, sqlupdate.Length - 2) +
-                              " WHERE ID=" + id;
+                              " WHERE ID=@id";
+                        sql.Parameters.AddWithValue("@id", id);
                     }
 
-                    SqlCommand sql =
-                        new SqlCommand(
-                            SQL,
-                            con);
+                    sql.CommandText = SQL;
+                    sql.Connection = con;
 
                     con.Open();
                     sql.ExecuteNonQuery();
@@ -645,9 +721,7 @@ namespace Zaltator
                     SqlConnection con =
                         new SqlConnection(
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
-                    SqlCommand sql =
-                        new SqlCommand(
-                            sqlQuery.Replace("@CODUSUARIO",Session["user"].ToString()).Replace("@CODCOLIGADA", Session["codcoligada"].ToString()), con);
+                    SqlCommand sql = Consulta(sqlQuery, con);
 
                     con.Open();
                     JavaScriptSerializer serializer;
@@ -725,10 +799,7 @@ namespace Zaltator
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
 
 
-                    SqlCommand sql =
-                        new SqlCommand(
-                            sqlQuery.Replace("'NULL'", "NULL").Replace("@CODUSUARIO", Session["user"].ToString()).Replace("@CODCOLIGADA", Session["codcoligada"].ToString()),
-                            con);
+                    SqlCommand sql = Consulta(sqlQuery, con);
 
                     con.Open();
                     JavaScriptSerializer serializer;
@@ -807,10 +878,7 @@ namespace Zaltator
                     SqlConnection con =
                         new SqlConnection(
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
-                    SqlCommand sql =
-                        new SqlCommand(
-                            sqlQuery.Replace("'NULL'", "NULL").Replace("@CODUSUARIO", Session["user"].ToString()).Replace("@CODCOLIGADA", Session["codcoligada"].ToString()),
-                            con);
+                    SqlCommand sql = Consulta(sqlQuery, con);
 
                     con.Open();
                     JavaScriptSerializer serializer;
@@ -1060,6 +1128,10 @@ namespace Zaltator
                 dynamic result = serializer.DeserializeObject(jsonData);
                 id= idBloco;
 
+                // os nomes do formulário são conferidos com as colunas da tabela; os valores vão como parâmetros
+                HashSet<string> colunas = new classes.DAO().Colunas("TZALTATOR3213");
+                SqlCommand sql = new SqlCommand();
+
                 foreach (var line in result)
                 {
                     object column_name = line["name"];
@@ -1067,36 +1139,38 @@ namespace Zaltator
                     
                     
                         #region change value
+                        if (column_name.Equals("id"))
+                            continue;
+                        if (!colunas.Contains(column_name.ToString()))
+                            throw new ArgumentException("Campo inválido: " + column_name);
                         if (column_value.Equals(""))
                         {
-                            column_value = "null";
+                            column_value = DBNull.Value;
                         }
 
-                        if (column_name.Equals("datainc"))
+                        else if (column_name.Equals("datainc"))
                             column_value = DateTime.Parse(column_value.ToString()).ToString("yyyyMMdd");
 
-                        sqlupdate += column_name + "='" + column_value + "', ";
+                        sqlupdate += column_name + "=@p" + sql.Parameters.Count + ", ";
+                        sql.Parameters.AddWithValue("@p" + sql.Parameters.Count, column_value);
                     #endregion
 
                 }
-
-                sqlupdate = sqlupdate.Replace("id='" + id + "',", "").Replace("'null'", "null");
-                sqlinsert = sqlinsert.Replace("'null'", "null");
 
                 #endregion
                 
 
 
-                    SQL = "UPDATE TZALTATOR3213 SET " + sqlupdate.Substring(0, sqlupdate.Length - 2) +", IDSTATUS=771, DATARESERVA=GETDATE(), USUARIORESERVA='"+Session["user"]+"' WHERE ID=" + id;
+                    SQL = "UPDATE TZALTATOR3213 SET " + sqlupdate.Substring(0, sqlupdate.Length - 2) +", IDSTATUS=771, DATARESERVA=GETDATE(), USUARIORESERVA=@usuario WHERE ID=@id";
+                    sql.Parameters.AddWithValue("@usuario", Convert.ToString(Session["user"]));
+                    sql.Parameters.AddWithValue("@id", id);
 
                     SqlConnection con =
                         new SqlConnection(
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
 
-                    SqlCommand sql =
-                        new SqlCommand(
-                            SQL,
-                            con);
+                    sql.CommandText = SQL;
+                    sql.Connection = con;
 
                     con.Open();
                     sql.ExecuteNonQuery();
@@ -1132,6 +1206,10 @@ namespace Zaltator
                     var serializer = new JavaScriptSerializer();
                     dynamic result = serializer.DeserializeObject(jsonData);
 
+                    // os nomes do formulário são conferidos com as colunas da tabela; os valores vão como parâmetros
+                    HashSet<string> colunas = new classes.DAO().Colunas("TZALTATOR3214");
+                    SqlCommand sql = new SqlCommand();
+
                     foreach (var line in result)
                     {
                         object column_name = line["name"];
@@ -1140,43 +1218,29 @@ namespace Zaltator
                         if (!(column_name.Equals("datainc")) && !(column_name.Equals("usuario")) && !(column_name.Equals("id")))
                         {
                             #region change value
+                            if (!colunas.Contains(column_name.ToString()))
+                                throw new ArgumentException("Campo inválido: " + column_name);
+                            if (column_value.Equals(""))
+                            {
+                                column_value = DBNull.Value;
+                            }
+                            string parametro = "@p" + sql.Parameters.Count;
+                            sql.Parameters.AddWithValue(parametro, column_value);
+
                             if (!insert)
                             {
-
-
-                                if (column_value.Equals(""))
-                                {
-                                    column_value = "null";
-                                }
-
-
-
-                                sqlupdate += column_name + "='" + column_value + "', ";
+                                sqlupdate += column_name + "=" + parametro + ", ";
 
                             }
                             else
                             {
-                                if (column_value.Equals(""))
-                                {
-                                    column_value = "null";
-                                }
-
-
-
-                                if (column_name.Equals("datainc"))
-                                    column_value = DateTime.Parse(column_value.ToString()).ToString("yyyyMMdd");
-
                                 sqlupdate += column_name + ",";
-                                sqlinsert += column_value + "','";
-
-
+                                sqlinsert += parametro + ",";
                             }
                             #endregion 
                         }
                     }
 
-                    sqlupdate = sqlupdate.Replace("id='" + id + "',", "").Replace("'null'", "null");
-                    sqlinsert = sqlinsert.Replace("'null'", "null");
                     #endregion
 
                     SqlConnection con =
@@ -1186,19 +1250,19 @@ namespace Zaltator
                     if (insert)
                     {
                         SQL = "INSERT INTO TZALTATOR3214 (" + sqlupdate.Substring(0, sqlupdate.Length - 1) +
-                              ", USUARIO, DATAINC) VALUES('" + sqlinsert + Session["user"] + "',getdate())";
+                              ", USUARIO, DATAINC) VALUES(" + sqlinsert + "@usuario,getdate())";
+                        sql.Parameters.AddWithValue("@usuario", Convert.ToString(Session["user"]));
 
                     }
                     else
                     {
                         SQL = "UPDATE TZALTATOR3214 SET " + sqlupdate.Substring(0, sqlupdate.Length - 2) +
-                              " WHERE ID=" + id;
+                              " WHERE ID=@id";
+                        sql.Parameters.AddWithValue("@id", id);
                     }
                     
-                    SqlCommand sql =
-                        new SqlCommand(
-                            SQL,
-                            con);
+                    sql.CommandText = SQL;
+                    sql.Connection = con;
 
                     con.Open();
                     sql.ExecuteNonQuery();
@@ -1272,16 +1336,27 @@ namespace Zaltator
                     string key = Request.QueryString["key"];
                     string campos = Request.QueryString["campos"];
                     string tabela = Request.QueryString["tabela"];
+                    string ordem = Request.QueryString["ordem"];
 
-                    
+                    // tabela, campos (com apelido) e ordem são nomes conferidos com as colunas da tabela; a chave traz pares coluna/valor (JSON)
+                    classes.DAO dao = new classes.DAO();
+                    HashSet<string> colunas = dao.Colunas(tabela);
+                    foreach (string campo in (campos ?? "").Split(','))
+                        if (!Regex.IsMatch(campo, @"^\s*(\w+)(\s+\w+)?\s*$") || !colunas.Contains(campo.Trim().Split(' ')[0]) || (!string.IsNullOrEmpty(ordem) && !colunas.Contains(ordem)))
+                        {
+                            Response.Clear();
+                            Response.ContentType = "application/json; charset=utf-8";
+                            Response.Write("Campo inválido: " + campo);
+                            Response.End();
+                        }
+
                     SqlDataAdapter da = null;
                     SqlConnection con =
                         new SqlConnection(
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
-                    SqlCommand sql =
-                        new SqlCommand(
-                            "SELECT " + campos + " FROM " + tabela + "(NOLOCK) WHERE " + key.Replace("@CODCOLIGADA", Session["codcoligada"].ToString()),
-                            con);
+                    SqlCommand sql = new SqlCommand("", con);
+                    string where = dao.Pares(key, colunas, " AND ", sql, "k");
+                    sql.CommandText = "SELECT " + campos + " FROM " + tabela + "(NOLOCK) WHERE " + (where == "" ? "1=1" : where) + (!string.IsNullOrEmpty(ordem) ? " ORDER BY " + ordem : "");
 
                     con.Open();
                     da = new SqlDataAdapter(sql);
@@ -1322,10 +1397,7 @@ namespace Zaltator
                         new SqlConnection(
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
 
-                    SqlCommand Sql =
-                        new SqlCommand(
-                            sql.Replace("@CODCOLIGADA", Session["codcoligada"].ToString()).Replace("@CODFILIAL", Session["codfilial"].ToString()).Replace("@CODLOC", Session["codlocindustria"].ToString()),
-                            con);
+                    SqlCommand Sql = Consulta(sql, con);
 
                     con.Open();
                     da = new SqlDataAdapter(Sql);
@@ -1525,15 +1597,19 @@ namespace Zaltator
 
                     string sql = Request.QueryString["sql"];
 
+                    if (Session["user"] == null || !new classes.DAO().checklogin(Session["user"].ToString(), Session["authp"].ToString(), Session["codcoligada"].ToString()))
+                    {
+                        Response.Clear();
+                        Response.ContentType = "application/json; charset=utf-8";
+                        Response.Write("Usuário não Autenticado !");
+                        Response.End();
+                    }
 
                     SqlDataAdapter da = null;
                     SqlConnection con =
                         new SqlConnection(
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
-                    SqlCommand Sql =
-                        new SqlCommand(
-                            sql,
-                            con);
+                    SqlCommand Sql = Consulta(sql, con);
 
                     con.Open();
                     da = new SqlDataAdapter(Sql);
@@ -1577,15 +1653,16 @@ namespace Zaltator
                     string campos = Request.QueryString["campos"];
                     string tabela = Request.QueryString["tabela"];
 
+                    // campos e key: pares coluna/valor (JSON) conferidos com as colunas da tabela; os valores vão como parâmetros
+                    classes.DAO dao = new classes.DAO();
+                    HashSet<string> colunas = dao.Colunas(tabela);
 
                     SqlDataAdapter da = null;
                     SqlConnection con =
                         new SqlConnection(
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
-                    SqlCommand sql =
-                        new SqlCommand(
-                            "UPDATE " + tabela + " SET " + campos + " WHERE " + key,
-                            con);
+                    SqlCommand sql = new SqlCommand("", con);
+                    sql.CommandText = "UPDATE " + tabela + " SET " + dao.Pares(campos, colunas, ", ", sql, "c") + " WHERE " + dao.Pares(key, colunas, " AND ", sql, "k");
 
                     con.Open();
                     da = new SqlDataAdapter(sql);
@@ -1646,7 +1723,8 @@ namespace Zaltator
                     var filter = Request.QueryString["filter"];
                     var ativo = Request.QueryString["ativo"];
                     string pulltop = " top 50";
-                    if (filter != " AND 1=1 ")
+                    // filter: o texto procurado no cavalete, no bloco ou na descrição (parâmetro)
+                    if (!string.IsNullOrEmpty(filter))
                     {
                         pulltop = " TOP 200 ";
                     }
@@ -1660,7 +1738,7 @@ namespace Zaltator
                                                           (SELECT top 1 ESPESSURALIQUIDA*100 FROM ZLOTEPRDCOMPL Z(NOLOCK) WHERE CODCAVALETE=ZCAVALETE.CODCAVALETE AND CODCOLIGADA=ZCAVALETE.CODCOLIGADA) THICK ,
                                                           (SELECT top 1 NUMBLORIGEM FROM ZLOTEPRDCOMPL Z(NOLOCK) WHERE CODCAVALETE=ZCAVALETE.CODCAVALETE AND CODCOLIGADA=ZCAVALETE.CODCOLIGADA) BLOCK,
                                                           (SELECT TOP 1 A.DESCRICAO FROM ZCLASSIFICACAO A(NOLOCK), ZLOTEPRDCOMPL B(NOLOCK) WHERE A.CODCLASSIFICACAO=B.CODCLASSIFICACAO AND  CODCAVALETE=ZCAVALETE.CODCAVALETE AND CODCOLIGADA=ZCAVALETE.CODCOLIGADA) QUALIDADE  
-                                                          FROM ZCAVALETE(NOLOCK) WHERE CODCOLIGADA=" + Session["codcoligada"] + " "+filter+ " ORDER BY MATERIALCHAPA, BLOCK, CODCAVALETE ";
+                                                          FROM ZCAVALETE(NOLOCK) WHERE CODCOLIGADA=" + Session["codcoligada"] + " "+(string.IsNullOrEmpty(filter) ? "" : " AND (CODCAVALETE LIKE '%'+@filter+'%' OR BLOCO LIKE '%'+@filter+'%' OR DESCRICAO LIKE '%'+@filter+'%') ")+ " ORDER BY MATERIALCHAPA, BLOCK, CODCAVALETE ";
 
                     SqlDataAdapter da = null;
                     SqlConnection con =
@@ -1668,6 +1746,7 @@ namespace Zaltator
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
                     
                     SqlCommand Sql2 = new SqlCommand(Sql,con);
+                    Sql2.Parameters.AddWithValue("@filter", filter ?? "");
 
                     con.Open();
                     da = new SqlDataAdapter(Sql2);
@@ -1706,7 +1785,8 @@ namespace Zaltator
                     var filter = Request.QueryString["filter"];
                     var ativo = Request.QueryString["ativo"];
                     string pulltop = " top 50";
-                    if (filter != " AND 1=1 ")
+                    // filter: o número da caixa (parâmetro)
+                    if (!string.IsNullOrEmpty(filter))
                     {
                         pulltop = " TOP 200 ";
                     }
@@ -1719,7 +1799,7 @@ namespace Zaltator
                                                           (SELECT top 1 ESPESSURALIQUIDA*100 FROM ZLOTEPRDCOMPL Z(NOLOCK) WHERE IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDAUX(NOLOCK) WHERE NUMBOX=ZLOTEPRDAUXMAIN.NUMBOX AND CODCOLIGADA=ZLOTEPRDAUXMAIN.CODCOLIGADA) AND CODCOLIGADA=ZLOTEPRDAUXMAIN.CODCOLIGADA) THICK ,
                                                           (SELECT top 1 NUMBLORIGEM FROM ZLOTEPRDCOMPL Z(NOLOCK) WHERE IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDAUX(NOLOCK) WHERE NUMBOX=ZLOTEPRDAUXMAIN.NUMBOX AND CODCOLIGADA=ZLOTEPRDAUXMAIN.CODCOLIGADA) AND CODCOLIGADA=ZLOTEPRDAUXMAIN.CODCOLIGADA) BLOCK,
                                                           (SELECT TOP 1 DESCRICAO FROM ZCLASSIFICACAO(NOLOCK) WHERE CODCLASSIFICACAO=ZLOTEPRDAUXMAIN.CODCLASSIFICACAO) QUALIDADE  
-                                                          FROM ZLOTEPRDAUXMAIN(NOLOCK) WHERE CODCOLIGADA=" + Session["codcoligada"] + " " + filter + " ORDER BY MATERIALCHAPA, BLOCK, NUMBOX ";
+                                                          FROM ZLOTEPRDAUXMAIN(NOLOCK) WHERE CODCOLIGADA=" + Session["codcoligada"] + " " + (string.IsNullOrEmpty(filter) ? "" : " AND NUMBOX=@filter ") + " ORDER BY MATERIALCHAPA, BLOCK, NUMBOX ";
 
                     SqlDataAdapter da = null;
                     SqlConnection con =
@@ -1727,6 +1807,7 @@ namespace Zaltator
                             ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
 
                     SqlCommand Sql2 = new SqlCommand(Sql, con);
+                    Sql2.Parameters.AddWithValue("@filter", filter ?? "");
 
                     con.Open();
                     da = new SqlDataAdapter(Sql2);

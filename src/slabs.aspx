@@ -27,15 +27,14 @@
         </asp:SqlDataSource>
     </form>
     <script>
-        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZCLASSIFICACAO', campos: 'CODCLASSIFICACAO, DESCRICAO', key: '1=1' }, function (r) {
+        $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZCLASSIFICACAO', campos: 'CODCLASSIFICACAO, DESCRICAO' }, function (r) {
             $.each(r, function (i, e) { $('#qualidade').append($('<option>').val(e.CODCLASSIFICACAO).text(e.DESCRICAO)); });
         });
         // alteração múltipla das chapas marcadas (singledit multichapas)
         function altera() {
             var lotes = $('.sel:checked').map(function () { return this.value; }).get().join(',');
             if (!lotes) { toastr.warning('Selecione as chapas !'); return; }
-            $.get('singledit.aspx', { get: 'multichapas', token: 'YOUR_ACCESS_TOKEN', vidlote: lotes,
-                sql: "UPDATE ZLOTEPRDCOMPL SET CODCLASSIFICACAO='" + $('#qualidade').val() + "', ULTIMOUSUARIO='@CODUSUARIO' WHERE IDLOTE IN (" + lotes + ") AND CODCOLIGADA=@CODCOLIGADA" }, function (r) {
+            $.get('singledit.aspx', { get: 'multichapas', token: 'YOUR_ACCESS_TOKEN', vidlote: lotes, sql: 'qualidadechapas', codclassificacao: $('#qualidade').val() }, function (r) {
                 if (r.indexOf('retorno:ok') < 0) { toastr.warning(r); return; }
                 $('.sel:checked').each(function () { $(this).closest('tr').children().eq(10).text($('#qualidade option:selected').text()); });
                 toastr.success('Chapas alteradas !');

@@ -13,8 +13,8 @@
         function n(tr, c) { return parseFloat($(tr).find('.' + c).val().replace(',', '.')) || 0; }
         function campo(c, v) { return '<td><input class="' + c + '" size="6" value="' + (v == null ? '' : v) + '" /></td>'; }
         function busca() {
-            var key = "CODORDEM='" + $('#ordem').val().replace(/'/g, "''") + "' AND CODCOLIGADA=@CODCOLIGADA" + ($('#fio').val() ? " AND NUMBLORIGEM='" + $('#fio').val().replace(/'/g, "''") + "'" : '');
-            $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOTEPRDCOMPL', campos: 'IDLOTE, RGLOTE, DESCRICAOLOTE, SEQUENCIALCHAPA, COMPRIMENTOBRUTO, ALTURABRUTA, COMPRIMENTOLIQUIDO, ALTURALIQUIDA, QUANTIDADELIQUIDA', key: key + ' ORDER BY RGLOTE' }, function (r) {
+            var key = $.extend({ CODORDEM: $('#ordem').val(), CODCOLIGADA: '@CODCOLIGADA' }, $('#fio').val() ? { NUMBLORIGEM: $('#fio').val() } : {});
+            $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'ZLOTEPRDCOMPL', campos: 'IDLOTE, RGLOTE, DESCRICAOLOTE, SEQUENCIALCHAPA, COMPRIMENTOBRUTO, ALTURABRUTA, COMPRIMENTOLIQUIDO, ALTURALIQUIDA, QUANTIDADELIQUIDA', key: JSON.stringify(key), ordem: 'RGLOTE' }, function (r) {
                 $('#chapas tbody').empty();
                 $.each(r, function (i, c) {
                     $('#chapas tbody').append('<tr data-idlote="' + c.IDLOTE + '"><td class="rg">' + $('<i>').text(c.RGLOTE).html() + '</td><td>' + $('<i>').text(c.DESCRICAOLOTE).html() + '</td>' + campo('seq', c.SEQUENCIALCHAPA) +

@@ -229,7 +229,7 @@
             if (ordem == '-1') { $('#numordem').text(novaordem); $('#codordem').val(novaordem); $('#dscstatus').text('Nova'); return; }
             $('#numordem').text(ordem); $('#codordem').val(ordem);
             $.getJSON('singledit.aspx', { get: 'getedit', tabela: 'KORDEM', campos: 'CODEQUIPAMENTO, HORIMETRO1, HORIMETRO2, DTHRINICIALEFET, DTHRFINALEFET, DSCORDEM, TERCEIRIZADO, STATUS',
-                key: "CODORDEM='" + ordem.replace(/'/g, "''") + "' AND CODCOLIGADA=@CODCOLIGADA" }, function (r) {
+                key: JSON.stringify({ CODORDEM: ordem, CODCOLIGADA: '@CODCOLIGADA' }) }, function (r) {
                 if (!r.length) return;
                 $('#tear').val(r[0].CODEQUIPAMENTO); $('#horimetro1').val(r[0].HORIMETRO1); $('#horimetro2').val(r[0].HORIMETRO2);
                 $('#dtinicio').val(dh(r[0].DTHRINICIALEFET)); $('#dtfim').val(dh(r[0].DTHRFINALEFET)); $('#descordem').val(r[0].DSCORDEM);

@@ -27,14 +27,13 @@
         </asp:SqlDataSource>
     </form>
     <script>
-        function texto(v) { return "'" + String(v).replace(/'/g, "''") + "'"; }
         function grava(tipo, tr) {
             var item = tipo == 'insert' ? Math.max.apply(null, [0].concat($('#tablemov .item').map(function () { return parseInt($(this).text()) || 0; }).get())) + 1 : parseInt($(tr).find('.item').text());
-            var d = texto($(tr).find('.descricao').val()), s = texto($(tr).find('.sentenca').val()), v = parseFloat($(tr).find('.valor').val().replace(',', '.')) || 0;
-            var chave = 'CODIGOTABELA=' + texto(codigotabela) + ' AND ITEM=' + item;
+            var d = $(tr).find('.descricao').val(), s = $(tr).find('.sentenca').val(), v = parseFloat($(tr).find('.valor').val().replace(',', '.')) || 0;
+            var chave = JSON.stringify({ CODIGOTABELA: String(codigotabela), ITEM: item });
             $.post('webservices.asmx/postform', {
-                fields: tipo == 'insert' ? ',CODIGOTABELA,ITEM,DESCRICAO,SENTENCA,VALOR' : ',DESCRICAO=' + d + ',SENTENCA=' + s + ',VALOR=' + v,
-                values: ',' + [texto(codigotabela), item, d, s, v].join(','), key: chave, table: 'ZZALTATOR101B', type: tipo, codcoligada: ''
+                fields: JSON.stringify(tipo == 'insert' ? { CODIGOTABELA: String(codigotabela), ITEM: item, DESCRICAO: d, SENTENCA: s, VALOR: v } : { DESCRICAO: d, SENTENCA: s, VALOR: v }),
+                values: '', key: chave, table: 'ZZALTATOR101B', type: tipo, codcoligada: ''
             }, function (x) {
                 var r = $(x).find('string').text();
                 if (r == 'true') location.reload(); else toastr.warning(r);

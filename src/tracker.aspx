@@ -16,28 +16,24 @@
         </table>
     </form>
     <script>
-        function q(v) { return "'" + String(v).replace(/'/g, "''") + "'"; }
-        function sql(s, f) { $.getJSON('singledit.aspx', { get: 'getquerysql', sql: s }, f); }
+        function sql(s, p, f) { $.getJSON('singledit.aspx', $.extend({ get: 'getquerysql', sql: s }, p), f); }
         function data(v) { return v ? new Date(parseInt(v.substr(6))).toLocaleString('pt-BR') : ''; }
         function busca() {
-            var rg = $('#rglote').val(), lote = "(SELECT IDLOTE FROM ZLOTEPRDCOMPL WHERE CODCOLIGADA=@CODCOLIGADA AND RGLOTE=" + q(rg) + ")";
+            var rg = $('#rglote').val();
             $('#lbl').text(rg); $('#cabecalho').empty(); $('#movimentos tbody, #cargas tbody').empty();
             if (!rg) return;
-            sql('SELECT Z.DESCRICAOLOTE, Z.QUANTIDADELIQUIDA, Z.CODLOCALIZACAO, S.DESCRICAO STATUS FROM ZLOTEPRDCOMPL Z LEFT JOIN TLOTEPRD T ON T.IDLOTE=Z.IDLOTE AND T.CODCOLIGADA=Z.CODCOLIGADA ' +
-                'LEFT JOIN TSTATUSLOTEPRD S ON S.IDSTATUS=T.IDSTATUS WHERE Z.CODCOLIGADA=@CODCOLIGADA AND Z.RGLOTE=' + q(rg), function (r) {
+            sql('lote', { rglote: rg }, function (r) {
                 if (!r.length) { $('#cabecalho').text('Lote não encontrado.'); return; }
                 $('#cabecalho').text(r[0].DESCRICAOLOTE + ' | Quantidade: ' + r[0].QUANTIDADELIQUIDA + ' | Localização: ' + (r[0].CODLOCALIZACAO || '') + ' | Status: ' + (r[0].STATUS || ''));
             });
-            sql('SELECT M.IDMOV, M.NUMEROMOV, M.CODTMV, (SELECT NOME FROM TTMV WHERE CODTMV=M.CODTMV AND CODCOLIGADA=M.CODCOLIGADA) NOMETMV, M.DATAEMISSAO, M.CODCFO, L.QUANTIDADE2, M.STATUS FROM TITMLOTEPRD L ' +
-                'JOIN TMOV M ON M.IDMOV=L.IDMOV AND M.CODCOLIGADA=L.CODCOLIGADA WHERE L.CODCOLIGADA=@CODCOLIGADA AND L.IDLOTE IN ' + lote + ' ORDER BY M.IDMOV', function (r) {
+            sql('movimentoslote', { rglote: rg }, function (r) {
                 $.each(r, function (i, m) {
                     $('#movimentos tbody').append($('<tr>').append(
                         $('<td>').append($('<a href="#">').text(m.NUMEROMOV).click(function () { window.open('detmovprd.aspx?idmov=' + m.IDMOV, '_blank', 'width=900,height=600'); return false; })),
                         $('<td>').text(m.CODTMV + ' - ' + (m.NOMETMV || '')), $('<td>').text(data(m.DATAEMISSAO)), $('<td>').text(m.CODCFO || ''), $('<td>').text(m.QUANTIDADE2), $('<td>').text(m.STATUS)));
                 });
             });
-            sql('SELECT C.IDCARGA, C.RECCREATEDON, F.NOMEFANTASIA CLIENTE, M.NUMEROMOV FROM ZMDCARGAS C LEFT JOIN FCFO F ON F.CODCOLIGADA=C.CODCOLIGADA AND F.CODCFO=C.CODCFO LEFT JOIN TMOV M ON M.IDMOV=C.IDMOV AND M.CODCOLIGADA=C.CODCOLIGADA ' +
-                'WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.IDLOTE IN ' + lote, function (r) {
+            sql('cargaslote', { rglote: rg }, function (r) {
                 $.each(r, function (i, c) {
                     $('#cargas tbody').append($('<tr>').append($('<td>').append($('<a>').attr('href', 'trackship.aspx?idcarga=' + c.IDCARGA).text(c.IDCARGA)),
                         $('<td>').text(data(c.RECCREATEDON)), $('<td>').text(c.CLIENTE || ''), $('<td>').text(c.NUMEROMOV)));

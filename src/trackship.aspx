@@ -16,26 +16,23 @@
         </table>
     </form>
     <script>
-        function sql(s, f) { $.getJSON('singledit.aspx', { get: 'getquerysql', sql: s }, f); }
+        function sql(s, p, f) { $.getJSON('singledit.aspx', $.extend({ get: 'getquerysql', sql: s }, p), f); }
         function data(v) { return v ? new Date(parseInt(v.substr(6))).toLocaleString('pt-BR') : ''; }
         function busca() {
             var id = parseInt($('#idcarga').val());
             $('#lbl').text(id || ''); $('#cabecalho').empty(); $('#lotes tbody, #notas tbody').empty();
             if (!id) return;
-            sql('SELECT MIN(C.RECCREATEDON) DATA, MAX(C.CODCFO) CODCFO, MAX(F.NOMEFANTASIA) CLIENTE, MAX(V.DESCRICAO) VEICULO, MAX(COALESCE(C.PLACA1, V.PLACA)) PLACA, MAX(C.RECCREATEDBY) USUARIO ' +
-                'FROM ZMDCARGAS C LEFT JOIN FCFO F ON F.CODCOLIGADA=C.CODCOLIGADA AND F.CODCFO=C.CODCFO LEFT JOIN TVEICULOS V ON V.IDVEICULO=C.IDVEICULO WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.IDCARGA=' + id, function (r) {
+            sql('carga', { idcarga: id }, function (r) {
                 if (!r.length || !r[0].DATA) { $('#cabecalho').text('Carga não encontrada.'); return; }
                 $('#cabecalho').text('Cliente: ' + r[0].CODCFO + ' - ' + r[0].CLIENTE + ' | Carregamento: ' + data(r[0].DATA) + ' | Veículo: ' + (r[0].VEICULO || '') + ' ' + (r[0].PLACA || '') + ' | Usuário: ' + r[0].USUARIO);
             });
-            sql('SELECT M.NUMEROMOV, C.NSEQITMMOV, Z.RGLOTE, Z.DESCRICAOLOTE, Z.QUANTIDADELIQUIDA, M.STATUS FROM ZMDCARGAS C JOIN TMOV M ON M.IDMOV=C.IDMOV AND M.CODCOLIGADA=C.CODCOLIGADA ' +
-                'LEFT JOIN ZLOTEPRDCOMPL Z ON Z.IDLOTE=C.IDLOTE AND Z.CODCOLIGADA=C.CODCOLIGADA WHERE C.CODCOLIGADA=@CODCOLIGADA AND C.IDCARGA=' + id + ' ORDER BY M.NUMEROMOV, C.NSEQITMMOV', function (r) {
+            sql('lotescarga', { idcarga: id }, function (r) {
                 $.each(r, function (i, l) {
                     $('#lotes tbody').append($('<tr>').append($('<td>').text(l.NUMEROMOV), $('<td>').text(l.NSEQITMMOV), $('<td>').text(l.RGLOTE), $('<td>').text(l.DESCRICAOLOTE),
                         $('<td>').text(l.QUANTIDADELIQUIDA), $('<td>').text(l.STATUS == 'F' ? 'Faturado/concluído' : 'Em aberto')));
                 });
             });
-            sql('SELECT DISTINCT N.IDMOV, N.NUMEROMOV, N.CODTMV, N.DATAEMISSAO, P.NUMEROMOV PEDIDO FROM TMOVRELAC R JOIN TMOV N ON N.IDMOV=R.IDMOVDESTINO AND N.CODCOLIGADA=R.CODCOLDESTINO ' +
-                'JOIN TMOV P ON P.IDMOV=R.IDMOVORIGEM AND P.CODCOLIGADA=R.CODCOLORIGEM WHERE R.CODCOLORIGEM=@CODCOLIGADA AND R.IDMOVORIGEM IN (SELECT IDMOV FROM ZMDCARGAS WHERE CODCOLIGADA=@CODCOLIGADA AND IDCARGA=' + id + ')', function (r) {
+            sql('notascarga', { idcarga: id }, function (r) {
                 $.each(r, function (i, n) {
                     $('#notas tbody').append($('<tr>').append($('<td>').text(n.NUMEROMOV), $('<td>').text(n.CODTMV), $('<td>').text(data(n.DATAEMISSAO)), $('<td>').text(n.PEDIDO),
                         $('<td>').append($('<a>').attr('href', 'vincdocpos.aspx?numeromov=' + n.NUMEROMOV).text('Documentos'))));

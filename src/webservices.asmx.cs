@@ -39,15 +39,26 @@ namespace Zaltator
         public string postlote(string campos, string camposcompl, string idlote, string codcoligada, string user)
         {
             DAO d = new DAO();
-            string updatezloteprd = "UPDATE ZLOTEPRDCOMPL SET  ULTIMOUSUARIO='" + Session["user"] + "' " + campos + " WHERE IDLOTE= " + idlote + " AND CODCOLIGADA=" + codcoligada;
+            // campos e camposcompl: pares coluna/valor (JSON) de ZLOTEPRDCOMPL e TLOTEPRDCOMPL, com os valores como parâmetros
             SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
-            SqlCommand mycomm = new SqlCommand(updatezloteprd, myConnection);
+            SqlCommand mycomm = new SqlCommand("", myConnection);
+            mycomm.Parameters.AddWithValue("@IDLOTE", idlote);
+            mycomm.Parameters.AddWithValue("@CODCOLIGADA", codcoligada);
+            mycomm.Parameters.AddWithValue("@USUARIO", Convert.ToString(Session["user"]));
+            string updatezloteprd = "UPDATE ZLOTEPRDCOMPL SET  ULTIMOUSUARIO=@USUARIO" + (campos != "" ? ", " + d.Pares(campos, d.Colunas("ZLOTEPRDCOMPL"), ", ", mycomm, "z") : "") + " WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA";
+            string updatecompl = camposcompl != "" ? ", " + d.Pares(camposcompl, d.Colunas("TLOTEPRDCOMPL"), ", ", mycomm, "c") : "";
+            mycomm.CommandText = updatezloteprd;
             myConnection.Open();
 
             DataSet ds = new DataSet();
-            SqlDataAdapter da1 = new SqlDataAdapter("SELECT * FROM ZLOTEPRDCOMPL(NOLOCK) WHERE IDLOTE = " + idlote + " AND CODCOLIGADA=" + codcoligada, myConnection);
-            SqlDataAdapter da2 = new SqlDataAdapter("SELECT * FROM TLOTEPRD(NOLOCK) WHERE IDLOTE = " + idlote + " AND CODCOLIGADA=" + codcoligada, myConnection);
-            SqlDataAdapter da3 = new SqlDataAdapter("SELECT * FROM TLOTEPRDCOMPL(NOLOCK) WHERE IDLOTE = " + idlote + " AND CODCOLIGADA=" + codcoligada, myConnection);
+            SqlDataAdapter da1 = new SqlDataAdapter("SELECT * FROM ZLOTEPRDCOMPL(NOLOCK) WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA", myConnection);
+            SqlDataAdapter da2 = new SqlDataAdapter("SELECT * FROM TLOTEPRD(NOLOCK) WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA", myConnection);
+            SqlDataAdapter da3 = new SqlDataAdapter("SELECT * FROM TLOTEPRDCOMPL(NOLOCK) WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA", myConnection);
+            foreach (SqlDataAdapter da in new[] { da1, da2, da3 })
+            {
+                da.SelectCommand.Parameters.AddWithValue("@IDLOTE", idlote);
+                da.SelectCommand.Parameters.AddWithValue("@CODCOLIGADA", codcoligada);
+            }
             da1.Fill(ds, "ZLOTEPRDCOMPL_OLD");
             da2.Fill(ds, "TLOTEPRD_OLD");
             da3.Fill(ds, "TLOTEPRDCOMPL_OLD");
@@ -55,14 +66,14 @@ namespace Zaltator
             {
                 mycomm.ExecuteNonQuery();
                 da1.Fill(ds, "ZLOTEPRDCOMPL_NEW");
-                mycomm.CommandText = "UPDATE TLOTEPRDCOMPL SET RECMODIFIEDON=GETDATE() " + camposcompl + ", RECMODIFIEDBY='" + Session["user"] + "' WHERE IDLOTE= " + idlote + " AND CODCOLIGADA=" + codcoligada;
+                mycomm.CommandText = "UPDATE TLOTEPRDCOMPL SET RECMODIFIEDON=GETDATE() " + updatecompl + ", RECMODIFIEDBY=@USUARIO WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA";
                 mycomm.ExecuteNonQuery();
                 da3.Fill(ds, "TLOTEPRDCOMPL_NEW");
 
-                mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET  QUANTIDADELIQUIDA=ROUND(COMPRIMENTOLIQUIDO * ALTURALIQUIDA * ESPESSURALIQUIDA,3) WHERE IDLOTE= " + idlote + " AND DESCRICAOLOTE LIKE '%BLOCO%' AND CODCOLIGADA=" + codcoligada;
+                mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET  QUANTIDADELIQUIDA=ROUND(COMPRIMENTOLIQUIDO * ALTURALIQUIDA * ESPESSURALIQUIDA,3) WHERE IDLOTE=@IDLOTE AND DESCRICAOLOTE LIKE '%BLOCO%' AND CODCOLIGADA=@CODCOLIGADA";
                 mycomm.ExecuteNonQuery();
 
-                mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET  QUANTIDADELIQUIDA=ROUND(COMPRIMENTOLIQUIDO * ALTURALIQUIDA,3) WHERE IDLOTE= " + idlote + " AND DESCRICAOLOTE NOT LIKE '%BLOCO%' AND CODCOLIGADA=" + codcoligada;
+                mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET  QUANTIDADELIQUIDA=ROUND(COMPRIMENTOLIQUIDO * ALTURALIQUIDA,3) WHERE IDLOTE=@IDLOTE AND DESCRICAOLOTE NOT LIKE '%BLOCO%' AND CODCOLIGADA=@CODCOLIGADA";
                 mycomm.ExecuteNonQuery();
 
                 myConnection.Close();
@@ -749,13 +760,33 @@ namespace Zaltator
             SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
 
             SqlCommand mycheckFilial = new SqlCommand("SELECT '1' FROM SYSCOLUMNS A, SYSOBJECTS B "+
-                                    "WHERE A.ID=B.ID AND A.NAME='CODFILIAL' AND B.NAME='" + table + "' ", myConnection);
+                                    "WHERE A.ID=B.ID AND A.NAME='CODFILIAL' AND B.NAME=@TABLE ", myConnection);
 
             SqlCommand mycheckColigada = new SqlCommand("SELECT '1' FROM SYSCOLUMNS A, SYSOBJECTS B " +
-                                    "WHERE A.ID=B.ID AND A.NAME='CODCOLIGADA' AND B.NAME='" + table + "' ", myConnection);
+                                    "WHERE A.ID=B.ID AND A.NAME='CODCOLIGADA' AND B.NAME=@TABLE ", myConnection);
 
             SqlCommand mycheckcreate = new SqlCommand("SELECT '1' FROM SYSCOLUMNS A, SYSOBJECTS B " +
-                                                        "WHERE A.ID=B.ID AND A.NAME='RECCREATEDON' AND B.NAME='" + table + "' ", myConnection);
+                                                        "WHERE A.ID=B.ID AND A.NAME='RECCREATEDON' AND B.NAME=@TABLE ", myConnection);
+            mycheckFilial.Parameters.AddWithValue("@TABLE", table);
+            mycheckColigada.Parameters.AddWithValue("@TABLE", table);
+            mycheckcreate.Parameters.AddWithValue("@TABLE", table);
+
+            // table: nome de tabela (SYSOBJECTS); fields e key: pares coluna/valor (JSON) conferidos com as colunas da tabela,
+            // os valores como parâmetros de mycomm (values não é mais usado)
+            DAO d = new DAO();
+            HashSet<string> colunas = d.Colunas(table);
+            if (colunas.Count == 0)
+                return "Tabela inválida: " + table;
+            SqlCommand mycomm = new SqlCommand("", myConnection);
+            key = d.Pares(key, colunas, " AND ", mycomm, "k");
+            if (type == "insert")
+            {
+                string[] pares = d.Pares(fields, colunas, ",", mycomm, "f").Split(',');
+                fields = ", " + string.Join(", ", pares.Select(p => p.Split('=')[0]));
+                values = ", " + string.Join(", ", pares.Select(p => p.Split('=')[1]));
+            }
+            else if (type == "update")
+                fields = "," + d.Pares(fields, colunas, ", ", mycomm, "f");
             
 
             myConnection.Open();
@@ -793,22 +824,24 @@ namespace Zaltator
             else if (type == "delete")
             {
                 strSQL = "DELETE FROM " + table + " WHERE " + key + coligadafiltro;
-                SqlCommand mycommdelete = new SqlCommand(strSQL, myConnection);
+                SqlCommand mycommdelete = mycomm;
                 mycommdelete.CommandText = strSQL;
                 mycommdelete.ExecuteNonQuery();
                 myConnection.Close();
                 return "true";
             }
-            SqlCommand mycomm = new SqlCommand(strSQL, myConnection);
+            mycomm.CommandText = strSQL;
             try
             {
                 if (table == "KESTRUTURA" && type == "update")
                 {
-                    SqlDataAdapter da = new SqlDataAdapter("SELECT * FROM KESTRUTURA(NOLOCK) WHERE " + key + coligadafiltro, myConnection);
+                    SqlDataAdapter da = new SqlDataAdapter(mycomm.Clone());
+                    da.SelectCommand.CommandText = "SELECT * FROM KESTRUTURA(NOLOCK) WHERE " + key + coligadafiltro;
                     DataSet dsant = new DataSet();
                     da.Fill(dsant);
                     mycomm.ExecuteNonQuery();
-                    SqlDataAdapter da1 = new SqlDataAdapter("SELECT * FROM KESTRUTURA(NOLOCK) WHERE " + key + coligadafiltro, myConnection);
+                    SqlDataAdapter da1 = new SqlDataAdapter(mycomm.Clone());
+                    da1.SelectCommand.CommandText = "SELECT * FROM KESTRUTURA(NOLOCK) WHERE " + key + coligadafiltro;
                     DataSet dsatual = new DataSet();
                     da1.Fill(dsatual);
                     SqlCommand mycommlog = new SqlCommand("", myConnection);
@@ -817,11 +850,16 @@ namespace Zaltator
                         if (dsant.Tables[0].Rows[0][c.ColumnName].ToString() != dsatual.Tables[0].Rows[0][c.ColumnName].ToString())
                         {
                             strSQL = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual) " +
-                                "VALUES(" + Session["codcoligada"] + ",'" + dsant.Tables[0].Rows[0]["CODESTRUTURA"].ToString() + "'," +
-                                "GETDATE(),'" + Session["user"] + "','" + c.ColumnName.ToString() + "','" + dsant.Tables[0].Rows[0][c.ColumnName] +
-                                "','" + dsatual.Tables[0].Rows[0][c.ColumnName] + "')";
+                                "VALUES(@CODCOLIGADA,@CODESTRUTURA,GETDATE(),@USUARIO,@CAMPO,@ANTERIOR,@ATUAL)";
 
                             mycommlog.CommandText = strSQL;
+                            mycommlog.Parameters.Clear();
+                            mycommlog.Parameters.AddWithValue("@CODCOLIGADA", Session["codcoligada"]);
+                            mycommlog.Parameters.AddWithValue("@CODESTRUTURA", dsant.Tables[0].Rows[0]["CODESTRUTURA"].ToString());
+                            mycommlog.Parameters.AddWithValue("@USUARIO", Convert.ToString(Session["user"]));
+                            mycommlog.Parameters.AddWithValue("@CAMPO", c.ColumnName.ToString());
+                            mycommlog.Parameters.AddWithValue("@ANTERIOR", dsant.Tables[0].Rows[0][c.ColumnName].ToString());
+                            mycommlog.Parameters.AddWithValue("@ATUAL", dsatual.Tables[0].Rows[0][c.ColumnName].ToString());
                          
                             mycommlog.ExecuteNonQuery();
                         }
@@ -843,13 +881,15 @@ namespace Zaltator
 
                 if (temcreated == "1" && type == "update")
                 {
-                    strSQL = "UPDATE " + table + " SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY='"+Session["user"]+"'  WHERE " + key + coligadafiltro;
+                    strSQL = "UPDATE " + table + " SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@USUARIO  WHERE " + key + coligadafiltro;
+                    mycomm.Parameters.AddWithValue("@USUARIO", Convert.ToString(Session["user"]));
                     mycomm.CommandText = strSQL;
                     mycomm.ExecuteNonQuery();
                 }
                 if (temcreated == "1" && type == "insert")
                 {
-                    strSQL = "UPDATE " + table + " SET RECCREATEDON=GETDATE(), RECCREATEDBY='" + Session["user"] + "', RECMODIFIEDON=GETDATE(), RECMODIFIEDBY='" + Session["user"] + "'  WHERE " + key + coligadafiltro;
+                    strSQL = "UPDATE " + table + " SET RECCREATEDON=GETDATE(), RECCREATEDBY=@USUARIO, RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@USUARIO  WHERE " + key + coligadafiltro;
+                    mycomm.Parameters.AddWithValue("@USUARIO", Convert.ToString(Session["user"]));
                     mycomm.CommandText = strSQL;
                     mycomm.ExecuteNonQuery();
                 }
@@ -1667,19 +1707,30 @@ namespace Zaltator
             String[] contexto = context.Split(';');
             String[] recursoslist = recursos.Split(';');
 
+            // só quem abre os perfis de segurança grava permissões
+            Security s = new Security();
+            if (!s.CheckRecurso("perfseg.aspx", Convert.ToString(Session["user"])) && !s.CheckRecurso("perfsegcli.aspx", Convert.ToString(Session["user"])))
+            {
+                return "Usuário não tem permissão para alterar perfis de segurança !";
+            }
+
             SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand mycomm = new SqlCommand("",myConnection);
+            mycomm.Parameters.AddWithValue("@USUARIO", usuario);
+            mycomm.Parameters.AddWithValue("@CONTEXTO", contexto[0]);
+            mycomm.Parameters.AddWithValue("@RECURSO", "");
             myConnection.Open();
 
             try
             {
-                mycomm.CommandText = "DELETE FROM ZZALTATORPERMIS WHERE CODUSUARIO='" + usuario +"'";
+                mycomm.CommandText = "DELETE FROM ZZALTATORPERMIS WHERE CODUSUARIO=@USUARIO";
                 mycomm.ExecuteNonQuery();
 
                 foreach(string item in recursoslist)
                 {
                     if(item!=""){
-                        mycomm.CommandText = "INSERT INTO ZZALTATORPERMIS VALUES('"+item+"','"+usuario+"',getdate(), '"+contexto[0]+"')";
+                        mycomm.CommandText = "INSERT INTO ZZALTATORPERMIS VALUES(@RECURSO,@USUARIO,getdate(),@CONTEXTO)";
+                        mycomm.Parameters["@RECURSO"].Value = item;
                         mycomm.ExecuteNonQuery();
                     }
                 }
@@ -2802,12 +2853,23 @@ namespace Zaltator
             myConnection.Open();
 
             DataSet ds = new DataSet();
+            // lotes: IDLOTE de cada bloco, separados por ';'; campos: pares coluna/valor (JSON), com os valores como parâmetros
+            DAO d = new DAO();
             string[] list = lotes.Split(';');
             foreach (string idlote in list)
             {        
-                SqlDataAdapter da1 = new SqlDataAdapter("SELECT * FROM ZLOTEPRDCOMPL(NOLOCK) WHERE " + idlote, myConnection);
-                SqlDataAdapter da2 = new SqlDataAdapter("SELECT * FROM TLOTEPRD(NOLOCK) WHERE  " + idlote, myConnection);
-                SqlDataAdapter da3 = new SqlDataAdapter("SELECT * FROM TLOTEPRDCOMPL(NOLOCK) WHERE " + idlote, myConnection);
+                mycomm.Parameters.Clear();
+                mycomm.Parameters.AddWithValue("@IDLOTE", idlote);
+                mycomm.Parameters.AddWithValue("@CODCOLIGADA", Session["codcoligada"]);
+                mycomm.Parameters.AddWithValue("@USUARIO", Session["user"]);
+                SqlDataAdapter da1 = new SqlDataAdapter("SELECT * FROM ZLOTEPRDCOMPL(NOLOCK) WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA", myConnection);
+                SqlDataAdapter da2 = new SqlDataAdapter("SELECT * FROM TLOTEPRD(NOLOCK) WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA", myConnection);
+                SqlDataAdapter da3 = new SqlDataAdapter("SELECT * FROM TLOTEPRDCOMPL(NOLOCK) WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA", myConnection);
+                foreach (SqlDataAdapter da in new[] { da1, da2, da3 })
+                {
+                    da.SelectCommand.Parameters.AddWithValue("@IDLOTE", idlote);
+                    da.SelectCommand.Parameters.AddWithValue("@CODCOLIGADA", Session["codcoligada"]);
+                }
                 da1.Fill(ds, "ZLOTEPRDCOMPL_OLD");
                 da2.Fill(ds, "TLOTEPRD_OLD");
                 da3.Fill(ds, "TLOTEPRDCOMPL_OLD");
@@ -2817,19 +2879,19 @@ namespace Zaltator
                 {
                     if (camposzlote != "")
                     {
-                        mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET ULTIMOUSUARIO='" + Session["user"] + "' " + camposzlote.Replace("'NULL'", "NULL") + " WHERE " + idlote;
+                        mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET ULTIMOUSUARIO=@USUARIO, " + d.Pares(camposzlote, d.Colunas("ZLOTEPRDCOMPL"), ", ", mycomm, "z") + " WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA";
                         mycomm.ExecuteNonQuery();
                         da1.Fill(ds, "ZLOTEPRDCOMPL_NEW");
                     }
                     if (camposcompl != "")
                     {
-                        mycomm.CommandText = "UPDATE TLOTEPRDCOMPL SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY='" + Session["user"] + "'  " + camposcompl.Replace("'NULL'", "NULL") + " WHERE " + idlote;
+                        mycomm.CommandText = "UPDATE TLOTEPRDCOMPL SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@USUARIO, " + d.Pares(camposcompl, d.Colunas("TLOTEPRDCOMPL"), ", ", mycomm, "c") + " WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA";
                         mycomm.ExecuteNonQuery();
                         da3.Fill(ds, "TLOTEPRDCOMPL_NEW");
                     }
                     if (campostlote != "")
                     {
-                        mycomm.CommandText = "UPDATE TLOTEPRD SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY='" + Session["user"] + "',  " + campostlote.Replace("'NULL'", "NULL") + " WHERE " + idlote;
+                        mycomm.CommandText = "UPDATE TLOTEPRD SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@USUARIO, " + d.Pares(campostlote, d.Colunas("TLOTEPRD"), ", ", mycomm, "t") + " WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA";
                         mycomm.ExecuteNonQuery();
                         da2.Fill(ds, "TLOTEPRD_NEW");
                     }
@@ -2866,9 +2928,20 @@ namespace Zaltator
             SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand mycomm = new SqlCommand("", myConnection);
             DataSet ds = new DataSet();
-            SqlDataAdapter da1 = new SqlDataAdapter("SELECT * FROM ZLOTEPRDCOMPL(NOLOCK) WHERE IDLOTE IN (" + lotes + ") AND CODCOLIGADA=" + Session["codcoligada"], myConnection);
-            SqlDataAdapter da2 = new SqlDataAdapter("SELECT * FROM TLOTEPRD(NOLOCK) WHERE IDLOTE IN (" + lotes + ") AND CODCOLIGADA=" + Session["codcoligada"], myConnection);
-            SqlDataAdapter da3 = new SqlDataAdapter("SELECT * FROM TLOTEPRDCOMPL(NOLOCK) WHERE IDLOTE IN (" + lotes + ") AND CODCOLIGADA=" + Session["codcoligada"], myConnection);
+            // lotes: IDLOTE das chapas, separados por ','; campos: pares coluna/valor (JSON), com os valores como parâmetros
+            DAO d = new DAO();
+            string doslotes = "','+@LOTES+',' LIKE '%,'+CAST(IDLOTE AS VARCHAR)+',%' AND CODCOLIGADA=@CODCOLIGADA";
+            mycomm.Parameters.AddWithValue("@LOTES", lotes.Replace(" ", ""));
+            mycomm.Parameters.AddWithValue("@CODCOLIGADA", Session["codcoligada"]);
+            mycomm.Parameters.AddWithValue("@USUARIO", Session["user"]);
+            SqlDataAdapter da1 = new SqlDataAdapter("SELECT * FROM ZLOTEPRDCOMPL(NOLOCK) WHERE " + doslotes, myConnection);
+            SqlDataAdapter da2 = new SqlDataAdapter("SELECT * FROM TLOTEPRD(NOLOCK) WHERE " + doslotes, myConnection);
+            SqlDataAdapter da3 = new SqlDataAdapter("SELECT * FROM TLOTEPRDCOMPL(NOLOCK) WHERE " + doslotes, myConnection);
+            foreach (SqlDataAdapter da in new[] { da1, da2, da3 })
+            {
+                da.SelectCommand.Parameters.AddWithValue("@LOTES", lotes.Replace(" ", ""));
+                da.SelectCommand.Parameters.AddWithValue("@CODCOLIGADA", Session["codcoligada"]);
+            }
             da1.Fill(ds, "ZLOTEPRDCOMPL_OLD");
             da2.Fill(ds, "TLOTEPRD_OLD");
             da3.Fill(ds, "TLOTEPRDCOMPL_OLD");
@@ -2878,24 +2951,24 @@ namespace Zaltator
             {
                 if (camposzlote != "")
                 {
-                    mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET ULTIMOUSUARIO='" + Session["user"] + "' " + camposzlote.Replace("'NULL'", "NULL") + " WHERE IDLOTE IN (" + lotes + ") AND CODCOLIGADA=" + Session["codcoligada"];
+                    mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET ULTIMOUSUARIO=@USUARIO, " + d.Pares(camposzlote, d.Colunas("ZLOTEPRDCOMPL"), ", ", mycomm, "z") + " WHERE " + doslotes;
                     mycomm.ExecuteNonQuery();
                     if (camposzlote.IndexOf("comprimentoliquido") > 0 || camposzlote.IndexOf("alturaliquida") > 0)
                     {
-                        mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET QUANTIDADELIQUIDA=ROUND(COMPRIMENTOLIQUIDO * ALTURALIQUIDA,3) WHERE IDLOTE IN (" + lotes + ") AND CODCOLIGADA=" + Session["codcoligada"];
+                        mycomm.CommandText = "UPDATE ZLOTEPRDCOMPL SET QUANTIDADELIQUIDA=ROUND(COMPRIMENTOLIQUIDO * ALTURALIQUIDA,3) WHERE " + doslotes;
                         mycomm.ExecuteNonQuery();
                     }
                     da1.Fill(ds, "ZLOTEPRDCOMPL_NEW");
                 }
                 if (camposcompl != "")
                 {
-                    mycomm.CommandText = "UPDATE TLOTEPRDCOMPL SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY='" + Session["user"] + "'  " + camposcompl.Replace("'NULL'", "NULL") + " WHERE IDLOTE IN (" + lotes + ")  AND CODCOLIGADA=" + Session["codcoligada"];
+                    mycomm.CommandText = "UPDATE TLOTEPRDCOMPL SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@USUARIO, " + d.Pares(camposcompl, d.Colunas("TLOTEPRDCOMPL"), ", ", mycomm, "c") + " WHERE " + doslotes;
                     mycomm.ExecuteNonQuery();
                     da3.Fill(ds, "TLOTEPRDCOMPL_NEW");
                 }
                 if (campostlote != "")
                 {
-                    mycomm.CommandText = "UPDATE TLOTEPRD SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY='" + Session["user"] + "',  " + campostlote.Replace("'NULL'", "NULL") + " WHERE IDLOTE IN (" + lotes + ") AND CODCOLIGADA=" + Session["codcoligada"];
+                    mycomm.CommandText = "UPDATE TLOTEPRD SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@USUARIO, " + d.Pares(campostlote, d.Colunas("TLOTEPRD"), ", ", mycomm, "t") + " WHERE " + doslotes;
                     mycomm.ExecuteNonQuery();
                     da2.Fill(ds, "TLOTEPRD_NEW");
                 }

@@ -172,12 +172,11 @@ public class BenefTests
     public async Task Two_slabs_are_changed_at_once_through_the_web_service_and_through_singledit()
     {
         var b = await Mestre();
-        Assert.Equal("true", await b.Service("ChangeMultiChapas", new() { ["lotes"] = "1517,1518", ["camposzlote"] = ", CODCLASSIFICACAO='B', CODLOCALIZACAO='CP01'", ["campostlote"] = "", ["camposcompl"] = "" }));
+        Assert.Equal("true", await b.Service("ChangeMultiChapas", new() { ["lotes"] = "1517,1518", ["camposzlote"] = "{\"CODCLASSIFICACAO\":\"B\",\"CODLOCALIZACAO\":\"CP01\"}", ["campostlote"] = "", ["camposcompl"] = "" }));
         Assert.Equal(2, Int("SELECT COUNT(*) FROM ZLOTEPRDCOMPL WHERE IDLOTE IN (1517,1518) AND CODCLASSIFICACAO='B' AND CODLOCALIZACAO='CP01'"));
         Assert.Equal(2, Int("SELECT COUNT(*) FROM ZLOGLOTEPRD WHERE IDLOTE IN (1517,1518) AND CAMPO='CODLOCALIZACAO' AND VALORATUAL='CP01'"));
 
-        var r = await b.Http.GetStringAsync("singledit.aspx?get=multichapas&token=YOUR_ACCESS_TOKEN&vidlote=1517&sql=" + Uri.EscapeDataString(
-            "UPDATE ZLOTEPRDCOMPL SET CODCLASSIFICACAO='A', ULTIMOUSUARIO='@CODUSUARIO' WHERE IDLOTE IN (1517,1518) AND CODCOLIGADA=@CODCOLIGADA"));
+        var r = await b.Http.GetStringAsync("singledit.aspx?get=multichapas&token=YOUR_ACCESS_TOKEN&vidlote=1517,1518&sql=qualidadechapas&codclassificacao=A");
         Assert.Equal("\"retorno:ok\"", r);
         Assert.Equal(2, Int("SELECT COUNT(*) FROM ZLOTEPRDCOMPL WHERE IDLOTE IN (1517,1518) AND CODCLASSIFICACAO='A' AND ULTIMOUSUARIO='mestre'"));
     }
@@ -201,13 +200,13 @@ public class BenefTests
     public async Task A_quality_class_is_created_edited_and_found()
     {
         var b = await Mestre();
-        var form = new Dictionary<string, string> { ["fields"] = ", CODCLASSIFICACAO, DESCRICAO", ["values"] = ", 'Q15', 'TESTE'", ["key"] = "CODCLASSIFICACAO='Q15'", ["table"] = "ZCLASSIFICACAO", ["type"] = "insert", ["codcoligada"] = "" };
+        var form = new Dictionary<string, string> { ["fields"] = "{\"CODCLASSIFICACAO\":\"Q15\",\"DESCRICAO\":\"TESTE\"}", ["values"] = "", ["key"] = "{\"CODCLASSIFICACAO\":\"Q15\"}", ["table"] = "ZCLASSIFICACAO", ["type"] = "insert", ["codcoligada"] = "" };
         Assert.Equal("true", await b.Service("postform", form));
-        form["fields"] = ", DESCRICAO='SEGUNDA'"; form["type"] = "update";
+        form["fields"] = "{\"DESCRICAO\":\"SEGUNDA D'AGUA\"}"; form["type"] = "update";
         Assert.Equal("true", await b.Service("postform", form));
         await b.Get("classifica.aspx");
         var page = await b.PostBack("classifica.aspx", new() { ["input_pedido"] = "", ["input_data"] = "SEG", ["btnbuscacustomer"] = "Buscar" });
-        Assert.Contains(">Q15</a></td><td>SEGUNDA</td>", page);
+        Assert.Contains(">Q15</a></td><td>SEGUNDA D&#39;AGUA</td>", page);
         Assert.Contains("classedit.aspx?id=Q15", page);
     }
 }

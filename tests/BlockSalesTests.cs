@@ -48,8 +48,8 @@ public class BlockSalesTests
         var edit = await b.Get("singledit.aspx?get=editblock&idbloco=" + id);
         Assert.Contains("\"NUMBLOCO\":\"" + numbloco + "\"", edit);
         Assert.Contains("\"DATACONVERT\":\"02/03/2026\"", edit);
-        await Post(b, "postbloco", ("id", id.ToString()), ("numbloco", numbloco), ("idmaterial", "331"), ("codclassificacao", "B"), ("volume", "9.5"), ("datainc", "2026-03-05"), ("observacao", ""));
-        Assert.Equal("9.5000;B;20260305;", Db.Scalar("SELECT CAST(VOLUME AS VARCHAR)+';'+CODCLASSIFICACAO+';'+CONVERT(VARCHAR(8),DATAINC,112)+';'+COALESCE(OBSERVACAO,'') FROM TZALTATOR3213 WHERE ID=@i", ("@i", id)));
+        await Post(b, "postbloco", ("id", id.ToString()), ("numbloco", numbloco), ("idmaterial", "331"), ("codclassificacao", "B"), ("volume", "9.5"), ("datainc", "2026-03-05"), ("observacao", "bloco d'agua"));
+        Assert.Equal("9.5000;B;20260305;bloco d'agua", Db.Scalar("SELECT CAST(VOLUME AS VARCHAR)+';'+CODCLASSIFICACAO+';'+CONVERT(VARCHAR(8),DATAINC,112)+';'+COALESCE(OBSERVACAO,'') FROM TZALTATOR3213 WHERE ID=@i", ("@i", id)));
     }
 
     [Fact]
@@ -61,8 +61,8 @@ public class BlockSalesTests
         var cliente = await b.Get("singledit.aspx?get=getcustomer&cnpj=11222333000144");
         Assert.Contains("\"NOMEFANTASIA\":\"MARMORARIA PEDRA BELA\"", cliente);
         await Post(b, "reservabloco&idbloco=" + id, ("cnpjreserva", "11222333000144"), ("cpfreserva", ""), ("clientereserva", "MARMORARIA PEDRA BELA"),
-            ("nomecontato", "Ana"), ("telefonecliente", ""), ("emailcliente", "compras@pedrabela.example"));
-        Assert.Equal("771;MARMORARIA PEDRA BELA;mestre", Db.Scalar("SELECT CAST(IDSTATUS AS VARCHAR)+';'+CLIENTERESERVA+';'+USUARIORESERVA FROM TZALTATOR3213 WHERE ID=@i", ("@i", id)));
+            ("nomecontato", "Ana D'Avila"), ("telefonecliente", ""), ("emailcliente", "compras@pedrabela.example"));
+        Assert.Equal("771;MARMORARIA PEDRA BELA;mestre;Ana D'Avila", Db.Scalar("SELECT CAST(IDSTATUS AS VARCHAR)+';'+CLIENTERESERVA+';'+USUARIORESERVA+';'+NOMECONTATO FROM TZALTATOR3213 WHERE ID=@i", ("@i", id)));
         Assert.Contains("<td>RESERVADO</td><td>MARMORARIA PEDRA BELA</td>", await b.Get("blocopedreira.aspx"));
 
         // the reservation notice, which the page sends next, arrives in the local mailbox
@@ -80,7 +80,7 @@ public class BlockSalesTests
         var b = await Mestre();
         int bloco = await NewCatalogueBlock(b, "3302");
         string cliente = Unique("CLIENTE ");
-        await Post(b, "postfila&idbloco=", ("id", ""), ("nomecliente", cliente), ("cnpjcliente", ""), ("idmaterial", "331"), ("quantidade", "2"), ("observacao", ""));
+        await Post(b, "postfila&idbloco=", ("id", ""), ("nomecliente", cliente), ("cnpjcliente", ""), ("idmaterial", "331"), ("quantidade", "2"), ("observacao", "cliente d'oeste"));
         int fila = Convert.ToInt32(Db.Scalar("SELECT ID FROM TZALTATOR3214 WHERE NOMECLIENTE=@c", ("@c", cliente)));
         await Post(b, "postfila&idbloco=" + fila, ("id", fila.ToString()), ("nomecliente", cliente), ("cnpjcliente", ""), ("idmaterial", "331"), ("quantidade", "1"), ("observacao", "urgente"));
         Assert.Contains("\"QUANTIDADE\":1,\"OBSERVACAO\":\"urgente\",\"IDSTATUS\":1", await b.Get("singledit.aspx?get=editqueue&idbloco=" + fila));

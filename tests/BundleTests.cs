@@ -44,7 +44,7 @@ public class BundleTests
         await b.Get("listslabs.aspx");
         Assert.DoesNotContain("data-idlote='1611'", await b.PostBack("listslabs.aspx", new() { ["input_bloco"] = "1601", ["btnbuscacustomer"] = "Buscar" }));
 
-        var list = await b.Http.GetStringAsync("singledit.aspx?get=BundleDataServer&ativo=1&filter=" + Uri.EscapeDataString($" AND CODCAVALETE='{bundle}' "));
+        var list = await b.Http.GetStringAsync("singledit.aspx?get=BundleDataServer&ativo=1&filter=" + bundle);
         Assert.Matches($"\"CODCAVALETE\":\"{bundle}\".*\"BLOCK\":\"1601\"", list);
         var det = await b.Get("bundledet.aspx?bundle=" + bundle);
         Assert.Equal(3, Regex.Matches(det, "class=\"chapa\" data-idlote='161[123]'").Count);
@@ -82,10 +82,10 @@ public class BundleTests
         Assert.Contains(bundle, await b.Get(url));
         Assert.Equal("true", await b.Service("postform", new()
         {
-            ["fields"] = ", IDLOTE, CODDEFEITO, OBSERVACAO", ["values"] = ", 1616, 'TR', 'canto quebrado'", ["key"] = "IDLOTE=1616 AND CODDEFEITO='TR' AND RECCREATEDON IS NULL",
+            ["fields"] = "{\"IDLOTE\":1616,\"CODDEFEITO\":\"TR\",\"OBSERVACAO\":\"canto quebrado d'um lado\"}", ["values"] = "", ["key"] = "{\"IDLOTE\":1616,\"CODDEFEITO\":\"TR\",\"RECCREATEDON\":null}",
             ["table"] = "ZSDDEFCHAPA", ["type"] = "insert", ["codcoligada"] = ""
         }));
-        Assert.Contains("<td>TRINCA</td><td>canto quebrado</td><td>mestre</td>", await b.Get(url));
+        Assert.Contains("<td>TRINCA</td><td>canto quebrado d&#39;um lado</td><td>mestre</td>", await b.Get(url));
 
         string caracteristicas(string q) => $"<NewDataSet><CARACTERISTICAS><codclassificacao>{q}</codclassificacao><codlocalizacao></codlocalizacao><codfrente></codfrente><comprimento></comprimento>"
             + "<altura></altura><padrao1></padrao1><padrao2></padrao2><padrao3></padrao3><tratmat></tratmat><ocorreaprov></ocorreaprov></CARACTERISTICAS><CHAPAS><IDLOTE>1616</IDLOTE></CHAPAS></NewDataSet>";

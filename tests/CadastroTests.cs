@@ -1,3 +1,4 @@
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -22,23 +23,23 @@ public class CadastroTests
     public async Task A_work_centre_is_created_found_edited_and_deleted_through_the_generic_form_leaving_another_company_alone()
     {
         var b = await Login();
-        string code = "P" + Guid.NewGuid().ToString("N")[..8].ToUpper(), key = $"CODPOSTO='{code}'";
+        string code = "P" + Guid.NewGuid().ToString("N")[..8].ToUpper(), key = JsonSerializer.Serialize(new { CODPOSTO = code });
         Db.Exec("INSERT INTO KPOSTO (CODCOLIGADA, CODFILIAL, CODPOSTO, DSCPOSTO) VALUES (2, 1, @c, 'OUTRA COLIGADA')", ("@c", code));
-        Assert.Equal("true", await PostForm(b, "KPOSTO", "insert", ", CODPOSTO, DSCPOSTO, CODCCUSTO, CODDEPARTAMENTO, LOCALESTOQUEINTERMEDIARIO", $", '{code}', 'POLIDORA', '01.02', NULL, NULL", key));
+        Assert.Equal("true", await PostForm(b, "KPOSTO", "insert", JsonSerializer.Serialize(new { CODPOSTO = code, DSCPOSTO = "POLIDORA", CODCCUSTO = "01.02", CODDEPARTAMENTO = (string?)null, LOCALESTOQUEINTERMEDIARIO = (string?)null }), "", key));
         Assert.Equal("1;1;mestre", Str("SELECT CAST(CODCOLIGADA AS VARCHAR)+';'+CAST(CODFILIAL AS VARCHAR)+';'+RECCREATEDBY FROM KPOSTO WHERE CODPOSTO=@c AND DSCPOSTO='POLIDORA'", code));
 
         await b.Get("postos.aspx");
         var page = await b.PostBack("postos.aspx", new() { ["input_pedido"] = code, ["input_data"] = "", ["btnbuscacustomer"] = "Buscar" });
         Assert.Contains($"href=\"postosedit.aspx?id={code}\">{code}</a></td><td>POLIDORA</td>", page);
 
-        Assert.Equal("true", await PostForm(b, "KPOSTO", "update", ", DSCPOSTO='POLIDORA 2', CODCCUSTO='01.02', CODDEPARTAMENTO='02', LOCALESTOQUEINTERMEDIARIO=NULL", "", key));
-        var json = await b.Http.GetStringAsync("singledit.aspx?get=getedit&tabela=KPOSTO&campos=CODPOSTO, DSCPOSTO, CODDEPARTAMENTO&key=" + Uri.EscapeDataString(key + " AND CODCOLIGADA=@CODCOLIGADA"));
-        Assert.Equal($"[{{\"CODPOSTO\":\"{code}\",\"DSCPOSTO\":\"POLIDORA 2\",\"CODDEPARTAMENTO\":\"02\"}}]", json);
+        Assert.Equal("true", await PostForm(b, "KPOSTO", "update", JsonSerializer.Serialize(new { DSCPOSTO = "POLIDORA D'AGUA", CODCCUSTO = "01.02", CODDEPARTAMENTO = "02", LOCALESTOQUEINTERMEDIARIO = (string?)null }), "", key));
+        var json = await b.Http.GetStringAsync("singledit.aspx?get=getedit&tabela=KPOSTO&campos=CODPOSTO, DSCPOSTO, CODDEPARTAMENTO&key=" + Uri.EscapeDataString(JsonSerializer.Serialize(new { CODPOSTO = code, CODCOLIGADA = "@CODCOLIGADA" })));
+        Assert.Equal($"[{{\"CODPOSTO\":\"{code}\",\"DSCPOSTO\":\"POLIDORA D\\u0027AGUA\",\"CODDEPARTAMENTO\":\"02\"}}]", json);
         Assert.Equal("mestre", Str("SELECT RECMODIFIEDBY FROM KPOSTO WHERE CODPOSTO=@c AND CODCOLIGADA=1", code));
 
         Assert.Equal("true", await PostForm(b, "KPOSTO", "delete", "", "", key));
         Assert.Equal("OUTRA COLIGADA", Str("SELECT STRING_AGG(DSCPOSTO, ';') FROM KPOSTO WHERE CODPOSTO=@c", code));
-        Assert.NotEqual("true", await PostForm(b, "KATIVIDADE", "insert", ", CODATIVIDADE, DSCATIVIDADE", ", '01', 'REPETIDA'", "CODATIVIDADE='01'"));
+        Assert.NotEqual("true", await PostForm(b, "KATIVIDADE", "insert", JsonSerializer.Serialize(new { CODATIVIDADE = "01", DSCATIVIDADE = "REPETIDA" }), "", JsonSerializer.Serialize(new { CODATIVIDADE = "01" })));
     }
 
     [Fact]
@@ -46,7 +47,7 @@ public class CadastroTests
     {
         var b = await Login();
         string code = "P" + Guid.NewGuid().ToString("N")[..8].ToUpper();
-        Assert.Equal("true", await PostForm(b, "ZZALTATOR405", "insert", ", TIPO, CODIGO, DESCRICAO", $", 'P', '{code}', 'PRANCHA DE TESTE'", "ID=NULL"));
+        Assert.Equal("true", await PostForm(b, "ZZALTATOR405", "insert", JsonSerializer.Serialize(new { TIPO = "P", CODIGO = code, DESCRICAO = "PRANCHA DE TESTE" }), "", JsonSerializer.Serialize(new { ID = (string?)null })));
         string id = Str("SELECT ID FROM ZZALTATOR405 WHERE CODIGO=@c AND TIPO='P' AND CODCOLIGADA=1", code);
         Assert.DoesNotContain(code, await b.Get("quadrotes.aspx"));
         Db.Exec("INSERT INTO ZZALTATORPERMIS (RECURSO, CODUSUARIO, DATA, CONTEXTO) SELECT 'pranchas.aspx', 'operador', GETDATE(), '1' WHERE NOT EXISTS (SELECT 1 FROM ZZALTATORPERMIS WHERE RECURSO='pranchas.aspx' AND CODUSUARIO='operador')");
@@ -68,13 +69,12 @@ public class CadastroTests
     {
         var b = await Login();
         string code = "C" + Guid.NewGuid().ToString("N")[..8].ToUpper();
-        Assert.Equal("true", await PostForm(b, "FCFO", "insert", ", CODCFO, NOME, PAGREC, ATIVO, CIDADE, PAIS", $", '{code}', 'Marble {code} Ltd', '1', '1', 'LONDRES', 'REINO UNIDO'", $"CODCFO='{code}'"));
+        Assert.Equal("true", await PostForm(b, "FCFO", "insert", JsonSerializer.Serialize(new { CODCFO = code, NOME = $"Marble {code} Ltd", PAGREC = "1", ATIVO = "1", CIDADE = "LONDRES", PAIS = "REINO UNIDO" }), "", JsonSerializer.Serialize(new { CODCFO = code })));
         await b.Get("customers.aspx");
         foreach (var (nome, pais, cidade) in new[] { (code, "", ""), ("", "reino", ""), ("", "", "londres") })
             Assert.Contains($">{code}</a></td><td>Marble {code} Ltd</td>", await b.PostBack("customers.aspx", new() { ["input_nome"] = nome, ["input_pais"] = pais, ["input_cidade"] = cidade, ["btnbuscacustomer"] = "Buscar" }));
-        string lista(int pagrec) => "singledit.aspx?get=getquerysql&sql=" + Uri.EscapeDataString($"SELECT CODCFO CODIGO, NOME DESCRICAO FROM FCFO(NOLOCK) WHERE PAGREC IN ({pagrec}, 3) ORDER BY NOME");
-        Assert.Contains($"{{\"CODIGO\":\"{code}\",\"DESCRICAO\":\"Marble {code} Ltd\"}}", await b.Http.GetStringAsync(lista(1)));
-        Assert.DoesNotContain(code, await b.Http.GetStringAsync(lista(2)));
+        Assert.Contains($"{{\"CODIGO\":\"{code}\",\"DESCRICAO\":\"Marble {code} Ltd\"}}", await b.Http.GetStringAsync("singledit.aspx?get=getquerysql&sql=listacfo"));
+        Assert.DoesNotContain(code, await b.Http.GetStringAsync("singledit.aspx?get=getquerysql&sql=listacfo2"));
     }
 
     [Fact]

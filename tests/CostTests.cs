@@ -1,3 +1,4 @@
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -57,13 +58,13 @@ public class CostTests
         foreach (var (item, descricao, valor) in new[] { ("1", "ENERGIA", "1000"), ("2", "DEPRECIACAO", "500") })
             Assert.Equal("true", await b.Service("postform", new()
             {
-                ["fields"] = ",CODIGOTABELA,ITEM,DESCRICAO,SENTENCA,VALOR", ["values"] = $",'{id}',{item},'{descricao}','',{valor}",
-                ["key"] = $"CODIGOTABELA='{id}' AND ITEM={item}", ["table"] = "ZZALTATOR101B", ["type"] = "insert", ["codcoligada"] = ""
+                ["fields"] = JsonSerializer.Serialize(new { CODIGOTABELA = id, ITEM = int.Parse(item), DESCRICAO = descricao, SENTENCA = "", VALOR = int.Parse(valor) }), ["values"] = "",
+                ["key"] = JsonSerializer.Serialize(new { CODIGOTABELA = id, ITEM = int.Parse(item) }), ["table"] = "ZZALTATOR101B", ["type"] = "insert", ["codcoligada"] = ""
             }));
         Assert.Equal("true", await b.Service("postform", new()
         {
-            ["fields"] = ",DESCRICAO='DEPRECIACAO DOS TEARES',SENTENCA='',VALOR=750", ["values"] = "",
-            ["key"] = $"CODIGOTABELA='{id}' AND ITEM=2", ["table"] = "ZZALTATOR101B", ["type"] = "update", ["codcoligada"] = ""
+            ["fields"] = JsonSerializer.Serialize(new { DESCRICAO = "DEPRECIACAO DOS TEARES", SENTENCA = "", VALOR = 750 }), ["values"] = "",
+            ["key"] = JsonSerializer.Serialize(new { CODIGOTABELA = id, ITEM = 2 }), ["table"] = "ZZALTATOR101B", ["type"] = "update", ["codcoligada"] = ""
         }));
 
         Assert.Equal(1750m, Db.Scalar("SELECT SUM(VALOR) FROM ZZALTATOR101B WHERE CODIGOTABELA=@t", ("@t", id)));

@@ -1,4 +1,5 @@
 using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -15,8 +16,8 @@ public class FichaTests
         string ficha = "T" + Guid.NewGuid().ToString("N")[..8].ToUpper();
         Assert.Equal("true", await b.Service("postform", new()
         {
-            ["fields"] = ", CODESTRUTURA, DSCESTRUTURA, IDPRODUTO, FINALIDADE, STATUSESTR", ["values"] = $", '{ficha}', 'FICHA DE TESTE', '9702', '2', '1'",
-            ["key"] = $"CODESTRUTURA='{ficha}'", ["table"] = "KESTRUTURA", ["type"] = "insert", ["codcoligada"] = ""
+            ["fields"] = JsonSerializer.Serialize(new { CODESTRUTURA = ficha, DSCESTRUTURA = "FICHA DE TESTE", IDPRODUTO = "9702", FINALIDADE = "2", STATUSESTR = "1" }), ["values"] = "",
+            ["key"] = JsonSerializer.Serialize(new { CODESTRUTURA = ficha }), ["table"] = "KESTRUTURA", ["type"] = "insert", ["codcoligada"] = ""
         }));
         return (b, ficha);
     }
@@ -38,9 +39,9 @@ public class FichaTests
         await AddComponent(b, ficha, "9704", "1500");
         await AddComponent(b, ficha, "9705", "100");
         Assert.Equal("2", Ficha("SELECT COUNT(*) FROM KCOMPONENTE WHERE CODESTRUTURA=@f AND (IDPRODUTO=9704 AND QTDUSADA=1500 OR IDPRODUTO=9705 AND QTDUSADA=100)", ficha));
-        string sql = $"INSERT INTO KATVESTRUTURA (CODCOLIGADA, CODFILIAL, CODESTRUTURA, CODATIVIDADE, FAZPARTEMODELOBASE, PERMITEEXCLUSAO, RECCREATEDBY, RECCREATEDON, RECMODIFIEDBY, RECMODIFIEDON) VALUES (@CODCOLIGADA, 1, '{ficha}', '01', 1, 1, '@CODUSUARIO', GETDATE(), '@CODUSUARIO', GETDATE())";
-        Assert.Equal("Acesso Inválido - Token", await b.Http.GetStringAsync("singledit.aspx?get=queryexec&token=x&sql=" + Uri.EscapeDataString(sql)));
-        Assert.Equal("\"retorno:ok\"", await b.Http.GetStringAsync("singledit.aspx?get=queryexec&token=YOUR_ACCESS_TOKEN&sql=" + Uri.EscapeDataString(sql)));
+        string sql = "addprocesso&codatividade=01&codestrutura=" + ficha;
+        Assert.Equal("Acesso Inválido - Token", await b.Http.GetStringAsync("singledit.aspx?get=queryexec&token=x&sql=" + sql));
+        Assert.Equal("\"retorno:ok\"", await b.Http.GetStringAsync("singledit.aspx?get=queryexec&token=YOUR_ACCESS_TOKEN&sql=" + sql));
         Assert.Equal("2", Ficha("SELECT COUNT(*) FROM KATVESTRUTURA WHERE CODESTRUTURA=@f AND CODATIVIDADE IN ('01', '02') AND RECCREATEDBY='mestre'", ficha));
 
         string id = Ficha("SELECT IDAUTOINC FROM KCOMPONENTE WHERE CODESTRUTURA=@f AND IDPRODUTO=9704", ficha);
@@ -55,16 +56,16 @@ public class FichaTests
         Assert.Equal("", Ficha("SELECT DUREZA FROM KESTRUTURA WHERE CODESTRUTURA=@f", "SER-971"));
         Assert.Equal("true", await b.Service("postform", new()
         {
-            ["fields"] = ", DSCESTRUTURA='FICHA ALTERADA', IDPRODUTO='9702', FINALIDADE='2', STATUSESTR='1'", ["values"] = "",
-            ["key"] = $"CODESTRUTURA='{ficha}'", ["table"] = "KESTRUTURA", ["type"] = "update", ["codcoligada"] = ""
+            ["fields"] = JsonSerializer.Serialize(new { DSCESTRUTURA = "FICHA D'ALTERADA", IDPRODUTO = "9702", FINALIDADE = "2", STATUSESTR = "1" }), ["values"] = "",
+            ["key"] = JsonSerializer.Serialize(new { CODESTRUTURA = ficha }), ["table"] = "KESTRUTURA", ["type"] = "update", ["codcoligada"] = ""
         }));
 
         var page = await b.Get("fichaedit.aspx?id=" + ficha);
         Assert.Matches("<td>QUANTIDADE - IDPRD 9704</td><td>1500.0000</td><td>2000</td>", page);
-        Assert.Matches("<td>DSCESTRUTURA</td><td>FICHA DE TESTE</td><td>FICHA ALTERADA</td>", page);
+        Assert.Matches("<td>DSCESTRUTURA</td><td>FICHA DE TESTE</td><td>FICHA D&#39;ALTERADA</td>", page);
         Assert.Contains("<td>LAMINA DE TEAR</td><td>100.0000</td>", page);
         Assert.Contains("<td>01</td><td>SERRAGEM</td>", page);
-        Assert.Contains(">" + ficha + "</a></td><td>FICHA ALTERADA</td>", await b.Get("listaeng.aspx"));
+        Assert.Contains(">" + ficha + "</a></td><td>FICHA D&#39;ALTERADA</td>", await b.Get("listaeng.aspx"));
     }
 
     [Fact]
@@ -85,8 +86,8 @@ public class FichaTests
     {
         var (b, ficha) = await NewSheet();
         await AddComponent(b, ficha, "9704", "1500");
-        string sql = "SELECT TOP 50 IDPRD, CODIGOPRD, NOMEFANTASIA FROM TPRD(NOLOCK) WHERE CODCOLIGADA=1 AND INATIVO=0 AND NOMEFANTASIA LIKE '%LAMINA%' ORDER BY NOMEFANTASIA";
-        Assert.Equal("[{\"IDPRD\":9705,\"CODIGOPRD\":\"09.002\",\"NOMEFANTASIA\":\"LAMINA DE TEAR\"}]", await b.Http.GetStringAsync("singledit.aspx?get=querysql&sql=" + Uri.EscapeDataString(sql)));
+        Assert.Equal("[{\"IDPRD\":9705,\"CODIGOPRD\":\"09.002\",\"NOMEFANTASIA\":\"LAMINA DE TEAR\"}]", await b.Http.GetStringAsync("singledit.aspx?get=querysql&sql=produtos&nome=LAMINA"));
+        Assert.Equal("Usuário não Autenticado !", await new Browser().Http.GetStringAsync("singledit.aspx?get=querysql&sql=produtos&nome=LAMINA"));
         string url = $"prodsub.aspx?ficha={ficha}&id=9704&idauto=1&atv=02&qtd=0,15";
         await b.Get(url);
         var page = await b.PostBack(url, new() { ["idproduto"] = "9705", ["btnadd"] = "Adicionar" });

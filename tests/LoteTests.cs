@@ -1,3 +1,4 @@
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -63,10 +64,10 @@ public class LoteTests
 
         Assert.Equal("true", await b.Service("postlote", new()
         {
-            ["campos"] = ", COMPRIMENTOLIQUIDO=2.75, ALTURALIQUIDA=1.8, ESPESSURALIQUIDA=0.02, CODLOCALIZACAO='P2'", ["camposcompl"] = ", TRATMAT='RES'",
+            ["campos"] = JsonSerializer.Serialize(new { COMPRIMENTOLIQUIDO = "2.75", ALTURALIQUIDA = "1.8", ESPESSURALIQUIDA = "0.02", CODLOCALIZACAO = "P2" }), ["camposcompl"] = JsonSerializer.Serialize(new { TRATMAT = "RES" }),
             ["idlote"] = id.ToString(), ["codcoligada"] = "1", ["user"] = "MESTRE"
         }));
-        Assert.Equal("[]", await b.Http.GetStringAsync("singledit.aspx?get=postlote&tabela=TLOTEPRD&campos=IDSTATUS%3D2&key=IDLOTE%3D" + id + "%20AND%20CODCOLIGADA%3D1"));
+        Assert.Equal("[]", await b.Http.GetStringAsync("singledit.aspx?get=postlote&tabela=TLOTEPRD&campos=" + Uri.EscapeDataString("{\"IDSTATUS\":\"2\"}") + "&key=" + Uri.EscapeDataString(JsonSerializer.Serialize(new { IDLOTE = id, CODCOLIGADA = 1 }))));
 
         Assert.Equal("4.9500;2", Db.Scalar("SELECT CAST(Z.QUANTIDADELIQUIDA AS VARCHAR)+';'+CAST(T.IDSTATUS AS VARCHAR) FROM ZLOTEPRDCOMPL Z JOIN TLOTEPRD T ON T.IDLOTE=Z.IDLOTE AND T.CODCOLIGADA=Z.CODCOLIGADA WHERE Z.IDLOTE=@i AND Z.CODCOLIGADA=1", ("@i", id)));
         var page = await b.Get(url);
@@ -97,12 +98,12 @@ public class LoteTests
         await NewLotes(b, b1, "901", "1", "3", "2", "1.5", "9");
         await NewLotes(b, b2, "901", "1", "3", "2", "1.5", "9");
         int id1 = IdLote(b1), id2 = IdLote(b2);
-        Assert.Contains("class=\"sel\" value='IDLOTE=901 AND CODCOLIGADA=1'", await b.Get("invblock.aspx"));
+        Assert.Contains("class=\"sel\" value='901'", await b.Get("invblock.aspx"));
 
         Assert.Equal("true", await b.Service("ChangeMultiBlocos", new()
         {
-            ["lotes"] = "IDLOTE=" + id1 + " AND CODCOLIGADA=1;IDLOTE=" + id2 + " AND CODCOLIGADA=1",
-            ["camposzlote"] = ", CODCLASSIFICACAO='B', CODLOCALIZACAO='NULL'", ["campostlote"] = "IDSTATUS=2", ["camposcompl"] = ""
+            ["lotes"] = id1 + ";" + id2,
+            ["camposzlote"] = "{\"CODCLASSIFICACAO\":\"B\",\"CODLOCALIZACAO\":null}", ["campostlote"] = "{\"IDSTATUS\":\"2\"}", ["camposcompl"] = ""
         }));
         foreach (int id in new[] { id1, id2 })
         {
@@ -148,7 +149,7 @@ public class LoteTests
         string cod = Novo("L");
         Assert.Equal("true", await b.Service("postform", new()
         {
-            ["fields"] = ", CODLOCALIZACAO, DESCRICAO", ["values"] = ", '" + cod + "', 'QUADRA " + cod + "'", ["key"] = "CODLOCALIZACAO='" + cod + "'",
+            ["fields"] = JsonSerializer.Serialize(new { CODLOCALIZACAO = cod, DESCRICAO = "QUADRA " + cod }), ["values"] = "", ["key"] = JsonSerializer.Serialize(new { CODLOCALIZACAO = cod }),
             ["table"] = "ZLOCALIZACAO", ["type"] = "insert", ["codcoligada"] = ""
         }));
         await b.Get("localiza.aspx");
@@ -156,8 +157,8 @@ public class LoteTests
         Assert.Contains("<a href='localizaedit.aspx?codigo=" + cod + "'>" + cod + "</a>", page);
         Assert.Equal("true", await b.Service("postform", new()
         {
-            ["fields"] = ", DESCRICAO='DEPOSITO'", ["values"] = "", ["key"] = "CODLOCALIZACAO='" + cod + "'", ["table"] = "ZLOCALIZACAO", ["type"] = "update", ["codcoligada"] = ""
+            ["fields"] = JsonSerializer.Serialize(new { DESCRICAO = "DEPOSITO D'AGUA" }), ["values"] = "", ["key"] = JsonSerializer.Serialize(new { CODLOCALIZACAO = cod }), ["table"] = "ZLOCALIZACAO", ["type"] = "update", ["codcoligada"] = ""
         }));
-        Assert.Equal("1;DEPOSITO", Db.Scalar("SELECT CAST(CODCOLIGADA AS VARCHAR)+';'+DESCRICAO FROM ZLOCALIZACAO WHERE CODLOCALIZACAO=@c", ("@c", cod)));
+        Assert.Equal("1;DEPOSITO D'AGUA", Db.Scalar("SELECT CAST(CODCOLIGADA AS VARCHAR)+';'+DESCRICAO FROM ZLOCALIZACAO WHERE CODLOCALIZACAO=@c", ("@c", cod)));
     }
 }

@@ -18,6 +18,9 @@ public class SecurityTests
         await operador.Login("operador", "operador");
         Assert.Equal("/Default.aspx?param=denied", await Open(operador, "userinvent.aspx"));
         Assert.Contains("Usuário sem permissão para acessar esta página.", operador.Page);
+        Assert.Equal("Usuário não tem permissão para alterar perfis de segurança !",
+            await operador.Service("postpermis", new() { ["usuario"] = "operador", ["recursos"] = "userinvent.aspx;", ["context"] = "ZALTATOR" }));
+        Assert.Equal("/Default.aspx?param=denied", await Open(operador, "userinvent.aspx"));
 
         var mestre = new Browser();
         await mestre.Login();

@@ -168,7 +168,7 @@ public class StripTests
         Assert.Contains("frmEdit", await b.Get("linetempedit.aspx?id=9723"));
         Assert.Equal("true", await b.Service("postform", new()
         {
-            ["fields"] = ", COMPRIMENTO=0.4, LARGURA=0.4, ESPESSURA=0.03", ["values"] = "", ["key"] = "IDPRD=9723", ["table"] = "TPRD", ["type"] = "update", ["codcoligada"] = ""
+            ["fields"] = "{\"COMPRIMENTO\":0.4,\"LARGURA\":0.4,\"ESPESSURA\":0.03}", ["values"] = "", ["key"] = "{\"IDPRD\":9723}", ["table"] = "TPRD", ["type"] = "update", ["codcoligada"] = ""
         }));
         Assert.Matches("LADRILHO GRANITO BRANCO SIENA 3CM</a>\\s*</td><td>0.4000</td><td>0.4000</td>", await b.Get("listmatrecortados.aspx"));
     }
@@ -192,7 +192,7 @@ public class StripTests
         Assert.Equal("4.0000;0.9600", Value(totals, box));
         await b.PostBack(url, new() { ["numbox"] = box, ["TextBox3"] = "9715", ["TextBox1"] = "5", ["TextBox2"] = "1.2", ["btnsalvalote"] = "Gravar" });
         Assert.Equal("5.0000;1.2000", Value(totals, box));
-        var json = await b.Http.GetStringAsync("singledit.aspx?get=TirasDataServer&filter=" + Uri.EscapeDataString(" AND NUMBOX='" + box + "'"));
+        var json = await b.Http.GetStringAsync("singledit.aspx?get=TirasDataServer&filter=" + box);
         Assert.Contains("\"M2\":1.2000", json);
         Assert.Contains("\"BLOCK\":\"9702\"", json);
 
