@@ -80,10 +80,11 @@ namespace Zaltator
             { "blocossemmov", "SELECT IDLOTE, IDPRD, RGLOTE, DESCRICAOLOTE, QUANTIDADELIQUIDA FROM ZLOTEPRDCOMPL(NOLOCK) WHERE CODCOLIGADA=@CODCOLIGADA AND DESCRICAOLOTE LIKE 'BLOCO%' " +
                 "AND IDLOTE NOT IN (SELECT IDLOTE FROM TITMLOTEPRD(NOLOCK) WHERE CODCOLIGADA=ZLOTEPRDCOMPL.CODCOLIGADA) ORDER BY RGLOTE" },
             { "outrascoligadas", "SELECT CODCOLIGADA, NOME FROM GCOLIGADA(NOLOCK) WHERE CODCOLIGADA<>@CODCOLIGADA ORDER BY CODCOLIGADA" },
-            // comandos: fichaedit (queryexec), slabs (multichapas)
+            // comandos: fichaedit (queryexec), slabs (multichapas), blocos marcados (multiblocos)
             { "addprocesso", "INSERT INTO KATVESTRUTURA (CODCOLIGADA, CODFILIAL, CODESTRUTURA, CODATIVIDADE, FAZPARTEMODELOBASE, PERMITEEXCLUSAO, RECCREATEDBY, RECCREATEDON, RECMODIFIEDBY, RECMODIFIEDON) " +
                 "VALUES (@CODCOLIGADA, @CODFILIAL, @codestrutura, @codatividade, 1, 1, @CODUSUARIO, GETDATE(), @CODUSUARIO, GETDATE())" },
             { "qualidadechapas", "UPDATE ZLOTEPRDCOMPL SET CODCLASSIFICACAO=@codclassificacao, ULTIMOUSUARIO=@CODUSUARIO WHERE ','+@vidlote+',' LIKE '%,'+CAST(IDLOTE AS VARCHAR)+',%' AND CODCOLIGADA=@CODCOLIGADA" },
+            { "localizacaoblocos", "UPDATE ZLOTEPRDCOMPL SET CODLOCALIZACAO=@codlocalizacao, ULTIMOUSUARIO=@CODUSUARIO WHERE ','+@vidlote+',' LIKE '%,'+CAST(IDLOTE AS VARCHAR)+',%' AND CODCOLIGADA=@CODCOLIGADA" },
         };
 
         SqlCommand Consulta(string nome, SqlConnection con)

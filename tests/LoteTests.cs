@@ -119,7 +119,7 @@ public class LoteTests
         var b = await Mestre();
         string bloco = Novo("T");
         await NewLotes(b, bloco, "901", "1", "3", "2", "1.5", "9");
-        string sql = Uri.EscapeDataString("UPDATE ZLOTEPRDCOMPL SET CODLOCALIZACAO='P2', ULTIMOUSUARIO='@CODUSUARIO' WHERE CODCOLIGADA=@CODCOLIGADA AND RGLOTE='" + bloco + "'");
+        string sql = "localizacaoblocos&codlocalizacao=P2&vidlote=" + IdLote(bloco);
         Assert.Equal("Acesso Inválido - Token", await b.Http.GetStringAsync("singledit.aspx?get=multiblocos&token=x&sql=" + sql));
         Assert.Equal("P1", Db.Scalar("SELECT CODLOCALIZACAO FROM ZLOTEPRDCOMPL WHERE RGLOTE=@r", ("@r", bloco)));
         Assert.Equal("\"retorno:ok\"", await b.Http.GetStringAsync("singledit.aspx?get=multiblocos&token=YOUR_ACCESS_TOKEN&sql=" + sql));
