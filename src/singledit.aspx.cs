@@ -87,6 +87,13 @@ namespace Zaltator
             { "localizacaoblocos", "UPDATE ZLOTEPRDCOMPL SET CODLOCALIZACAO=@codlocalizacao, ULTIMOUSUARIO=@CODUSUARIO WHERE ','+@vidlote+',' LIKE '%,'+CAST(IDLOTE AS VARCHAR)+',%' AND CODCOLIGADA=@CODCOLIGADA" },
         };
 
+        // tabelas que as páginas leem por getedit
+        static readonly HashSet<string> tabelas = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "FCFO", "KATIVIDADE", "KEQUIPAMENTO", "KESTRUTURA", "KMAOOBRA", "KORDEM", "KPOSTO", "TLOC", "TLOTEPRD", "TLOTEPRDCOMPL", "TPRD", "TTMV",
+            "ZCAVALETE", "ZCLASSIFICACAO", "ZLOCALIZACAO", "ZLOTEPRDCOMPL", "ZSDDEFEITO", "ZZALTATOR405", "ZZALTATORPERMIS"
+        };
+
         SqlCommand Consulta(string nome, SqlConnection con)
         {
             SqlCommand cmd = new SqlCommand(consultas[nome ?? ""], con);
@@ -1339,9 +1346,17 @@ namespace Zaltator
                     string tabela = Request.QueryString["tabela"];
                     string ordem = Request.QueryString["ordem"];
 
-                    // tabela, campos (com apelido) e ordem são nomes conferidos com as colunas da tabela; a chave traz pares coluna/valor (JSON)
+                    // tabela (das que as páginas leem), campos (com apelido) e ordem são nomes conferidos com as colunas da tabela;
+                    // a chave traz pares coluna/valor (JSON)
+                    if (Session["user"] == null || !new classes.DAO().checklogin(Session["user"].ToString(), Session["authp"].ToString(), Session["codcoligada"].ToString()))
+                    {
+                        Response.Clear();
+                        Response.ContentType = "application/json; charset=utf-8";
+                        Response.Write("Usuário não Autenticado !");
+                        Response.End();
+                    }
                     classes.DAO dao = new classes.DAO();
-                    HashSet<string> colunas = dao.Colunas(tabela);
+                    HashSet<string> colunas = tabelas.Contains(tabela ?? "") ? dao.Colunas(tabela) : new HashSet<string>();
                     foreach (string campo in (campos ?? "").Split(','))
                         if (!Regex.IsMatch(campo, @"^\s*(\w+)(\s+\w+)?\s*$") || !colunas.Contains(campo.Trim().Split(' ')[0]) || (!string.IsNullOrEmpty(ordem) && !colunas.Contains(ordem)))
                         {
@@ -1390,6 +1405,13 @@ namespace Zaltator
                 {
 
                     string sql = Request.QueryString["sql"];
+                    if (Session["user"] == null || !new classes.DAO().checklogin(Session["user"].ToString(), Session["authp"].ToString(), Session["codcoligada"].ToString()))
+                    {
+                        Response.Clear();
+                        Response.ContentType = "application/json; charset=utf-8";
+                        Response.Write("Usuário não Autenticado !");
+                        Response.End();
+                    }
                     if (Session["codlocindustria"] == null) Session["codlocindustria"] = "01";
 
                     SqlDataAdapter da = null;
@@ -1654,9 +1676,17 @@ namespace Zaltator
                     string campos = Request.QueryString["campos"];
                     string tabela = Request.QueryString["tabela"];
 
-                    // campos e key: pares coluna/valor (JSON) conferidos com as colunas da tabela; os valores vão como parâmetros
+                    // tabela: TLOTEPRD, a que lote.js grava; campos e key: pares coluna/valor (JSON) conferidos com as colunas da tabela,
+                    // os valores como parâmetros
+                    if (Session["user"] == null || !new classes.DAO().checklogin(Session["user"].ToString(), Session["authp"].ToString(), Session["codcoligada"].ToString()))
+                    {
+                        Response.Clear();
+                        Response.ContentType = "application/json; charset=utf-8";
+                        Response.Write("Usuário não Autenticado !");
+                        Response.End();
+                    }
                     classes.DAO dao = new classes.DAO();
-                    HashSet<string> colunas = dao.Colunas(tabela);
+                    HashSet<string> colunas = "TLOTEPRD".Equals(tabela, StringComparison.OrdinalIgnoreCase) ? dao.Colunas(tabela) : new HashSet<string>();
 
                     SqlDataAdapter da = null;
                     SqlConnection con =

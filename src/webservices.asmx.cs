@@ -771,10 +771,11 @@ namespace Zaltator
             mycheckColigada.Parameters.AddWithValue("@TABLE", table);
             mycheckcreate.Parameters.AddWithValue("@TABLE", table);
 
-            // table: nome de tabela (SYSOBJECTS); fields e key: pares coluna/valor (JSON) conferidos com as colunas da tabela,
-            // os valores como parâmetros de mycomm (values não é mais usado)
+            // table: uma das tabelas que os formulários gravam; fields e key: pares coluna/valor (JSON) conferidos com as colunas
+            // da tabela, os valores como parâmetros de mycomm (values não é mais usado)
             DAO d = new DAO();
-            HashSet<string> colunas = d.Colunas(table);
+            HashSet<string> colunas = new[] { "FCFO", "KATIVIDADE", "KEQUIPAMENTO", "KESTRUTURA", "KMAOOBRA", "KPOSTO", "TPRD", "ZCLASSIFICACAO", "ZLOCALIZACAO",
+                "ZLOTEPRDAUXMAIN", "ZSDDEFCHAPA", "ZSDDEFEITO", "ZZALTATOR101B", "ZZALTATOR405" }.Contains((table ?? "").ToUpper()) ? d.Colunas(table) : new HashSet<string>();
             if (colunas.Count == 0)
                 return "Tabela inválida: " + table;
             SqlCommand mycomm = new SqlCommand("", myConnection);

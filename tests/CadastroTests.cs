@@ -36,6 +36,7 @@ public class CadastroTests
         var json = await b.Http.GetStringAsync("singledit.aspx?get=getedit&tabela=KPOSTO&campos=CODPOSTO, DSCPOSTO, CODDEPARTAMENTO&key=" + Uri.EscapeDataString(JsonSerializer.Serialize(new { CODPOSTO = code, CODCOLIGADA = "@CODCOLIGADA" })));
         Assert.Equal($"[{{\"CODPOSTO\":\"{code}\",\"DSCPOSTO\":\"POLIDORA D\\u0027AGUA\",\"CODDEPARTAMENTO\":\"02\"}}]", json);
         Assert.Equal("mestre", Str("SELECT RECMODIFIEDBY FROM KPOSTO WHERE CODPOSTO=@c AND CODCOLIGADA=1", code));
+        Assert.Equal("Usuário não Autenticado !", await new Browser().Http.GetStringAsync("singledit.aspx?get=getedit&tabela=KPOSTO&campos=DSCPOSTO&key=" + Uri.EscapeDataString(key)));
 
         Assert.Equal("true", await PostForm(b, "KPOSTO", "delete", "", "", key));
         Assert.Equal("OUTRA COLIGADA", Str("SELECT STRING_AGG(DSCPOSTO, ';') FROM KPOSTO WHERE CODPOSTO=@c", code));
