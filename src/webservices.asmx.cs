@@ -711,15 +711,23 @@ namespace Zaltator
                 SqlCommand mycommup = new SqlCommand("ALTER TABLE KATVORDEMMP NOCHECK CONSTRAINT ALL", kondb);
                 mycommup.ExecuteNonQuery();
 
-                foreach (DataRow dr in dtfichatec.Rows)
+                // as restrições voltam a valer depois dos inserts, com ou sem erro
+                try
                 {
-                    string idisnumos = d.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
-                    SqlCommand mycommdprodsum = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, " +
-                        "IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY, RECCREATEDON) " +
-                        "VALUES (" + movidbenef + "," + dr["QTD"].ToString().Replace(",", ".") + ",1,'Base',0,0,'" + dr["FICHA"].ToString() + "'," +
-                        "" + idisnumos + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", kondb);
+                    foreach (DataRow dr in dtfichatec.Rows)
+                    {
+                        string idisnumos = d.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
+                        SqlCommand mycommdprodsum = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, " +
+                            "IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY, RECCREATEDON) " +
+                            "VALUES (" + movidbenef + "," + dr["QTD"].ToString().Replace(",", ".") + ",1,'Base',0,0,'" + dr["FICHA"].ToString() + "'," +
+                            "" + idisnumos + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", kondb);
      
-                    mycommdprodsum.ExecuteNonQuery();
+                        mycommdprodsum.ExecuteNonQuery();
+                    }
+                }
+                finally
+                {
+                    new SqlCommand("ALTER TABLE KATVORDEMMP CHECK CONSTRAINT ALL", kondb).ExecuteNonQuery();
                 }
                 kondb.Close();
 
@@ -2725,7 +2733,10 @@ namespace Zaltator
                     {
                         if (retorno == "") retorno = "true";
                         // excluído no ERP: não volta a ser excluído se outro falhar
-                        new SqlCommand("UPDATE ZPRODMOV SET STATUS='DELETADO' WHERE IDMOV=" + dr["IDMOV"] + " AND CODCOLIGADA=" + dr["CODCOLIGADA"], myConnection).ExecuteNonQuery();
+                        SqlCommand deletado = new SqlCommand("UPDATE ZPRODMOV SET STATUS='DELETADO' WHERE IDMOV=@IDMOV AND CODCOLIGADA=@CODCOLIGADA", myConnection);
+                        deletado.Parameters.AddWithValue("@IDMOV", dr["IDMOV"]);
+                        deletado.Parameters.AddWithValue("@CODCOLIGADA", dr["CODCOLIGADA"]);
+                        deletado.ExecuteNonQuery();
                     }
                     
                 }

@@ -25,14 +25,14 @@ public class CadastroTests
         var b = await Login();
         string code = "P" + Guid.NewGuid().ToString("N")[..8].ToUpper(), key = JsonSerializer.Serialize(new { CODPOSTO = code });
         Db.Exec("INSERT INTO KPOSTO (CODCOLIGADA, CODFILIAL, CODPOSTO, DSCPOSTO) VALUES (2, 1, @c, 'OUTRA COLIGADA')", ("@c", code));
-        Assert.Equal("true", await PostForm(b, "KPOSTO", "insert", JsonSerializer.Serialize(new { CODPOSTO = code, DSCPOSTO = "POLIDORA", CODCCUSTO = "01.02", CODDEPARTAMENTO = (string?)null, LOCALESTOQUEINTERMEDIARIO = (string?)null }), "", key));
+        Assert.Equal("true", await PostForm(b, "KPOSTO", "insert", JsonSerializer.Serialize(new { CODPOSTO = code, DSCPOSTO = "POLIDORA", CODCCUSTO = "01.02", CODDEPARTAMENTO = (string)null, LOCALESTOQUEINTERMEDIARIO = (string)null }), "", key));
         Assert.Equal("1;1;mestre", Str("SELECT CAST(CODCOLIGADA AS VARCHAR)+';'+CAST(CODFILIAL AS VARCHAR)+';'+RECCREATEDBY FROM KPOSTO WHERE CODPOSTO=@c AND DSCPOSTO='POLIDORA'", code));
 
         await b.Get("postos.aspx");
         var page = await b.PostBack("postos.aspx", new() { ["input_pedido"] = code, ["input_data"] = "", ["btnbuscacustomer"] = "Buscar" });
         Assert.Contains($"href=\"postosedit.aspx?id={code}\">{code}</a></td><td>POLIDORA</td>", page);
 
-        Assert.Equal("true", await PostForm(b, "KPOSTO", "update", JsonSerializer.Serialize(new { DSCPOSTO = "POLIDORA D'AGUA", CODCCUSTO = "01.02", CODDEPARTAMENTO = "02", LOCALESTOQUEINTERMEDIARIO = (string?)null }), "", key));
+        Assert.Equal("true", await PostForm(b, "KPOSTO", "update", JsonSerializer.Serialize(new { DSCPOSTO = "POLIDORA D'AGUA", CODCCUSTO = "01.02", CODDEPARTAMENTO = "02", LOCALESTOQUEINTERMEDIARIO = (string)null }), "", key));
         var json = await b.Http.GetStringAsync("singledit.aspx?get=getedit&tabela=KPOSTO&campos=CODPOSTO, DSCPOSTO, CODDEPARTAMENTO&key=" + Uri.EscapeDataString(JsonSerializer.Serialize(new { CODPOSTO = code, CODCOLIGADA = "@CODCOLIGADA" })));
         Assert.Equal($"[{{\"CODPOSTO\":\"{code}\",\"DSCPOSTO\":\"POLIDORA D\\u0027AGUA\",\"CODDEPARTAMENTO\":\"02\"}}]", json);
         Assert.Equal("mestre", Str("SELECT RECMODIFIEDBY FROM KPOSTO WHERE CODPOSTO=@c AND CODCOLIGADA=1", code));
@@ -48,7 +48,7 @@ public class CadastroTests
     {
         var b = await Login();
         string code = "P" + Guid.NewGuid().ToString("N")[..8].ToUpper();
-        Assert.Equal("true", await PostForm(b, "ZZALTATOR405", "insert", JsonSerializer.Serialize(new { TIPO = "P", CODIGO = code, DESCRICAO = "PRANCHA DE TESTE" }), "", JsonSerializer.Serialize(new { ID = (string?)null })));
+        Assert.Equal("true", await PostForm(b, "ZZALTATOR405", "insert", JsonSerializer.Serialize(new { TIPO = "P", CODIGO = code, DESCRICAO = "PRANCHA DE TESTE" }), "", JsonSerializer.Serialize(new { ID = (string)null })));
         string id = Str("SELECT ID FROM ZZALTATOR405 WHERE CODIGO=@c AND TIPO='P' AND CODCOLIGADA=1", code);
         Assert.DoesNotContain(code, await b.Get("quadrotes.aspx"));
         Db.Exec("INSERT INTO ZZALTATORPERMIS (RECURSO, CODUSUARIO, DATA, CONTEXTO) SELECT 'pranchas.aspx', 'operador', GETDATE(), '1' WHERE NOT EXISTS (SELECT 1 FROM ZZALTATORPERMIS WHERE RECURSO='pranchas.aspx' AND CODUSUARIO='operador')");
