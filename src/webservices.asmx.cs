@@ -3027,7 +3027,10 @@ namespace Zaltator
                             string idlogs = d1.NewKey("IDLOG", lote["CODCOLIGADA"].ToString(), "Z").ToString();
                             SqlCommand mycomm = new SqlCommand("", myConnection);
                             mycomm.CommandText = @"INSERT INTO ZLOGLOTEPRD (CODCOLIGADA,IDLOTE,IDLOG,CAMPO,TABELA,VALORATUAL, VALORANTERIOR, USUARIO,DATAHORA) 
-                            VALUES (" + lote["CODCOLIGADA"] + "," + lote["IDLOTE"] + "," + idlogs + ",'" + col.ColumnName + "','ZLOTEPRDCOMPL.S','" + lote[col.ColumnName] + "','" + oldtable.Rows[0][col.ColumnName] + "','" + Session["user"] + "',getdate())";
+                            VALUES (" + lote["CODCOLIGADA"] + "," + lote["IDLOTE"] + "," + idlogs + ",'" + col.ColumnName + "','ZLOTEPRDCOMPL.S',@VALORATUAL,@VALORANTERIOR,@USUARIO,getdate())";
+                            mycomm.Parameters.AddWithValue("@VALORATUAL", valatual);
+                            mycomm.Parameters.AddWithValue("@VALORANTERIOR", valorant);
+                            mycomm.Parameters.AddWithValue("@USUARIO", Convert.ToString(Session["user"]));
                             mycomm.ExecuteNonQuery();
                         }
                     }
@@ -3054,7 +3057,10 @@ namespace Zaltator
                             string idlogs = d1.NewKey("IDLOG", lote["CODCOLIGADA"].ToString(), "Z").ToString();
                             SqlCommand mycomm = new SqlCommand("", myConnection);
                             mycomm.CommandText = @"INSERT INTO ZLOGLOTEPRD (CODCOLIGADA,IDLOTE,IDLOG,CAMPO,TABELA,VALORATUAL, VALORANTERIOR, USUARIO,DATAHORA) 
-                            VALUES (" + lote["CODCOLIGADA"] + "," + lote["IDLOTE"] + "," + idlogs + ",'" + col.ColumnName + "','TLOTEPRD.S','" + lote[col.ColumnName] + "','" + oldtable.Rows[0][col.ColumnName] + "','" + Session["user"] + "',getdate())";
+                            VALUES (" + lote["CODCOLIGADA"] + "," + lote["IDLOTE"] + "," + idlogs + ",'" + col.ColumnName + "','TLOTEPRD.S',@VALORATUAL,@VALORANTERIOR,@USUARIO,getdate())";
+                            mycomm.Parameters.AddWithValue("@VALORATUAL", valatual);
+                            mycomm.Parameters.AddWithValue("@VALORANTERIOR", valorant);
+                            mycomm.Parameters.AddWithValue("@USUARIO", Convert.ToString(Session["user"]));
                             mycomm.ExecuteNonQuery();
                         }
                     }
@@ -3081,7 +3087,10 @@ namespace Zaltator
                             string idlogs = d1.NewKey("IDLOG", lote["CODCOLIGADA"].ToString(), "Z").ToString();
                             SqlCommand mycomm = new SqlCommand("", myConnection);
                             mycomm.CommandText = @"INSERT INTO ZLOGLOTEPRD (CODCOLIGADA,IDLOTE,IDLOG,CAMPO,TABELA,VALORATUAL, VALORANTERIOR, USUARIO,DATAHORA) 
-                            VALUES (" + lote["CODCOLIGADA"] + "," + lote["IDLOTE"] + "," + idlogs + ",'" + col.ColumnName + "','TLOTEPRDCOMPL.S','" + lote[col.ColumnName] + "','" + oldtable.Rows[0][col.ColumnName] + "','" + Session["user"] + "',getdate())";
+                            VALUES (" + lote["CODCOLIGADA"] + "," + lote["IDLOTE"] + "," + idlogs + ",'" + col.ColumnName + "','TLOTEPRDCOMPL.S',@VALORATUAL,@VALORANTERIOR,@USUARIO,getdate())";
+                            mycomm.Parameters.AddWithValue("@VALORATUAL", valatual);
+                            mycomm.Parameters.AddWithValue("@VALORANTERIOR", valorant);
+                            mycomm.Parameters.AddWithValue("@USUARIO", Convert.ToString(Session["user"]));
                             mycomm.ExecuteNonQuery();
                         }
                     }

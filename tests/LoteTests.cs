@@ -64,7 +64,7 @@ public class LoteTests
 
         Assert.Equal("true", await b.Service("postlote", new()
         {
-            ["campos"] = JsonSerializer.Serialize(new { COMPRIMENTOLIQUIDO = "2.75", ALTURALIQUIDA = "1.8", ESPESSURALIQUIDA = "0.02", CODLOCALIZACAO = "P2" }), ["camposcompl"] = JsonSerializer.Serialize(new { TRATMAT = "RES" }),
+            ["campos"] = JsonSerializer.Serialize(new { COMPRIMENTOLIQUIDO = "2.75", ALTURALIQUIDA = "1.8", ESPESSURALIQUIDA = "0.02", CODLOCALIZACAO = "P2", PARECERTEC = "cor d'uniforme" }), ["camposcompl"] = JsonSerializer.Serialize(new { TRATMAT = "RES" }),
             ["idlote"] = id.ToString(), ["codcoligada"] = "1", ["user"] = "MESTRE"
         }));
         Assert.Equal("[]", await b.Http.GetStringAsync("singledit.aspx?get=postlote&tabela=TLOTEPRD&campos=" + Uri.EscapeDataString("{\"IDSTATUS\":\"2\"}") + "&key=" + Uri.EscapeDataString(JsonSerializer.Serialize(new { IDLOTE = id, CODCOLIGADA = 1 }))));
@@ -75,6 +75,7 @@ public class LoteTests
         Assert.Contains("<td>ZLOTEPRDCOMPL.S</td><td>CODLOCALIZACAO</td><td>P1</td><td>P2</td>", page);
         Assert.Contains("<td>TLOTEPRDCOMPL.S</td><td>TRATMAT</td><td>&nbsp;</td><td>RES</td>", page);
         Assert.DoesNotContain("ESPESSURALIQUIDA", page);
+        Assert.Equal("cor d'uniforme", Db.Scalar("SELECT VALORATUAL FROM ZLOGLOTEPRD WHERE IDLOTE=@i AND CAMPO='PARECERTEC'", ("@i", id)));
     }
 
     [Fact]
