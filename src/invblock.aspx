@@ -21,7 +21,7 @@
                         OnSorted="GridView1_Sorted" EmptyDataText="Nenhum bloco encontrado.">
                         <Columns>
                             <asp:TemplateField><ItemTemplate>
-                                <input type="checkbox" class="sel" value='<%# Eval("IDLOTE") %>' />
+                                <input type="checkbox" class="sel" value='<%# Eval("IDLOTE") %>,<%# Eval("CODCOLIGADA") %>' />
                                 <a target="_blank" href='loteeditbloco.aspx?idlote=<%# Eval("IDLOTE") %>&colig=<%# Eval("CODCOLIGADA") %>'>Editar</a>
                             </ItemTemplate></asp:TemplateField>
                             <asp:TemplateField HeaderText="Bloco" SortExpression="NUMBLORIGEM"><ItemTemplate>

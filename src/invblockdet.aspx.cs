@@ -15,7 +15,7 @@ namespace Zaltator
         string idlote = "";
         string guid = "";
         string bloco = "";
-        static readonly string[] extbloqueadas = { ".aspx", ".ashx", ".asmx", ".asax", ".ascx", ".master", ".config", ".cs", ".dll", ".exe" };
+        static readonly string[] extpermitidas = { ".jpg", ".jpeg", ".png" }; // as fotos que a galeria mostra
         protected void Page_Load(object sender, EventArgs e)
         {
             idlote = Request.QueryString["idlote"].ToString();
@@ -155,7 +155,7 @@ namespace Zaltator
             if ((File1.PostedFile != null) && (File1.PostedFile.ContentLength > 0))
             {
                 string fn = System.IO.Path.GetFileName(File1.PostedFile.FileName);
-                if (extbloqueadas.Contains(Path.GetExtension(fn.TrimEnd('.', ' ')).ToLower())) { Response.Write("Tipo de arquivo não permitido !"); return; }
+                if (!extpermitidas.Contains(Path.GetExtension(fn.TrimEnd('.', ' ')).ToLower())) { Response.Write("Tipo de arquivo não permitido !"); return; }
                 string SaveLocation = Server.MapPath("Data") + "\\" + fn;
                 try
                 {
@@ -191,7 +191,7 @@ namespace Zaltator
                 {
                     foreach (HttpPostedFile uploadedFile in Enumerable.Range(0, Request.Files.Count).Where(i => Request.Files.AllKeys[i] == FileUpload1.UniqueID).Select(i => Request.Files[i]))
                     {
-                        if (extbloqueadas.Contains(Path.GetExtension(uploadedFile.FileName.TrimEnd('.', ' ')).ToLower())) { ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "tffddf", "toastr.warning('Tipo de arquivo não permitido, envie somente imagens !')", true); return; }
+                        if (!extpermitidas.Contains(Path.GetExtension(uploadedFile.FileName.TrimEnd('.', ' ')).ToLower())) { ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "tffddf", "toastr.warning('Tipo de arquivo não permitido, envie somente imagens !')", true); return; }
                         string serverFileName = AppDomain.CurrentDomain.BaseDirectory + "Imagens\\" + guid + "\\" + uploadedFile.FileName;
                         string serverFilePath = AppDomain.CurrentDomain.BaseDirectory + "Imagens\\" + guid + "\\" + Server.HtmlEncode(Path.GetFileName(uploadedFile.FileName));
                         //Create Directory if it does not exist'

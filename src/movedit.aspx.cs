@@ -68,15 +68,15 @@ namespace Zaltator
 
             SqlCommand updateordem = new SqlCommand("DELETE FROM KATVORDEMMP WHERE IDATVORDEMMATERIAPRIMA=@id AND EFETIVADO=0 AND RECCREATEDBY<>'Ficha' " , conn);
             updateordem.Parameters.AddWithValue("@id", (object)id ?? "");
-            int teste = updateordem.ExecuteNonQuery();
+            int teste;
+            try { teste = updateordem.ExecuteNonQuery(); }
+            finally { conn.Close(); }
             if (teste == 0)
             {
-                conn.Close();
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "toastr.warning('Baixas já efetivadas não podem ser excluídas !');", true);
             }
             else
             {
-                conn.Close();
                 dsConsumo.DataBind();
                 UpdatePanel1.DataBind();
                 UpdatePanel1.Update();
@@ -96,15 +96,15 @@ namespace Zaltator
             updateordem.Parameters.AddWithValue("@idlote", (object)id ?? "");
             updateordem.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
             updateordem.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
-            int teste = updateordem.ExecuteNonQuery();
+            int teste;
+            try { teste = updateordem.ExecuteNonQuery(); }
+            finally { conn.Close(); }
             if (teste == 0)
             {
-                conn.Close();
                 ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "toastr_message", "toastr.warning('Blocos só podem ser removidos de Serradas com status CRIADA !').css(\"width\",\"650px\");", true);
             }
             else
             {
-                conn.Close();
                 dsBlocos.DataBind();
                 updatepanel10.DataBind();
                 updatepanel10.Update();

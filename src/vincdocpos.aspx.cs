@@ -36,8 +36,8 @@ namespace Zaltator
 
                 string tbc = GridView1.Rows[0].Cells[0].Text;
 
-                string filepath = Path.GetFileName(File1.PostedFile.FileName.Replace('\\', '/'));
-                if (Array.IndexOf(new[] { ".aspx", ".ashx", ".asmx", ".asax", ".ascx", ".master", ".config", ".cs", ".dll", ".exe" }, Path.GetExtension(filepath).ToLower()) >= 0)
+                string filepath = Path.GetFileName(File1.PostedFile.FileName.Replace('\\', '/')).TrimEnd('.', ' '); // o Windows grava o nome sem pontos e espaços no fim
+                if (Array.IndexOf(new[] { ".pdf", ".xml", ".txt", ".csv", ".doc", ".docx", ".xls", ".xlsx", ".jpg", ".jpeg", ".png", ".zip" }, Path.GetExtension(filepath).ToLower()) < 0)
                 {
                     System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "tffddf", "toastr.info('Tipo de arquivo não permitido !').css('width','800px')", true);
                     return;

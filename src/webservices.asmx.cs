@@ -2865,14 +2865,15 @@ namespace Zaltator
             myConnection.Open();
 
             DataSet ds = new DataSet();
-            // lotes: IDLOTE de cada bloco, separados por ';'; campos: pares coluna/valor (JSON), com os valores como parâmetros
+            // lotes: IDLOTE,CODCOLIGADA de cada bloco, separados por ';'; campos: pares coluna/valor (JSON), com os valores como parâmetros
             DAO d = new DAO();
             string[] list = lotes.Split(';');
-            foreach (string idlote in list)
+            foreach (string lote in list)
             {        
+                string idlote = lote.Split(',')[0], codcoligada = lote.Split(',')[1];
                 mycomm.Parameters.Clear();
                 mycomm.Parameters.AddWithValue("@IDLOTE", idlote);
-                mycomm.Parameters.AddWithValue("@CODCOLIGADA", Session["codcoligada"]);
+                mycomm.Parameters.AddWithValue("@CODCOLIGADA", codcoligada);
                 mycomm.Parameters.AddWithValue("@USUARIO", Session["user"]);
                 SqlDataAdapter da1 = new SqlDataAdapter("SELECT * FROM ZLOTEPRDCOMPL(NOLOCK) WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA", myConnection);
                 SqlDataAdapter da2 = new SqlDataAdapter("SELECT * FROM TLOTEPRD(NOLOCK) WHERE IDLOTE=@IDLOTE AND CODCOLIGADA=@CODCOLIGADA", myConnection);
@@ -2880,7 +2881,7 @@ namespace Zaltator
                 foreach (SqlDataAdapter da in new[] { da1, da2, da3 })
                 {
                     da.SelectCommand.Parameters.AddWithValue("@IDLOTE", idlote);
-                    da.SelectCommand.Parameters.AddWithValue("@CODCOLIGADA", Session["codcoligada"]);
+                    da.SelectCommand.Parameters.AddWithValue("@CODCOLIGADA", codcoligada);
                 }
                 da1.Fill(ds, "ZLOTEPRDCOMPL_OLD");
                 da2.Fill(ds, "TLOTEPRD_OLD");
@@ -2914,6 +2915,7 @@ namespace Zaltator
                     return e.Message;
                 }
                 GeraLog(ds);
+                ds.Clear();
             }
             myConnection.Close();
             return "true";

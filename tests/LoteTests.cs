@@ -118,18 +118,30 @@ public class LoteTests
         await NewLotes(b, b1, "901", "1", "3", "2", "1.5", "9");
         await NewLotes(b, b2, "901", "1", "3", "2", "1.5", "9");
         int id1 = IdLote(b1), id2 = IdLote(b2);
-        Assert.Contains("class=\"sel\" value='901'", await b.Get("invblock.aspx"));
-
-        Assert.Equal("true", await b.Service("ChangeMultiBlocos", new()
+        Assert.Contains("class=\"sel\" value='901,1'", await b.Get("invblock.aspx"));
+        // a block of company 2, listed when invblock's Coligada box selects it
+        Db.Exec("INSERT INTO ZLOTEPRDCOMPL (CODCOLIGADA, IDLOTE, IDPRD, RGLOTE, NUMBLORIGEM, DESCRICAOLOTE, CODLOCALIZACAO) VALUES (2, @i, 901, @r, @r, 'BLOCO - GRANITO BRANCO DALLAS', 'P1')", ("@i", id1), ("@r", b1));
+        Db.Exec("INSERT INTO TLOTEPRD (CODCOLIGADA, IDLOTE, IDPRD, IDSTATUS) VALUES (2, @i, 901, 1)", ("@i", id1));
+        try
         {
-            ["lotes"] = id1 + ";" + id2,
-            ["camposzlote"] = "{\"CODCLASSIFICACAO\":\"B\",\"CODLOCALIZACAO\":null}", ["campostlote"] = "{\"IDSTATUS\":\"2\"}", ["camposcompl"] = ""
-        }));
-        foreach (int id in new[] { id1, id2 })
+            Assert.Contains("class=\"sel\" value='" + id1 + ",2'", await b.PostBack("invblock.aspx", new() { ["input_coligada"] = "2", ["input_num_bloco"] = b1, ["input_material"] = "", ["btnfiltro"] = "Buscar" }));
+            Assert.Equal("true", await b.Service("ChangeMultiBlocos", new()
+            {
+                ["lotes"] = id1 + ",1;" + id2 + ",1;" + id1 + ",2",
+                ["camposzlote"] = "{\"CODCLASSIFICACAO\":\"B\",\"CODLOCALIZACAO\":null}", ["campostlote"] = "{\"IDSTATUS\":\"2\"}", ["camposcompl"] = ""
+            }));
+            foreach (var (id, coligada) in new[] { (id1, 1), (id2, 1), (id1, 2) })
+            {
+                Assert.Equal("B;;2", Db.Scalar("SELECT Z.CODCLASSIFICACAO+';'+COALESCE(Z.CODLOCALIZACAO,'')+';'+CAST(T.IDSTATUS AS VARCHAR) FROM ZLOTEPRDCOMPL Z JOIN TLOTEPRD T ON T.IDLOTE=Z.IDLOTE AND T.CODCOLIGADA=Z.CODCOLIGADA WHERE Z.IDLOTE=@i AND Z.CODCOLIGADA=@c", ("@i", id), ("@c", coligada)));
+                Assert.Equal("P1", Db.Scalar("SELECT TOP 1 VALORANTERIOR FROM ZLOGLOTEPRD WHERE IDLOTE=@i AND CODCOLIGADA=@c AND CAMPO='CODLOCALIZACAO'", ("@i", id), ("@c", coligada)));
+                // each change is logged once
+                Assert.Equal("1;2", Db.Scalar("SELECT CAST(COUNT(*) AS VARCHAR)+';'+MAX(VALORATUAL) FROM ZLOGLOTEPRD WHERE IDLOTE=@i AND CODCOLIGADA=@c AND CAMPO='IDSTATUS' AND TABELA='TLOTEPRD.S'", ("@i", id), ("@c", coligada)));
+            }
+        }
+        finally
         {
-            Assert.Equal("B;;2", Db.Scalar("SELECT Z.CODCLASSIFICACAO+';'+COALESCE(Z.CODLOCALIZACAO,'')+';'+CAST(T.IDSTATUS AS VARCHAR) FROM ZLOTEPRDCOMPL Z JOIN TLOTEPRD T ON T.IDLOTE=Z.IDLOTE AND T.CODCOLIGADA=Z.CODCOLIGADA WHERE Z.IDLOTE=@i AND Z.CODCOLIGADA=1", ("@i", id)));
-            Assert.Equal("P1", Db.Scalar("SELECT TOP 1 VALORANTERIOR FROM ZLOGLOTEPRD WHERE IDLOTE=@i AND CODCOLIGADA=1 AND CAMPO='CODLOCALIZACAO'", ("@i", id)));
-            Assert.Equal("2", Db.Scalar("SELECT TOP 1 VALORATUAL FROM ZLOGLOTEPRD WHERE IDLOTE=@i AND CODCOLIGADA=1 AND CAMPO='IDSTATUS' AND TABELA='TLOTEPRD.S'", ("@i", id)));
+            foreach (var tabela in new[] { "ZLOTEPRDCOMPL", "TLOTEPRD", "ZLOGLOTEPRD" })
+                Db.Exec("DELETE FROM " + tabela + " WHERE CODCOLIGADA=2 AND IDLOTE=@i", ("@i", id1));
         }
     }
 
