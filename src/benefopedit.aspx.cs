@@ -338,20 +338,20 @@ namespace Zaltator
 
             try
             {
-                SqlCommand sqlinsert = new SqlCommand("INSERT INTO KPARADAATV (CODAGENTE, OBSERVACAO, CODRAZAO,CODMODELO,CODESTRUTURA, IDATVORDEM, CODCOLIGADA, CODFILIAL, CODORDEM, DTHRINICIO,DTHRFIM, RECCREATEDON, RECCREATEDBY) VALUES(@codagente,@observacao,@codrazao,'Base',@codestrutura,1,@codcoligada,1,@codordem,@dthrinicio,@dthrfim,getdate(),@usuario)", conn);
-                sqlinsert.Parameters.AddWithValue("@codagente", DropDownList5.SelectedValue);
-                sqlinsert.Parameters.AddWithValue("@observacao", observacaoparada.Text);
-                sqlinsert.Parameters.AddWithValue("@codrazao", meutipoparada);
-                sqlinsert.Parameters.AddWithValue("@codestrutura", codestrutura);
-                sqlinsert.Parameters.AddWithValue("@codcoligada", globalcoligada);
-                sqlinsert.Parameters.AddWithValue("@codordem", orderid ?? "");
-                // Both stop times are parsed with the server culture; an empty or malformed text box
-                // throws here before anything is written.
-                sqlinsert.Parameters.AddWithValue("@dthrinicio", Convert.ToDateTime(meudtini));
-                sqlinsert.Parameters.AddWithValue("@dthrfim", Convert.ToDateTime(meudtfim));
-                sqlinsert.Parameters.AddWithValue("@usuario", usuario);
+            SqlCommand sqlinsert = new SqlCommand("INSERT INTO KPARADAATV (CODAGENTE, OBSERVACAO, CODRAZAO,CODMODELO,CODESTRUTURA, IDATVORDEM, CODCOLIGADA, CODFILIAL, CODORDEM, DTHRINICIO,DTHRFIM, RECCREATEDON, RECCREATEDBY) VALUES(@codagente,@observacao,@codrazao,'Base',@codestrutura,1,@codcoligada,1,@codordem,@dthrinicio,@dthrfim,getdate(),@usuario)", conn);
+            sqlinsert.Parameters.AddWithValue("@codagente", DropDownList5.SelectedValue);
+            sqlinsert.Parameters.AddWithValue("@observacao", observacaoparada.Text);
+            sqlinsert.Parameters.AddWithValue("@codrazao", meutipoparada);
+            sqlinsert.Parameters.AddWithValue("@codestrutura", codestrutura);
+            sqlinsert.Parameters.AddWithValue("@codcoligada", globalcoligada);
+            sqlinsert.Parameters.AddWithValue("@codordem", orderid ?? "");
+            // Both stop times are parsed with the server culture; an empty or malformed text box
+            // throws here before anything is written.
+            sqlinsert.Parameters.AddWithValue("@dthrinicio", Convert.ToDateTime(meudtini));
+            sqlinsert.Parameters.AddWithValue("@dthrfim", Convert.ToDateTime(meudtfim));
+            sqlinsert.Parameters.AddWithValue("@usuario", usuario);
 
-                sqlinsert.ExecuteNonQuery();
+            sqlinsert.ExecuteNonQuery();
             }
             finally
             {

@@ -62,96 +62,96 @@ namespace Zaltator
 
             try
             {
-                SqlCommand command = new SqlCommand("select  TOP 1 '1'  from kmovestoque(nolock) where codordem =@order and QTDE < 0 AND codcoligada =" + Session["codcoligada"].ToString(), conn);
-                command.Parameters.AddWithValue("@order", order ?? "");
-                string debitpar = (string)command.ExecuteScalar();
-                if (debitpar == "1")
+            SqlCommand command = new SqlCommand("select  TOP 1 '1'  from kmovestoque(nolock) where codordem =@order and QTDE < 0 AND codcoligada =" + Session["codcoligada"].ToString(), conn);
+            command.Parameters.AddWithValue("@order", order ?? "");
+            string debitpar = (string)command.ExecuteScalar();
+            if (debitpar == "1")
+            {
+                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('As Chapas já estão no Estoque !')", true);
+                conn.Close();
+                return;
+            }
+
+            SqlTransaction tr = conn.BeginTransaction();
+            command.Transaction = tr;
+            command.Parameters.AddWithValue("@numblorigem", DropDownList1.SelectedValue);
+            command.CommandText = "DELETE FROM TLOTEPRD WHERE CODCOLIGADA=" + globalcoligada + " AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE IDMOV IS NULL AND  CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND NUMBLORIGEM=@numblorigem)";
+            command.ExecuteNonQuery();
+
+            command.CommandText = "DELETE FROM ZLOTEPRDCOMPL WHERE IDMOV IS NULL AND  CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND NUMBLORIGEM=@numblorigem";
+            command.ExecuteNonQuery();
+
+            SqlCommand command2 = new SqlCommand("SELECT ZKITEMMP.*," +
+                "            (SELECT ESPESSURA FROM TPRD(NOLOCK) WHERE CODCOLIGADA=ZKITEMMP.CODCOLIGADA AND IDPRD=ZKITEMMP.IDPRD) ESPESSURA," +
+                "    (SELECT NOMEFANTASIA FROM TPRD(NOLOCK) WHERE CODCOLIGADA = ZKITEMMP.CODCOLIGADA AND IDPRD = ZKITEMMP.IDPRD) NOMEFANTASIA " +
+                "          FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND NUMEROFIO=@numerofio", conn, tr);
+            command2.Parameters.AddWithValue("@order", Request.QueryString["order"] ?? "");
+            command2.Parameters.AddWithValue("@numerofio", DropDownList1.SelectedValue);
+            SqlDataReader rdr = command2.ExecuteReader();
+            DataTable dt = new DataTable();
+            dt.Load(rdr);
+            var seqbloco = 1;
+            foreach (DataRow item in dt.Rows)
+            {
+
+                for (var i = 1; i <= System.Convert.ToInt32(item["QTDUND"]); i++)
                 {
-                    ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('As Chapas já estão no Estoque !')", true);
-                    conn.Close();
-                    return;
-                }
 
-                SqlTransaction tr = conn.BeginTransaction();
-                command.Transaction = tr;
-                command.Parameters.AddWithValue("@numblorigem", DropDownList1.SelectedValue);
-                command.CommandText = "DELETE FROM TLOTEPRD WHERE CODCOLIGADA=" + globalcoligada + " AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE IDMOV IS NULL AND  CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND NUMBLORIGEM=@numblorigem)";
-                command.ExecuteNonQuery();
+                    string idchapa = dao.NewKey("IDLOTEPRD", globalcoligada, "T").ToString();
+                    string rg = item["NUMEROFIO"] + "." + seqbloco.ToString().PadLeft(2, '0');
+                    string guid = Guid.NewGuid().ToString();
 
-                command.CommandText = "DELETE FROM ZLOTEPRDCOMPL WHERE IDMOV IS NULL AND  CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND NUMBLORIGEM=@numblorigem";
-                command.ExecuteNonQuery();
+                    var command1 = new SqlCommand("INSERT INTO TLOTEPRD(CODCOLIGADA, IDLOTE, IDPRD, IDSTATUS, NUMLOTE, RECCREATEDBY, RECCREATEDON, CAMPOLIVRE1, RECMODIFIEDON, RECMODIFIEDBY, DATAFABRICACAO, DATAENTRADA) VALUES(" + globalcoligada + "," + idchapa + "," + item["IDPRD"] + ",1,@rg,@username,GETDATE(),'ZaltaTor - Ordem[' + @order + ']',GETDATE(),@username,GETDATE(),@dataentrada)", conn, tr);
+                    command1.Parameters.AddWithValue("@rg", rg);
+                    command1.Parameters.AddWithValue("@username", username);
+                    command1.Parameters.AddWithValue("@order", order ?? "");
+                    command1.Parameters.AddWithValue("@dataentrada", Convert.ToDateTime(dataentrada.Text).ToString("yyyyMMdd"));
 
-                SqlCommand command2 = new SqlCommand("SELECT ZKITEMMP.*," +
-                    "            (SELECT ESPESSURA FROM TPRD(NOLOCK) WHERE CODCOLIGADA=ZKITEMMP.CODCOLIGADA AND IDPRD=ZKITEMMP.IDPRD) ESPESSURA," +
-                    "    (SELECT NOMEFANTASIA FROM TPRD(NOLOCK) WHERE CODCOLIGADA = ZKITEMMP.CODCOLIGADA AND IDPRD = ZKITEMMP.IDPRD) NOMEFANTASIA " +
-                    "          FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@order AND CODCOLIGADA=" + globalcoligada + " AND NUMEROFIO=@numerofio", conn, tr);
-                command2.Parameters.AddWithValue("@order", Request.QueryString["order"] ?? "");
-                command2.Parameters.AddWithValue("@numerofio", DropDownList1.SelectedValue);
-                SqlDataReader rdr = command2.ExecuteReader();
-                DataTable dt = new DataTable();
-                dt.Load(rdr);
-                var seqbloco = 1;
-                foreach (DataRow item in dt.Rows)
-                {
-
-                    for (var i = 1; i <= System.Convert.ToInt32(item["QTDUND"]); i++)
+                    try
                     {
-
-                        string idchapa = dao.NewKey("IDLOTEPRD", globalcoligada, "T").ToString();
-                        string rg = item["NUMEROFIO"] + "." + seqbloco.ToString().PadLeft(2, '0');
-                        string guid = Guid.NewGuid().ToString();
-
-                        var command1 = new SqlCommand("INSERT INTO TLOTEPRD(CODCOLIGADA, IDLOTE, IDPRD, IDSTATUS, NUMLOTE, RECCREATEDBY, RECCREATEDON, CAMPOLIVRE1, RECMODIFIEDON, RECMODIFIEDBY, DATAFABRICACAO, DATAENTRADA) VALUES(" + globalcoligada + "," + idchapa + "," + item["IDPRD"] + ",1,@rg,@username,GETDATE(),'ZaltaTor - Ordem[' + @order + ']',GETDATE(),@username,GETDATE(),@dataentrada)", conn, tr);
-                        command1.Parameters.AddWithValue("@rg", rg);
-                        command1.Parameters.AddWithValue("@username", username);
-                        command1.Parameters.AddWithValue("@order", order ?? "");
-                        command1.Parameters.AddWithValue("@dataentrada", Convert.ToDateTime(dataentrada.Text).ToString("yyyyMMdd"));
-
-                        try
-                        {
-                            command1.ExecuteNonQuery();
-                        }
-                        catch (Exception f)
-                        {
-                            ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + f.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
-                            tr.Rollback();
-                            conn.Close();
-                            return;
-                        }
-
-                        command1.Parameters.AddWithValue("@codestrutura", item["CODESTRUTURA"].ToString());
-                        command1.Parameters.AddWithValue("@guid", guid);
-                        command1.Parameters.AddWithValue("@numerofio", item["NUMEROFIO"].ToString());
-                        command1.Parameters.AddWithValue("@descricaolote", item["NOMEFANTASIA"].ToString());
-                        command1.CommandText = "INSERT INTO ZLOTEPRDCOMPL (CODESTRUTURA, ULTIMOUSUARIO, GUID, IDAPONTAPRODUCAO," +
-                            "SEQUENCIALCHAPA, TIPOPRD,       ULTIMAALTERACAO, NUMBLORIGEM, CODORDEM, CODCOLIGADA, IDLOTE," +
-                            "IDLOTEORIGEM, IDPRD, RGLOTE, DESCRICAOLOTE, USERNAME,       COMPRIMENTOBRUTO,ALTURABRUTA, QUANTIDADEBRUTA, ESPESSURABRUTA, COMPRIMENTOLIQUIDO, ALTURALIQUIDA," +
-                            "ESPESSURALIQUIDA, QUANTIDADELIQUIDA) VALUES(@codestrutura,@username" +
-                            ",@guid," + seqbloco.ToString() + "," + i.ToString() + ", 2, GETDATE(),@numerofio,@order, "+globalcoligada+" , " +
-                            "" +idchapa+", null, "+item["IDPRD"]+",@rg,@descricaolote,@username" +
-                            "," + item["COMPRIMENTO"].ToString().Replace(",",".") + "," + item["ALTURA"].ToString().Replace(",", ".") + "," + item["QTDE"].ToString().Replace(",", ".") + "," + item["ESPESSURA"].ToString().Replace(",", ".") + "," + item["COMPRIMENTO"].ToString().Replace(",", ".") + "," + item["ALTURA"].ToString().Replace(",", ".") + "," + item["ESPESSURA"].ToString().Replace(",", ".") + "," + item["QTDE"].ToString().Replace(",", ".") + ")";
-                     
-
-                        try {
-                            command1.ExecuteNonQuery();
-
-                        } catch (Exception f) 
-                        { 
-                            ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + f.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
-                            tr.Rollback();
-                            conn.Close();
-                            return;
-                        }
-                    
-
-                        seqbloco ++;
+                        command1.ExecuteNonQuery();
+                    }
+                    catch (Exception f)
+                    {
+                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + f.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        tr.Rollback();
+                        conn.Close();
+                        return;
                     }
 
+                    command1.Parameters.AddWithValue("@codestrutura", item["CODESTRUTURA"].ToString());
+                    command1.Parameters.AddWithValue("@guid", guid);
+                    command1.Parameters.AddWithValue("@numerofio", item["NUMEROFIO"].ToString());
+                    command1.Parameters.AddWithValue("@descricaolote", item["NOMEFANTASIA"].ToString());
+                    command1.CommandText = "INSERT INTO ZLOTEPRDCOMPL (CODESTRUTURA, ULTIMOUSUARIO, GUID, IDAPONTAPRODUCAO," +
+                        "SEQUENCIALCHAPA, TIPOPRD,       ULTIMAALTERACAO, NUMBLORIGEM, CODORDEM, CODCOLIGADA, IDLOTE," +
+                        "IDLOTEORIGEM, IDPRD, RGLOTE, DESCRICAOLOTE, USERNAME,       COMPRIMENTOBRUTO,ALTURABRUTA, QUANTIDADEBRUTA, ESPESSURABRUTA, COMPRIMENTOLIQUIDO, ALTURALIQUIDA," +
+                        "ESPESSURALIQUIDA, QUANTIDADELIQUIDA) VALUES(@codestrutura,@username" +
+                        ",@guid," + seqbloco.ToString() + "," + i.ToString() + ", 2, GETDATE(),@numerofio,@order, "+globalcoligada+" , " +
+                        "" +idchapa+", null, "+item["IDPRD"]+",@rg,@descricaolote,@username" +
+                        "," + item["COMPRIMENTO"].ToString().Replace(",",".") + "," + item["ALTURA"].ToString().Replace(",", ".") + "," + item["QTDE"].ToString().Replace(",", ".") + "," + item["ESPESSURA"].ToString().Replace(",", ".") + "," + item["COMPRIMENTO"].ToString().Replace(",", ".") + "," + item["ALTURA"].ToString().Replace(",", ".") + "," + item["ESPESSURA"].ToString().Replace(",", ".") + "," + item["QTDE"].ToString().Replace(",", ".") + ")";
+                     
+
+                    try {
+                        command1.ExecuteNonQuery();
+
+                    } catch (Exception f) 
+                    { 
+                        ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('" + f.Message.TrimEnd().Replace("'", "\"") + "').css('width','500px')", true);
+                        tr.Rollback();
+                        conn.Close();
+                        return;
+                    }
+                    
+
+                    seqbloco ++;
                 }
 
-                tr.Commit();
-                conn.Close();
-                Response.Redirect(Request.Url.ToString());
+            }
+
+            tr.Commit();
+            conn.Close();
+            Response.Redirect(Request.Url.ToString());
             }
             finally
             {

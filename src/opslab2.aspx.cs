@@ -139,48 +139,48 @@ namespace Zaltator
             SqlTransaction tr = conn.BeginTransaction();
             try
             {
-                SqlCommand cmd = new SqlCommand("DELETE FROM KITEMORDEMCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada",conn, tr);
-                cmd.Parameters.AddWithValue("@codordem", serrada);
-                cmd.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
-                cmd.ExecuteNonQuery();
+            SqlCommand cmd = new SqlCommand("DELETE FROM KITEMORDEMCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada",conn, tr);
+            cmd.Parameters.AddWithValue("@codordem", serrada);
+            cmd.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
+            cmd.ExecuteNonQuery();
             
             
-                cmd.CommandText = "DELETE FROM TLOTEPRDCOMPL WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM TLOTEPRDCOMPL WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)";
+            cmd.ExecuteNonQuery();
 
-                cmd.CommandText = "DELETE FROM TLOTEPRD WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM TLOTEPRD WHERE CODCOLIGADA=@codcoligada AND IDLOTE IN (SELECT IDLOTE FROM ZLOTEPRDCOMPL(NOLOCK) WHERE  CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL)";
+            cmd.ExecuteNonQuery();
             
-                cmd.CommandText = "DELETE FROM ZLOTEPRDCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL ";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM ZLOTEPRDCOMPL WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDMOV IS NULL ";
+            cmd.ExecuteNonQuery();
 
-                cmd.CommandText = "DELETE FROM KITEMORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM KITEMORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+            cmd.ExecuteNonQuery();
 
-                cmd.CommandText = "DELETE FROM ZKITEMPA WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM ZKITEMPA WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+            cmd.ExecuteNonQuery();
 
-                cmd.CommandText = "DELETE FROM ZKITEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM ZKITEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+            cmd.ExecuteNonQuery();
 
-                cmd.CommandText = "DELETE FROM KMAOOBRAALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM KMAOOBRAALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+            cmd.ExecuteNonQuery();
 
-                cmd.CommandText = "DELETE FROM KATVORDEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM KATVORDEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+            cmd.ExecuteNonQuery();
 
-                cmd.CommandText = "DELETE FROM KEQPALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM KEQPALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+            cmd.ExecuteNonQuery();
             
-                cmd.CommandText = "DELETE FROM KPARADAATV WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-                cmd.ExecuteNonQuery();
+            cmd.CommandText = "DELETE FROM KPARADAATV WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+            cmd.ExecuteNonQuery();
 
-                //ESSE SEMPRE APAGA POR ÚLTIMO
-                cmd.CommandText = "DELETE FROM KORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
-                cmd.ExecuteNonQuery();
+            //ESSE SEMPRE APAGA POR ÚLTIMO
+            cmd.CommandText = "DELETE FROM KORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada";
+            cmd.ExecuteNonQuery();
 
-                tr.Commit();
-                conn.Close();
+            tr.Commit();
+            conn.Close();
             }
             catch
             {

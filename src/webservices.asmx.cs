@@ -714,16 +714,16 @@ namespace Zaltator
                 // as restrições voltam a valer depois dos inserts, com ou sem erro
                 try
                 {
-                    foreach (DataRow dr in dtfichatec.Rows)
-                    {
-                        string idisnumos = d.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
-                        SqlCommand mycommdprodsum = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, " +
-                            "IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY, RECCREATEDON) " +
-                            "VALUES (" + movidbenef + "," + dr["QTD"].ToString().Replace(",", ".") + ",1,'Base',0,0,'" + dr["FICHA"].ToString() + "'," +
-                            "" + idisnumos + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", kondb);
+                foreach (DataRow dr in dtfichatec.Rows)
+                {
+                    string idisnumos = d.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
+                    SqlCommand mycommdprodsum = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, " +
+                        "IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY, RECCREATEDON) " +
+                        "VALUES (" + movidbenef + "," + dr["QTD"].ToString().Replace(",", ".") + ",1,'Base',0,0,'" + dr["FICHA"].ToString() + "'," +
+                        "" + idisnumos + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", kondb);
      
-                        mycommdprodsum.ExecuteNonQuery();
-                    }
+                    mycommdprodsum.ExecuteNonQuery();
+                }
                 }
                 finally
                 {
