@@ -648,26 +648,26 @@ namespace Zaltator
                 movid1 = mycomm3.ExecuteScalar().ToString();
 
                 //verifica se existe KORDEM
-                SqlConnection kondb = new SqlConnection();
-                kondb.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
-                kondb.Open();
-                SqlCommand cmdkondem = new SqlCommand("SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE FINALIDADE='BENEFICIAMENTO' AND " +
-                "NUMLOTE='" + bloco + "' AND CODCOLIGADA=" + codcoligada, kondb);
+                SqlConnection myConnection1 = new SqlConnection();
+                myConnection1.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
+                myConnection1.Open();
+                SqlCommand cmdkordem = new SqlCommand("SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE FINALIDADE='BENEFICIAMENTO' AND " +
+                "NUMLOTE='" + bloco + "' AND CODCOLIGADA=" + codcoligada, myConnection1);
 
-                string rm1 = (string)cmdkondem.ExecuteScalar();
+                string rm1 = (string)cmdkordem.ExecuteScalar();
                 string vrm1 = rm1;
                 if (vrm1 == null || vrm1 == "")
                 {
-                    SqlCommand cmdkon = new SqlCommand("INSERT INTO KORDEM (STATUS, CODCOLIGADA,CODFILIAL, CODORDEM, NUMLOTE, FINALIDADE," +
+                    SqlCommand cmdinsertkordem = new SqlCommand("INSERT INTO KORDEM (STATUS, CODCOLIGADA,CODFILIAL, CODORDEM, NUMLOTE, FINALIDADE," +
                                     "RECCREATEDON, RECCREATEDBY, RESPONSAVEL) VALUES" +
-                                    "(3," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "','" + bloco + "','BENEFICIAMENTO',GETDATE(),'" + usuario + "','" + usuario + "')", kondb);
+                                    "(3," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "','" + bloco + "','BENEFICIAMENTO',GETDATE(),'" + usuario + "','" + usuario + "')", myConnection1);
 
-                    cmdkon.ExecuteNonQuery();
+                    cmdinsertkordem.ExecuteNonQuery();
                 }
 
                 SqlCommand mycommdprod = new SqlCommand(" INSERT INTO ZZALTATOR404 (CODEQUIPAMENTO, CODCOLIGADA, CODORDEM, BLOCO, CHAPAS, ESTAGIODESTINO, RECCREATEDON, RECCREATEDBY) " +
                                 "VALUES('" + politriz + "'," + codcoligada + ",'" + bloco + "','" + bloco + "','" + strChapas + "', '" + estagio + "', " +
-                                "GETDATE(),'" + usuario + "')", kondb);
+                                "GETDATE(),'" + usuario + "')", myConnection1);
 
                 mycommdprod.ExecuteNonQuery();
                 mycommdprod.CommandText = "SELECT MAX(ID) FROM ZZALTATOR404(NOLOCK) WHERE CODORDEM='" + bloco + "' ";
@@ -693,7 +693,7 @@ namespace Zaltator
                  "       a.codcoligada=" + codcoligada + " and finalidade=2 and STATUSESTR=1 and " +
                  "       a.IDPRODUTO = (select top 1 idprd from titmmov(nolock) where idmov = " + movmpp + " and codcoligada=a.codcoligada))"+
 	                    " and a.codcoligada=" + codcoligada + " and " +
-	                    "cast(execucao as varchar)='" + estagio + "' ", kondb);
+	                    "cast(execucao as varchar)='" + estagio + "' ", myConnection1);
 
                 //apontamento de insumos
                     
@@ -703,12 +703,12 @@ namespace Zaltator
 
                 if (dtfichatec.Rows.Count == 0)
                 {
-                    SqlCommand mycommlog = new SqlCommand("INSERT INTO ZPRODLOG VALUES('" + bloco + "','" + usuario + "','Não foi encontrada engenharia para o processo',getdate())", kondb);
+                    SqlCommand mycommlog = new SqlCommand("INSERT INTO ZPRODLOG VALUES('" + bloco + "','" + usuario + "','Não foi encontrada engenharia para o processo',getdate())", myConnection1);
                     mycommlog.ExecuteNonQuery();
-                    kondb.Close();
+                    myConnection1.Close();
                     return "true";
                 }
-                SqlCommand mycommup = new SqlCommand("ALTER TABLE KATVORDEMMP NOCHECK CONSTRAINT ALL", kondb);
+                SqlCommand mycommup = new SqlCommand("ALTER TABLE KATVORDEMMP NOCHECK CONSTRAINT ALL", myConnection1);
                 mycommup.ExecuteNonQuery();
 
                 // as restrições voltam a valer depois dos inserts, com ou sem erro
@@ -720,16 +720,16 @@ namespace Zaltator
                     SqlCommand mycommdprodsum = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, " +
                         "IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY, RECCREATEDON) " +
                         "VALUES (" + movidbenef + "," + dr["QTD"].ToString().Replace(",", ".") + ",1,'Base',0,0,'" + dr["FICHA"].ToString() + "'," +
-                        "" + idisnumos + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", kondb);
+                        "" + idisnumos + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", myConnection1);
      
                     mycommdprodsum.ExecuteNonQuery();
                 }
                 }
                 finally
                 {
-                    new SqlCommand("ALTER TABLE KATVORDEMMP CHECK CONSTRAINT ALL", kondb).ExecuteNonQuery();
+                    new SqlCommand("ALTER TABLE KATVORDEMMP CHECK CONSTRAINT ALL", myConnection1).ExecuteNonQuery();
                 }
-                kondb.Close();
+                myConnection1.Close();
 
                 return "true";
             }
