@@ -716,11 +716,11 @@ namespace Zaltator
                 {
                 foreach (DataRow dr in dtfichatec.Rows)
                 {
-                    string idisnumos = d.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
+                    string idatvordemmp = d.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
                     SqlCommand mycommdprodsum = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, " +
                         "IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY, RECCREATEDON) " +
                         "VALUES (" + movidbenef + "," + dr["QTD"].ToString().Replace(",", ".") + ",1,'Base',0,0,'" + dr["FICHA"].ToString() + "'," +
-                        "" + idisnumos + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", myConnection1);
+                        "" + idatvordemmp + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", myConnection1);
      
                     mycommdprodsum.ExecuteNonQuery();
                 }
@@ -1221,14 +1221,14 @@ namespace Zaltator
             string codfilial = Session["codfilial"].ToString();
             DAO dao = new DAO();
             string codcoligada = Session["codcoligada"].ToString();
-            string idisnumos = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
+            string idatvordemmp = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
 
             SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             myConnection.Open();
             SqlCommand mycommdprodsum = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, " +
             "IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE,QTDANTERIOR, DATAAPONTAMENTO,RECCREATEDBY) " +
             "SELECT TOP 1 " + idprdorigem + ",  " + quantity3.Replace(",",".") + ",IDATVORDEM,'Base',0,0,'" + fichatec + "'," +
-            "" + idisnumos + "," + codcoligada + "," + codfilial + ",'" + order + "'," + identificator + "," + quantity.Replace(",",".") + ", " + quantity2.Replace(",", ".") + ", getdate(),'" + user + "' " +
+            "" + idatvordemmp + "," + codcoligada + "," + codfilial + ",'" + order + "'," + identificator + "," + quantity.Replace(",",".") + ", " + quantity2.Replace(",", ".") + ", getdate(),'" + user + "' " +
             "FROM KATVORDEM(NOLOCK) WHERE CODORDEM='" + order + "' AND CODESTRUTURA='" + fichatec + "' AND CODCOLIGADA=" + codcoligada +"", myConnection);
             
             try
