@@ -654,9 +654,8 @@ namespace Zaltator
                 SqlCommand cmdkordem = new SqlCommand("SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE FINALIDADE='BENEFICIAMENTO' AND " +
                 "NUMLOTE='" + bloco + "' AND CODCOLIGADA=" + codcoligada, myConnection1);
 
-                string rm1 = (string)cmdkordem.ExecuteScalar();
-                string vrm1 = rm1;
-                if (vrm1 == null || vrm1 == "")
+                string codordem = (string)cmdkordem.ExecuteScalar();
+                if (codordem == null || codordem == "")
                 {
                     SqlCommand cmdinsertkordem = new SqlCommand("INSERT INTO KORDEM (STATUS, CODCOLIGADA,CODFILIAL, CODORDEM, NUMLOTE, FINALIDADE," +
                                     "RECCREATEDON, RECCREATEDBY, RESPONSAVEL) VALUES" +
