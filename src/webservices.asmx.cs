@@ -739,8 +739,8 @@ namespace Zaltator
 
                 XmlDocument xerror = new XmlDocument();
                 xerror.LoadXml(retorno);
-                string movforno = AppDomain.CurrentDomain.BaseDirectory + @"\Logs\ErroRetEntrChapaBenef_" + estagio + bloco.Replace(".", "_") + ".xml";
-                xerror.Save(movforno);
+                string patherro = AppDomain.CurrentDomain.BaseDirectory + @"\Logs\ErroRetEntrChapaBenef_" + estagio + bloco.Replace(".", "_") + ".xml";
+                xerror.Save(patherro);
                 myConnection.Close();
                 return "Finalizando Ws Entrada: \n" + e.Message;
             }
