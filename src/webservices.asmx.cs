@@ -636,9 +636,8 @@ namespace Zaltator
 
                 
 
-                string movforno1 = saida.Replace(codcoligada + ";", "");
                 SqlCommand mycomm3 = new SqlCommand("INSERT INTO ZPRODMOV(DATAMOV, CODCOLIGADA, CODORDEM, IDMOV, TIPO, RECCREATEDBY, RECCREATEDON) " +
-                    "VALUES('" + Convert.ToDateTime(datamov).ToString("yyyyMMdd") + "'," + codcoligada + ",'" + bloco + "'," + movforno1 + ",'E','" + usuario + "',GETDATE())", myConnection);
+                    "VALUES('" + Convert.ToDateTime(datamov).ToString("yyyyMMdd") + "'," + codcoligada + ",'" + bloco + "'," + movforno + ",'E','" + usuario + "',GETDATE())", myConnection);
 
                 if (myConnection.State == ConnectionState.Closed)
                     myConnection.Open();
