@@ -1050,7 +1050,7 @@ namespace Zaltator
                 string usuario = mycomm.ExecuteScalar().ToString();
                 
                 mycomm.CommandText = "SELECT TOP 1  SUPERVISOR FROM GPERMIS(NOLOCK) WHERE  CODUSUARIO=@CODUSUARIO AND CODCOLIGADA=" + codcoligada;
-                string prds = mycomm.ExecuteScalar().ToString();
+                string supervisor = mycomm.ExecuteScalar().ToString();
 
                 myConnection.Close();
                 SRMSCriptografia enc = new SRMSCriptografia();
