@@ -831,9 +831,8 @@ namespace Zaltator
             else if (type == "delete")
             {
                 strSQL = "DELETE FROM " + table + " WHERE " + key + coligadafiltro;
-                SqlCommand mycommdelete = mycomm;
-                mycommdelete.CommandText = strSQL;
-                mycommdelete.ExecuteNonQuery();
+                mycomm.CommandText = strSQL;
+                mycomm.ExecuteNonQuery();
                 myConnection.Close();
                 return "true";
             }
