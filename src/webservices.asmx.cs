@@ -863,7 +863,7 @@ namespace Zaltator
                             mycommlog.Parameters.AddWithValue("@CODCOLIGADA", Session["codcoligada"]);
                             mycommlog.Parameters.AddWithValue("@CODESTRUTURA", dsant.Tables[0].Rows[0]["CODESTRUTURA"].ToString());
                             mycommlog.Parameters.AddWithValue("@USUARIO", Convert.ToString(Session["user"]));
-                            mycommlog.Parameters.AddWithValue("@CAMPO", c.ColumnName.ToString());
+                            mycommlog.Parameters.AddWithValue("@CAMPO", c.ColumnName);
                             mycommlog.Parameters.AddWithValue("@ANTERIOR", dsant.Tables[0].Rows[0][c.ColumnName].ToString());
                             mycommlog.Parameters.AddWithValue("@ATUAL", dsatual.Tables[0].Rows[0][c.ColumnName].ToString());
                          
