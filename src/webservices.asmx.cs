@@ -1267,8 +1267,8 @@ namespace Zaltator
                 {
                
                     bool newLote = false;
-                    String[] programas = context.Split(';');
-                    if (programas[1] == "NEW=true")
+                    String[] contexto = context.Split(';');
+                    if (contexto[1] == "NEW=true")
                     {
                         newLote = true;
                     }
@@ -1431,8 +1431,8 @@ namespace Zaltator
                 else if (dataserver == "TirasDataServer")
                 {
                     bool newLote = false;
-                    String[] programas = context.Split(';');
-                    if (programas[1] == "NEW=true")
+                    String[] contexto = context.Split(';');
+                    if (contexto[1] == "NEW=true")
                     {
                         newLote = true;
                     }
@@ -1476,7 +1476,7 @@ namespace Zaltator
                             else
                             {
                                 mycomm.CommandText = @"INSERT INTO ZLOTEPRDAUXMAIN (PESOBRUTO, PESOLIQUIDO, CODCOLIGADA, NUMBOX, DATAINCLUSAO, USUARIOINC, QUANTIDADE, M2,DATAUPDATE, USUARIOUPDATE ) 
-                            VALUES(" + pesobruto + "," + pesoliquido + ", " + Session["codcoligada"] + " ,'" + cavalete + "',GETDATE(),'" + Session["user"] + "',0,0,GETDATE(),'" + programas[0] + "') ";
+                            VALUES(" + pesobruto + "," + pesoliquido + ", " + Session["codcoligada"] + " ,'" + cavalete + "',GETDATE(),'" + Session["user"] + "',0,0,GETDATE(),'" + contexto[0] + "') ";
                                 mycomm.ExecuteNonQuery();
 
                                 //update
@@ -1501,8 +1501,8 @@ namespace Zaltator
                 else if (dataserver == "UserDataServer")
                 {
                      bool newLote = false;
-                     String[] programas = context.Split(';');
-                     if (programas[1] == "NEW=true")
+                     String[] contexto = context.Split(';');
+                     if (contexto[1] == "NEW=true")
                      {
                         newLote = true;
                      }
@@ -1591,7 +1591,7 @@ namespace Zaltator
                 else if (dataserver == "ChangeSlabsProcess")
                 {
                     
-                    String[] programas = context.Split(';');
+                    String[] contexto = context.Split(';');
                     String strIdloteSequencia = ""; //Variável que armazena os códigos dos lotes 
                     String strSQL = "";
                     String strSQL1 = "";
