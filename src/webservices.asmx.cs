@@ -1623,9 +1623,9 @@ namespace Zaltator
                         String padrao2 = dtcaracteristicas.Rows[0]["padrao2"].ToString();
                         String padrao3 = dtcaracteristicas.Rows[0]["padrao3"].ToString();
                         String tratmat = dtcaracteristicas.Rows[0]["tratmat"].ToString();
-                        String ocorracao = dtcaracteristicas.Rows[0]["ocorreaprov"].ToString();
+                        String ocorreaprov = dtcaracteristicas.Rows[0]["ocorreaprov"].ToString();
 
-                        if((classificacao == "" && localizacao == "" && frente =="" && comprimentoliquido =="" &&  alturaliquida =="" &&  padrao1 =="" && padrao2 =="" &&  padrao3 =="" && tratmat =="" && ocorracao =="")){
+                        if((classificacao == "" && localizacao == "" && frente =="" && comprimentoliquido =="" &&  alturaliquida =="" &&  padrao1 =="" && padrao2 =="" &&  padrao3 =="" && tratmat =="" && ocorreaprov =="")){
                             return "Erro: Nenhum dado para ser alterado";
                         }
 
@@ -1656,8 +1656,8 @@ namespace Zaltator
                         if(tratmat !="")
                             strSQL1 = strSQL1 + " , tratmat = '"+ tratmat +"'";
 
-                        if(ocorracao !="")
-                            strSQL1 = strSQL1 + " , ocorreaprov = '"+ ocorracao +"'";                                                        
+                        if(ocorreaprov !="")
+                            strSQL1 = strSQL1 + " , ocorreaprov = '"+ ocorreaprov +"'";                                                        
 
                         SqlCommand mycomm = new SqlCommand("", myConnection);
                         DAO dao = new DAO();
