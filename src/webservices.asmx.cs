@@ -2185,13 +2185,13 @@ namespace Zaltator
             da2.Fill(ds2);
 
             String codtmv = ds2.Tables[0].Rows[0]["CODTMV"].ToString();
-            String codtdonanf = ds2.Tables[0].Rows[0]["CODTDOLANNF"].ToString();
+            String codtdolannf = ds2.Tables[0].Rows[0]["CODTDOLANNF"].ToString();
             String codmoedalan = ds2.Tables[0].Rows[0]["CODMOEDALAN"].ToString();
             String serie = ds2.Tables[0].Rows[0]["SERIE"].ToString();
             
             String idmov = "0";
 
-            String nsetaitmmov = "0";
+            String nseqitmmov = "0";
 
             String database = Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd");
 
