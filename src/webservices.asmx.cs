@@ -2653,13 +2653,13 @@ namespace Zaltator
 
             
            
-            foreach (DataRow drdtfinep in ds.Tables[0].Rows)
+            foreach (DataRow dr in ds.Tables[0].Rows)
             {
-                 if(drdtfinep["HORARIO2"].ToString() =="" || drdtfinep["HORARIO1"].ToString()==""){
+                 if(dr["HORARIO2"].ToString() =="" || dr["HORARIO1"].ToString()==""){
                     continue;
                 }
                 
-                string sql = "UPDATE ZZALTATOR404 SET DTHRINI='" + drdtfinep["HORARIO1"].ToString().Replace("-", "").Replace("T", " ") + "', DTHRFIM='" + drdtfinep["HORARIO2"].ToString().Replace("-", "").Replace("T", " ") + "' WHERE ID = " + drdtfinep["ID"];
+                string sql = "UPDATE ZZALTATOR404 SET DTHRINI='" + dr["HORARIO1"].ToString().Replace("-", "").Replace("T", " ") + "', DTHRFIM='" + dr["HORARIO2"].ToString().Replace("-", "").Replace("T", " ") + "' WHERE ID = " + dr["ID"];
                 mycomm.CommandText = sql;
 
                 try
