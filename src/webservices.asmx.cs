@@ -2817,9 +2817,9 @@ namespace Zaltator
         {
             string retorno = "true";
             
-            SqlConnection LocalMyConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
-            SqlCommand mycomm = new SqlCommand("", LocalMyConnection);
-            LocalMyConnection.Open();
+            SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
+            SqlCommand mycomm = new SqlCommand("", myConnection);
+            myConnection.Open();
             
             string[] list = lotes.Split(',');
                                     
@@ -2835,7 +2835,7 @@ namespace Zaltator
                 mycomm.ExecuteNonQuery();
                 
             }
-            LocalMyConnection.Close();
+            myConnection.Close();
             return retorno;
             
         }
