@@ -2366,10 +2366,10 @@ namespace Zaltator
             string strSQL = "SELECT DESCRICAOLOTE,QUANTIDADELIQUIDA M3, RGLOTE, GUID FROM ZLOTEPRDCOMPL(NOLOCK) WHERE CODCOLIGADA=" + codcoligada + " AND IDLOTE IN " +
              "(SELECT IDLOTE FROM ZMDCARGAS(NOLOCK) WHERE IDCARGA=" + idcarga + ")";
 
-            SqlDataAdapter dlabel = new SqlDataAdapter(strSQL, dbConn);
+            SqlDataAdapter dablocos = new SqlDataAdapter(strSQL, dbConn);
                     DataSet lstblocos = new DataSet();
 
-                    dlabel.Fill(lstblocos, "Blocos");
+                    dablocos.Fill(lstblocos, "Blocos");
                     string bloco = "";
                     foreach (DataRow item in lstblocos.Tables[0].Rows)
                     {
