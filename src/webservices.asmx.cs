@@ -636,9 +636,8 @@ namespace Zaltator
 
                 
 
-                string movforno1 = saida.Replace(codcoligada + ";", "");
                 SqlCommand mycomm3 = new SqlCommand("INSERT INTO ZPRODMOV(DATAMOV, CODCOLIGADA, CODORDEM, IDMOV, TIPO, RECCREATEDBY, RECCREATEDON) " +
-                    "VALUES('" + Convert.ToDateTime(datamov).ToString("yyyyMMdd") + "'," + codcoligada + ",'" + bloco + "'," + movforno1 + ",'E','" + usuario + "',GETDATE())", myConnection);
+                    "VALUES('" + Convert.ToDateTime(datamov).ToString("yyyyMMdd") + "'," + codcoligada + ",'" + bloco + "'," + movforno + ",'E','" + usuario + "',GETDATE())", myConnection);
 
                 if (myConnection.State == ConnectionState.Closed)
                     myConnection.Open();
@@ -648,26 +647,25 @@ namespace Zaltator
                 movid1 = mycomm3.ExecuteScalar().ToString();
 
                 //verifica se existe KORDEM
-                SqlConnection kondb = new SqlConnection();
-                kondb.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
-                kondb.Open();
-                SqlCommand cmdkondem = new SqlCommand("SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE FINALIDADE='BENEFICIAMENTO' AND " +
-                "NUMLOTE='" + bloco + "' AND CODCOLIGADA=" + codcoligada, kondb);
+                SqlConnection myConnection1 = new SqlConnection();
+                myConnection1.ConnectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
+                myConnection1.Open();
+                SqlCommand cmdkordem = new SqlCommand("SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE FINALIDADE='BENEFICIAMENTO' AND " +
+                "NUMLOTE='" + bloco + "' AND CODCOLIGADA=" + codcoligada, myConnection1);
 
-                string rm1 = (string)cmdkondem.ExecuteScalar();
-                string vrm1 = rm1;
-                if (vrm1 == null || vrm1 == "")
+                string codordem = (string)cmdkordem.ExecuteScalar();
+                if (codordem == null || codordem == "")
                 {
-                    SqlCommand cmdkon = new SqlCommand("INSERT INTO KORDEM (STATUS, CODCOLIGADA,CODFILIAL, CODORDEM, NUMLOTE, FINALIDADE," +
+                    SqlCommand cmdinsertkordem = new SqlCommand("INSERT INTO KORDEM (STATUS, CODCOLIGADA,CODFILIAL, CODORDEM, NUMLOTE, FINALIDADE," +
                                     "RECCREATEDON, RECCREATEDBY, RESPONSAVEL) VALUES" +
-                                    "(3," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "','" + bloco + "','BENEFICIAMENTO',GETDATE(),'" + usuario + "','" + usuario + "')", kondb);
+                                    "(3," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "','" + bloco + "','BENEFICIAMENTO',GETDATE(),'" + usuario + "','" + usuario + "')", myConnection1);
 
-                    cmdkon.ExecuteNonQuery();
+                    cmdinsertkordem.ExecuteNonQuery();
                 }
 
                 SqlCommand mycommdprod = new SqlCommand(" INSERT INTO ZZALTATOR404 (CODEQUIPAMENTO, CODCOLIGADA, CODORDEM, BLOCO, CHAPAS, ESTAGIODESTINO, RECCREATEDON, RECCREATEDBY) " +
                                 "VALUES('" + politriz + "'," + codcoligada + ",'" + bloco + "','" + bloco + "','" + strChapas + "', '" + estagio + "', " +
-                                "GETDATE(),'" + usuario + "')", kondb);
+                                "GETDATE(),'" + usuario + "')", myConnection1);
 
                 mycommdprod.ExecuteNonQuery();
                 mycommdprod.CommandText = "SELECT MAX(ID) FROM ZZALTATOR404(NOLOCK) WHERE CODORDEM='" + bloco + "' ";
@@ -693,7 +691,7 @@ namespace Zaltator
                  "       a.codcoligada=" + codcoligada + " and finalidade=2 and STATUSESTR=1 and " +
                  "       a.IDPRODUTO = (select top 1 idprd from titmmov(nolock) where idmov = " + movmpp + " and codcoligada=a.codcoligada))"+
 	                    " and a.codcoligada=" + codcoligada + " and " +
-	                    "cast(execucao as varchar)='" + estagio + "' ", kondb);
+	                    "cast(execucao as varchar)='" + estagio + "' ", myConnection1);
 
                 //apontamento de insumos
                     
@@ -703,12 +701,12 @@ namespace Zaltator
 
                 if (dtfichatec.Rows.Count == 0)
                 {
-                    SqlCommand mycommlog = new SqlCommand("INSERT INTO ZPRODLOG VALUES('" + bloco + "','" + usuario + "','Não foi encontrada engenharia para o processo',getdate())", kondb);
+                    SqlCommand mycommlog = new SqlCommand("INSERT INTO ZPRODLOG VALUES('" + bloco + "','" + usuario + "','Não foi encontrada engenharia para o processo',getdate())", myConnection1);
                     mycommlog.ExecuteNonQuery();
-                    kondb.Close();
+                    myConnection1.Close();
                     return "true";
                 }
-                SqlCommand mycommup = new SqlCommand("ALTER TABLE KATVORDEMMP NOCHECK CONSTRAINT ALL", kondb);
+                SqlCommand mycommup = new SqlCommand("ALTER TABLE KATVORDEMMP NOCHECK CONSTRAINT ALL", myConnection1);
                 mycommup.ExecuteNonQuery();
 
                 // as restrições voltam a valer depois dos inserts, com ou sem erro
@@ -716,20 +714,20 @@ namespace Zaltator
                 {
                 foreach (DataRow dr in dtfichatec.Rows)
                 {
-                    string idisnumos = d.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
+                    string idatvordemmp = d.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
                     SqlCommand mycommdprodsum = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, " +
                         "IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY, RECCREATEDON) " +
                         "VALUES (" + movidbenef + "," + dr["QTD"].ToString().Replace(",", ".") + ",1,'Base',0,0,'" + dr["FICHA"].ToString() + "'," +
-                        "" + idisnumos + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", kondb);
+                        "" + idatvordemmp + "," + codcoligada + "," + Session["codfilial"] + ",'" + bloco + "'," + dr["IDPRD"].ToString() + "," + dr["QTDTOTAL"].ToString().Replace(",", ".") + ",getdate(),'" + usuario + "', GETDATE())", myConnection1);
      
                     mycommdprodsum.ExecuteNonQuery();
                 }
                 }
                 finally
                 {
-                    new SqlCommand("ALTER TABLE KATVORDEMMP CHECK CONSTRAINT ALL", kondb).ExecuteNonQuery();
+                    new SqlCommand("ALTER TABLE KATVORDEMMP CHECK CONSTRAINT ALL", myConnection1).ExecuteNonQuery();
                 }
-                kondb.Close();
+                myConnection1.Close();
 
                 return "true";
             }
@@ -740,8 +738,8 @@ namespace Zaltator
 
                 XmlDocument xerror = new XmlDocument();
                 xerror.LoadXml(retorno);
-                string movforno = AppDomain.CurrentDomain.BaseDirectory + @"\Logs\ErroRetEntrChapaBenef_" + estagio + bloco.Replace(".", "_") + ".xml";
-                xerror.Save(movforno);
+                string patherro = AppDomain.CurrentDomain.BaseDirectory + @"\Logs\ErroRetEntrChapaBenef_" + estagio + bloco.Replace(".", "_") + ".xml";
+                xerror.Save(patherro);
                 myConnection.Close();
                 return "Finalizando Ws Entrada: \n" + e.Message;
             }
@@ -833,9 +831,8 @@ namespace Zaltator
             else if (type == "delete")
             {
                 strSQL = "DELETE FROM " + table + " WHERE " + key + coligadafiltro;
-                SqlCommand mycommdelete = mycomm;
-                mycommdelete.CommandText = strSQL;
-                mycommdelete.ExecuteNonQuery();
+                mycomm.CommandText = strSQL;
+                mycomm.ExecuteNonQuery();
                 myConnection.Close();
                 return "true";
             }
@@ -866,7 +863,7 @@ namespace Zaltator
                             mycommlog.Parameters.AddWithValue("@CODCOLIGADA", Session["codcoligada"]);
                             mycommlog.Parameters.AddWithValue("@CODESTRUTURA", dsant.Tables[0].Rows[0]["CODESTRUTURA"].ToString());
                             mycommlog.Parameters.AddWithValue("@USUARIO", Convert.ToString(Session["user"]));
-                            mycommlog.Parameters.AddWithValue("@CAMPO", c.ColumnName.ToString());
+                            mycommlog.Parameters.AddWithValue("@CAMPO", c.ColumnName);
                             mycommlog.Parameters.AddWithValue("@ANTERIOR", dsant.Tables[0].Rows[0][c.ColumnName].ToString());
                             mycommlog.Parameters.AddWithValue("@ATUAL", dsatual.Tables[0].Rows[0][c.ColumnName].ToString());
                          
@@ -1052,7 +1049,7 @@ namespace Zaltator
                 string usuario = mycomm.ExecuteScalar().ToString();
                 
                 mycomm.CommandText = "SELECT TOP 1  SUPERVISOR FROM GPERMIS(NOLOCK) WHERE  CODUSUARIO=@CODUSUARIO AND CODCOLIGADA=" + codcoligada;
-                string prds = mycomm.ExecuteScalar().ToString();
+                string supervisor = mycomm.ExecuteScalar().ToString();
 
                 myConnection.Close();
                 SRMSCriptografia enc = new SRMSCriptografia();
@@ -1221,14 +1218,14 @@ namespace Zaltator
             string codfilial = Session["codfilial"].ToString();
             DAO dao = new DAO();
             string codcoligada = Session["codcoligada"].ToString();
-            string idisnumos = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
+            string idatvordemmp = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
 
             SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             myConnection.Open();
             SqlCommand mycommdprodsum = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, " +
             "IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE,QTDANTERIOR, DATAAPONTAMENTO,RECCREATEDBY) " +
             "SELECT TOP 1 " + idprdorigem + ",  " + quantity3.Replace(",",".") + ",IDATVORDEM,'Base',0,0,'" + fichatec + "'," +
-            "" + idisnumos + "," + codcoligada + "," + codfilial + ",'" + order + "'," + identificator + "," + quantity.Replace(",",".") + ", " + quantity2.Replace(",", ".") + ", getdate(),'" + user + "' " +
+            "" + idatvordemmp + "," + codcoligada + "," + codfilial + ",'" + order + "'," + identificator + "," + quantity.Replace(",",".") + ", " + quantity2.Replace(",", ".") + ", getdate(),'" + user + "' " +
             "FROM KATVORDEM(NOLOCK) WHERE CODORDEM='" + order + "' AND CODESTRUTURA='" + fichatec + "' AND CODCOLIGADA=" + codcoligada +"", myConnection);
             
             try
@@ -1270,8 +1267,8 @@ namespace Zaltator
                 {
                
                     bool newLote = false;
-                    String[] programas = context.Split(';');
-                    if (programas[1] == "NEW=true")
+                    String[] contexto = context.Split(';');
+                    if (contexto[1] == "NEW=true")
                     {
                         newLote = true;
                     }
@@ -1434,8 +1431,8 @@ namespace Zaltator
                 else if (dataserver == "TirasDataServer")
                 {
                     bool newLote = false;
-                    String[] programas = context.Split(';');
-                    if (programas[1] == "NEW=true")
+                    String[] contexto = context.Split(';');
+                    if (contexto[1] == "NEW=true")
                     {
                         newLote = true;
                     }
@@ -1479,7 +1476,7 @@ namespace Zaltator
                             else
                             {
                                 mycomm.CommandText = @"INSERT INTO ZLOTEPRDAUXMAIN (PESOBRUTO, PESOLIQUIDO, CODCOLIGADA, NUMBOX, DATAINCLUSAO, USUARIOINC, QUANTIDADE, M2,DATAUPDATE, USUARIOUPDATE ) 
-                            VALUES(" + pesobruto + "," + pesoliquido + ", " + Session["codcoligada"] + " ,'" + cavalete + "',GETDATE(),'" + Session["user"] + "',0,0,GETDATE(),'" + programas[0] + "') ";
+                            VALUES(" + pesobruto + "," + pesoliquido + ", " + Session["codcoligada"] + " ,'" + cavalete + "',GETDATE(),'" + Session["user"] + "',0,0,GETDATE(),'" + contexto[0] + "') ";
                                 mycomm.ExecuteNonQuery();
 
                                 //update
@@ -1504,8 +1501,8 @@ namespace Zaltator
                 else if (dataserver == "UserDataServer")
                 {
                      bool newLote = false;
-                     String[] programas = context.Split(';');
-                     if (programas[1] == "NEW=true")
+                     String[] contexto = context.Split(';');
+                     if (contexto[1] == "NEW=true")
                      {
                         newLote = true;
                      }
@@ -1594,7 +1591,7 @@ namespace Zaltator
                 else if (dataserver == "ChangeSlabsProcess")
                 {
                     
-                    String[] programas = context.Split(';');
+                    String[] contexto = context.Split(';');
                     String strIdloteSequencia = ""; //Variável que armazena os códigos dos lotes 
                     String strSQL = "";
                     String strSQL1 = "";
@@ -1626,9 +1623,9 @@ namespace Zaltator
                         String padrao2 = dtcaracteristicas.Rows[0]["padrao2"].ToString();
                         String padrao3 = dtcaracteristicas.Rows[0]["padrao3"].ToString();
                         String tratmat = dtcaracteristicas.Rows[0]["tratmat"].ToString();
-                        String ocorracao = dtcaracteristicas.Rows[0]["ocorreaprov"].ToString();
+                        String ocorreaprov = dtcaracteristicas.Rows[0]["ocorreaprov"].ToString();
 
-                        if((classificacao == "" && localizacao == "" && frente =="" && comprimentoliquido =="" &&  alturaliquida =="" &&  padrao1 =="" && padrao2 =="" &&  padrao3 =="" && tratmat =="" && ocorracao =="")){
+                        if((classificacao == "" && localizacao == "" && frente =="" && comprimentoliquido =="" &&  alturaliquida =="" &&  padrao1 =="" && padrao2 =="" &&  padrao3 =="" && tratmat =="" && ocorreaprov =="")){
                             return "Erro: Nenhum dado para ser alterado";
                         }
 
@@ -1659,8 +1656,8 @@ namespace Zaltator
                         if(tratmat !="")
                             strSQL1 = strSQL1 + " , tratmat = '"+ tratmat +"'";
 
-                        if(ocorracao !="")
-                            strSQL1 = strSQL1 + " , ocorreaprov = '"+ ocorracao +"'";                                                        
+                        if(ocorreaprov !="")
+                            strSQL1 = strSQL1 + " , ocorreaprov = '"+ ocorreaprov +"'";                                                        
 
                         SqlCommand mycomm = new SqlCommand("", myConnection);
                         DAO dao = new DAO();
@@ -2188,13 +2185,13 @@ namespace Zaltator
             da2.Fill(ds2);
 
             String codtmv = ds2.Tables[0].Rows[0]["CODTMV"].ToString();
-            String codtdonanf = ds2.Tables[0].Rows[0]["CODTDOLANNF"].ToString();
+            String codtdolannf = ds2.Tables[0].Rows[0]["CODTDOLANNF"].ToString();
             String codmoedalan = ds2.Tables[0].Rows[0]["CODMOEDALAN"].ToString();
             String serie = ds2.Tables[0].Rows[0]["SERIE"].ToString();
             
             String idmov = "0";
 
-            String nsetaitmmov = "0";
+            String nseqitmmov = "0";
 
             String database = Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd");
 
@@ -2369,10 +2366,10 @@ namespace Zaltator
             string strSQL = "SELECT DESCRICAOLOTE,QUANTIDADELIQUIDA M3, RGLOTE, GUID FROM ZLOTEPRDCOMPL(NOLOCK) WHERE CODCOLIGADA=" + codcoligada + " AND IDLOTE IN " +
              "(SELECT IDLOTE FROM ZMDCARGAS(NOLOCK) WHERE IDCARGA=" + idcarga + ")";
 
-            SqlDataAdapter dlabel = new SqlDataAdapter(strSQL, dbConn);
+            SqlDataAdapter dablocos = new SqlDataAdapter(strSQL, dbConn);
                     DataSet lstblocos = new DataSet();
 
-                    dlabel.Fill(lstblocos, "Blocos");
+                    dablocos.Fill(lstblocos, "Blocos");
                     string bloco = "";
                     foreach (DataRow item in lstblocos.Tables[0].Rows)
                     {
@@ -2656,13 +2653,13 @@ namespace Zaltator
 
             
            
-            foreach (DataRow drdtfinep in ds.Tables[0].Rows)
+            foreach (DataRow dr in ds.Tables[0].Rows)
             {
-                 if(drdtfinep["HORARIO2"].ToString() =="" || drdtfinep["HORARIO1"].ToString()==""){
+                 if(dr["HORARIO2"].ToString() =="" || dr["HORARIO1"].ToString()==""){
                     continue;
                 }
                 
-                string sql = "UPDATE ZZALTATOR404 SET DTHRINI='" + drdtfinep["HORARIO1"].ToString().Replace("-", "").Replace("T", " ") + "', DTHRFIM='" + drdtfinep["HORARIO2"].ToString().Replace("-", "").Replace("T", " ") + "' WHERE ID = " + drdtfinep["ID"];
+                string sql = "UPDATE ZZALTATOR404 SET DTHRINI='" + dr["HORARIO1"].ToString().Replace("-", "").Replace("T", " ") + "', DTHRFIM='" + dr["HORARIO2"].ToString().Replace("-", "").Replace("T", " ") + "' WHERE ID = " + dr["ID"];
                 mycomm.CommandText = sql;
 
                 try
@@ -2820,9 +2817,9 @@ namespace Zaltator
         {
             string retorno = "true";
             
-            SqlConnection LocalMyConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
-            SqlCommand mycomm = new SqlCommand("", LocalMyConnection);
-            LocalMyConnection.Open();
+            SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
+            SqlCommand mycomm = new SqlCommand("", myConnection);
+            myConnection.Open();
             
             string[] list = lotes.Split(',');
                                     
@@ -2838,7 +2835,7 @@ namespace Zaltator
                 mycomm.ExecuteNonQuery();
                 
             }
-            LocalMyConnection.Close();
+            myConnection.Close();
             return retorno;
             
         }
