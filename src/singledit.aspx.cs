@@ -1589,10 +1589,10 @@ namespace Zaltator
                     var serializer = new JavaScriptSerializer();
                     var ds = new RM_IwsDataServer();
 
-                    var sample = WebConfigurationManager.OpenWebConfiguration("~");
-                    ds.Url = sample.AppSettings.Settings["urlwstotvs"].Value;
+                    var conf = WebConfigurationManager.OpenWebConfiguration("~");
+                    ds.Url = conf.AppSettings.Settings["urlwstotvs"].Value;
                     ds.PreAuthenticate = true;
-                    ds.Credentials = new NetworkCredential("mestre", sample.AppSettings.Settings["senhawsmov"].Value);
+                    ds.Credentials = new NetworkCredential("mestre", conf.AppSettings.Settings["senhawsmov"].Value);
 
 
                     string final_xml= "", xml_structure = "";
