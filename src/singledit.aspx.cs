@@ -1931,12 +1931,12 @@ namespace Zaltator
                     Sql2.Parameters.AddWithValue("@codtbfat", codtbfat ?? string.Empty);
 
                     con.Open();
-                    var erro = Sql2.ExecuteNonQuery().ToString();
+                    var retorno = Sql2.ExecuteNonQuery().ToString();
                     con.Close();
 
                     Response.Clear();
                     Response.ContentType = "application/json; charset=utf-8";
-                    Response.Write(erro);
+                    Response.Write(retorno);
                     Response.End();
                 }
 
