@@ -1589,10 +1589,10 @@ namespace Zaltator
                     var serializer = new JavaScriptSerializer();
                     var ds = new RM_IwsDataServer();
 
-                    var sample = WebConfigurationManager.OpenWebConfiguration("~");
-                    ds.Url = sample.AppSettings.Settings["urlwstotvs"].Value;
+                    var conf = WebConfigurationManager.OpenWebConfiguration("~");
+                    ds.Url = conf.AppSettings.Settings["urlwstotvs"].Value;
                     ds.PreAuthenticate = true;
-                    ds.Credentials = new NetworkCredential("mestre", sample.AppSettings.Settings["senhawsmov"].Value);
+                    ds.Credentials = new NetworkCredential("mestre", conf.AppSettings.Settings["senhawsmov"].Value);
 
 
                     string final_xml= "", xml_structure = "";
@@ -1931,12 +1931,12 @@ namespace Zaltator
                     Sql2.Parameters.AddWithValue("@codtbfat", codtbfat ?? string.Empty);
 
                     con.Open();
-                    var erro = Sql2.ExecuteNonQuery().ToString();
+                    var retorno = Sql2.ExecuteNonQuery().ToString();
                     con.Close();
 
                     Response.Clear();
                     Response.ContentType = "application/json; charset=utf-8";
-                    Response.Write(erro);
+                    Response.Write(retorno);
                     Response.End();
                 }
 
