@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Slab finishing (issue 15), on the seed's raw slabs 1511-1518 of block 1501 (1501.01-1501.08).</summary>
+/// <summary>Slab finishing, on the seed's raw slabs 1511-1518 of block 1501 (1501.01-1501.08).</summary>
 public class BenefTests
 {
     const string Edit = "benefopedit.aspx?order=1501&bloco=1501";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Quarry block catalogue, block queue and block sales orders (issue 12), on the seed's blocks 3301/3302 of Verde Ubatuba (material 331).</summary>
+/// <summary>Quarry block catalogue, block queue and block sales orders, on the seed's blocks 3301/3302 of Verde Ubatuba (material 331).</summary>
 public class BlockSalesTests
 {
     static async Task<Browser> Mestre()

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Bundles (issue 16), on the seed's polished slabs 1611-1616 of block 1601 (1601.01-1601.06).</summary>
+/// <summary>Bundles, on the seed's polished slabs 1611-1616 of block 1601 (1601.01-1601.06).</summary>
 public class BundleTests
 {
     static async Task<Browser> Mestre()

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Registers, products, factory parameters and material defects (issue 18).</summary>
+/// <summary>Registers, products, factory parameters and material defects.</summary>
 public class CadastroTests
 {
     static async Task<Browser> Login(string user = "mestre", string password = "zaltator")

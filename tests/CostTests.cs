@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Production costs (issue 19): cost templates, costap1 and its drill-downs, costap2 and RegistraCustoAcabado,
+/// <summary>Production costs: cost templates, costap1 and its drill-downs, costap2 and RegistraCustoAcabado,
 /// on sawing orders concluded in a month of last year (one month a test) with the seed's block cost of 300 per m3.</summary>
 public class CostTests
 {

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Exchange contracts (issue 20): cnt, cntedit and cntvar; an ACC contract gets its receivable through the ERP's FinLanDataTBC.</summary>
+/// <summary>Exchange contracts: cnt, cntedit and cntvar; an ACC contract gets its receivable through the ERP's FinLanDataTBC.</summary>
 public class ExchangeContractTests
 {
     static string Unique(string prefix) => prefix + DateTime.Now.Ticks % 100000000;

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Technical sheets (issue 18): fichaedit, kcompedit, prodsub and listaeng, on sheets each test makes.</summary>
+/// <summary>Technical sheets: fichaedit, kcompedit, prodsub and listaeng, on sheets each test makes.</summary>
 public class FichaTests
 {
     /// <summary>A new finishing sheet saved as fichaedit's header form does (webservices postform, insert).</summary>

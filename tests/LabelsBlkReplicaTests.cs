@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Labels, the tax file, block replication and block entry (issue 21): labels001, blk, replblocks with ReplicaBlocos,
+/// <summary>Labels, the tax file, block replication and block entry: labels001, blk, replblocks with ReplicaBlocos,
 /// inblockapp with PostMovtoBlocoApp. The seed's order 000900/24 sawed block 1900 into three slabs in February 2024.</summary>
 public class LabelsBlkReplicaTests
 {

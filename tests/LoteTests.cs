@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Lots (issue 11): newlotes, loteedit/loteeditbloco with webservices postlote, ChangeMultiBlocos and singledit
+/// <summary>Lots: newlotes, loteedit/loteeditbloco with webservices postlote, ChangeMultiBlocos and singledit
 /// multiblocos, the pickers, localiza/localizaedit. Each test enters its own lots through newlotes.</summary>
 public class LoteTests
 {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Gang-saw cutting orders (issue 7): SerradaEdit, cbgenerate, movestoque and serradalabel, on the seed's blocks 9701/9702.</summary>
+/// <summary>Gang-saw cutting orders: SerradaEdit, cbgenerate, movestoque and serradalabel, on the seed's blocks 9701/9702.</summary>
 public class SerradaTests
 {
     static async Task<(Browser b, string order)> NewOrder()

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Strip orders (Tiras), cut-piece orders (Recortados) and boxes of pieces (issue 13), on the seed's polished slabs
+/// <summary>Strip orders (Tiras), cut-piece orders (Recortados) and boxes of pieces, on the seed's polished slabs
 /// 9711 (2 cm, strips), 9713 and 9714 (3 cm, pieces) and the lot of ten pieces 9715.</summary>
 public class StripTests
 {

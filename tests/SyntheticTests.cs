@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Zaltator.Tests;
 
-/// <summary>Synthetic-slab production orders (issue 14): opslabs2edit, opslab2, cbsinteticslabs, slabs2 and movestoque, on the
+/// <summary>Synthetic-slab production orders: opslabs2edit, opslab2, cbsinteticslabs, slabs2 and movestoque, on the
 /// seed's synthetic slab 9731 and its sheet SIN-001 (resin 9732, ground quartz 9733).</summary>
 public class SyntheticTests
 {
