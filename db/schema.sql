@@ -1,5 +1,5 @@
 -- The ERP's SQL Server database, as far as the app uses it (T-SQL; loaded through stubs/sqlserver).
--- Each later job adds the tables, columns, views and procedures its code uses.
+-- Its tables, columns, views and procedures are grouped by the part of the app whose code uses them.
 
 CREATE TABLE GCOLIGADA (
     CODCOLIGADA SMALLINT NOT NULL,
@@ -78,7 +78,7 @@ CREATE TABLE ZMAILPARAMS (
 )
 GO
 
--- Blocks in stock (issue 6): the lot tables, products, stock by location, statuses, qualities, the movements a
+-- Blocks in stock: the lot tables, products, stock by location, statuses, qualities, the movements a
 -- lot is in, the factory parameters and the log of deleted photos, with every column src/*.cs uses of them.
 
 CREATE TABLE TPRD (
@@ -270,7 +270,7 @@ CREATE TABLE TITMLOTEPRD (
 )
 GO
 
--- Gang-saw cutting orders (issue 7): production orders with their blocks, activities, consumption, labour and stops,
+-- Gang-saw cutting orders: production orders with their blocks, activities, consumption, labour and stops,
 -- technical sheets, gang saws, sawing thicknesses, the order's stock movements (KMOVESTOQUE) and the ERP movement
 -- tables the dataserver writes, with every column src/*.cs uses of them. TMOV and TITMLOTEPRD are above.
 
@@ -657,7 +657,7 @@ CREATE TABLE RPTREPORT (
 )
 GO
 
--- Technical sheets, products and the registers (issue 18): activities, work centres, cost centres, departments,
+-- Technical sheets, products and the registers: activities, work centres, cost centres, departments,
 -- customers and suppliers, pranchas and quadrotes, the sheets' change log and substitute components, defects and
 -- the material-defect links. The edit forms save them through webservices postform.
 CREATE TABLE KATIVIDADE (
@@ -775,7 +775,7 @@ CREATE TABLE ZSDVINCDEF (
 )
 GO
 
--- Production costs (issue 19): cost templates (tablecost, tablecostedit, costap1), the ERP's stock balances with the
+-- Production costs: cost templates (tablecost, tablecostedit, costap1), the ERP's stock balances with the
 -- average cost of each product by day (TRELSLD, RegistraCustoAcabado) and the sawing of each block of the concluded
 -- sawing orders by month of conclusion, with its slabs and the cost of the block (costap1, costap3, detcost).
 CREATE TABLE ZZALTATOR101B (
@@ -811,7 +811,7 @@ SELECT YEAR(O.DTHRFINALEFET) ANO, MONTH(O.DTHRFINALEFET) MES, O.CODCOLIGADA, O.C
  WHERE O.FINALIDADE='SERRADA' AND O.STATUS=5
 GO
 
--- Lots (issue 11): the change log of lots (webservices GeraLog), quarry fronts and the materials found in each
+-- Lots: the change log of lots (webservices GeraLog), quarry fronts and the materials found in each
 -- (singledit VincMatFrente), materials (TPRD.CODTB4FAT), defects, the option lists of the lot's complementary
 -- fields (PADRAO1-3, TRATMAT, OCORREAPROV) and the easels (cavaletes) slabs stand on, as the lot pickers read them.
 
@@ -850,7 +850,7 @@ CREATE TABLE GCONSIST (
     CONSTRAINT PKGCONSIST PRIMARY KEY CLUSTERED (CODCOLIGADA, CODTABELA, CODCLIENTE)
 )
 GO
--- Easels (bundles of slabs); also the bundles' table (issue 16), with the columns webservices and singledit use.
+-- Easels (bundles of slabs); also the bundles' table, with the columns webservices and singledit use.
 CREATE TABLE ZCAVALETE (
     CODCOLIGADA SMALLINT NOT NULL,
     CODCAVALETE VARCHAR(20) NOT NULL,
@@ -874,7 +874,7 @@ CREATE TABLE ZCAVALETE (
 )
 GO
 
--- Labels, the tax file, block replication and block entry (issue 21): the ERP's stock balance report by product
+-- Labels, the tax file, block replication and block entry: the ERP's stock balance report by product
 -- (TRELSLD, SALDO 2 the physical balance) and fiscal data of products, and the consumption of production orders
 -- by day (record K235 of the tax file).
 
@@ -890,7 +890,7 @@ SELECT M.CODCOLIGADA, CONVERT(DATE, M.DATAAPONTAMENTO) DT_SAIDA, P.CODIGOPRD COD
   FROM KATVORDEMMP M JOIN TPRD P ON P.IDPRD=M.IDPRODUTO AND P.CODCOLIGADA=M.CODCOLIGADA
 GO
 
--- Quarry block catalogue, block queue and block sales orders (issue 12): the mail settings of singledit sendmail,
+-- Quarry block catalogue, block queue and block sales orders: the mail settings of singledit sendmail,
 -- the quarry blocks on offer with their reservation (IDSTATUS 1 available, 771 reserved), the customers' block
 -- requests (IDSTATUS 1 waiting, 2 served, 3 cancelled) and the lists of materials (CODTB4FAT of the block products),
 -- statuses and qualities the catalogue offers.
@@ -955,7 +955,7 @@ CREATE VIEW VWZALTATOR3213C AS
 SELECT CODCLASSIFICACAO ID, DESCRICAO FROM ZCLASSIFICACAO
 GO
 
--- Exchange contracts (issue 20): the contracts, the cash accounts and currencies their form offers, and the ERP's
+-- Exchange contracts: the contracts, the cash accounts and currencies their form offers, and the ERP's
 -- financial entries (FLAN, with the contract in FLANCOMPL) that the FinLanDataTBC dataserver writes.
 CREATE TABLE ZCNTCAMBIO (
     CODCOLIGADA SMALLINT NOT NULL,
@@ -1009,7 +1009,7 @@ CREATE TABLE FLANCOMPL (
 )
 GO
 
--- Slab finishing (issue 15): the runs of a finishing order (ZZALTATOR404), rework records, activities (their EXECUCAO is
+-- Slab finishing: the runs of a finishing order (ZZALTATOR404), rework records, activities (their EXECUCAO is
 -- the stage they make), the ERP's stage table (TB3 of TPRD), the production log, third-party stock, the order tables the
 -- order delete clears, the lot change log, and the finishing sheet of each run.
 CREATE TABLE ZZALTATOR404 (
@@ -1083,7 +1083,7 @@ SELECT DISTINCT Z.ID, K.CODESTRUTURA, Z.CODCOLIGADA
   JOIN KESTRUTURA E ON E.CODESTRUTURA=K.CODESTRUTURA AND E.CODCOLIGADA=K.CODCOLIGADA AND E.FINALIDADE=2 AND E.STATUSESTR=1
 GO
 
--- Bundles (issue 16): bundles (cavaletes) of slabs with their totals, the defects a slab can have and the defects recorded
+-- Bundles: bundles (cavaletes) of slabs with their totals, the defects a slab can have and the defects recorded
 -- on slabs (bundledef, saved through webservices postform).
 CREATE TABLE ZSDDEFCHAPA (
     CODCOLIGADA SMALLINT NOT NULL,
@@ -1097,7 +1097,7 @@ CREATE TABLE ZSDDEFCHAPA (
 )
 GO
 
--- Loads, shipping documents, domestic orders and invoicing (issue 17): loads assembled from the lots of
+-- Loads, shipping documents, domestic orders and invoicing: loads assembled from the lots of
 -- orders (ZMDCARGAS), vehicles, series of movement types, movement relations, loading photos, documents after
 -- shipment, and the lists of export loads, domestic loads and shipped sales.
 
@@ -1192,7 +1192,7 @@ SELECT M.IDMOV, M.NUMEROMOV, M.CODTMV, M.DATAEMISSAO, M.CODCFO, F.NOMEFANTASIA C
  WHERE M.CODTMV IN (SELECT CODTMVPED FROM TTMV WHERE CODCOLIGADA=M.CODCOLIGADA)
 GO
 
--- Strips, cut pieces and strip boxes (issue 13): the boxes of pieces and their lots (ZLOTEPRDAUXMAIN/ZLOTEPRDAUX), and the
+-- Strips, cut pieces and strip boxes: the boxes of pieces and their lots (ZLOTEPRDAUXMAIN/ZLOTEPRDAUX), and the
 -- order and ERP movement tables the deletion of a strip or cut-piece order clears, with the columns the code uses.
 CREATE TABLE ZLOTEPRDAUXMAIN (
     CODCOLIGADA SMALLINT NOT NULL,

@@ -53,7 +53,7 @@ INSERT INTO ZMAILPARAMS (NOME, USERMAIL, PASSWORD, SMTP, PORTA, SSL) VALUES ('Za
 INSERT INTO GUSUARIO (CODUSUARIO, NOME, SENHA, STATUS, ULTIMACOLIGADA) VALUES ('operador', 'Operador', 'b3BlcmFkb3I=', 1, 1);
 INSERT INTO GPERMIS (CODUSUARIO, CODCOLIGADA, SUPERVISOR) VALUES ('operador', 1, 0);
 
--- Blocks in stock (issue 6): three blocks of two materials in company 1, in the block yard, with their statuses,
+-- Blocks in stock: three blocks of two materials in company 1, in the block yard, with their statuses,
 -- qualities, locations, two movements of block 1001 and the colour bands of pedonline.
 
 INSERT INTO TSTATUSLOTEPRD (IDSTATUS, DESCRICAO) VALUES (1, 'DISPONIVEL');
@@ -107,7 +107,7 @@ INSERT INTO TMOV (CODCOLIGADA, IDMOV, CODFILIAL, CODLOC, CODTMV, TIPO, STATUS, N
 INSERT INTO TITMLOTEPRD (CODCOLIGADA, IDMOV, NSEQITMMOV, IDLOTE, QUANTIDADE2, RECCREATEDBY, RECCREATEDON) VALUES (1, 901, 1, 901, 10.013, 'mestre', '20240105');
 INSERT INTO TITMLOTEPRD (CODCOLIGADA, IDMOV, NSEQITMMOV, IDLOTE, QUANTIDADE2, RECCREATEDBY, RECCREATEDON) VALUES (1, 902, 1, 901, 10.013, 'mestre', '20240108');
 
--- Gang-saw cutting orders (issue 7): gang saws, labour, stop reasons, sawing thicknesses, a sawing technical sheet
+-- Gang-saw cutting orders: gang saws, labour, stop reasons, sawing thicknesses, a sawing technical sheet
 -- (block in, raw slabs of 2 and 3 cm out, supplies), movement types, and two blocks of company 1 in the industry stock.
 
 INSERT INTO KEQUIPAMENTO (CODCOLIGADA, CODEQUIPAMENTO, DSCEQUIPAMENTO) VALUES (1, 'TEAR01', 'TEAR MULTILAMINAS 01');
@@ -174,7 +174,7 @@ INSERT INTO KLOCALESTOQUE (CODCOLIGADA, CODFILIAL, CODLOCAL, NOME, TIPOLOCAL) VA
 INSERT INTO RPTREPORT (CODCOLIGADA, ID, DESCRICAO, SENTENCA) VALUES (1, 10000464, 'Blocos em estoque',
     'SELECT NUMBLORIGEM, DESCRICAOLOTE, QUANTIDADELIQUIDA FROM ZLOTEPRDCOMPL WHERE CODCOLIGADA=1 AND DESCRICAOLOTE LIKE ''BLOCO%'' AND DESCRICAOLOTE LIKE ''%''+@PAR1+''%'' ORDER BY NUMBLORIGEM');
 
--- Technical sheets, products and the registers (issue 18): the sawing activity of sheet SER-971, a finishing one,
+-- Technical sheets, products and the registers: the sawing activity of sheet SER-971, a finishing one,
 -- a work centre, cost centres, departments, a foreign customer, a prancha and a quadrote, materials and defects.
 INSERT INTO KATIVIDADE (CODCOLIGADA, CODATIVIDADE, DSCATIVIDADE, EXECUCAO, ATIVO) VALUES (1, '01', 'SERRAGEM', 1, 1);
 INSERT INTO KATIVIDADE (CODCOLIGADA, CODATIVIDADE, DSCATIVIDADE, EXECUCAO, ATIVO) VALUES (1, '02', 'POLIMENTO', 2, 1);
@@ -191,7 +191,7 @@ INSERT INTO TTB4 (CODCOLIGADA, CODTB4, DESCRICAO) VALUES (1, '971', 'GRANITO BRA
 INSERT INTO ZSDDEFEITO (CODDEFEITO, DESCRICAO) VALUES ('01', 'TRINCA');
 INSERT INTO ZSDDEFEITO (CODDEFEITO, DESCRICAO) VALUES ('02', 'MANCHA');
 
--- Production costs (issue 19): a sawing cost template of two items, the average cost of the block product 9701 in the
+-- Production costs: a sawing cost template of two items, the average cost of the block product 9701 in the
 -- industry's stock (one old, one still to come), and one more block of it, 9741, whose slabs costap2 shows.
 INSERT INTO ZZALTATOR101B (CODIGOTABELA, ITEM, DESCRICAO, SENTENCA, VALOR) VALUES ('SERRARIA', 1, 'Energia', '', 1500);
 INSERT INTO ZZALTATOR101B (CODIGOTABELA, ITEM, DESCRICAO, SENTENCA, VALOR) VALUES ('SERRARIA', 2, 'Mao de obra', '', 2500);
@@ -204,7 +204,7 @@ INSERT INTO ZLOTEPRDCOMPL (CODCOLIGADA, IDLOTE, IDPRD, RGLOTE, NUMBLORIGEM, DESC
     VALUES (1, 9741, 9701, '9741', '9741', 'BLOCO - GRANITO BRANCO SIENA', 'F1', 1, 3.0, 1.9, 1.7, 9.69, 2.9, 1.8, 1.6, 8.352, 'mestre', '20240301');
 INSERT INTO TLOTEPRDLOC (CODCOLIGADA, IDLOTE, IDPRD, CODFILIAL, CODLOC, SALDOFISICO2) VALUES (1, 9741, 9701, 1, '01', 8.352);
 
--- Lots (issue 11): locations of the seeded blocks, quarry fronts with their materials, materials, defects, the options
+-- Lots: locations of the seeded blocks, quarry fronts with their materials, materials, defects, the options
 -- of the complementary fields, and one easel.
 INSERT INTO ZLOCALIZACAO (CODCOLIGADA, CODLOCALIZACAO, DESCRICAO) VALUES (1, 'P1', 'PATIO 1');
 INSERT INTO ZLOCALIZACAO (CODCOLIGADA, CODLOCALIZACAO, DESCRICAO) VALUES (1, 'P2', 'PATIO 2');
@@ -222,7 +222,7 @@ INSERT INTO GCONSIST (CODCOLIGADA, CODTABELA, CODCLIENTE, DESCRICAO) VALUES (1, 
 INSERT INTO GCONSIST (CODCOLIGADA, CODTABELA, CODCLIENTE, DESCRICAO) VALUES (1, 'OCORREAPROV', 'MAN', 'MANCHA');
 INSERT INTO ZCAVALETE (CODCOLIGADA, CODCAVALETE, DESCRICAO, CODLOCCAVALETE, ATIVO) VALUES (1, 'CV01', 'CAVALETE 01', 'CB01', 1);
 
--- Labels and the tax file (issue 21): sawing order 000900/24, concluded in February 2024, which sawed block 1900 into three
+-- Labels and the tax file: sawing order 000900/24, concluded in February 2024, which sawed block 1900 into three
 -- slabs of 2 cm with grit and blades; the stock balance of the slab product at the end of the month; fiscal data.
 INSERT INTO KORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, DSCORDEM, FINALIDADE, STATUS, ORIGEM, CODEQUIPAMENTO, DTHRINICIALEFET, DTHRFINALEFET, RECCREATEDBY, RECCREATEDON)
     VALUES (1, 1, '000900/24', 'SERRADA BLOCO 1900', 'SERRADA', 5, 'ZaltaTor', 'TEAR01', '20240205 08:00:00', '20240206 17:00:00', 'mestre', '20240205');
@@ -248,7 +248,7 @@ INSERT INTO TRELSLD (CODCOLIGADA, IDPRD, SEQUENCIAL, SALDO, DATAMOVIMENTO, SALDO
 INSERT INTO TRELSLD (CODCOLIGADA, IDPRD, SEQUENCIAL, SALDO, DATAMOVIMENTO, SALDOMOV) VALUES (1, 9704, 1, 2, '20240120', 500);
 INSERT INTO TRELSLD (CODCOLIGADA, IDPRD, SEQUENCIAL, SALDO, DATAMOVIMENTO, SALDOMOV) VALUES (1, 9704, 2, 2, '20240205', 350);
 
--- Quarry block catalogue, block queue and block sales orders (issue 12): two customers (company 0, shared), the mail
+-- Quarry block catalogue, block queue and block sales orders: two customers (company 0, shared), the mail
 -- settings of the reservation notice, blocks 3301 and 3302 of Verde Ubatuba in the block yard of company 1, the sales
 -- order type.
 INSERT INTO FCFO (CODCOLIGADA, CODCFO, NOMEFANTASIA, NOME, CGCCFO) VALUES (0, 'C00001', 'MARMORARIA PEDRA BELA', 'Marmoraria Pedra Bela Ltda', '11222333000144');
@@ -263,14 +263,14 @@ INSERT INTO ZLOTEPRDCOMPL (CODCOLIGADA, IDLOTE, IDPRD, RGLOTE, NUMBLORIGEM, DESC
 INSERT INTO TLOTEPRDLOC (CODCOLIGADA, IDLOTE, IDPRD, CODFILIAL, CODLOC, SALDOFISICO2) VALUES (1, 3301, 3301, 1, '01', 8.64);
 INSERT INTO TLOTEPRDLOC (CODCOLIGADA, IDLOTE, IDPRD, CODFILIAL, CODLOC, SALDOFISICO2) VALUES (1, 3302, 3301, 1, '01', 6.0);
 
--- Exchange contracts (issue 20): the cash accounts of company 1 and the currencies a contract may be in.
+-- Exchange contracts: the cash accounts of company 1 and the currencies a contract may be in.
 INSERT INTO FCXA (CODCOLIGADA, CODCXA, DESCRICAO) VALUES (1, '001', 'BANCO DO BRASIL C/C');
 INSERT INTO FCXA (CODCOLIGADA, CODCXA, DESCRICAO) VALUES (1, '002', 'ITAU C/C');
 INSERT INTO GMOEDA (SIMBOLO, DESCRICAO) VALUES ('R$', 'REAL');
 INSERT INTO GMOEDA (SIMBOLO, DESCRICAO) VALUES ('US$', 'DOLAR AMERICANO');
 INSERT INTO GMOEDA (SIMBOLO, DESCRICAO) VALUES ('EUR', 'EURO');
 
--- Slab finishing (issue 15): stages, a rework reason, a polisher, a polished-slab location,
+-- Slab finishing: stages, a rework reason, a polisher, a polished-slab location,
 -- raw and polished slab products of one material with a finishing sheet (raw slab in, abrasive and resin per m2), and
 -- eight raw slabs of block 1501 in the industry's 'A' location.
 INSERT INTO TTB3 (CODCOLIGADA, CODTB3FAT, DESCRICAO) VALUES (1, '1', 'BRUTA');
@@ -300,7 +300,7 @@ INSERT INTO ZLOTEPRDCOMPL (CODCOLIGADA, IDLOTE, IDPRD, RGLOTE, NUMBLORIGEM, DESC
     3.0, 1.9, 0.02, 5.7, 2.9, 1.8, 0.02, 5.22, 'mestre', '20240401' FROM TLOTEPRD WHERE IDLOTE BETWEEN 1511 AND 1518;
 INSERT INTO TLOTEPRDLOC (CODCOLIGADA, IDLOTE, IDPRD, CODFILIAL, CODLOC, SALDOFISICO2) SELECT 1, IDLOTE, 1502, 1, '01', 5.22 FROM TLOTEPRD WHERE IDLOTE BETWEEN 1511 AND 1518;
 
--- Bundles (issue 16): slab defects and six polished slabs of block 1601 in the industry's 'A' location, not yet in a bundle.
+-- Bundles: slab defects and six polished slabs of block 1601 in the industry's 'A' location, not yet in a bundle.
 INSERT INTO ZSDDEFEITO (CODDEFEITO, DESCRICAO) VALUES ('TR', 'TRINCA');
 INSERT INTO ZSDDEFEITO (CODDEFEITO, DESCRICAO) VALUES ('MA', 'MANCHA');
 INSERT INTO TLOTEPRD (CODCOLIGADA, IDLOTE, IDPRD, IDSTATUS, NUMLOTE, DATAENTRADA, CAMPOLIVRE1, RECCREATEDBY, RECCREATEDON)
@@ -312,7 +312,7 @@ INSERT INTO ZLOTEPRDCOMPL (CODCOLIGADA, IDLOTE, IDPRD, RGLOTE, NUMBLORIGEM, DESC
     2.8, 1.7+(IDLOTE-1610)/100.0, 0.02, ROUND(2.8*(1.7+(IDLOTE-1610)/100.0),3), 95.5, 'mestre', '20240501' FROM TLOTEPRD WHERE IDLOTE BETWEEN 1611 AND 1616;
 INSERT INTO TLOTEPRDLOC (CODCOLIGADA, IDLOTE, IDPRD, CODFILIAL, CODLOC, SALDOFISICO2) SELECT 1, IDLOTE, 1503, 1, '01', QUANTIDADELIQUIDA FROM ZLOTEPRDCOMPL WHERE IDLOTE BETWEEN 1611 AND 1616;
 
--- Loads, shipping documents, domestic orders and invoicing (issue 17): a domestic customer beside the foreign one of the registers (C00001), the sales
+-- Loads, shipping documents, domestic orders and invoicing: a domestic customer beside the foreign one of the registers (C00001), the sales
 -- order type (appSetting carregamentomi) that invoices into the sales invoice type, a truck, four blocks (three sold on two
 -- orders), a load of the export order, and an invoice already shipped.
 
@@ -358,7 +358,7 @@ INSERT INTO ZMDCARGAS (CODCOLIGADA, IDCARGA, IDLOTE, IDMOV, NSEQITMMOV, CODCFO, 
 INSERT INTO TMOV (CODCOLIGADA, IDMOV, CODFILIAL, CODLOC, CODTMV, TIPO, STATUS, NUMEROMOV, DATAEMISSAO, CODCFO, CODCOLCFO, USUARIOCRIACAO)
     VALUES (1, 1703, 1, '01', '2.2.02', 'P', 'F', '001701', '20240301', 'C00017', 1, 'mestre');
 
--- Strips, cut pieces and strip boxes (issue 13): polished slabs of blocks 9701 and 9702 in the industry's stock, the strip,
+-- Strips, cut pieces and strip boxes: polished slabs of blocks 9701 and 9702 in the industry's stock, the strip,
 -- piece and tile technical sheets (slab in, strip, piece or tile out, a diamond disc), and a lot of ten pieces in stock.
 INSERT INTO TPRD (CODCOLIGADA, IDPRD, CODIGOPRD, NOMEFANTASIA, CODUNDCONTROLE, TIPO, INATIVO, COMPRIMENTO, LARGURA, ESPESSURA) VALUES
     (1, 9711, '04.971', 'CHAPA POLIDA GRANITO BRANCO SIENA 2CM', 'M2', 'P', 0, NULL, NULL, 0.02),
@@ -393,7 +393,7 @@ INSERT INTO ZLOTEPRDCOMPL (CODCOLIGADA, IDLOTE, IDPRD, RGLOTE, NUMBLORIGEM, DESC
 INSERT INTO TLOTEPRDLOC (CODCOLIGADA, IDLOTE, IDPRD, CODFILIAL, CODLOC, SALDOFISICO2, SALDOFISICO10) VALUES
     (1, 9711, 9711, 1, '01', 5.22, 5.22), (1, 9713, 9712, 1, '01', 4.59, 4.59), (1, 9714, 9712, 1, '01', 4.59, 4.59), (1, 9715, 9722, 1, '01', 2.4, 2.4);
 
--- Synthetic-slab orders (issue 14): the synthetic slab, its technical sheet (resin and ground quartz pressed into slabs) and its work station.
+-- Synthetic-slab orders: the synthetic slab, its technical sheet (resin and ground quartz pressed into slabs) and its work station.
 INSERT INTO TPRD (CODCOLIGADA, IDPRD, CODIGOPRD, NOMEFANTASIA, CODUNDCONTROLE, TIPO, INATIVO, ESPESSURA) VALUES
     (1, 9731, '21.001', 'CHAPA SINTETICA QUARTZO BRANCO 2CM', 'M2', 'P', 0, 0.02),
     (1, 9732, '09.011', 'RESINA POLIESTER', 'KG', 'P', 0, NULL),
