@@ -136,7 +136,7 @@ namespace Zaltator
             nseq.DataBind();
             DataView vw = (DataView)nseq.Select(DataSourceSelectArguments.Empty);
             nseq.Dispose();
-            object max = vw.Table.Rows[0][0].ToString();
+            string max = vw.Table.Rows[0][0].ToString();
             int numitmmov = 1;
             if (max != "")
                 numitmmov = Convert.ToInt32(max) + 1;
