@@ -127,10 +127,10 @@ namespace Zaltator
         protected void incblocos_click(object sender, EventArgs e)
         {
             GridView gridBlocos = FormView1.FindControl("GridViewBlocos") as GridView;
-            SqlDataSource instead = FormView1.FindControl("dsItens") as SqlDataSource;
+            SqlDataSource dsItens = FormView1.FindControl("dsItens") as SqlDataSource;
 
             SqlDataSource nseq = new SqlDataSource();
-            nseq.ConnectionString = instead.ConnectionString;
+            nseq.ConnectionString = dsItens.ConnectionString;
             nseq.SelectCommand = "SELECT MAX(NSEQITMMOV) MAXIMO FROM TITMMOV(NOLOCK) WHERE CODCOLIGADA=1 AND IDMOV=@IDMOV";
             nseq.SelectParameters.Add("IDMOV", idmov);
             nseq.DataBind();
@@ -147,35 +147,35 @@ namespace Zaltator
                 if (chk.Checked == true)
                 {
                        
-                    instead.InsertCommandType = SqlDataSourceCommandType.Text;                                              
-                    instead.InsertCommand = "Insert into TITMMOV (CODCOLIGADA,PRECOUNITARIO,VALORTOTALITEM, IDMOV, NSEQITMMOV,NUMEROSEQUENCIAL, IDPRD, QUANTIDADE,RECCREATEDBY,RECCREATEDON,RECMODIFIEDBY,RECMODIFIEDON) VALUES (@A,0,0, @B, @C, @D, @E, @F,  @G, @H, @I, @J)";
-                    instead.InsertParameters.Add("A", "1");
-                    instead.InsertParameters.Add("B", idmov);                        
-                    instead.InsertParameters.Add("C", numitmmov.ToString());                        
-                    instead.InsertParameters.Add("D", numitmmov.ToString());                        
-                    instead.InsertParameters.Add("E", row.Cells[9].Text);
-                    instead.InsertParameters.Add("F", row.Cells[7].Text.Replace(",","."));
-                    instead.InsertParameters.Add("G", user);
-                    instead.InsertParameters.Add("H", DateTime.Now.ToString("yyyyMMdd HH:mm:ss"));
-                    instead.InsertParameters.Add("I", user);
-                    instead.InsertParameters.Add("J", DateTime.Now.ToString("yyyyMMdd HH:mm:ss"));                        
-                    instead.Insert();
+                    dsItens.InsertCommandType = SqlDataSourceCommandType.Text;                                              
+                    dsItens.InsertCommand = "Insert into TITMMOV (CODCOLIGADA,PRECOUNITARIO,VALORTOTALITEM, IDMOV, NSEQITMMOV,NUMEROSEQUENCIAL, IDPRD, QUANTIDADE,RECCREATEDBY,RECCREATEDON,RECMODIFIEDBY,RECMODIFIEDON) VALUES (@A,0,0, @B, @C, @D, @E, @F,  @G, @H, @I, @J)";
+                    dsItens.InsertParameters.Add("A", "1");
+                    dsItens.InsertParameters.Add("B", idmov);                        
+                    dsItens.InsertParameters.Add("C", numitmmov.ToString());                        
+                    dsItens.InsertParameters.Add("D", numitmmov.ToString());                        
+                    dsItens.InsertParameters.Add("E", row.Cells[9].Text);
+                    dsItens.InsertParameters.Add("F", row.Cells[7].Text.Replace(",","."));
+                    dsItens.InsertParameters.Add("G", user);
+                    dsItens.InsertParameters.Add("H", DateTime.Now.ToString("yyyyMMdd HH:mm:ss"));
+                    dsItens.InsertParameters.Add("I", user);
+                    dsItens.InsertParameters.Add("J", DateTime.Now.ToString("yyyyMMdd HH:mm:ss"));                        
+                    dsItens.Insert();
 
-                    instead.InsertCommand = "Insert into TITMLOTEPRD (CODCOLIGADA, IDMOV, NSEQITMMOV,IDLOTE,QUANTIDADE2,RECCREATEDBY,RECCREATEDON,RECMODIFIEDBY,RECMODIFIEDON) \r\n" +
+                    dsItens.InsertCommand = "Insert into TITMLOTEPRD (CODCOLIGADA, IDMOV, NSEQITMMOV,IDLOTE,QUANTIDADE2,RECCREATEDBY,RECCREATEDON,RECMODIFIEDBY,RECMODIFIEDON) \r\n" +
                                            "VALUES (@A, @B, @C, @D, @E, @F, @G, @H, @I)";
-                    instead.InsertParameters["A"].DefaultValue = "1";                        
-                    instead.InsertParameters["B"].DefaultValue = idmov;                        
-                    instead.InsertParameters["C"].DefaultValue = numitmmov.ToString();
-                    instead.InsertParameters["D"].DefaultValue = row.Cells[1].Text;
-                    instead.InsertParameters["E"].DefaultValue = row.Cells[7].Text.Replace(",", ".");
-                    instead.InsertParameters["F"].DefaultValue = user;
-                    instead.InsertParameters["G"].DefaultValue = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
-                    instead.InsertParameters["H"].DefaultValue = user;
-                    instead.InsertParameters["I"].DefaultValue = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
-                    instead.InsertParameters.RemoveAt(9);
-                    instead.Insert();
+                    dsItens.InsertParameters["A"].DefaultValue = "1";                        
+                    dsItens.InsertParameters["B"].DefaultValue = idmov;                        
+                    dsItens.InsertParameters["C"].DefaultValue = numitmmov.ToString();
+                    dsItens.InsertParameters["D"].DefaultValue = row.Cells[1].Text;
+                    dsItens.InsertParameters["E"].DefaultValue = row.Cells[7].Text.Replace(",", ".");
+                    dsItens.InsertParameters["F"].DefaultValue = user;
+                    dsItens.InsertParameters["G"].DefaultValue = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
+                    dsItens.InsertParameters["H"].DefaultValue = user;
+                    dsItens.InsertParameters["I"].DefaultValue = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
+                    dsItens.InsertParameters.RemoveAt(9);
+                    dsItens.Insert();
 
-                    instead.InsertParameters.Clear();
+                    dsItens.InsertParameters.Clear();
 
                     numitmmov++;
 
