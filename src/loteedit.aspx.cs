@@ -24,10 +24,10 @@ namespace Zaltator
 
         protected void buscamov(object sender, EventArgs e)
         {
-            string campolivre = Request.QueryString["idlote"];
+            string idlote = Request.QueryString["idlote"];
             dsMov.SelectCommand = "SELECT IDMOV, HORARIOEMISSAO DATAEMISSAO, NUMEROMOV, CODTMV,USUARIOCRIACAO,STATUS,CODFILIAL,\r\n                                           (SELECT TOP 1 NOME FROM FCFO(NOLOCK) WHERE CODCFO=TMOV.CODCFO AND CODCOLIGADA=TMOV.CODCOLCFO) NOME\r\n                                               FROM TMOV(NOLOCK) WHERE CODCOLIGADA = " + Session["codcoligada"].ToString() + " AND IDMOV IN(SELECT IDMOV FROM TITMLOTEPRD(NOLOCK) WHERE CODCOLIGADA = TMOV.CODCOLIGADA AND IDLOTE = @idlote)  ORDER BY IDMOV DESC";
             dsMov.SelectParameters.Clear();
-            dsMov.SelectParameters.Add("idlote", campolivre);
+            dsMov.SelectParameters.Add("idlote", idlote);
             dsMov.DataBind();
             tablemov.DataBind();
             UpdatePanelMov.DataBind();
