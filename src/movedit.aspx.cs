@@ -66,12 +66,12 @@ namespace Zaltator
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
 
-            SqlCommand updateordem = new SqlCommand("DELETE FROM KATVORDEMMP WHERE IDATVORDEMMATERIAPRIMA=@id AND EFETIVADO=0 AND RECCREATEDBY<>'Ficha' " , conn);
-            updateordem.Parameters.AddWithValue("@id", (object)id ?? "");
-            int teste;
-            try { teste = updateordem.ExecuteNonQuery(); }
+            SqlCommand cmddelete = new SqlCommand("DELETE FROM KATVORDEMMP WHERE IDATVORDEMMATERIAPRIMA=@id AND EFETIVADO=0 AND RECCREATEDBY<>'Ficha' " , conn);
+            cmddelete.Parameters.AddWithValue("@id", (object)id ?? "");
+            int removidos;
+            try { removidos = cmddelete.ExecuteNonQuery(); }
             finally { conn.Close(); }
-            if (teste == 0)
+            if (removidos == 0)
             {
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "toastr.warning('Baixas já efetivadas não podem ser excluídas !');", true);
             }
@@ -92,14 +92,14 @@ namespace Zaltator
             string id = btn.CommandArgument;
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
-            SqlCommand updateordem = new SqlCommand("DELETE FROM ZKITEMMP WHERE IDLOTE=@idlote AND CODORDEM=@codordem and codcoligada=@codcoligada AND CODORDEM IN (SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE STATUS=0 AND CODCOLIGADA=ZKITEMMP.CODCOLIGADA AND CODORDEM=ZKITEMMP.CODORDEM)", conn);
-            updateordem.Parameters.AddWithValue("@idlote", (object)id ?? "");
-            updateordem.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-            updateordem.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
-            int teste;
-            try { teste = updateordem.ExecuteNonQuery(); }
+            SqlCommand cmddelete = new SqlCommand("DELETE FROM ZKITEMMP WHERE IDLOTE=@idlote AND CODORDEM=@codordem and codcoligada=@codcoligada AND CODORDEM IN (SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE STATUS=0 AND CODCOLIGADA=ZKITEMMP.CODCOLIGADA AND CODORDEM=ZKITEMMP.CODORDEM)", conn);
+            cmddelete.Parameters.AddWithValue("@idlote", (object)id ?? "");
+            cmddelete.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
+            cmddelete.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+            int removidos;
+            try { removidos = cmddelete.ExecuteNonQuery(); }
             finally { conn.Close(); }
-            if (teste == 0)
+            if (removidos == 0)
             {
                 ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "toastr_message", "toastr.warning('Blocos só podem ser removidos de Serradas com status CRIADA !').css(\"width\",\"650px\");", true);
             }
@@ -179,16 +179,16 @@ namespace Zaltator
             atvs.Load(readeratv);
             foreach (DataRow rowatv in atvs.Rows)
             {
-                string lid = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0","K").ToString();
-                string isnull = "";
-                if (rowatv["IDLOTE"].ToString() == "") isnull = "null"; else isnull = rowatv["IDLOTE"].ToString();
+                string idmat = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0","K").ToString();
+                string lote = "";
+                if (rowatv["IDLOTE"].ToString() == "") lote = "null"; else lote = rowatv["IDLOTE"].ToString();
                 SqlCommand cmdinsert = new SqlCommand("INSERT INTO KATVORDEMMP (IDLOTE, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY) VALUES(@idlote,@qtdunitaria,(SELECT TOP 1 IDATVORDEM FROM KATVORDEM(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND CODESTRUTURA=@codestrutura),'Base',0,0,@codestrutura,@id,@codcoligada,1,@codordem,@idproduto,@quantidade,getdate(),'Ficha')", conn);
-                cmdinsert.Parameters.AddWithValue("@idlote", isnull == "null" ? (object)DBNull.Value : isnull);
+                cmdinsert.Parameters.AddWithValue("@idlote", lote == "null" ? (object)DBNull.Value : lote);
                 cmdinsert.Parameters.AddWithValue("@qtdunitaria", rowatv["QTDUNITARIA"].ToString().Replace(",", "."));
                 cmdinsert.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
                 cmdinsert.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
                 cmdinsert.Parameters.AddWithValue("@codestrutura", rowatv["CODESTRUTURA"]);
-                cmdinsert.Parameters.AddWithValue("@id", lid);
+                cmdinsert.Parameters.AddWithValue("@id", idmat);
                 cmdinsert.Parameters.AddWithValue("@idproduto", rowatv["IDPRODUTO"]);
                 cmdinsert.Parameters.AddWithValue("@quantidade", rowatv["TOTALCONSUMO"].ToString().Replace(",", "."));
                 cmdinsert.ExecuteNonQuery();
