@@ -67,7 +67,7 @@ namespace Zaltator
             conn.Open();
 
             SqlCommand cmddelete = new SqlCommand("DELETE FROM KATVORDEMMP WHERE IDATVORDEMMATERIAPRIMA=@id AND EFETIVADO=0 AND RECCREATEDBY<>'Ficha' " , conn);
-            cmddelete.Parameters.AddWithValue("@id", (object)id ?? "");
+            cmddelete.Parameters.AddWithValue("@id", id ?? "");
             int removidos;
             try { removidos = cmddelete.ExecuteNonQuery(); }
             finally { conn.Close(); }
@@ -93,9 +93,9 @@ namespace Zaltator
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
             SqlCommand cmddelete = new SqlCommand("DELETE FROM ZKITEMMP WHERE IDLOTE=@idlote AND CODORDEM=@codordem and codcoligada=@codcoligada AND CODORDEM IN (SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE STATUS=0 AND CODCOLIGADA=ZKITEMMP.CODCOLIGADA AND CODORDEM=ZKITEMMP.CODORDEM)", conn);
-            cmddelete.Parameters.AddWithValue("@idlote", (object)id ?? "");
-            cmddelete.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-            cmddelete.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+            cmddelete.Parameters.AddWithValue("@idlote", id ?? "");
+            cmddelete.Parameters.AddWithValue("@codordem", ordem ?? "");
+            cmddelete.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
             int removidos;
             try { removidos = cmddelete.ExecuteNonQuery(); }
             finally { conn.Close(); }
@@ -133,8 +133,8 @@ namespace Zaltator
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
             SqlCommand cmditens = new SqlCommand("SELECT CODESTRUTURA FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada GROUP BY CODESTRUTURA", conn);
-            cmditens.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-            cmditens.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+            cmditens.Parameters.AddWithValue("@codordem", ordem ?? "");
+            cmditens.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
             SqlDataReader readeritens = cmditens.ExecuteReader();
             DataTable itens = new DataTable();
             itens.Load(readeritens);
@@ -143,7 +143,7 @@ namespace Zaltator
             {
                 SqlCommand cmdinsert = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@codcoligada,1,@codordem,@iditemordem,@codestrutura,'Base',0,4)", conn, tr);
                 cmdinsert.Parameters.AddWithValue("@codcoligada", Session["codcoligada"].ToString());
-                cmdinsert.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
+                cmdinsert.Parameters.AddWithValue("@codordem", ordem ?? "");
                 cmdinsert.Parameters.AddWithValue("@iditemordem", seq);
                 cmdinsert.Parameters.AddWithValue("@codestrutura", valueitem["CODESTRUTURA"]);
                 try
@@ -172,8 +172,8 @@ namespace Zaltator
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
             SqlCommand preenchematv = new SqlCommand("SELECT * FROM VWZALTATOR902 WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            preenchematv.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-            preenchematv.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+            preenchematv.Parameters.AddWithValue("@codordem", ordem ?? "");
+            preenchematv.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
             SqlDataReader readeratv = preenchematv.ExecuteReader();
             DataTable atvs = new DataTable();
             atvs.Load(readeratv);
@@ -185,8 +185,8 @@ namespace Zaltator
                 SqlCommand cmdinsert = new SqlCommand("INSERT INTO KATVORDEMMP (IDLOTE, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY) VALUES(@idlote,@qtdunitaria,(SELECT TOP 1 IDATVORDEM FROM KATVORDEM(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND CODESTRUTURA=@codestrutura),'Base',0,0,@codestrutura,@id,@codcoligada,1,@codordem,@idproduto,@quantidade,getdate(),'Ficha')", conn);
                 cmdinsert.Parameters.AddWithValue("@idlote", lote == "null" ? (object)DBNull.Value : lote);
                 cmdinsert.Parameters.AddWithValue("@qtdunitaria", rowatv["QTDUNITARIA"].ToString().Replace(",", "."));
-                cmdinsert.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-                cmdinsert.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+                cmdinsert.Parameters.AddWithValue("@codordem", ordem ?? "");
+                cmdinsert.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
                 cmdinsert.Parameters.AddWithValue("@codestrutura", rowatv["CODESTRUTURA"]);
                 cmdinsert.Parameters.AddWithValue("@id", idmat);
                 cmdinsert.Parameters.AddWithValue("@idproduto", rowatv["IDPRODUTO"]);
@@ -194,8 +194,8 @@ namespace Zaltator
                 cmdinsert.ExecuteNonQuery();
             }
             SqlCommand cmdupdstatusord = new SqlCommand("UPDATE KORDEM SET STATUS=3 WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND STATUS<3", conn);
-            cmdupdstatusord.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-            cmdupdstatusord.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+            cmdupdstatusord.Parameters.AddWithValue("@codordem", ordem ?? "");
+            cmdupdstatusord.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
             cmdupdstatusord.ExecuteNonQuery();
             conn.Close();
             dsConsumo.DataBind();
@@ -215,7 +215,7 @@ namespace Zaltator
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand cmditens = new SqlCommand("", conn);
             cmditens.Parameters.AddWithValue("@codcoligada", coligada);
-            cmditens.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
+            cmditens.Parameters.AddWithValue("@codordem", ordem ?? "");
             conn.Open();
             try
             {
