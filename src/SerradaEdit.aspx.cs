@@ -622,7 +622,7 @@ namespace Zaltator
             string codloc ="";
             string coligada = this.Session["codcoligada"].ToString();
             string usuario = this.Session["user"].ToString();
-            string ncoligada = "1";
+            string filial = "1";
 
             string cod = this.Request.QueryString["order"];
             string log = "";
@@ -660,7 +660,7 @@ namespace Zaltator
                                <CODCOLIGADA>" + coligada + @"</CODCOLIGADA>
                                <IDMOV>-1</IDMOV>
                                <NSEQITMMOV>" + sequencial.ToString() + @"</NSEQITMMOV>
-                               <CODFILIAL>" + ncoligada + @"</CODFILIAL>
+                               <CODFILIAL>" + filial + @"</CODFILIAL>
                                <NUMEROSEQUENCIAL>" + sequencial.ToString() + @"</NUMEROSEQUENCIAL>
                                <IDPRD>" + linha2["IDPRODUTO"] + @"</IDPRD>
                                <QUANTIDADE>" + linha2["QTDE"].ToString().Replace(",",".") + @"</QUANTIDADE>
@@ -698,7 +698,7 @@ namespace Zaltator
                           <TMOV>
                             <CODCOLIGADA>" + coligada + @"</CODCOLIGADA>
                             <IDMOV>-1</IDMOV>
-                            <CODFILIAL>" + ncoligada + @"</CODFILIAL>
+                            <CODFILIAL>" + filial + @"</CODFILIAL>
                             <CODLOC>" + codloc + @"</CODLOC>
                             <CODTMV>" + codtmvtransf + @"</CODTMV>
                             <TIPO>P</TIPO>
