@@ -59,12 +59,12 @@ namespace Zaltator
             // insert never runs.
             string idmat = Dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
 
-            string idlote = "0";
+            string idproduto = "0";
             // Decimal commas become points so "12,5" is sent as "12.5"; the value is still passed
             // as a string.
             string qty = qtdconsumo.Text.Replace(",", ".");
-            Button btnbuscacustomer = (Button)sender;
-            idlote = DropDownList1.SelectedValue;
+            Button btn = (Button)sender;
+            idproduto = DropDownList1.SelectedValue;
 
             if (qty == null || qty == "")
             {
@@ -79,9 +79,9 @@ namespace Zaltator
                 con.Open();
                 // Takes the first active structure (STATUSESTR=1) whose component is one of the
                 // order's blocks; null means none exists.
-                string codestrutra = (string)cmd.ExecuteScalar();
+                string codestrutura = (string)cmd.ExecuteScalar();
 
-                if (codestrutra == null)
+                if (codestrutura == null)
                 {
                     con.Close();
                     this.Page.ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "alert('Os Blocos desta Serrada não são componentes de nenhuma Ficha-Técnica');", true);
@@ -92,10 +92,10 @@ namespace Zaltator
                     // The row is stored under the session's company; CODFILIAL is fixed at 1.
                     SqlCommand Insert = new SqlCommand("INSERT INTO KATVORDEMMP (QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY) VALUES(0,0,'Base',0,0,@codestrutura,@idmat,@codcoligada,1,@codordem,@idproduto,@quantidade,getdate(),@usuario)", con);
                     Insert.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
-                    Insert.Parameters.AddWithValue("@codestrutura", codestrutra);
+                    Insert.Parameters.AddWithValue("@codestrutura", codestrutura);
                     Insert.Parameters.AddWithValue("@idmat", idmat);
                     Insert.Parameters.AddWithValue("@codordem", ordem ?? "");
-                    Insert.Parameters.AddWithValue("@idproduto", idlote);
+                    Insert.Parameters.AddWithValue("@idproduto", idproduto);
                     Insert.Parameters.AddWithValue("@quantidade", qty);
                     Insert.Parameters.AddWithValue("@usuario", CodUsuario);
                     Insert.ExecuteNonQuery();
