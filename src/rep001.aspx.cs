@@ -76,16 +76,13 @@ namespace Zaltator
                     if (beginPosition + step > size)
                         step = (int)size - beginPosition;
 
-                    string temp = client.GetFileChunk(fileName, beginPosition, step);
-                    base64 += temp;
+                    base64 += client.GetFileChunk(fileName, beginPosition, step);
 
                     beginPosition += size_step;
 
                 }
 
-                byte[] bytes = Convert.FromBase64String(base64);
-
-                return bytes;
+                return Convert.FromBase64String(base64);
 
             }
 
