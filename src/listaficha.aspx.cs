@@ -19,8 +19,7 @@ namespace Zaltator
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
-            string connectionString = ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
-            SqlConnection con = new SqlConnection(connectionString);
+            SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand cmd = new SqlCommand("SELECT TOP 1 IDPRD FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", con);
             cmd.Parameters.AddWithValue("@codordem", Request.QueryString["order"] ?? "");
             // A missing company in the session is sent as DBNull, so the query matches no row
