@@ -163,7 +163,7 @@ namespace Zaltator
         {
             Button btn = (Button)sender;
             string cod = this.Request.QueryString["order"];
-            string[] arr_aux = btn.CommandArgument.ToString().Split(';');
+            string[] arr_aux = btn.CommandArgument.Split(';');
             string param = arr_aux[0];
             string param2 = arr_aux[1];
             SqlConnection conn2 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
