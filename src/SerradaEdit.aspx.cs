@@ -163,7 +163,7 @@ namespace Zaltator
         {
             Button btn = (Button)sender;
             string cod = this.Request.QueryString["order"];
-            string[] arr_aux = btn.CommandArgument.ToString().Split(';');
+            string[] arr_aux = btn.CommandArgument.Split(';');
             string param = arr_aux[0];
             string param2 = arr_aux[1];
             SqlConnection conn2 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
@@ -622,7 +622,7 @@ namespace Zaltator
             string codloc ="";
             string coligada = this.Session["codcoligada"].ToString();
             string usuario = this.Session["user"].ToString();
-            string ncoligada = "1";
+            string filial = "1";
 
             string cod = this.Request.QueryString["order"];
             string log = "";
@@ -660,7 +660,7 @@ namespace Zaltator
                                <CODCOLIGADA>" + coligada + @"</CODCOLIGADA>
                                <IDMOV>-1</IDMOV>
                                <NSEQITMMOV>" + sequencial.ToString() + @"</NSEQITMMOV>
-                               <CODFILIAL>" + ncoligada + @"</CODFILIAL>
+                               <CODFILIAL>" + filial + @"</CODFILIAL>
                                <NUMEROSEQUENCIAL>" + sequencial.ToString() + @"</NUMEROSEQUENCIAL>
                                <IDPRD>" + linha2["IDPRODUTO"] + @"</IDPRD>
                                <QUANTIDADE>" + linha2["QTDE"].ToString().Replace(",",".") + @"</QUANTIDADE>
@@ -698,15 +698,15 @@ namespace Zaltator
                           <TMOV>
                             <CODCOLIGADA>" + coligada + @"</CODCOLIGADA>
                             <IDMOV>-1</IDMOV>
-                            <CODFILIAL>" + ncoligada + @"</CODFILIAL>
+                            <CODFILIAL>" + filial + @"</CODFILIAL>
                             <CODLOC>" + codloc + @"</CODLOC>
                             <CODTMV>" + codtmvtransf + @"</CODTMV>
                             <TIPO>P</TIPO>
                             <STATUS>A</STATUS>
-                            <DATAEMISSAO>"+ Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + @"</DATAEMISSAO>
-                            <DATASAIDA>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + @"</DATASAIDA>
+                            <DATAEMISSAO>"+ DateTime.Today.ToString("yyyy-MM-dd") + @"</DATAEMISSAO>
+                            <DATASAIDA>" + DateTime.Today.ToString("yyyy-MM-dd") + @"</DATASAIDA>
                             <CODMOEVALORLIQUIDO>R$</CODMOEVALORLIQUIDO>
-                            <DATAMOVIMENTO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + @"</DATAMOVIMENTO>
+                            <DATAMOVIMENTO>" + DateTime.Today.ToString("yyyy-MM-dd") + @"</DATAMOVIMENTO>
                             <FLAGPROCESSADO>0</FLAGPROCESSADO>
                             <STSEMAIL>0</STSEMAIL>
                             <INTEGRADOAUTOMACAO>101</INTEGRADOAUTOMACAO>

@@ -66,12 +66,12 @@ namespace Zaltator
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
 
-            SqlCommand updateordem = new SqlCommand("DELETE FROM KATVORDEMMP WHERE IDATVORDEMMATERIAPRIMA=@id AND EFETIVADO=0 AND RECCREATEDBY<>'Ficha' " , conn);
-            updateordem.Parameters.AddWithValue("@id", (object)id ?? "");
-            int teste;
-            try { teste = updateordem.ExecuteNonQuery(); }
+            SqlCommand cmddelete = new SqlCommand("DELETE FROM KATVORDEMMP WHERE IDATVORDEMMATERIAPRIMA=@id AND EFETIVADO=0 AND RECCREATEDBY<>'Ficha' " , conn);
+            cmddelete.Parameters.AddWithValue("@id", id ?? "");
+            int removidos;
+            try { removidos = cmddelete.ExecuteNonQuery(); }
             finally { conn.Close(); }
-            if (teste == 0)
+            if (removidos == 0)
             {
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "toastr.warning('Baixas já efetivadas não podem ser excluídas !');", true);
             }
@@ -92,14 +92,14 @@ namespace Zaltator
             string id = btn.CommandArgument;
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
-            SqlCommand updateordem = new SqlCommand("DELETE FROM ZKITEMMP WHERE IDLOTE=@idlote AND CODORDEM=@codordem and codcoligada=@codcoligada AND CODORDEM IN (SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE STATUS=0 AND CODCOLIGADA=ZKITEMMP.CODCOLIGADA AND CODORDEM=ZKITEMMP.CODORDEM)", conn);
-            updateordem.Parameters.AddWithValue("@idlote", (object)id ?? "");
-            updateordem.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-            updateordem.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
-            int teste;
-            try { teste = updateordem.ExecuteNonQuery(); }
+            SqlCommand cmddelete = new SqlCommand("DELETE FROM ZKITEMMP WHERE IDLOTE=@idlote AND CODORDEM=@codordem and codcoligada=@codcoligada AND CODORDEM IN (SELECT CODORDEM FROM KORDEM(NOLOCK) WHERE STATUS=0 AND CODCOLIGADA=ZKITEMMP.CODCOLIGADA AND CODORDEM=ZKITEMMP.CODORDEM)", conn);
+            cmddelete.Parameters.AddWithValue("@idlote", id ?? "");
+            cmddelete.Parameters.AddWithValue("@codordem", ordem ?? "");
+            cmddelete.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
+            int removidos;
+            try { removidos = cmddelete.ExecuteNonQuery(); }
             finally { conn.Close(); }
-            if (teste == 0)
+            if (removidos == 0)
             {
                 ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "toastr_message", "toastr.warning('Blocos só podem ser removidos de Serradas com status CRIADA !').css(\"width\",\"650px\");", true);
             }
@@ -133,8 +133,8 @@ namespace Zaltator
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
             SqlCommand cmditens = new SqlCommand("SELECT CODESTRUTURA FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada GROUP BY CODESTRUTURA", conn);
-            cmditens.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-            cmditens.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+            cmditens.Parameters.AddWithValue("@codordem", ordem ?? "");
+            cmditens.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
             SqlDataReader readeritens = cmditens.ExecuteReader();
             DataTable itens = new DataTable();
             itens.Load(readeritens);
@@ -143,7 +143,7 @@ namespace Zaltator
             {
                 SqlCommand cmdinsert = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@codcoligada,1,@codordem,@iditemordem,@codestrutura,'Base',0,4)", conn, tr);
                 cmdinsert.Parameters.AddWithValue("@codcoligada", Session["codcoligada"].ToString());
-                cmdinsert.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
+                cmdinsert.Parameters.AddWithValue("@codordem", ordem ?? "");
                 cmdinsert.Parameters.AddWithValue("@iditemordem", seq);
                 cmdinsert.Parameters.AddWithValue("@codestrutura", valueitem["CODESTRUTURA"]);
                 try
@@ -172,30 +172,30 @@ namespace Zaltator
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
             SqlCommand preenchematv = new SqlCommand("SELECT * FROM VWZALTATOR902 WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn);
-            preenchematv.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-            preenchematv.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+            preenchematv.Parameters.AddWithValue("@codordem", ordem ?? "");
+            preenchematv.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
             SqlDataReader readeratv = preenchematv.ExecuteReader();
             DataTable atvs = new DataTable();
             atvs.Load(readeratv);
             foreach (DataRow rowatv in atvs.Rows)
             {
-                string lid = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0","K").ToString();
-                string isnull = "";
-                if (rowatv["IDLOTE"].ToString() == "") isnull = "null"; else isnull = rowatv["IDLOTE"].ToString();
+                string idmat = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0","K").ToString();
+                string lote = "";
+                if (rowatv["IDLOTE"].ToString() == "") lote = "null"; else lote = rowatv["IDLOTE"].ToString();
                 SqlCommand cmdinsert = new SqlCommand("INSERT INTO KATVORDEMMP (IDLOTE, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY) VALUES(@idlote,@qtdunitaria,(SELECT TOP 1 IDATVORDEM FROM KATVORDEM(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND CODESTRUTURA=@codestrutura),'Base',0,0,@codestrutura,@id,@codcoligada,1,@codordem,@idproduto,@quantidade,getdate(),'Ficha')", conn);
-                cmdinsert.Parameters.AddWithValue("@idlote", isnull == "null" ? (object)DBNull.Value : isnull);
+                cmdinsert.Parameters.AddWithValue("@idlote", lote == "null" ? (object)DBNull.Value : lote);
                 cmdinsert.Parameters.AddWithValue("@qtdunitaria", rowatv["QTDUNITARIA"].ToString().Replace(",", "."));
-                cmdinsert.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-                cmdinsert.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+                cmdinsert.Parameters.AddWithValue("@codordem", ordem ?? "");
+                cmdinsert.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
                 cmdinsert.Parameters.AddWithValue("@codestrutura", rowatv["CODESTRUTURA"]);
-                cmdinsert.Parameters.AddWithValue("@id", lid);
+                cmdinsert.Parameters.AddWithValue("@id", idmat);
                 cmdinsert.Parameters.AddWithValue("@idproduto", rowatv["IDPRODUTO"]);
                 cmdinsert.Parameters.AddWithValue("@quantidade", rowatv["TOTALCONSUMO"].ToString().Replace(",", "."));
                 cmdinsert.ExecuteNonQuery();
             }
             SqlCommand cmdupdstatusord = new SqlCommand("UPDATE KORDEM SET STATUS=3 WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND STATUS<3", conn);
-            cmdupdstatusord.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
-            cmdupdstatusord.Parameters.AddWithValue("@codcoligada", (object)globalcoligada ?? "");
+            cmdupdstatusord.Parameters.AddWithValue("@codordem", ordem ?? "");
+            cmdupdstatusord.Parameters.AddWithValue("@codcoligada", globalcoligada ?? "");
             cmdupdstatusord.ExecuteNonQuery();
             conn.Close();
             dsConsumo.DataBind();
@@ -215,7 +215,7 @@ namespace Zaltator
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand cmditens = new SqlCommand("", conn);
             cmditens.Parameters.AddWithValue("@codcoligada", coligada);
-            cmditens.Parameters.AddWithValue("@codordem", (object)ordem ?? "");
+            cmditens.Parameters.AddWithValue("@codordem", ordem ?? "");
             conn.Open();
             try
             {
@@ -287,10 +287,10 @@ namespace Zaltator
                          "                            <CODTMV>" + mtvsubprodutivo + "</CODTMV>\r\n" +
                          "                            <TIPO>P</TIPO>\r\n" +
                          "                            <STATUS>A</STATUS>\r\n" +
-                         "                            <DATAEMISSAO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATAEMISSAO>\r\n" +
-                         "                            <DATASAIDA>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATASAIDA>\r\n" +
+                         "                            <DATAEMISSAO>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATAEMISSAO>\r\n" +
+                         "                            <DATASAIDA>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATASAIDA>\r\n" +
                          "                            <CODMOEVALORLIQUIDO>R$</CODMOEVALORLIQUIDO>\r\n" +
-                         "                            <DATAMOVIMENTO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATAMOVIMENTO>\r\n" +
+                         "                            <DATAMOVIMENTO>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATAMOVIMENTO>\r\n" +
                          "                            <FLAGPROCESSADO>0</FLAGPROCESSADO>\r\n" +
                          "                            <STSEMAIL>0</STSEMAIL>\r\n" +
                          "                            <INTEGRADOAUTOMACAO>101</INTEGRADOAUTOMACAO>\r\n" +
