@@ -194,7 +194,7 @@ namespace Zaltator
             DAO dao = new DAO();
             string usuario = Session["user"].ToString();
             string orderid = Request.QueryString["order"];
-            string rmstmp = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
+            string newidmp = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
 
             string meuidprdx = "0";
             // A decimal comma is swapped for a dot, e.g. "2,5" becomes "2.5", before the text is
@@ -233,7 +233,7 @@ namespace Zaltator
             // found for this coligada, and no error or count check reports that.
             SqlCommand sqlinsert = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY, RECCREATEDON) SELECT TOP 1  ID,0,ID,'Base',0,0,@codestrutura,@id,@codcoligada,1,@codordem,@idproduto,@quantidade,getdate(),@usuario, GETDATE() FROM ZZALTATOR404(NOLOCK) WHERE ID=@idbenef  AND CODCOLIGADA=@codcoligada", conn);
             sqlinsert.Parameters.AddWithValue("@codestrutura", codestrutura);
-            sqlinsert.Parameters.AddWithValue("@id", rmstmp);
+            sqlinsert.Parameters.AddWithValue("@id", newidmp);
             sqlinsert.Parameters.AddWithValue("@codcoligada", globalcoligada);
             sqlinsert.Parameters.AddWithValue("@codordem", orderid ?? "");
             sqlinsert.Parameters.AddWithValue("@idproduto", meuidprdx);
