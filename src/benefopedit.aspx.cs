@@ -196,11 +196,11 @@ namespace Zaltator
             string orderid = Request.QueryString["order"];
             string newidmp = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
 
-            string meuidprdx = "0";
+            string meuidprd = "0";
             // A decimal comma is swapped for a dot, e.g. "2,5" becomes "2.5", before the text is
             // sent as the quantity parameter.
             string meuqtdeconsume = qtdconsumo.Text.Replace(",", ".");
-            meuidprdx = DropDownList1.SelectedValue;
+            meuidprd = DropDownList1.SelectedValue;
 
             // Only an empty quantity is rejected here; non-numeric text is passed on and any
             // failure surfaces at the insert.
@@ -236,7 +236,7 @@ namespace Zaltator
             sqlinsert.Parameters.AddWithValue("@id", newidmp);
             sqlinsert.Parameters.AddWithValue("@codcoligada", globalcoligada);
             sqlinsert.Parameters.AddWithValue("@codordem", orderid ?? "");
-            sqlinsert.Parameters.AddWithValue("@idproduto", meuidprdx);
+            sqlinsert.Parameters.AddWithValue("@idproduto", meuidprd);
             sqlinsert.Parameters.AddWithValue("@quantidade", meuqtdeconsume);
             sqlinsert.Parameters.AddWithValue("@usuario", usuario);
             sqlinsert.Parameters.AddWithValue("@idbenef", dpBeneficiamento.SelectedValue);
