@@ -710,8 +710,8 @@ namespace Zaltator
             {
                 conn.Close();
                 int posmensagem = er.Message.IndexOf("===");
-                string teste = posmensagem >= 0 ? er.Message.Substring(0, posmensagem) : er.Message;
-                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(teste.TrimEnd()) + "')", true);
+                string mensagem = posmensagem >= 0 ? er.Message.Substring(0, posmensagem) : er.Message;
+                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(mensagem.TrimEnd()) + "')", true);
 
             }
 
