@@ -621,10 +621,10 @@ namespace Zaltator
                             "<CODTMV>" + codtmv + "</CODTMV>" +
                             "<TIPO>P</TIPO>" +
                             "<STATUS>A</STATUS>" +
-                            "<DATAEMISSAO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATAEMISSAO>" +
-                            "<DATASAIDA>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATASAIDA>" +
+                            "<DATAEMISSAO>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATAEMISSAO>" +
+                            "<DATASAIDA>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATASAIDA>" +
                             "<CODMOEVALORLIQUIDO>R$</CODMOEVALORLIQUIDO>" +
-                            "<DATAMOVIMENTO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATAMOVIMENTO>" +
+                            "<DATAMOVIMENTO>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATAMOVIMENTO>" +
                             "<FLAGPROCESSADO>0</FLAGPROCESSADO>" +
                             "<STSEMAIL>0</STSEMAIL>" +
                             "<INTEGRADOAUTOMACAO>101</INTEGRADOAUTOMACAO>" +
