@@ -161,7 +161,7 @@ namespace Zaltator
             // CommandArgument is expected as "reason;start", the stop reason code and its start
             // date-time joined by a semicolon; a value without the separator makes the index 1
             // read throw.
-            string[] paradaparametro = bexcluir.CommandArgument.ToString().Split(';');
+            string[] paradaparametro = bexcluir.CommandArgument.Split(';');
 
             string linhapcod = paradaparametro[0];
             string linhadtini = paradaparametro[1];
