@@ -130,7 +130,7 @@ namespace Zaltator
         {
 
             Button eb = (Button)sender;
-            string idmov = eb.CommandArgument;
+            string idautoinc = eb.CommandArgument;
 
 
 
@@ -140,7 +140,7 @@ namespace Zaltator
             SqlCommand _cmda = new SqlCommand(
 
                                "DELETE FROM  ZANEXOS WHERE CODCOLIGADA=" + Session["codcoligada"].ToString() + " AND IDAUTOINC=@idautoinc", _conect);
-            _cmda.Parameters.AddWithValue("@idautoinc", idmov);
+            _cmda.Parameters.AddWithValue("@idautoinc", idautoinc);
 
             int _resulta = _cmda.ExecuteNonQuery();
             _conect.Close();
