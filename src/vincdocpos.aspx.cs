@@ -34,7 +34,7 @@ namespace Zaltator
             if (File1.PostedFile != null && File1.PostedFile.ContentLength > 0 && GridView1.Rows.Count > 0)
             {
 
-                string tbc = GridView1.Rows[0].Cells[0].Text;
+                string idmov = GridView1.Rows[0].Cells[0].Text;
 
                 string filepath = Path.GetFileName(File1.PostedFile.FileName.Replace('\\', '/')).TrimEnd('.', ' '); // o Windows grava o nome sem pontos e espaços no fim
                 if (Array.IndexOf(new[] { ".pdf", ".xml", ".txt", ".csv", ".doc", ".docx", ".xls", ".xlsx", ".jpg", ".jpeg", ".png", ".zip" }, Path.GetExtension(filepath).ToLower()) < 0)
@@ -42,8 +42,8 @@ namespace Zaltator
                     System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "tffddf", "toastr.info('Tipo de arquivo não permitido !').css('width','800px')", true);
                     return;
                 }
-                string tablecost = AppDomain.CurrentDomain.BaseDirectory + "Documentos\\" + tbc + "\\" + filepath;
-                string tabpath = AppDomain.CurrentDomain.BaseDirectory + "Documentos\\" + tbc + "\\";
+                string tablecost = AppDomain.CurrentDomain.BaseDirectory + "Documentos\\" + idmov + "\\" + filepath;
+                string tabpath = AppDomain.CurrentDomain.BaseDirectory + "Documentos\\" + idmov + "\\";
 
                 try
                 {
@@ -78,7 +78,7 @@ namespace Zaltator
                                        "INSERT INTO  ZANEXOS (CODCOLIGADA, IDMOV, DESCRICAO, DATA, USUARIO)" +
                                        "VALUES (@codcoligada, @idmov, @descricao, getdate(), @usuario)", _conect);
                     _cmda.Parameters.AddWithValue("@codcoligada", codcoligada);
-                    _cmda.Parameters.AddWithValue("@idmov", tbc);
+                    _cmda.Parameters.AddWithValue("@idmov", idmov);
                     _cmda.Parameters.AddWithValue("@descricao", filepath);
                     _cmda.Parameters.AddWithValue("@usuario", usuario);
 
@@ -154,14 +154,14 @@ namespace Zaltator
         {
 
          
-            int tbc = 0;
+            int idmov = 0;
 
 
 
 
             SqlConnection _conect = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
 
-            SqlCommand _cmda = new SqlCommand("SELECT ARQUIVO FROM ZANEXO(NOLOCK) WHERE idmov=" + tbc, _conect);
+            SqlCommand _cmda = new SqlCommand("SELECT ARQUIVO FROM ZANEXO(NOLOCK) WHERE idmov=" + idmov, _conect);
 
             DataTable dt = new DataTable();
 
