@@ -42,7 +42,7 @@ namespace Zaltator
                     System.Web.UI.ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "tffddf", "toastr.info('Tipo de arquivo não permitido !').css('width','800px')", true);
                     return;
                 }
-                string tablecost = AppDomain.CurrentDomain.BaseDirectory + "Documentos\\" + idmov + "\\" + filepath;
+                string fullpath = AppDomain.CurrentDomain.BaseDirectory + "Documentos\\" + idmov + "\\" + filepath;
                 string tabpath = AppDomain.CurrentDomain.BaseDirectory + "Documentos\\" + idmov + "\\";
 
                 try
@@ -68,7 +68,7 @@ namespace Zaltator
                     }
 
 
-                    File1.PostedFile.SaveAs(tablecost);
+                    File1.PostedFile.SaveAs(fullpath);
 
                     SqlConnection _conect = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
                     _conect.Open();
