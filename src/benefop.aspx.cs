@@ -21,8 +21,8 @@ namespace Zaltator
 
         protected void btnBusca_Click(Object sender, EventArgs e)
         {
-            Button Button1 = (Button)sender;
-            string myarg = Button1.CommandArgument;
+            Button bbusca = (Button)sender;
+            string myarg = bbusca.CommandArgument;
 
             // Request.Form returns null when the field was not posted, which would throw here; a
             // value of one character or less skips the search.
@@ -58,8 +58,8 @@ namespace Zaltator
         /// </summary>
         protected void excluiserrada(Object sender, EventArgs e)
         {
-            Button Button1 = (Button)sender;
-            string myarg = Button1.CommandArgument;
+            Button bexcluir = (Button)sender;
+            string myarg = bexcluir.CommandArgument;
 
             // The deletes run in one transaction, so a failure midway rolls them all back and
             // leaves the order whole.
