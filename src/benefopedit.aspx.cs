@@ -161,7 +161,7 @@ namespace Zaltator
             // CommandArgument is expected as "reason;start", the stop reason code and its start
             // date-time joined by a semicolon; a value without the separator makes the index 1
             // read throw.
-            string[] paradaparametro = bexcluir.CommandArgument.ToString().Split(';');
+            string[] paradaparametro = bexcluir.CommandArgument.Split(';');
 
             string linhapcod = paradaparametro[0];
             string linhadtini = paradaparametro[1];
@@ -194,13 +194,13 @@ namespace Zaltator
             DAO dao = new DAO();
             string usuario = Session["user"].ToString();
             string orderid = Request.QueryString["order"];
-            string rmstmp = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
+            string newidmp = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
 
-            string meuidprdx = "0";
+            string meuidprd = "0";
             // A decimal comma is swapped for a dot, e.g. "2,5" becomes "2.5", before the text is
             // sent as the quantity parameter.
             string meuqtdeconsume = qtdconsumo.Text.Replace(",", ".");
-            meuidprdx = DropDownList1.SelectedValue;
+            meuidprd = DropDownList1.SelectedValue;
 
             // Only an empty quantity is rejected here; non-numeric text is passed on and any
             // failure surfaces at the insert.
@@ -233,10 +233,10 @@ namespace Zaltator
             // found for this coligada, and no error or count check reports that.
             SqlCommand sqlinsert = new SqlCommand("INSERT INTO KATVORDEMMP (IDATVMPRELAC, QTDUNITARIA,IDATIVIDADE,CODMODELO,EFETIVADO,QTFIXA,CODESTRUTURA, IDATVORDEMMATERIAPRIMA, CODCOLIGADA, CODFILIAL, CODORDEM, IDPRODUTO, QUANTIDADE, DATAAPONTAMENTO,RECCREATEDBY, RECCREATEDON) SELECT TOP 1  ID,0,ID,'Base',0,0,@codestrutura,@id,@codcoligada,1,@codordem,@idproduto,@quantidade,getdate(),@usuario, GETDATE() FROM ZZALTATOR404(NOLOCK) WHERE ID=@idbenef  AND CODCOLIGADA=@codcoligada", conn);
             sqlinsert.Parameters.AddWithValue("@codestrutura", codestrutura);
-            sqlinsert.Parameters.AddWithValue("@id", rmstmp);
+            sqlinsert.Parameters.AddWithValue("@id", newidmp);
             sqlinsert.Parameters.AddWithValue("@codcoligada", globalcoligada);
             sqlinsert.Parameters.AddWithValue("@codordem", orderid ?? "");
-            sqlinsert.Parameters.AddWithValue("@idproduto", meuidprdx);
+            sqlinsert.Parameters.AddWithValue("@idproduto", meuidprd);
             sqlinsert.Parameters.AddWithValue("@quantidade", meuqtdeconsume);
             sqlinsert.Parameters.AddWithValue("@usuario", usuario);
             sqlinsert.Parameters.AddWithValue("@idbenef", dpBeneficiamento.SelectedValue);
@@ -621,10 +621,10 @@ namespace Zaltator
                             "<CODTMV>" + codtmv + "</CODTMV>" +
                             "<TIPO>P</TIPO>" +
                             "<STATUS>A</STATUS>" +
-                            "<DATAEMISSAO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATAEMISSAO>" +
-                            "<DATASAIDA>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATASAIDA>" +
+                            "<DATAEMISSAO>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATAEMISSAO>" +
+                            "<DATASAIDA>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATASAIDA>" +
                             "<CODMOEVALORLIQUIDO>R$</CODMOEVALORLIQUIDO>" +
-                            "<DATAMOVIMENTO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATAMOVIMENTO>" +
+                            "<DATAMOVIMENTO>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATAMOVIMENTO>" +
                             "<FLAGPROCESSADO>0</FLAGPROCESSADO>" +
                             "<STSEMAIL>0</STSEMAIL>" +
                             "<INTEGRADOAUTOMACAO>101</INTEGRADOAUTOMACAO>" +
@@ -710,8 +710,8 @@ namespace Zaltator
             {
                 conn.Close();
                 int posmensagem = er.Message.IndexOf("===");
-                string teste = posmensagem >= 0 ? er.Message.Substring(0, posmensagem) : er.Message;
-                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(teste.TrimEnd()) + "')", true);
+                string mensagem = posmensagem >= 0 ? er.Message.Substring(0, posmensagem) : er.Message;
+                ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(mensagem.TrimEnd()) + "')", true);
 
             }
 
