@@ -59,8 +59,8 @@ namespace Zaltator
 
         protected void dsComponente_Inserting(object sender, SqlDataSourceCommandEventArgs e)
         {
-            DAO nwkey = new DAO();
-            idautoinc = nwkey.NewKey("IDSEQKCOMPONENTE","0","K").ToString();
+            DAO dao = new DAO();
+            idautoinc = dao.NewKey("IDSEQKCOMPONENTE","0","K").ToString();
 
             e.Command.Parameters["@IDAUTOINC"].Value = idautoinc;
 
