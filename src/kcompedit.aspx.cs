@@ -128,8 +128,7 @@ namespace Zaltator
             sc.Open();
             if (Convert.ToString(e.NewValues["QTDUSADA"]) != Convert.ToString(e.OldValues["QTDUSADA"]))
             {
-                string sql = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual)  VALUES(@codcoligada,@ficha, GETDATE(),@usuario,@campo,@valoranterior,@valoratual)";
-                cmd.CommandText = sql;
+                cmd.CommandText = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual)  VALUES(@codcoligada,@ficha, GETDATE(),@usuario,@campo,@valoranterior,@valoratual)";
                 cmd.Parameters.Clear();
                 cmd.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
                 cmd.Parameters.AddWithValue("@ficha", Convert.ToString(Request.QueryString["ficha"]));
@@ -143,8 +142,7 @@ namespace Zaltator
 
             if (Convert.ToString(e.NewValues["NOMEFANTASIA"]) != Convert.ToString(e.OldValues["NOMEFANTASIA"]))
             {
-                string sql = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual)  VALUES(@codcoligada,@ficha, GETDATE(),@usuario,@campo,@valoranterior,@valoratual)";
-                cmd.CommandText = sql;
+                cmd.CommandText = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual)  VALUES(@codcoligada,@ficha, GETDATE(),@usuario,@campo,@valoranterior,@valoratual)";
                 cmd.Parameters.Clear();
                 cmd.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
                 cmd.Parameters.AddWithValue("@ficha", Convert.ToString(Request.QueryString["ficha"]));
@@ -158,8 +156,7 @@ namespace Zaltator
 
             if (Convert.ToString(e.NewValues["CODATIVIDADE"]) != Convert.ToString(e.OldValues["CODATIVIDADE"]))
             {
-                string sql = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual)  VALUES(@codcoligada,@ficha, GETDATE(),@usuario,@campo,@valoranterior,@valoratual)";
-                cmd.CommandText = sql;
+                cmd.CommandText = "INSERT INTO ZLOGFICHATEC (codcoligada,codestrutura, datahora, usuario, campo, valoranterior, valoratual)  VALUES(@codcoligada,@ficha, GETDATE(),@usuario,@campo,@valoranterior,@valoratual)";
                 cmd.Parameters.Clear();
                 cmd.Parameters.AddWithValue("@codcoligada", Session["codcoligada"]);
                 cmd.Parameters.AddWithValue("@ficha", Convert.ToString(Request.QueryString["ficha"]));
