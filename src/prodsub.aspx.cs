@@ -23,7 +23,7 @@ namespace Zaltator
             string id = buttonthatwassent.CommandArgument;
             SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand myCommand = new SqlCommand("DELETE FROM KCOMPSUBSTITUTO WHERE CODCOLIGADA=@codcoligada AND CODESTRUTURA=@ficha AND IDPRDORIGEM=@id AND IDPRD=@idprd", myConnection);
-            myCommand.Parameters.AddWithValue("@codcoligada", Session["codcoligada"] ?? (object)DBNull.Value);
+            myCommand.Parameters.AddWithValue("@codcoligada", Session["codcoligada"] ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@ficha", (object)Request.QueryString["ficha"] ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@id", (object)Request.QueryString["id"] ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@idprd", (object)id ?? DBNull.Value);
@@ -48,10 +48,10 @@ namespace Zaltator
             myCommand.CommandText = @"INSERT INTO KCOMPSUBSTITUTO(RECCREATEDON,RECCREATEDBY, USAGRADE,IDAUTOINC, CODCOLIGADA, CODFILIAL, CODESTRUTURA, IDPRD, IDPRDORIGEM, 
                                                      CODATIVIDADE, QTDUSADA) 
                        VALUES(GETDATE(),@user, 0,@idauto,@codcoligada, @codfilial, @ficha, @idproduto, @id ,@atv,@qtd)";
-            myCommand.Parameters.AddWithValue("@user", Session["user"] ?? (object)DBNull.Value);
+            myCommand.Parameters.AddWithValue("@user", Session["user"] ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@idauto", (object)Request.QueryString["idauto"] ?? DBNull.Value);
-            myCommand.Parameters.AddWithValue("@codcoligada", Session["codcoligada"] ?? (object)DBNull.Value);
-            myCommand.Parameters.AddWithValue("@codfilial", Session["codfilial"] ?? (object)DBNull.Value);
+            myCommand.Parameters.AddWithValue("@codcoligada", Session["codcoligada"] ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@codfilial", Session["codfilial"] ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@ficha", (object)Request.QueryString["ficha"] ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@idproduto", (object)Request.Form["idproduto"] ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@id", (object)Request.QueryString["id"] ?? DBNull.Value);
