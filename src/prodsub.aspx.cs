@@ -34,7 +34,7 @@ namespace Zaltator
                 myConnection.Close();
                 this.Page.Response.Redirect(this.Page.Request.Url.ToString(), true);
             }
-            catch (Exception ex) { myConnection.Close(); string strScript = ex.Message.ToString(); Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(strScript.TrimEnd()) + "').css('width','600px')", true); }
+            catch (Exception ex) { myConnection.Close(); string mensagem = ex.Message.ToString(); Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(mensagem.TrimEnd()) + "').css('width','600px')", true); }
         }
 
         protected void addproduto(object sender, EventArgs e)
@@ -66,7 +66,7 @@ namespace Zaltator
                 myConnection.Close();
                 this.Page.Response.Redirect(this.Page.Request.Url.ToString(), true);
             }
-            catch (Exception ex) { myConnection.Close(); string strScript = ex.Message.ToString(); Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(strScript.Replace("\n", "")) + "').css('width','600px')", true); }
+            catch (Exception ex) { myConnection.Close(); string mensagem = ex.Message.ToString(); Page.ClientScript.RegisterStartupScript(this.GetType(), "setvar", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(mensagem.Replace("\n", "")) + "').css('width','600px')", true); }
         }
     }
 }
