@@ -61,8 +61,7 @@ namespace Zaltator
             catch (Exception er)
             {
                 connection.Close();
-                string erro = er.Message;
-                return erro;
+                return er.Message;
             }
         }
         protected void dsMp_Selecting(object sender, SqlDataSourceSelectingEventArgs e)
