@@ -74,12 +74,12 @@ namespace Zaltator
 
         protected void setcusto()
         {
-            SofintData sString = new SofintData();
+            SofintData dados = new SofintData();
             SofintContext.codcoligada = Session["codcoligada"].ToString();
             SofintContext.codusuario = Session["user"].ToString();
             SofintContext.conexao = "Provider=SQLOLEDB;" + System.Configuration.ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString;
 
-            sString.queryexec("DELETE FROM ZZALTATOR101C WHERE guid='"+ guid + "'");
+            dados.queryexec("DELETE FROM ZZALTATOR101C WHERE guid='"+ guid + "'");
 
             DataTable tabela = new DataTable("tabela");
             using (SqlDataAdapter da = new SqlDataAdapter("select item, sentenca , descricao from ZZALTATOR101B(nolock) where codigotabela=@codigotabela", System.Configuration.ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString))
@@ -94,14 +94,14 @@ namespace Zaltator
                 var sentenca = row["sentenca"].ToString();
                 try
                 {
-                    valor = sString.queryvalue("0", sentenca.Replace("@CODCOLIGADA", Numerico(Session["codcoligada"].ToString())).Replace("@ANO", Numerico(this.ano.SelectedValue)).Replace("@MES", Numerico(this.mes.SelectedValue))).ToString();
+                    valor = dados.queryvalue("0", sentenca.Replace("@CODCOLIGADA", Numerico(Session["codcoligada"].ToString())).Replace("@ANO", Numerico(this.ano.SelectedValue)).Replace("@MES", Numerico(this.mes.SelectedValue))).ToString();
                 }
                 catch (Exception ex)
                 {
                     ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "erro3", "toastr.error('" + ex.Message.TrimEnd().Replace("'", "") + "').css('width','800');", true);
                     return;
                 }
-                sString.queryexec("INSERT INTO ZZALTATOR101C VALUES(:a, getdate(),:b,:c,:d)", null, row["descricao"], valor.ToString().Replace(",", "."), guid);
+                dados.queryexec("INSERT INTO ZZALTATOR101C VALUES(:a, getdate(),:b,:c,:d)", null, row["descricao"], valor.ToString().Replace(",", "."), guid);
             }
 
         }
