@@ -126,10 +126,10 @@ namespace Zaltator
                         continue;
                     }
 
-                    string resultad = "";
+                    string resultado = "";
                     try
                     {
-                        resultad = client.SaveRecord("MovMovimentoTBCData", DataXML, "CODCOLIGADA=" + Session["codcoligada"].ToString() + ";CODSISTEMA=T;" +
+                        resultado = client.SaveRecord("MovMovimentoTBCData", DataXML, "CODCOLIGADA=" + Session["codcoligada"].ToString() + ";CODSISTEMA=T;" +
                                                         "CODUSUARIO=" + Session["user"].ToString());
 
                     }
@@ -145,10 +145,10 @@ namespace Zaltator
                     }
 
 
-                    if (resultad.Length > 14)
+                    if (resultado.Length > 14)
                     {
-                        resultad = resultad.Substring(0, resultad.IndexOf("==="));
-                        msgs_erros_processo += resultad;
+                        resultado = resultado.Substring(0, resultado.IndexOf("==="));
+                        msgs_erros_processo += resultado;
                         System.Web.UI.ScriptManager.RegisterStartupScript(this.Page,
                                             typeof(System.Web.UI.Page),
                                             "b" + quebra2.ToString() ?? "",
