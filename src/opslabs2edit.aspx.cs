@@ -483,9 +483,9 @@ namespace Zaltator
 
                 try { sc3.ExecuteNonQuery(); } catch (Exception er) {
 
-                    string siuu = ToScriptText(er.Message.Replace("'", ""));
+                    string mensagem = ToScriptText(er.Message.Replace("'", ""));
                     conn1.Close();
-                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + siuu + "')", true);
+                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + mensagem + "')", true);
                     return;
                 }
 
@@ -509,8 +509,8 @@ namespace Zaltator
                 }
                 catch (Exception er)
                 {
-                    string siuu = ToScriptText(er.Message.Replace("'", ""));
-                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + siuu + "')", true);
+                    string mensagem = ToScriptText(er.Message.Replace("'", ""));
+                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + mensagem + "')", true);
                     conn1.Close();
 
                 }
