@@ -566,13 +566,13 @@ namespace Zaltator
 
             SqlDataReader reader = sc3.ExecuteReader();
 
-            DataTable vwektctrlprdutf9 = new DataTable();
+            DataTable estruturas = new DataTable();
 
-            vwektctrlprdutf9.Load(reader);
+            estruturas.Load(reader);
 
             // the items go in together: one that fails takes back the ones before it
             SqlTransaction tr = conn0.BeginTransaction();
-            foreach (DataRow row in vwektctrlprdutf9.Rows)
+            foreach (DataRow row in estruturas.Rows)
             {
                 SqlCommand cmd0 = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@idsequencia,@estrutura,'Base',0,4)", conn0, tr);
                 cmd0.Parameters.AddWithValue("@coligada", Session["codcoligada"].ToString());
@@ -622,11 +622,11 @@ namespace Zaltator
 
             SqlDataReader reader = sc3.ExecuteReader();
 
-            DataTable vwektctrlprdutf9 = new DataTable();
+            DataTable consumos = new DataTable();
 
-            vwektctrlprdutf9.Load(reader);
+            consumos.Load(reader);
 
-            foreach (DataRow row in vwektctrlprdutf9.Rows)
+            foreach (DataRow row in consumos.Rows)
             {
                 string matprimaid = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
                 string idlote="";
@@ -691,15 +691,15 @@ namespace Zaltator
 
 
             SqlDataReader reader = cmd0.ExecuteReader();
-            DataTable vwektctrlprdutf9 = new DataTable();
-            vwektctrlprdutf9.Load(reader);
+            DataTable produtos = new DataTable();
+            produtos.Load(reader);
 
             string movimento = "";
             string lotemovimento = "";
 
             int sequencia = 1;
 
-            foreach (DataRow row in vwektctrlprdutf9.Rows)
+            foreach (DataRow row in produtos.Rows)
             {
                 movimento = movimento + 
                               "  <TITMMOV>\r\n" +
@@ -717,10 +717,10 @@ namespace Zaltator
                " NUMLOTE=KMOVESTOQUE.LOTE AND CODCOLIGADA=KMOVESTOQUE.CODCOLIGADA) IDLOTE FROM KMOVESTOQUE(NOLOCK) WHERE CODORDEM = @ordem AND CODCOLIGADA =@coligada AND QTDE < 0  AND IDPRODUTO=" + row["IDPRODUTO"];
 
                 SqlDataReader reader2 = cmd0.ExecuteReader();
-                DataTable vwektctrlprdutf2 = new DataTable();
-                vwektctrlprdutf2.Load(reader2);
+                DataTable lotes = new DataTable();
+                lotes.Load(reader2);
 
-                foreach (DataRow row2 in vwektctrlprdutf2.Rows)
+                foreach (DataRow row2 in lotes.Rows)
                 {
                     lotemovimento = lotemovimento +
                             "<TITMLOTEPRD >\r\n" +
