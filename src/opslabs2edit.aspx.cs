@@ -889,7 +889,7 @@ namespace Zaltator
 
             
 
-            string finalout = "";
+            string textosql = "";
 
             DateTime dthrfinaloriginal;
 
@@ -915,28 +915,28 @@ namespace Zaltator
             if (tipo == "update")
             {
                 dthrfinaloriginal = Convert.ToDateTime(dthrfinal_originaledit);
-                finalout = "UPDATE KORDEM SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@usuario,TERCEIRIZADO=@terceirizado,DSCORDEM=@dscordem, dthrinicialefet=@dthrinicialefet, dthrfinalefet=@dthrfinalefet, DTHRFINALORIGINAL=@dthrfinaloriginal WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada";
+                textosql = "UPDATE KORDEM SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@usuario,TERCEIRIZADO=@terceirizado,DSCORDEM=@dscordem, dthrinicialefet=@dthrinicialefet, dthrfinalefet=@dthrfinalefet, DTHRFINALORIGINAL=@dthrfinaloriginal WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada";
             }
             else
             {
                 dthrfinaloriginal = Convert.ToDateTime(dthrfinal_originaledit).Date;
-                finalout = "INSERT INTO KORDEM (ORIGEM, CODCOLIGADA,CODFILIAL,STATUS,FINALIDADE,  RESPONSAVEL,DTHRFINALORIGINAL, DTHRINICIALORIGINAL, RECCREATEDON, RECCREATEDBY, RECMODIFIEDBY, RECMODIFIEDON, CODORDEM,dscordem, dthrinicialefet, dthrfinalefet, terceirizado) VALUES ('ZaltaTor',@coligada,1,0,'SINTETICO',@usuario,@dthrfinaloriginal,GETDATE(),GETDATE(),@usuario,@usuario,GETDATE(),@ordem,@dscordem,@dthrinicialefet,@dthrfinalefet,@terceirizado)";
+                textosql = "INSERT INTO KORDEM (ORIGEM, CODCOLIGADA,CODFILIAL,STATUS,FINALIDADE,  RESPONSAVEL,DTHRFINALORIGINAL, DTHRINICIALORIGINAL, RECCREATEDON, RECCREATEDBY, RECMODIFIEDBY, RECMODIFIEDON, CODORDEM,dscordem, dthrinicialefet, dthrfinalefet, terceirizado) VALUES ('ZaltaTor',@coligada,1,0,'SINTETICO',@usuario,@dthrfinaloriginal,GETDATE(),GETDATE(),@usuario,@usuario,GETDATE(),@ordem,@dscordem,@dthrinicialefet,@dthrfinalefet,@terceirizado)";
             }
 
-            SqlConnection conn098 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
+            SqlConnection conn0 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
 
            
 
-            SqlCommand ordem549 = new SqlCommand(finalout, conn098);
-            ordem549.Parameters.AddWithValue("@usuario", user);
-            ordem549.Parameters.AddWithValue("@terceirizado", terceirizado);
-            ordem549.Parameters.AddWithValue("@dscordem", dscordem);
-            ordem549.Parameters.AddWithValue("@dthrinicialefet", (object)sinicioefet ?? DBNull.Value);
-            ordem549.Parameters.AddWithValue("@dthrfinalefet", (object)sfinaleftet ?? DBNull.Value);
-            ordem549.Parameters.AddWithValue("@dthrfinaloriginal", dthrfinaloriginal);
-            ordem549.Parameters.AddWithValue("@ordem", ordem);
-            ordem549.Parameters.AddWithValue("@coligada", liga);
-            conn098.Open();
+            SqlCommand cmd0 = new SqlCommand(textosql, conn0);
+            cmd0.Parameters.AddWithValue("@usuario", user);
+            cmd0.Parameters.AddWithValue("@terceirizado", terceirizado);
+            cmd0.Parameters.AddWithValue("@dscordem", dscordem);
+            cmd0.Parameters.AddWithValue("@dthrinicialefet", (object)sinicioefet ?? DBNull.Value);
+            cmd0.Parameters.AddWithValue("@dthrfinalefet", (object)sfinaleftet ?? DBNull.Value);
+            cmd0.Parameters.AddWithValue("@dthrfinaloriginal", dthrfinaloriginal);
+            cmd0.Parameters.AddWithValue("@ordem", ordem);
+            cmd0.Parameters.AddWithValue("@coligada", liga);
+            conn0.Open();
             
             try
             {
@@ -944,33 +944,33 @@ namespace Zaltator
                 
                    
 
-                ordem549.ExecuteNonQuery();
+                cmd0.ExecuteNonQuery();
 
-                finalout = "UPDATE KORDEM SET TOTALBRUTO=DATEDIFF(HH,DTHRINICIALEFET,DTHRFINALEFET), " +
+                textosql = "UPDATE KORDEM SET TOTALBRUTO=DATEDIFF(HH,DTHRINICIALEFET,DTHRFINALEFET), " +
                      " TOTALPARADO=(select SUM(DATEDIFF(HH,DTHRINICIO,DTHRFIM)) FROM KPARADAATV(NOLOCK) WHERE CODORDEM=KORDEM.CODORDEM AND CODCOLIGADA=KORDEM.CODCOLIGADA) WHERE CODORDEM=@ordem AND DTHRINICIALEFET IS NOT NULL AND DTHRFINALEFET IS NOT NULL AND CODCOLIGADA=@coligada";
 
-                ordem549.CommandText = finalout;
+                cmd0.CommandText = textosql;
 
                 
 
-                ordem549.ExecuteNonQuery();
+                cmd0.ExecuteNonQuery();
 
-                finalout = "UPDATE KORDEM SET TOTALEFETIVO=TOTALBRUTO-COALESCE(TOTALPARADO,0) WHERE TOTALBRUTO IS NOT NULL AND CODORDEM=@ordem AND CODCOLIGADA=@coligada";
+                textosql = "UPDATE KORDEM SET TOTALEFETIVO=TOTALBRUTO-COALESCE(TOTALPARADO,0) WHERE TOTALBRUTO IS NOT NULL AND CODORDEM=@ordem AND CODCOLIGADA=@coligada";
 
-                ordem549.CommandText = finalout;
+                cmd0.CommandText = textosql;
                 
                     
 
-                ordem549.ExecuteNonQuery();
+                cmd0.ExecuteNonQuery();
 
-                conn098.Close();
+                conn0.Close();
 
                 Response.Redirect("opslabs2edit.aspx?order=" + ordem);
 
             }
             catch (Exception er)
             {
-                conn098.Close();
+                conn0.Close();
 
                 ScriptManager.RegisterStartupScript(Page, GetType(), "msg1", "toastr.error('" + ToScriptText(er.Message.Replace("'", "").TrimEnd()) + "')", true);
             }
