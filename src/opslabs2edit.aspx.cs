@@ -131,13 +131,13 @@ namespace Zaltator
         {
             var button = (Button)sender;
             string ordem = Request.QueryString["order"];
-            string idordem = button.CommandArgument;
+            string idatvordemmp = button.CommandArgument;
 
             SqlConnection conn0 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn0.Open();
 
             SqlCommand cmd0 = new SqlCommand("DELETE FROM KATVORDEMMP WHERE IDATVORDEMMATERIAPRIMA=@id AND EFETIVADO=0 AND RECCREATEDBY<>'Ficha' ", conn0);
-            cmd0.Parameters.AddWithValue("@id", idordem);
+            cmd0.Parameters.AddWithValue("@id", idatvordemmp);
             int x = cmd0.ExecuteNonQuery();
 
             if (x == 0)
@@ -159,13 +159,13 @@ namespace Zaltator
         {
             var button = (Button)sender;
             string ordem = Request.QueryString["order"];
-            string idordem = button.CommandArgument;
+            string idprd = button.CommandArgument;
 
             SqlConnection conn0 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn0.Open();
 
             SqlCommand cmd0 = new SqlCommand("DELETE FROM ZKITEMMP WHERE IDPRD=@idprd AND CODORDEM=@ordem and codcoligada=@coligada", conn0);
-            cmd0.Parameters.AddWithValue("@idprd", idordem);
+            cmd0.Parameters.AddWithValue("@idprd", idprd);
             cmd0.Parameters.AddWithValue("@ordem", ordem ?? "");
             cmd0.Parameters.AddWithValue("@coligada", globalcoligada);
             int x = cmd0.ExecuteNonQuery();
@@ -352,7 +352,7 @@ namespace Zaltator
             
             string dthrinicio = dthrparadainicio.Text;
             string dthrfinal = dthrparadafim.Text;
-            string codmo = DropDownList3.SelectedValue;
+            string codrazao = DropDownList3.SelectedValue;
 
             SqlConnection conn1 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand sqlCommand = new SqlCommand("SELECT TOP 1 CODESTRUTURA FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada", conn1);
@@ -370,7 +370,7 @@ namespace Zaltator
             {
                 SqlCommand cmd = new SqlCommand("INSERT INTO KPARADAATV (OBSERVACAO, CODRAZAO,CODMODELO,CODESTRUTURA, IDATVORDEM, CODCOLIGADA, CODFILIAL, CODORDEM, DTHRINICIO,DTHRFIM, RECCREATEDON, RECCREATEDBY) VALUES(@observacao,@codrazao,'Base',@estrutura," + 1 + ",@coligada,1,@ordem,@dthrinicio,@dthrfinal,getdate(),@usuario)", conn1);
                 cmd.Parameters.AddWithValue("@observacao", observacaoparada.Text);
-                cmd.Parameters.AddWithValue("@codrazao", codmo);
+                cmd.Parameters.AddWithValue("@codrazao", codrazao);
                 cmd.Parameters.AddWithValue("@estrutura", estrutura);
                 cmd.Parameters.AddWithValue("@coligada", globalcoligada);
                 cmd.Parameters.AddWithValue("@ordem", ordem ?? "");
@@ -808,10 +808,10 @@ namespace Zaltator
                 }
                 else
                 {
-                    string gerafinaldaordem = strNovoMovimentoResult.Replace(Session["codcoligada"].ToString() + ";", "");
+                    string idmovnft = strNovoMovimentoResult.Replace(Session["codcoligada"].ToString() + ";", "");
 
                     cmd0.CommandText = "UPDATE KORDEM SET IDMOVNFT=@idmovnft WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada";
-                    cmd0.Parameters.AddWithValue("@idmovnft", gerafinaldaordem);
+                    cmd0.Parameters.AddWithValue("@idmovnft", idmovnft);
 
                     cmd0.ExecuteNonQuery();
                     conn0.Close();
@@ -819,10 +819,10 @@ namespace Zaltator
                 }
 
 
-            }catch(Exception xxx)
+            }catch(Exception ex)
             {
                 conn0.Close();
-                string exceptiontotvs = xxx.Message.IndexOf("===") >= 0 ? xxx.Message.Substring(0,xxx.Message.IndexOf("===")) : xxx.Message;
+                string exceptiontotvs = ex.Message.IndexOf("===") >= 0 ? ex.Message.Substring(0,ex.Message.IndexOf("===")) : ex.Message;
                 ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('"+ ToScriptText(exceptiontotvs.TrimEnd()) + "')", true);
 
             }
