@@ -200,13 +200,13 @@ namespace Zaltator
             Button b = (Button)sender;
             string ordem = Request.QueryString["order"];
             String[] id = b.CommandArgument.ToString().Split(';');
-            string efetivado = id[0];
+            string codrazao = id[0];
             string data = id[1];
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
             SqlCommand comm = new SqlCommand("DELETE FROM KPARADAATV WHERE CODORDEM=@ordem AND CODRAZAO=@razao AND DTHRINICIO=@data AND CODCOLIGADA=@coligada", conn);
             comm.Parameters.AddWithValue("@ordem", ordem ?? "");
-            comm.Parameters.AddWithValue("@razao", efetivado);
+            comm.Parameters.AddWithValue("@razao", codrazao);
             comm.Parameters.AddWithValue("@data", data);
             comm.Parameters.AddWithValue("@coligada", globalcoligada);
             comm.ExecuteNonQuery();
@@ -219,7 +219,7 @@ namespace Zaltator
         {
 
             DAO dao = new DAO();
-            string s = Session["user"].ToString();
+            string usuario = Session["user"].ToString();
             string ordem = Request.QueryString["order"];
             string newkey = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
             string produto = "0";
@@ -253,7 +253,7 @@ namespace Zaltator
                     inscom.Parameters.AddWithValue("@ordem", ordem ?? "");
                     inscom.Parameters.AddWithValue("@produto", produto);
                     inscom.Parameters.AddWithValue("@qtd", qtd);
-                    inscom.Parameters.AddWithValue("@usuario", s);
+                    inscom.Parameters.AddWithValue("@usuario", usuario);
 
                     inscom.ExecuteNonQuery();
                     inscom.CommandText = " UPDATE KORDEM SET STATUS=3 WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada AND STATUS<3";
@@ -268,12 +268,12 @@ namespace Zaltator
         protected void inseremaoobra(object sender, EventArgs e)
         {
             DAO dao = new DAO();
-            string s = Session["user"].ToString();
+            string usuario = Session["user"].ToString();
             string ordem = Request.QueryString["order"];
             string atividade = "0";
             string dthrini = modaldthrinicio.Text;
             string dthrfim = modaldthrfinal.Text;
-            string motivo = DropDownList2.SelectedValue;
+            string codmo = DropDownList2.SelectedValue;
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand comm = new SqlCommand("SELECT TOP 1 CODESTRUTURA FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada", conn);
             comm.Parameters.AddWithValue("@ordem", ordem ?? "");
@@ -291,14 +291,14 @@ namespace Zaltator
             {
 
                 SqlCommand inscom = new SqlCommand("INSERT INTO KMAOOBRAALOC (CODMO,CODMODELO,EFETIVADO,CODESTRUTURA, IDATVORDEM, CODCOLIGADA, CODFILIAL, CODORDEM, INDICEPROCESSO, DTHRINICIAL,DTHRFINAL, RECCREATEDON, RECCREATEDBY) VALUES(@motivo,'Base',0,@estrutura,@atividade,@coligada,1,@ordem,0,@dthrini,@dthrfim,getdate(),@usuario)", conn);
-                inscom.Parameters.AddWithValue("@motivo", motivo);
+                inscom.Parameters.AddWithValue("@motivo", codmo);
                 inscom.Parameters.AddWithValue("@estrutura", estrutura);
                 inscom.Parameters.AddWithValue("@atividade", atividade);
                 inscom.Parameters.AddWithValue("@coligada", globalcoligada);
                 inscom.Parameters.AddWithValue("@ordem", ordem ?? "");
                 inscom.Parameters.AddWithValue("@dthrini", Convert.ToDateTime(dthrini).ToString("yyyyMMdd HH:mm:ss"));
                 inscom.Parameters.AddWithValue("@dthrfim", Convert.ToDateTime(dthrfim).ToString("yyyyMMdd HH:mm:ss"));
-                inscom.Parameters.AddWithValue("@usuario", s);
+                inscom.Parameters.AddWithValue("@usuario", usuario);
                 inscom.ExecuteNonQuery();
                 inscom.CommandText = " UPDATE KORDEM SET STATUS=3 WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada AND STATUS<3";
                 inscom.ExecuteNonQuery();
@@ -311,7 +311,7 @@ namespace Zaltator
         protected void insereparada(object sender, EventArgs e)
         {
             DAO dao = new DAO();
-            string s = Session["user"].ToString();
+            string usuario = Session["user"].ToString();
             string ordem = Request.QueryString["order"];
             string atividade = "0";
             string dthrini = dthrparadainicio.Text;
@@ -338,7 +338,7 @@ namespace Zaltator
                 inscom.Parameters.AddWithValue("@ordem", ordem ?? "");
                 inscom.Parameters.AddWithValue("@dthrini", Convert.ToDateTime(dthrini).ToString("yyyyMMdd HH:mm:ss"));
                 inscom.Parameters.AddWithValue("@dthrfim", Convert.ToDateTime(dthrfim).ToString("yyyyMMdd HH:mm:ss"));
-                inscom.Parameters.AddWithValue("@usuario", s);
+                inscom.Parameters.AddWithValue("@usuario", usuario);
                 inscom.ExecuteNonQuery();
                 inscom.CommandText = " UPDATE KORDEM SET STATUS=3 WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada AND STATUS<3";
                 inscom.ExecuteNonQuery();
@@ -375,7 +375,7 @@ namespace Zaltator
         {
             DAO dao = new DAO();
 
-            int totalliberado = 0;
+            int totalselecionado = 0;
 
 
             string mps = "";
@@ -385,10 +385,10 @@ namespace Zaltator
                 {
 
                     mps = mps + listItem.Value + ";";
-                    totalliberado++;
+                    totalselecionado++;
                 }
             }
-            if (totalliberado == 0)//se nao selecionaram nada, da alerta e nao insere nada
+            if (totalselecionado == 0)//se nao selecionaram nada, da alerta e nao insere nada
             {
                 ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "toastr_message", "toastr.warning('Selecione as Chapas/Lotes !');", true);
             }
@@ -406,11 +406,11 @@ namespace Zaltator
                 SqlConnection conn2 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
                 conn2.Open();
 
-                foreach (String oqtem in vmps)
+                foreach (String idlote in vmps)
                 {
-                    if (oqtem == "") { continue; }
+                    if (idlote == "") { continue; }
                     SqlCommand comm = new SqlCommand("SELECT TOP 1 A.CODESTRUTURA FROM KCOMPONENTE A(NOLOCK), KESTRUTURA B(NOLOCK) WHERE B.FINALIDADE=3 AND  A.CODESTRUTURA=B.CODESTRUTURA AND A.CODCOLIGADA=B.CODCOLIGADA AND  A.IDPRODUTO IN(SELECT top 1 IDPRD FROM TLOTEPRD(NOLOCK) WHERE CODCOLIGADA=B.CODCOLIGADA AND IDLOTE=@idlote) AND B.STATUSESTR=1 AND A.CODCOLIGADA=@coligada", conn2);
-                    comm.Parameters.AddWithValue("@idlote", oqtem);
+                    comm.Parameters.AddWithValue("@idlote", idlote);
                     comm.Parameters.AddWithValue("@coligada", Session["codcoligada"].ToString());
                     string estrutura = (string)comm.ExecuteScalar();
                     if (estrutura == null || estrutura == "")
@@ -503,9 +503,9 @@ namespace Zaltator
         protected bool insereitmordem()
         {
             DAO dao = new DAO();
-            string s = Session["user"].ToString();
+            string usuario = Session["user"].ToString();
             string ordem = Request.QueryString["order"];
-            int newkey = 1;
+            int iditemordem = 1;
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
             SqlCommand comm = new SqlCommand("SELECT CODESTRUTURA FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada GROUP BY CODESTRUTURA", conn);
@@ -527,7 +527,7 @@ namespace Zaltator
                     SqlCommand inscom = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@iditemordem,@estrutura,'Base',0,4)", conn, tr);
                     inscom.Parameters.AddWithValue("@coligada", Session["codcoligada"].ToString());
                     inscom.Parameters.AddWithValue("@ordem", ordem ?? "");
-                    inscom.Parameters.AddWithValue("@iditemordem", newkey);
+                    inscom.Parameters.AddWithValue("@iditemordem", iditemordem);
                     inscom.Parameters.AddWithValue("@estrutura", dr["CODESTRUTURA"]);
                     try
                     {
@@ -540,7 +540,7 @@ namespace Zaltator
                         ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(err.Message.TrimEnd())) + "')", true);
                         return false;
                     }
-                    newkey++;
+                    iditemordem++;
                 }
                 tr.Commit();
             }
@@ -550,7 +550,7 @@ namespace Zaltator
         protected void gerafichapadrao()
         {
             DAO dao = new DAO();
-            string s = Session["user"].ToString();
+            string usuario = Session["user"].ToString();
             string ordem = Request.QueryString["order"];
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
