@@ -672,7 +672,7 @@ namespace Zaltator
                     lote = "-1";
                 }
 
-                string qtd;
+                string valorcomprimento;
                 string profundidade;
                 string espessura;
 
@@ -681,7 +681,7 @@ namespace Zaltator
                     SqlCommand comm2 = new SqlCommand("SELECT COMPRIMENTO FROM TPRD(NOLOCK) WHERE IDPRD=@idprd AND CODCOLIGADA=@coligada", conn);
                     comm2.Parameters.AddWithValue("@idprd", DropDownList6.SelectedValue);
                     comm2.Parameters.AddWithValue("@coligada", globalcoligada);
-                    qtd = comm2.ExecuteScalar().ToString();
+                    valorcomprimento = comm2.ExecuteScalar().ToString();
                     comm2.CommandText = "SELECT LARGURA FROM TPRD(NOLOCK) WHERE IDPRD=@idprd AND CODCOLIGADA=@coligada";
                     profundidade = comm2.ExecuteScalar().ToString();
                     comm2.CommandText = "SELECT ESPESSURA FROM TPRD(NOLOCK) WHERE IDPRD=@idprd AND CODCOLIGADA=@coligada";
@@ -689,7 +689,7 @@ namespace Zaltator
                 }
                 else
                 {
-                    qtd = comprimento.Text;
+                    valorcomprimento = comprimento.Text;
                     profundidade = altura.Text;
                     SqlCommand comm2 = new SqlCommand("SELECT COMPRIMENTO FROM TPRD(NOLOCK) WHERE IDPRD=@idprd AND CODCOLIGADA=@coligada", conn);
                     comm2.Parameters.AddWithValue("@idprd", DropDownList6.SelectedValue);
@@ -723,7 +723,7 @@ namespace Zaltator
                     inscom.Parameters.AddWithValue("@ordem", codordem ?? "");
                     inscom.Parameters.AddWithValue("@estrutura", estrutura);
                     inscom.Parameters.AddWithValue("@lote", lote);
-                    inscom.Parameters.AddWithValue("@comprimento", qtd.Replace(",", "."));
+                    inscom.Parameters.AddWithValue("@comprimento", valorcomprimento.Replace(",", "."));
                     inscom.Parameters.AddWithValue("@altura", profundidade.Replace(",", "."));
                     inscom.Parameters.AddWithValue("@qtdund", qtdund.Text);
                     inscom.Parameters.AddWithValue("@espessura", espessura.Replace(",", "."));
