@@ -391,7 +391,7 @@ namespace Zaltator
             DAO dao = new DAO();
             string usuario = Session["user"].ToString();
             string op = Request.QueryString["order"];
-            string idmod = "0";
+            string idatvordem = "0";
             string dtinicio = modaldthrinicio.Text;
             string dtfim = modaldthrfinal.Text;
             string codmo = DropDownList2.SelectedValue;
@@ -408,9 +408,9 @@ namespace Zaltator
             }
             else
             {
-                // IDATVORDEM is the literal "0" from idmod and is concatenated into the SQL. All
+                // IDATVORDEM is the literal "0" from idatvordem and is concatenated into the SQL. All
                 // other values are parameters.
-                SqlCommand cd = new SqlCommand(@"INSERT INTO KMAOOBRAALOC (CODMO,CODMODELO,EFETIVADO,CODESTRUTURA, IDATVORDEM, CODCOLIGADA, CODFILIAL, CODORDEM, INDICEPROCESSO, DTHRINICIAL,DTHRFINAL, RECCREATEDON, RECCREATEDBY) VALUES(@codmo,'Base',0,@codestrutura," + idmod + ",@coligada,1,@ordem,0,@dtinicio,@dtfim,getdate(),@usuario)", cn);
+                SqlCommand cd = new SqlCommand(@"INSERT INTO KMAOOBRAALOC (CODMO,CODMODELO,EFETIVADO,CODESTRUTURA, IDATVORDEM, CODCOLIGADA, CODFILIAL, CODORDEM, INDICEPROCESSO, DTHRINICIAL,DTHRFINAL, RECCREATEDON, RECCREATEDBY) VALUES(@codmo,'Base',0,@codestrutura," + idatvordem + ",@coligada,1,@ordem,0,@dtinicio,@dtfim,getdate(),@usuario)", cn);
                 setparametro(cd, "@codmo", codmo);
                 setparametro(cd, "@codestrutura", codestrutura);
                 setparametro(cd, "@coligada", globalcoligada);
@@ -699,7 +699,7 @@ namespace Zaltator
             DAO dao = new DAO();
             string usuario = Session["user"].ToString();
             string op = Request.QueryString["order"];
-            int idmod = 1;
+            int iditem = 1;
             SqlConnection cn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             cn.Open();
             SqlCommand cmd = new SqlCommand("SELECT CODESTRUTURA FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada GROUP BY CODESTRUTURA", cn);
@@ -721,7 +721,7 @@ namespace Zaltator
                     SqlCommand cmd1 = new SqlCommand(@"INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@iditem,@codestrutura,'Base',0,4)", cn, tr);
                     setparametro(cmd1, "@coligada", Session["codcoligada"].ToString());
                     setparametro(cmd1, "@ordem", op);
-                    setparametro(cmd1, "@iditem", idmod);
+                    setparametro(cmd1, "@iditem", iditem);
                     setparametro(cmd1, "@codestrutura", row["CODESTRUTURA"].ToString());
                     try
                     {
@@ -734,7 +734,7 @@ namespace Zaltator
                         ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "alerta", "toastr.warning('" + HttpUtility.JavaScriptStringEncode(ex.Message.TrimEnd()) + "')", true);
                         return false;
                     }
-                    idmod++;
+                    iditem++;
                 }
                 tr.Commit();
             }
