@@ -162,7 +162,7 @@ WHERE FINALIDADE='RECORTADOS' AND  CODCOLIGADA=@codcoligada AND  DTHRINICIALORIG
             // fails and the error branch returns the page.
             ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "show_modal", "$('.modal2').show();", true);
             Button button = (Button)sender;
-            string valorsend = button.CommandArgument;
+            string codordem = button.CommandArgument;
 
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn.Open();
@@ -174,7 +174,7 @@ WHERE FINALIDADE='RECORTADOS' AND  CODCOLIGADA=@codcoligada AND  DTHRINICIALORIG
                 // CommandText, so its parameters are added once. Each new SqlCommand further down
                 // needs AdicionaParametros called again.
                 SqlCommand scmd = new SqlCommand("", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.CommandText = @"DELETE FROM TMOVINTEGRACAOEAI WHERE IDMOV IN (SELECT IDMOV FROM KMOVESTOQUE(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada) AND CODCOLIGADA=@codcoligada";
                 scmd.ExecuteNonQuery();
 
@@ -256,51 +256,51 @@ WHERE FINALIDADE='RECORTADOS' AND  CODCOLIGADA=@codcoligada AND  DTHRINICIALORIG
                 // before the ZKITEMPA delete below. Only lots at the session's industrial location
                 // with a positive SALDOFISICO2 are touched.
                 scmd = new SqlCommand(@"UPDATE TLOTEPRDLOC SET SALDOFISICO2 = SALDOFISICO2 - P.M2, SALDOFISICO10 = SALDOFISICO10 - P.M2   FROM TLOTEPRDLOC, (SELECT IDLOTE, CODCOLIGADA, SUM(ROUND(QTDUND*(COMPRIMENTO*ALTURA),3)) M2 FROM ZKITEMPA(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada GROUP BY IDLOTE, CODCOLIGADA) P  WHERE P.IDLOTE=TLOTEPRDLOC.IDLOTE AND P.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND TLOTEPRDLOC.SALDOFISICO2>0 AND TLOTEPRDLOC.CODLOC=@codlocindustria ", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 // Gives the consumed raw-material QUANTIDADE back to its lot, for the consumption
                 // already posted (EFETIVADO=1), summed per lot as above. This reads KATVORDEMMP, so
                 // it must come before that table is cleared.
                 scmd = new SqlCommand(@"UPDATE TLOTEPRDLOC SET SALDOFISICO2 = SALDOFISICO2 + M.QUANTIDADE  FROM TLOTEPRDLOC, (SELECT IDLOTE, CODCOLIGADA, SUM(QUANTIDADE) QUANTIDADE FROM KATVORDEMMP(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND EFETIVADO=1 GROUP BY IDLOTE, CODCOLIGADA) M  WHERE M.IDLOTE=TLOTEPRDLOC.IDLOTE AND M.CODCOLIGADA=TLOTEPRDLOC.CODCOLIGADA AND TLOTEPRDLOC.CODLOC=@codlocindustria ", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 scmd = new SqlCommand(@"DELETE FROM KITEMORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
 
                 scmd = new SqlCommand(@"DELETE FROM ZKITEMPA WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 scmd = new SqlCommand(@"DELETE FROM ZKITEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 scmd = new SqlCommand(@"DELETE FROM KMAOOBRAALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 scmd = new SqlCommand(@"DELETE FROM KATVORDEMMP WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 scmd = new SqlCommand(@"DELETE FROM KEQPALOC WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 scmd = new SqlCommand(@"DELETE FROM KPARADAATV WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 scmd = new SqlCommand(@"DELETE FROM KATVORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 scmd = new SqlCommand(@"DELETE FROM KORDEM WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada", conn, tr);
-                AdicionaParametros(scmd, valorsend);
+                AdicionaParametros(scmd, codordem);
                 scmd.ExecuteNonQuery();
 
                 tr.Commit();
