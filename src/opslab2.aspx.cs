@@ -28,8 +28,8 @@ namespace Zaltator
         protected void btnBusca_Click(object sender, EventArgs e)
         {
             Button bt = (Button)sender;
-            string button = bt.CommandArgument;
-            if (button == "hoje")
+            string argumento = bt.CommandArgument;
+            if (argumento == "hoje")
             {
                 DefineParametro("filtrocoligada", Session["codcoligada"].ToString());
                 dsCarga.SelectCommand = "SELECT *,CASE WHEN STATUS=5 THEN 'Concluída' " +
@@ -49,7 +49,7 @@ namespace Zaltator
                                                                    " 'emptyTable':'Nenhum registro para exibir.',}});", true);
             }
 
-            else if (button == "semana")
+            else if (argumento == "semana")
             {
                 DefineParametro("filtrocoligada", Session["codcoligada"].ToString());
                 dsCarga.SelectCommand = "SELECT *,CASE WHEN STATUS=5 THEN 'Concluída' " +
@@ -71,7 +71,7 @@ namespace Zaltator
 
             }
 
-            else if (button == "mes")
+            else if (argumento == "mes")
             {
 
 
