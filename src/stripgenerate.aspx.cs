@@ -83,11 +83,10 @@ namespace Zaltator
 
 
 
-                    var deu = @"SELECT *, ROUND(COMPRIMENTO * ALTURA,3) M2, 
+                    SqlCommand cmd1 = new SqlCommand(@"SELECT *, ROUND(COMPRIMENTO * ALTURA,3) M2, 
                                 (SELECT TOP 1 NOMEFANTASIA FROM TPRD(NOLOCK) WHERE IDPRD=ZKITEMPA.IDPRD AND CODCOLIGADA=ZKITEMPA.CODCOLIGADA) NOMEFANTASIA,
                                 (SELECT TOP 1 ESPESSURA FROM TPRD(NOLOCK) WHERE IDPRD=ZKITEMPA.IDPRD AND CODCOLIGADA=ZKITEMPA.CODCOLIGADA) ESP
-               FROM ZKITEMPA(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDPRD=@idprd";
-                    SqlCommand cmd1 = new SqlCommand(deu, conn, tr);
+               FROM ZKITEMPA(NOLOCK) WHERE CODORDEM=@codordem AND CODCOLIGADA=@codcoligada AND IDPRD=@idprd", conn, tr);
                     cmd1.Parameters.AddWithValue("@codordem", Request.QueryString["order"] ?? "");
                     cmd1.Parameters.AddWithValue("@codcoligada", globalcoligada);
                     cmd1.Parameters.AddWithValue("@idprd", DropDownList1.SelectedValue);
