@@ -108,7 +108,7 @@ namespace Zaltator
                         for (int i = 1; i <= Convert.ToInt32(row["QTDUND"]); i++)
                         {
                             String idloteprd = dao.NewKey("IDLOTEPRD", globalcoligada, "T").ToString();
-                            String userrg = Lote.Text + "." + idcontador.ToString().PadLeft(2, '0');
+                            String rglote = Lote.Text + "." + idcontador.ToString().PadLeft(2, '0');
 
                             var guid = System.Guid.NewGuid();
 
@@ -116,14 +116,14 @@ namespace Zaltator
                             cmdtlote.Parameters.AddWithValue("@codcoligada", globalcoligada);
                             cmdtlote.Parameters.AddWithValue("@idlote", idloteprd);
                             cmdtlote.Parameters.AddWithValue("@idprd", row["IDPRD"]);
-                            cmdtlote.Parameters.AddWithValue("@numlote", userrg);
+                            cmdtlote.Parameters.AddWithValue("@numlote", rglote);
                             cmdtlote.Parameters.AddWithValue("@user", user);
                             cmdtlote.Parameters.AddWithValue("@campolivre", "ZaltaTor - Ordem[" + op + "]");
                             cmdtlote.Parameters.AddWithValue("@dataentrada", Convert.ToDateTime(dataentrada.Text).ToString("yyyyMMdd"));
                             SqlCommand cmdtlotecomp = new SqlCommand("INSERT INTO TLOTEPRDCOMPL(CODCOLIGADA, IDLOTE, RGPURO) VALUES(@codcoligada,@idlote,@rgpuro)", conn, tr);
                             cmdtlotecomp.Parameters.AddWithValue("@codcoligada", globalcoligada);
                             cmdtlotecomp.Parameters.AddWithValue("@idlote", idloteprd);
-                            cmdtlotecomp.Parameters.AddWithValue("@rgpuro", userrg.Replace(".", "").Replace("-", ""));
+                            cmdtlotecomp.Parameters.AddWithValue("@rgpuro", rglote.Replace(".", "").Replace("-", ""));
 
 
                             try {
