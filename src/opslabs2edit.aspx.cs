@@ -131,13 +131,13 @@ namespace Zaltator
         {
             var button = (Button)sender;
             string ordem = Request.QueryString["order"];
-            string idordem = button.CommandArgument;
+            string idatvordemmp = button.CommandArgument;
 
             SqlConnection conn0 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn0.Open();
 
             SqlCommand cmd0 = new SqlCommand("DELETE FROM KATVORDEMMP WHERE IDATVORDEMMATERIAPRIMA=@id AND EFETIVADO=0 AND RECCREATEDBY<>'Ficha' ", conn0);
-            cmd0.Parameters.AddWithValue("@id", idordem);
+            cmd0.Parameters.AddWithValue("@id", idatvordemmp);
             int x = cmd0.ExecuteNonQuery();
 
             if (x == 0)
@@ -159,13 +159,13 @@ namespace Zaltator
         {
             var button = (Button)sender;
             string ordem = Request.QueryString["order"];
-            string idordem = button.CommandArgument;
+            string idprd = button.CommandArgument;
 
             SqlConnection conn0 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             conn0.Open();
 
             SqlCommand cmd0 = new SqlCommand("DELETE FROM ZKITEMMP WHERE IDPRD=@idprd AND CODORDEM=@ordem and codcoligada=@coligada", conn0);
-            cmd0.Parameters.AddWithValue("@idprd", idordem);
+            cmd0.Parameters.AddWithValue("@idprd", idprd);
             cmd0.Parameters.AddWithValue("@ordem", ordem ?? "");
             cmd0.Parameters.AddWithValue("@coligada", globalcoligada);
             int x = cmd0.ExecuteNonQuery();
@@ -352,7 +352,7 @@ namespace Zaltator
             
             string dthrinicio = dthrparadainicio.Text;
             string dthrfinal = dthrparadafim.Text;
-            string codmo = DropDownList3.SelectedValue;
+            string codrazao = DropDownList3.SelectedValue;
 
             SqlConnection conn1 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
             SqlCommand sqlCommand = new SqlCommand("SELECT TOP 1 CODESTRUTURA FROM ZKITEMMP(NOLOCK) WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada", conn1);
@@ -370,7 +370,7 @@ namespace Zaltator
             {
                 SqlCommand cmd = new SqlCommand("INSERT INTO KPARADAATV (OBSERVACAO, CODRAZAO,CODMODELO,CODESTRUTURA, IDATVORDEM, CODCOLIGADA, CODFILIAL, CODORDEM, DTHRINICIO,DTHRFIM, RECCREATEDON, RECCREATEDBY) VALUES(@observacao,@codrazao,'Base',@estrutura," + 1 + ",@coligada,1,@ordem,@dthrinicio,@dthrfinal,getdate(),@usuario)", conn1);
                 cmd.Parameters.AddWithValue("@observacao", observacaoparada.Text);
-                cmd.Parameters.AddWithValue("@codrazao", codmo);
+                cmd.Parameters.AddWithValue("@codrazao", codrazao);
                 cmd.Parameters.AddWithValue("@estrutura", estrutura);
                 cmd.Parameters.AddWithValue("@coligada", globalcoligada);
                 cmd.Parameters.AddWithValue("@ordem", ordem ?? "");
@@ -483,9 +483,9 @@ namespace Zaltator
 
                 try { sc3.ExecuteNonQuery(); } catch (Exception er) {
 
-                    string siuu = ToScriptText(er.Message.Replace("'", ""));
+                    string mensagem = ToScriptText(er.Message.Replace("'", ""));
                     conn1.Close();
-                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + siuu + "')", true);
+                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + mensagem + "')", true);
                     return;
                 }
 
@@ -509,8 +509,8 @@ namespace Zaltator
                 }
                 catch (Exception er)
                 {
-                    string siuu = ToScriptText(er.Message.Replace("'", ""));
-                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + siuu + "')", true);
+                    string mensagem = ToScriptText(er.Message.Replace("'", ""));
+                    ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('" + mensagem + "')", true);
                     conn1.Close();
 
                 }
@@ -566,13 +566,13 @@ namespace Zaltator
 
             SqlDataReader reader = sc3.ExecuteReader();
 
-            DataTable vwektctrlprdutf9 = new DataTable();
+            DataTable estruturas = new DataTable();
 
-            vwektctrlprdutf9.Load(reader);
+            estruturas.Load(reader);
 
             // the items go in together: one that fails takes back the ones before it
             SqlTransaction tr = conn0.BeginTransaction();
-            foreach (DataRow row in vwektctrlprdutf9.Rows)
+            foreach (DataRow row in estruturas.Rows)
             {
                 SqlCommand cmd0 = new SqlCommand("INSERT INTO KITEMORDEM (CODCOLIGADA, CODFILIAL, CODORDEM, IDITEMORDEM,CODESTRUTURA, CODMODELO, QTDEPERDAEFET, TIPOAPONTAMENTO) VALUES (@coligada,1,@ordem,@idsequencia,@estrutura,'Base',0,4)", conn0, tr);
                 cmd0.Parameters.AddWithValue("@coligada", Session["codcoligada"].ToString());
@@ -622,11 +622,11 @@ namespace Zaltator
 
             SqlDataReader reader = sc3.ExecuteReader();
 
-            DataTable vwektctrlprdutf9 = new DataTable();
+            DataTable consumos = new DataTable();
 
-            vwektctrlprdutf9.Load(reader);
+            consumos.Load(reader);
 
-            foreach (DataRow row in vwektctrlprdutf9.Rows)
+            foreach (DataRow row in consumos.Rows)
             {
                 string matprimaid = dao.NewKey("IDATVORDEMMATERIAPRIMA", "0", "K").ToString();
                 string idlote="";
@@ -691,15 +691,15 @@ namespace Zaltator
 
 
             SqlDataReader reader = cmd0.ExecuteReader();
-            DataTable vwektctrlprdutf9 = new DataTable();
-            vwektctrlprdutf9.Load(reader);
+            DataTable produtos = new DataTable();
+            produtos.Load(reader);
 
             string movimento = "";
             string lotemovimento = "";
 
             int sequencia = 1;
 
-            foreach (DataRow row in vwektctrlprdutf9.Rows)
+            foreach (DataRow row in produtos.Rows)
             {
                 movimento = movimento + 
                               "  <TITMMOV>\r\n" +
@@ -717,10 +717,10 @@ namespace Zaltator
                " NUMLOTE=KMOVESTOQUE.LOTE AND CODCOLIGADA=KMOVESTOQUE.CODCOLIGADA) IDLOTE FROM KMOVESTOQUE(NOLOCK) WHERE CODORDEM = @ordem AND CODCOLIGADA =@coligada AND QTDE < 0  AND IDPRODUTO=" + row["IDPRODUTO"];
 
                 SqlDataReader reader2 = cmd0.ExecuteReader();
-                DataTable vwektctrlprdutf2 = new DataTable();
-                vwektctrlprdutf2.Load(reader2);
+                DataTable lotes = new DataTable();
+                lotes.Load(reader2);
 
-                foreach (DataRow row2 in vwektctrlprdutf2.Rows)
+                foreach (DataRow row2 in lotes.Rows)
                 {
                     lotemovimento = lotemovimento +
                             "<TITMLOTEPRD >\r\n" +
@@ -808,10 +808,10 @@ namespace Zaltator
                 }
                 else
                 {
-                    string gerafinaldaordem = strNovoMovimentoResult.Replace(Session["codcoligada"].ToString() + ";", "");
+                    string idmovnft = strNovoMovimentoResult.Replace(Session["codcoligada"].ToString() + ";", "");
 
                     cmd0.CommandText = "UPDATE KORDEM SET IDMOVNFT=@idmovnft WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada";
-                    cmd0.Parameters.AddWithValue("@idmovnft", gerafinaldaordem);
+                    cmd0.Parameters.AddWithValue("@idmovnft", idmovnft);
 
                     cmd0.ExecuteNonQuery();
                     conn0.Close();
@@ -819,10 +819,10 @@ namespace Zaltator
                 }
 
 
-            }catch(Exception xxx)
+            }catch(Exception ex)
             {
                 conn0.Close();
-                string exceptiontotvs = xxx.Message.IndexOf("===") >= 0 ? xxx.Message.Substring(0,xxx.Message.IndexOf("===")) : xxx.Message;
+                string exceptiontotvs = ex.Message.IndexOf("===") >= 0 ? ex.Message.Substring(0,ex.Message.IndexOf("===")) : ex.Message;
                 ScriptManager.RegisterStartupScript(Page, GetType(), "alerta", "toastr.warning('"+ ToScriptText(exceptiontotvs.TrimEnd()) + "')", true);
 
             }
@@ -889,7 +889,7 @@ namespace Zaltator
 
             
 
-            string finalout = "";
+            string textosql = "";
 
             DateTime dthrfinaloriginal;
 
@@ -915,28 +915,28 @@ namespace Zaltator
             if (tipo == "update")
             {
                 dthrfinaloriginal = Convert.ToDateTime(dthrfinal_originaledit);
-                finalout = "UPDATE KORDEM SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@usuario,TERCEIRIZADO=@terceirizado,DSCORDEM=@dscordem, dthrinicialefet=@dthrinicialefet, dthrfinalefet=@dthrfinalefet, DTHRFINALORIGINAL=@dthrfinaloriginal WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada";
+                textosql = "UPDATE KORDEM SET RECMODIFIEDON=GETDATE(), RECMODIFIEDBY=@usuario,TERCEIRIZADO=@terceirizado,DSCORDEM=@dscordem, dthrinicialefet=@dthrinicialefet, dthrfinalefet=@dthrfinalefet, DTHRFINALORIGINAL=@dthrfinaloriginal WHERE CODORDEM=@ordem AND CODCOLIGADA=@coligada";
             }
             else
             {
                 dthrfinaloriginal = Convert.ToDateTime(dthrfinal_originaledit).Date;
-                finalout = "INSERT INTO KORDEM (ORIGEM, CODCOLIGADA,CODFILIAL,STATUS,FINALIDADE,  RESPONSAVEL,DTHRFINALORIGINAL, DTHRINICIALORIGINAL, RECCREATEDON, RECCREATEDBY, RECMODIFIEDBY, RECMODIFIEDON, CODORDEM,dscordem, dthrinicialefet, dthrfinalefet, terceirizado) VALUES ('ZaltaTor',@coligada,1,0,'SINTETICO',@usuario,@dthrfinaloriginal,GETDATE(),GETDATE(),@usuario,@usuario,GETDATE(),@ordem,@dscordem,@dthrinicialefet,@dthrfinalefet,@terceirizado)";
+                textosql = "INSERT INTO KORDEM (ORIGEM, CODCOLIGADA,CODFILIAL,STATUS,FINALIDADE,  RESPONSAVEL,DTHRFINALORIGINAL, DTHRINICIALORIGINAL, RECCREATEDON, RECCREATEDBY, RECMODIFIEDBY, RECMODIFIEDON, CODORDEM,dscordem, dthrinicialefet, dthrfinalefet, terceirizado) VALUES ('ZaltaTor',@coligada,1,0,'SINTETICO',@usuario,@dthrfinaloriginal,GETDATE(),GETDATE(),@usuario,@usuario,GETDATE(),@ordem,@dscordem,@dthrinicialefet,@dthrfinalefet,@terceirizado)";
             }
 
-            SqlConnection conn098 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
+            SqlConnection conn0 = new SqlConnection(ConfigurationManager.ConnectionStrings["stoneconnection"].ConnectionString);
 
            
 
-            SqlCommand ordem549 = new SqlCommand(finalout, conn098);
-            ordem549.Parameters.AddWithValue("@usuario", user);
-            ordem549.Parameters.AddWithValue("@terceirizado", terceirizado);
-            ordem549.Parameters.AddWithValue("@dscordem", dscordem);
-            ordem549.Parameters.AddWithValue("@dthrinicialefet", (object)sinicioefet ?? DBNull.Value);
-            ordem549.Parameters.AddWithValue("@dthrfinalefet", (object)sfinaleftet ?? DBNull.Value);
-            ordem549.Parameters.AddWithValue("@dthrfinaloriginal", dthrfinaloriginal);
-            ordem549.Parameters.AddWithValue("@ordem", ordem);
-            ordem549.Parameters.AddWithValue("@coligada", liga);
-            conn098.Open();
+            SqlCommand cmd0 = new SqlCommand(textosql, conn0);
+            cmd0.Parameters.AddWithValue("@usuario", user);
+            cmd0.Parameters.AddWithValue("@terceirizado", terceirizado);
+            cmd0.Parameters.AddWithValue("@dscordem", dscordem);
+            cmd0.Parameters.AddWithValue("@dthrinicialefet", (object)sinicioefet ?? DBNull.Value);
+            cmd0.Parameters.AddWithValue("@dthrfinalefet", (object)sfinaleftet ?? DBNull.Value);
+            cmd0.Parameters.AddWithValue("@dthrfinaloriginal", dthrfinaloriginal);
+            cmd0.Parameters.AddWithValue("@ordem", ordem);
+            cmd0.Parameters.AddWithValue("@coligada", liga);
+            conn0.Open();
             
             try
             {
@@ -944,33 +944,33 @@ namespace Zaltator
                 
                    
 
-                ordem549.ExecuteNonQuery();
+                cmd0.ExecuteNonQuery();
 
-                finalout = "UPDATE KORDEM SET TOTALBRUTO=DATEDIFF(HH,DTHRINICIALEFET,DTHRFINALEFET), " +
+                textosql = "UPDATE KORDEM SET TOTALBRUTO=DATEDIFF(HH,DTHRINICIALEFET,DTHRFINALEFET), " +
                      " TOTALPARADO=(select SUM(DATEDIFF(HH,DTHRINICIO,DTHRFIM)) FROM KPARADAATV(NOLOCK) WHERE CODORDEM=KORDEM.CODORDEM AND CODCOLIGADA=KORDEM.CODCOLIGADA) WHERE CODORDEM=@ordem AND DTHRINICIALEFET IS NOT NULL AND DTHRFINALEFET IS NOT NULL AND CODCOLIGADA=@coligada";
 
-                ordem549.CommandText = finalout;
+                cmd0.CommandText = textosql;
 
                 
 
-                ordem549.ExecuteNonQuery();
+                cmd0.ExecuteNonQuery();
 
-                finalout = "UPDATE KORDEM SET TOTALEFETIVO=TOTALBRUTO-COALESCE(TOTALPARADO,0) WHERE TOTALBRUTO IS NOT NULL AND CODORDEM=@ordem AND CODCOLIGADA=@coligada";
+                textosql = "UPDATE KORDEM SET TOTALEFETIVO=TOTALBRUTO-COALESCE(TOTALPARADO,0) WHERE TOTALBRUTO IS NOT NULL AND CODORDEM=@ordem AND CODCOLIGADA=@coligada";
 
-                ordem549.CommandText = finalout;
+                cmd0.CommandText = textosql;
                 
                     
 
-                ordem549.ExecuteNonQuery();
+                cmd0.ExecuteNonQuery();
 
-                conn098.Close();
+                conn0.Close();
 
                 Response.Redirect("opslabs2edit.aspx?order=" + ordem);
 
             }
             catch (Exception er)
             {
-                conn098.Close();
+                conn0.Close();
 
                 ScriptManager.RegisterStartupScript(Page, GetType(), "msg1", "toastr.error('" + ToScriptText(er.Message.Replace("'", "").TrimEnd()) + "')", true);
             }
