@@ -753,10 +753,10 @@ namespace Zaltator
                          "                            <CODTMV>" + codtmv + "</CODTMV>\r\n" +
                          "                            <TIPO>P</TIPO>\r\n" +
                          "                            <STATUS>A</STATUS>\r\n" +
-                         "                            <DATAEMISSAO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATAEMISSAO>\r\n" +
-                         "                            <DATASAIDA>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATASAIDA>\r\n" +
+                         "                            <DATAEMISSAO>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATAEMISSAO>\r\n" +
+                         "                            <DATASAIDA>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATASAIDA>\r\n" +
                          "                            <CODMOEVALORLIQUIDO>R$</CODMOEVALORLIQUIDO>\r\n" +
-                         "                            <DATAMOVIMENTO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + "</DATAMOVIMENTO>\r\n" +
+                         "                            <DATAMOVIMENTO>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATAMOVIMENTO>\r\n" +
                          "                            <FLAGPROCESSADO>0</FLAGPROCESSADO>\r\n" +
                          "                            <STSEMAIL>0</STSEMAIL>\r\n" +
                          "                            <INTEGRADOAUTOMACAO>101</INTEGRADOAUTOMACAO>\r\n" +

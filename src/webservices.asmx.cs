@@ -1812,10 +1812,10 @@ namespace Zaltator
                             <CODTMV>" + tmvsaida + @"</CODTMV>
                             <TIPO>P</TIPO>
                             <STATUS>A</STATUS>
-                            <DATAEMISSAO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + @"</DATAEMISSAO>
-                            <DATASAIDA>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + @"</DATASAIDA>
+                            <DATAEMISSAO>" + DateTime.Today.ToString("yyyy-MM-dd") + @"</DATAEMISSAO>
+                            <DATASAIDA>" + DateTime.Today.ToString("yyyy-MM-dd") + @"</DATASAIDA>
                             <CODMOEVALORLIQUIDO>R$</CODMOEVALORLIQUIDO>
-                            <DATAMOVIMENTO>" + Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd") + @"</DATAMOVIMENTO>
+                            <DATAMOVIMENTO>" + DateTime.Today.ToString("yyyy-MM-dd") + @"</DATAMOVIMENTO>
                             <FLAGPROCESSADO>0</FLAGPROCESSADO>
                             <STSEMAIL>0</STSEMAIL>
                             <INTEGRADOAUTOMACAO>101</INTEGRADOAUTOMACAO>
@@ -2193,7 +2193,7 @@ namespace Zaltator
 
             String nseqitmmov = "0";
 
-            String database = Convert.ToDateTime(DateTime.Today).ToString("yyyy-MM-dd");
+            String database = DateTime.Today.ToString("yyyy-MM-dd");
 
             mycomm.CommandText = @"SELECT A.*, B.PLACA, B.UF FROM ZMDCARGAS A(NOLOCK), TVEICULOS B(NOLOCK) WHERE A.IDVEICULO=B.IDVEICULO AND 
              A.IDCARGA=" + idcarga + @" AND 
