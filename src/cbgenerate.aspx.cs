@@ -61,8 +61,8 @@ namespace Zaltator
 
             SqlCommand command = new SqlCommand("select  TOP 1 '1'  from kmovestoque(nolock) where codordem =@order and QTDE < 0 AND codcoligada =" + Session["codcoligada"].ToString(), conn);
             command.Parameters.AddWithValue("@order", order ?? "");
-            string debitpar = (string)command.ExecuteScalar();
-            if (debitpar == "1")
+            string existebaixa = (string)command.ExecuteScalar();
+            if (existebaixa == "1")
             {
                 ScriptManager.RegisterStartupScript(this.Page, this.GetType(), "setvar", "toastr.warning('As Chapas Brutas desta Serrada já estão no Estoque !')", true);
                 conn.Close();
