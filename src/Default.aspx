@@ -1,4 +1,4 @@
-<%@ Page Title="ZaltaTor" Language="C#" MasterPageFile="~/SiteMaster.Master" AutoEventWireup="true" CodeBehind="_Default.aspx.cs" Inherits="_Default" %>
+<%@ Page Title="ZaltaTor" Language="C#" MasterPageFile="~/SiteMaster.Master" AutoEventWireup="true" CodeBehind="Default.aspx.cs" Inherits="_Default" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="MainContent" runat="server">
     <% if (Request.QueryString["param"] == "denied") { %>
     <p id="denied" style="color:red">Usuário sem permissão para acessar esta página.</p>
